@@ -1,0 +1,95 @@
+using System;
+using System.Data;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+
+public partial class html_AdminLogin : System.Web.UI.Page
+{
+    DataTable dt;
+    int flag;
+    string Rowid, User_id, designation;
+    protected void Page_Load(object sender, EventArgs e)
+    {
+
+    }
+
+    protected void btnSubmit_Click(object sender, EventArgs e)
+    {
+        
+        try
+        {
+
+            dt = new DataTable();
+            dt = dbconnect.getData("SELECT distinct User_id,EName,EID FROM [EmployeeMaster] WHERE EUname= N'" + txtUser.Text.Replace("'", "''") + "' AND EPwd= N'" + txtPass.Text.Replace("'", "''") + "' and working_status=1");
+            if (dt.Rows.Count > 0)
+            {
+                string CompanyID;
+                string User_Name;
+                User_id = dt.Rows[0]["User_id"].ToString();
+                hf_user_id.Value = User_id;
+                User_Name = dt.Rows[0]["EName"].ToString();
+                CompanyID = dt.Rows[0]["EID"].ToString();
+                Session["EID"] = CompanyID;
+                hf_eid.Value = CompanyID;
+                Session["User_Name"] = User_Name;
+                Session["User_id"] = User_id;
+                Session["RowId"] = CompanyID;
+                Session["Admin"] = txtUser.Text;
+                designation = dbconnect.ExecScal("select Designation from EmployeeMaster where EID=" + CompanyID);
+                if (designation == "Director")
+                {
+                    Response.Redirect("html/Home.aspx", false);
+                }
+                else
+                {
+                    Response.Redirect("html/mainpage.aspx", false);
+                }
+                
+
+
+            }
+            else
+            {
+                lblMatch.Text = "User Name and Password do not match";
+
+            }
+
+            
+
+
+           
+        }
+        catch (Exception ex)
+        {
+            ErrorLog.write(ex);
+        }
+    }
+    protected void btnYes_Click(object sender, EventArgs e)
+    {
+        if(hf_flag.Value == "1")
+        {
+            string CompanyID = hf_eid.Value;
+            designation = dbconnect.ExecScal("select Designation from EmployeeMaster where EID=N'" + CompanyID.Replace("'", "''") + "'");
+            if (designation == "Director")
+            {
+                Response.Redirect("html/Home.aspx", false);
+
+            }
+            else
+            {
+                Response.Redirect("html/mainpage.aspx", false);
+            }
+        }
+        else
+        {
+            User_id = hf_user_id.Value.ToString();
+            string url = "http://www.monitorsoft.example/projectmonitor.aspx?puid=" + User_id;
+            Response.Redirect(url, false);
+        }
+        
+    }
+}

@@ -1,0 +1,8 @@
+using System.Web;
+
+public class DECLARE
+{
+	public DECLARE()
+	{
+	}
+}
