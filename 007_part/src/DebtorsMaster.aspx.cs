@@ -208,7 +208,7 @@ public partial class html_DebtorsMaster : System.Web.UI.Page
                     {
                         EName = li.Text;
                         ECode = li.Value;
-                        SqlDataAdapter daEid = new SqlDataAdapter("select EID from employeemaster where EID=@ECode and user_id=@user_id", dbconnect.getConnection());
+                        SqlDataAdapter daEid = new SqlDataAdapter("select EID from employeemaster where ECode=@ECode and user_id=@user_id", dbconnect.getConnection());
                         daEid.SelectCommand.Parameters.Add("@ECode", SqlDbType.VarChar).Value = ECode;
                         daEid.SelectCommand.Parameters.Add("@user_id", SqlDbType.Int).Value = User_id;
                         DataTable dtEid = new DataTable();

@@ -101,8 +101,9 @@ public partial class html_ShowPending : System.Web.UI.Page
                         ErrorLog.write(ex);
                     }
                 }
-                bindgridview3();
+                if (Request.QueryString["showremark"] != "ShowInvoice") bindgridview3();
             }
+            else User_id = Int32.Parse(Session["User_id"].ToString());
         }
         catch (Exception ex)
         {
@@ -215,6 +216,10 @@ public partial class html_ShowPending : System.Web.UI.Page
                 ddl_delete_close_reason.DataValueField = "status_id";
                 ddl_delete_close_reason.DataSource = dt;
                 ddl_delete_close_reason.DataBind();
+            }
+            else
+            {
+                lbl_no_tour_msg.Text = "Please go to enquiry/Quotation end status master.  And fill reason.";
             }
         }
         catch (Exception ex)
@@ -507,7 +512,7 @@ public partial class html_ShowPending : System.Web.UI.Page
             RunCommand(update,
                 new SqlParameter("@Invoice_No", Invoice_no),
                 new SqlParameter("@CrName", dropcustnm),
-                new SqlParameter("@cid", hdid),
+                new SqlParameter("@cid", custid),
                 new SqlParameter("@Amount", txtamount12),
                 new SqlParameter("@Remarkbyadmin", txtremark11),
                 new SqlParameter("@Crstate", ddlstate.SelectedItem.Text),

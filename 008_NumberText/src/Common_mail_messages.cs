@@ -25,7 +25,7 @@ public class Common_mail_messages
         return table;
     }
 
-    public static string Message_admin_to_members1(int userid,string Sender,string Subject,string Customer,string content,string date,string reason,string v,string projectid)
+    public static string Message_admin_to_members1(int userid,string Sender,string Subject,string Customer,string content,string date,string reason = "",string v = "",string projectid = "")
     {
         string senderName = "";
         string SenderDesignation = "";
