@@ -66,6 +66,7 @@ public class EmailSend
                     MyMail.BCC = emailBcc;
                 }
                 MyMail.HTMLBody = emailMessage;
+                MyMail.Send();
               
             }
             catch (Exception ex)

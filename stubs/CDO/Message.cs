@@ -1,0 +1,68 @@
+// Stand-in for the COM library CDO (Collaboration Data Objects), which has no build for Linux:
+// the message is handed on to System.Net.Mail, so it goes where the site's mail settings send it.
+using System;
+using System.Configuration;
+using System.Net;
+using System.Net.Configuration;
+using System.Net.Mail;
+
+namespace CDO
+{
+    public enum CdoSendUsing { cdoSendUsingPickup = 1, cdoSendUsingPort = 2 }
+
+    public enum CdoProtocolsAuthentication { cdoAnonymous = 0, cdoBasic = 1 }
+
+    public class Configuration
+    {
+        public ADODB.Fields Fields { get; } = new ADODB.Fields();
+    }
+
+    public class Message
+    {
+        const string Schema = "http://schemas.microsoft.com/cdo/configuration/";
+
+        public Configuration Configuration { get; } = new Configuration();
+        public string From { get; set; }
+        public string To { get; set; }
+        public string CC { get; set; }
+        public string BCC { get; set; }
+        public string Subject { get; set; }
+        public string HTMLBody { get; set; }
+
+        /// <summary>
+        /// Sends through the SMTP server, port and basic login saved in Configuration.Fields, or to the pickup folder
+        /// when the mail settings name one (Mono's SmtpClient does not read that setting itself).
+        /// </summary>
+        public void Send()
+        {
+            MailMessage mail = new MailMessage { From = new MailAddress(From), Subject = Subject, Body = HTMLBody, IsBodyHtml = true };
+            mail.To.Add(To);
+            if (!string.IsNullOrEmpty(CC)) mail.CC.Add(CC);
+            if (!string.IsNullOrEmpty(BCC)) mail.Bcc.Add(BCC);
+            SmtpClient smtp = new SmtpClient();
+            object host = Saved("smtpserver"), port = Saved("smtpserverport");
+            if (host != null) smtp.Host = host.ToString();
+            if (port != null) smtp.Port = Convert.ToInt32(port);
+            if (Equals(Saved("smtpauthenticate"), CdoProtocolsAuthentication.cdoBasic))
+            {
+                smtp.Credentials = new NetworkCredential(Convert.ToString(Saved("sendusername")), Convert.ToString(Saved("sendpassword")));
+            }
+            SmtpSection settings = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
+            if (settings != null && settings.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+            {
+                smtp.DeliveryMethod = settings.DeliveryMethod;
+                smtp.PickupDirectoryLocation = settings.SpecifiedPickupDirectory.PickupDirectoryLocation;
+            }
+            smtp.Send(mail);
+        }
+
+        object Saved(string name)
+        {
+            return Configuration.Fields[Schema + name].UnderlyingValue;
+        }
+    }
+
+    public class MessageClass : Message
+    {
+    }
+}
