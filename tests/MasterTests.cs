@@ -29,8 +29,8 @@ public class MasterTests
         Assert.Contains("princmaster", b.Html);
         Assert.DoesNotContain("fillreoprt", b.Html);
         Assert.DoesNotContain("lnk_Leave_Approval", b.Html);
-        site.Sql("insert into AvailLeaves (ECode, Approve, user_id) values (@p0, 'Pending', 1)", User("employee")["EID"].ToString());
-        site.Sql("insert into Project_master (PName, user_id, send_for_approval, P_plan_approval) values ('J16', 1, 1, 0)");
+        site.Sql("insert into AvailLeaves (ECode, Approve, user_id) values (@p0, 'Pending', 2)", User("employee")["EID"].ToString());
+        site.Sql("insert into Project_master (PName, user_id, send_for_approval, P_plan_approval) values ('J16', 2, 1, 0)");
         MainPage("director", b);
         site.Sql("delete from AvailLeaves where Approve='Pending'");
         site.Sql("delete from Project_master where PName='J16'");
@@ -48,7 +48,7 @@ public class MasterTests
         Assert.Contains("fillreoprt", b.Html);
         Assert.DoesNotContain("princmaster", b.Html);
         Assert.DoesNotContain("lnk_Admin_Uploaded_Task_List", b.Html);
-        site.Sql("insert into task_employee_info (emp_id, user_id, admin_added_task) values (@p0, 1, 1)", eid);
+        site.Sql("insert into task_employee_info (emp_id, user_id, admin_added_task) values (@p0, 2, 1)", eid);
         MainPage("employee", b);
         site.Sql("delete from task_employee_info where emp_id=@p0", eid);
         Assert.Equal(before + 1, Badge(b));
@@ -58,7 +58,7 @@ public class MasterTests
     [Fact]
     public void J18_both_roles_see_expense_approvals_and_their_name()
     {
-        site.Sql("insert into AddExpenses (EmpID, SentFlag, ApproveExpenses, user_id) values (@p0, 1, 0, 1)", User("employee")["EID"]);
+        site.Sql("insert into AddExpenses (EmpID, SentFlag, ApproveExpenses, user_id) values (@p0, 1, 0, 2)", User("employee")["EID"]);
         Browser director = MainPage("director"), employee = MainPage("employee");
         site.Sql("delete from AddExpenses");
         foreach (var b in new[] { director, employee }) Assert.Contains("lnk_expenses_approval", b.Html);

@@ -234,7 +234,7 @@ namespace SqlServerStandIn
             var o = new ExecOutcome();
             Guard(o, () =>
             {
-                var args = parameters.Select(p => new Arg { Name = string.IsNullOrEmpty(p.Name) ? null : At(p.Name), V = Cv.ToDb(p.Value), T = Ty.Of(p), Output = p.IsOutput }).ToList();
+                var args = (parameters ?? Array.Empty<Parameter>()).Select(p => new Arg { Name = string.IsNullOrEmpty(p.Name) ? null : At(p.Name), V = Cv.ToDb(p.Value), T = Ty.Of(p), Output = p.IsOutput }).ToList();
                 var (ret, r) = Call(LastName(name), args, o);
                 o.ReturnStatus = ret;
                 for (int i = 0; i < args.Count; i++)
