@@ -1884,14 +1884,15 @@ BEGIN
     WHERE ac.comid = @rowid AND e.User_id = @user_id
 END
 GO
--- Visit report; every input arrives as text.
+-- Visit report; every input arrives as text (the register date, upload path and complaint id are not sent
+-- when the page has none).
 CREATE PROCEDURE Sp_fillreport_add
     @complaintnm varchar(500), @customernm varchar(200), @state varchar(100), @area varchar(200),
-    @registerdate varchar(50), @attenddate varchar(50), @pname varchar(200), @sitecondition varchar(max),
+    @registerdate varchar(50) = NULL, @attenddate varchar(50), @pname varchar(200), @sitecondition varchar(max),
     @solution varchar(max), @collectletter varchar(50), @status varchar(50), @EID varchar(20), @days varchar(20),
-    @address varchar(500), @modelnm varchar(200), @uploadpath varchar(500), @user_id varchar(20),
+    @address varchar(500), @modelnm varchar(200), @uploadpath varchar(500) = NULL, @user_id varchar(20),
     @warranty varchar(50), @invoice varchar(100), @charges varchar(50), @quantity varchar(50),
-    @enq_quot_id varchar(50), @CID varchar(50), @vendorcode varchar(100), @designation varchar(200),
+    @enq_quot_id varchar(50) = NULL, @CID varchar(50), @vendorcode varchar(100), @designation varchar(200),
     @department varchar(200), @timein varchar(20), @timeout varchar(20), @industrytype varchar(200),
     @remark varchar(max), @visittype varchar(50),
     @result bigint OUTPUT
@@ -1911,11 +1912,11 @@ GO
 -- As Sp_fillreport_add, plus the invoice and the next commissioning date (not always sent).
 CREATE PROCEDURE Sp_fillreport_add_service
     @complaintnm varchar(500), @customernm varchar(200), @state varchar(100), @area varchar(200),
-    @registerdate varchar(50), @attenddate varchar(50), @pname varchar(200), @sitecondition varchar(max),
+    @registerdate varchar(50) = NULL, @attenddate varchar(50), @pname varchar(200), @sitecondition varchar(max),
     @solution varchar(max), @collectletter varchar(50), @status varchar(50), @EID varchar(20), @days varchar(20),
-    @address varchar(500), @modelnm varchar(200), @uploadpath varchar(500), @user_id varchar(20),
+    @address varchar(500), @modelnm varchar(200), @uploadpath varchar(500) = NULL, @user_id varchar(20),
     @warranty varchar(50), @invoice varchar(100), @charges varchar(50), @quantity varchar(50),
-    @enq_quot_id varchar(50), @CID varchar(50), @vendorcode varchar(100), @designation varchar(200),
+    @enq_quot_id varchar(50) = NULL, @CID varchar(50), @vendorcode varchar(100), @designation varchar(200),
     @department varchar(200), @timein varchar(20), @timeout varchar(20), @industrytype varchar(200),
     @remark varchar(max), @visittype varchar(50),
     @invoiceno bigint,
