@@ -70,7 +70,7 @@ public partial class html_DebtorsMaster {
     /// Auto-generated field.
     /// To modify move field declaration from designer file to code-behind file.
     /// </remarks>
-    protected global::System.Web.UI.WebControls.DropDownList ddlpname;
+    protected global::System.Web.UI.WebControls.TextBox ddlpname;
     
     /// <summary>
     /// txtemailid control.

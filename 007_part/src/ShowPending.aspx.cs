@@ -432,7 +432,7 @@ public partial class html_ShowPending : System.Web.UI.Page
                     ddlcname.ClearSelection();
                     ddlcname.Items.Clear();
                     ddlcname.AppendDataBoundItems = true;
-                    ddlcname.Items.Insert(0, new ListItem(lblCrName01.Text));
+                    ddlcname.Items.Insert(0, new ListItem(lblCrName01.Text, lblcid.Text));
 
                     ddlcname.SelectedIndex = 0;
                     ddlcname.DataSource = dcln;

@@ -1,11 +1,11 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="DebtorsMaster.aspx.cs" Inherits="html_DebtorsMaster" MasterPageFile="~/html/MasterPage.master" EnableEventValidation="false" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="DebtorsMaster.aspx.cs" Inherits="html_DebtorsMaster" MasterPageFile="~/html/MasterPage.master" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="head" runat="server">
 <script type="text/javascript">
 function fillClient(ddl) {
     var city = document.getElementById('<%= txtCrCity.ClientID %>');
     var mail = document.getElementById('<%= txtemailid.ClientID %>');
     var person = document.getElementById('<%= ddlpname.ClientID %>');
-    city.value = ''; mail.value = ''; person.options.length = 0;
+    city.value = ''; mail.value = ''; person.value = '';
     if (ddl.selectedIndex <= 0) return;
     var xhr = new XMLHttpRequest();
     xhr.open('POST', 'DebtorsMaster.aspx/Bind_custdata_list', true);
@@ -14,8 +14,7 @@ function fillClient(ddl) {
         var parts = JSON.parse(xhr.responseText).d.split(',');
         if (parts.length < 3) return;
         mail.value = parts.pop();
-        var attention = parts.pop();
-        person.options.add(new Option(attention, attention));
+        person.value = parts.pop();
         city.value = parts.join(',');
     };
     xhr.send(JSON.stringify({ user_id: document.getElementById('<%= hf_id.ClientID %>').value, CID: ddl.value }));
@@ -34,7 +33,7 @@ function fillClient(ddl) {
 <tr><td>Invoice Date</td><td><asp:TextBox ID="txtDate" runat="server" placeholder="yyyy-mm-dd" /></td></tr>
 <tr><td>Client</td><td><asp:DropDownList ID="ddlCrName" runat="server" DataTextField="CName" DataValueField="CID" onchange="fillClient(this)" /></td></tr>
 <tr><td>City</td><td><asp:TextBox ID="txtCrCity" runat="server" /></td></tr>
-<tr><td>Contact person</td><td><asp:DropDownList ID="ddlpname" runat="server" /></td></tr>
+<tr><td>Contact person</td><td><asp:TextBox ID="ddlpname" runat="server" /></td></tr>
 <tr><td>E-mail</td><td><asp:TextBox ID="txtemailid" runat="server" /></td></tr>
 <tr><td>PO No</td><td><asp:TextBox ID="txtpono" runat="server" /></td></tr>
 <tr><td>Amount</td><td><asp:TextBox ID="txtAmount" runat="server" /></td></tr>

@@ -45,7 +45,7 @@
 <asp:TemplateField HeaderText="Employees">
 <ItemTemplate><asp:Label ID="lblEmpname" runat="server" Text='<%# Eval("EmpName") %>' /></ItemTemplate>
 <EditItemTemplate><asp:Label ID="lblEmpname" runat="server" Text='<%# Eval("EmpName") %>' />
-<asp:CheckBoxList ID="ddl_enquiry_employee_update" runat="server" DataSourceID="sdsEmployees" DataTextField="EName" DataValueField="ECode" /></EditItemTemplate>
+<asp:CheckBoxList ID="ddl_enquiry_employee_update" runat="server" ClientIDMode="AutoID" DataSourceID="sdsEmployees" DataTextField="EName" DataValueField="ECode" /></EditItemTemplate>
 </asp:TemplateField>
 <asp:TemplateField HeaderText="Follow-ups / PDF">
 <ItemTemplate><asp:LinkButton ID="lnkCustomer_Name_enquiry" runat="server" Text='<%# Eval("followup_count") %>' Enabled="false" />
