@@ -1,4 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="App_Web_showcomplaintsreport.aspx.cdcab7d2.yw983re8.cs" Inherits="ShowComplaintsReport" MasterPageFile="~/ServiceMaster.master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="App_Web_showcomplaintsreport.aspx.cdcab7d2.yw983re8.cs" Inherits="ShowComplaintsReport" MasterPageFile="~/ServiceMaster.master" EnableEventValidation="false" %>
+<%-- Event validation is off: Mono's RadioButton validates a radio group that the browser did not post (none checked) and refuses the postback. --%>
 <%@ Register Assembly="AjaxControlToolkit" Namespace="AjaxControlToolkit" TagPrefix="ajaxToolkit" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="head" runat="server">
 <script type="text/javascript">
@@ -74,9 +75,9 @@ Search by: <asp:DropDownList ID="ddl_search_value" runat="server">
 <ajaxToolkit:CalendarExtender ID="CalendarExtender9" runat="server" TargetControlID="txt_to_date_search" Format="dd/MM/yyyy" />
 <asp:Panel ID="Panel2" runat="server">
 <div id="div_lead_previ_next" runat="server">
-<asp:Button ID="btn_Previous_week" runat="server" Text="&lt; Previous" OnClick="btn_Previous_week_Click" />
+<asp:Button ID="btn_Previous_week" runat="server" Text="Previous" OnClick="btn_Previous_week_Click" />
 <asp:Label ID="lbl_month_name_year" runat="server" />
-<asp:Button ID="btnNextWeek" runat="server" Text="Next &gt;" OnClick="btnNextWeek_Click" />
+<asp:Button ID="btnNextWeek" runat="server" Text="Next" OnClick="btnNextWeek_Click" />
 <asp:Button ID="btn_exp1" runat="server" Text="Export to Excel" OnClick="btn_exp1_Click" />
 </div>
 </asp:Panel>

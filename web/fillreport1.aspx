@@ -1,4 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="fillreport1.aspx.cs" Inherits="fillreport1" MasterPageFile="~/ServiceMaster.master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="fillreport1.aspx.cs" Inherits="fillreport1" MasterPageFile="~/ServiceMaster.master" EnableEventValidation="false" %>
+<%-- Event validation is off: Mono's RadioButton validates a radio group that the browser did not post (none checked) and refuses the postback. --%>
 <%@ Register Assembly="AjaxControlToolkit" Namespace="AjaxControlToolkit" TagPrefix="ajaxToolkit" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="head" runat="server"></asp:Content>
 <asp:Content ID="Content2" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
@@ -14,9 +15,9 @@ Visit type:
 <asp:CheckBox ID="CheckBox4" runat="server" Text="Warranty Service" AutoPostBack="true" OnCheckedChanged="CheckBox4_CheckedChanged" />
 <div id="amc_div" runat="server" visible="false"><asp:Label ID="lblamc" runat="server" ForeColor="Green" /></div>
 <table>
-<tr id="complaintdetails" runat="server"><td>Complaint code</td><td><asp:DropDownList ID="ddlccode" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlccode_SelectedIndexChanged" /></td></tr>
-<tr><td>Customer</td><td><asp:DropDownList ID="ddlcustnm" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlcustnm_SelectedIndexChanged" /></td></tr>
-<tr id="div_invoice" runat="server" visible="false"><td>Invoice</td><td><asp:DropDownList ID="ddl_customers_Invoiceno_list" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_customers_Invoiceno_list_SelectedIndexChanged" /></td></tr>
+<tr id="complaintdetails" runat="server"><td>Complaint code</td><td><asp:DropDownList ID="ddlccode" runat="server" AppendDataBoundItems="true" AutoPostBack="true" OnSelectedIndexChanged="ddlccode_SelectedIndexChanged" /></td></tr>
+<tr><td>Customer</td><td><asp:DropDownList ID="ddlcustnm" runat="server" AppendDataBoundItems="true" AutoPostBack="true" OnSelectedIndexChanged="ddlcustnm_SelectedIndexChanged" /></td></tr>
+<tr id="div_invoice" runat="server" visible="false"><td>Invoice</td><td><asp:DropDownList ID="ddl_customers_Invoiceno_list" runat="server" AppendDataBoundItems="true" AutoPostBack="true" OnSelectedIndexChanged="ddl_customers_Invoiceno_list_SelectedIndexChanged" /></td></tr>
 <tr><td>E-mail</td><td><asp:TextBox ID="txtemail" runat="server" /></td><td>Mobile</td><td><asp:TextBox ID="txtmobno" runat="server" /></td></tr>
 <tr><td>Address</td><td><asp:TextBox ID="txtaddress" runat="server" /></td><td>Area</td><td><asp:TextBox ID="txtarea" runat="server" /></td></tr>
 <tr><td>State</td><td><asp:TextBox ID="txtstate" runat="server" /></td><td>Designation</td><td><asp:TextBox ID="txt_designation" runat="server" /></td></tr>

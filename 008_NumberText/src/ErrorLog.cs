@@ -9,14 +9,14 @@ using System.IO;
 public class ErrorLog
 {
 	/// <summary>
-	/// Needs a current HTTP request to map the path. FileMode.Append creates the file if it is
-	/// missing.
+	/// The path comes from the application root, so it also works on threads that have no
+	/// current HTTP request (the mail threads). FileMode.Append creates the file if it is missing.
 	/// </summary>
 	public static void write(Exception ex)
     {
         // Write error in errorlog.txt file
 
-        string path = System.Web.HttpContext.Current.Server.MapPath("~/errorlog.txt");
+        string path = Path.Combine(HttpRuntime.AppDomainAppPath, "errorlog.txt");
         
         FileStream fs = new FileStream(path, FileMode.Append);
 

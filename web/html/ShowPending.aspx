@@ -62,7 +62,7 @@
 </asp:GridView>
 <asp:Button ID="btn_hidden_close" runat="server" Style="display:none" />
 <asp:Panel ID="pnl_close" runat="server" Style="display:none; background:#fff; border:1px solid #333; padding:10px">
-Reason for closing: <asp:DropDownList ID="ddl_delete_close_reason" runat="server" />
+Reason for closing: <asp:DropDownList ID="ddl_delete_close_reason" runat="server" AppendDataBoundItems="true" />
 <asp:Label ID="lbl_no_tour_msg" runat="server" ForeColor="Red" /><br />
 <asp:Button ID="btn_yes_delete_close" runat="server" Text="Yes" OnClick="btn_yes_delete_close_Click" />
 <asp:Button ID="btn_no_delete_close" runat="server" Text="No" OnClick="btn_no_delete_close_Click" />
