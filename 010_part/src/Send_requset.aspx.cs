@@ -46,7 +46,7 @@ public partial class html_Send_requset : System.Web.UI.Page
         }
         else
         {
-            Response.Redirect("~/html/Dailyprogress_details.aspx");
+            Response.Redirect("~/Employee/Dailyprogress_details.aspx");
         }
 
         if (Request.QueryString["ss"] != null)
@@ -79,7 +79,7 @@ public partial class html_Send_requset : System.Web.UI.Page
         }
         else
         {
-            Response.Redirect("~/html/Dailyprogress_details.aspx");
+            Response.Redirect("~/Employee/Dailyprogress_details.aspx");
         }
     }
     protected void btn_send_request_Click(object sender, EventArgs e)
