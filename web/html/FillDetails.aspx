@@ -1,6 +1,6 @@
 <%@ Page Title="Daily work" Language="C#" MasterPageFile="~/html/MasterPage.master" AutoEventWireup="true" CodeBehind="FillDetails.aspx.cs" Inherits="html_FillDetails" EnableEventValidation="false" %>
 <%@ Register Assembly="AjaxControlToolkit" Namespace="AjaxControlToolkit" TagPrefix="ajaxToolkit" %>
-<%@ Register Assembly="TimePicker" Namespace="MKB.TimePicker" TagPrefix="MKB" %>
+<%@ Register Assembly="MKB.TimePicker" Namespace="MKB.TimePicker" TagPrefix="MKB" %>
 <%@ Register Assembly="ProjectMonitor" Namespace="ProjectMonitor.Controls" TagPrefix="pm" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="head" runat="server">
 <script type="text/javascript">
@@ -91,7 +91,8 @@ function percentChanged() {
     else pm('Enter_Percen_tagesub_sta_ge', { user_id: val('user'), substage_id: val('hsub'), percentages: p }, done);
 }
 function startTime() {
-    return el('timesel').getAttribute('data-time') || el('timesel').value;
+    var t = ids.timesel;
+    return val(t + '_Hour') + ':' + val(t + '_Minute') + ' ' + val(t + '_AmPm');
 }
 function minutesChanged() {
     pm('find_endtimepicker', { start_time: startTime(), Minutes: el('minutes').value || '0' }, function (d) { el('end_time').value = d; });
