@@ -260,7 +260,6 @@ public partial class html_FillDetails : System.Web.UI.Page
         {
             if (new DateTime(year, month, i).DayOfWeek == dayName)
             {
-                Response.Write(i.ToString() + ",");
                 dates += i.ToString() + ",";
             }
         }
@@ -744,7 +743,6 @@ public partial class html_FillDetails : System.Web.UI.Page
                         popup_for_date_approval.Show();
                     }
 
-                    else
                     {
                         sss = System.DateTime.Now;
 
@@ -762,7 +760,6 @@ public partial class html_FillDetails : System.Web.UI.Page
                         popup_for_date_approval.Show();
                     }
 
-                    else
                     {
                         sss = System.DateTime.Now;
 
@@ -781,7 +778,6 @@ public partial class html_FillDetails : System.Web.UI.Page
 
                     }
 
-                    else
                     {
                         sss = System.DateTime.Now;
 
@@ -800,7 +796,6 @@ public partial class html_FillDetails : System.Web.UI.Page
 
                     }
 
-                    else
                     {
                         sss = System.DateTime.Now;
 
@@ -1167,7 +1162,6 @@ public partial class html_FillDetails : System.Web.UI.Page
                     {
                         date_status = "5 days remaining for completion date. If you have required more days please send request for date Extend.";
                     }
-                    else
                     {
                         sss = System.DateTime.Now;
 
@@ -1179,7 +1173,6 @@ public partial class html_FillDetails : System.Web.UI.Page
                     {
                         date_status = "4 days remaining for completion date. If you have required more days please send request for date Extend.";
                     }
-                    else
                     {
                         sss = System.DateTime.Now;
 
@@ -1192,7 +1185,6 @@ public partial class html_FillDetails : System.Web.UI.Page
                         date_status = "3 days remaining for completion date. If you have required more days please send request for date Extend.";
 
                     }
-                    else
                     {
                         sss = System.DateTime.Now;
 
@@ -1204,7 +1196,6 @@ public partial class html_FillDetails : System.Web.UI.Page
                         date_status = "2 days remaining for completion date. If you have required more days please send request for date Extend.";
 
                     }
-                    else
                     {
                         sss = System.DateTime.Now;
 
@@ -1486,7 +1477,6 @@ public partial class html_FillDetails : System.Web.UI.Page
                 {
                     date_status = "5 days remaining for completion date. If you have required more days please send request for date Extend.";
                 }
-                else
                 {
                     sss = System.DateTime.Now;
 
@@ -1498,7 +1488,6 @@ public partial class html_FillDetails : System.Web.UI.Page
                 {
                     date_status = "4 days remaining for completion date. If you have required more days please send request for date Extend.";
                 }
-                else
                 {
                     sss = System.DateTime.Now;
 
@@ -1511,7 +1500,6 @@ public partial class html_FillDetails : System.Web.UI.Page
                     date_status = "3 days remaining for completion date. If you have required more days please send request for date Extend.";
 
                 }
-                else
                 {
                     sss = System.DateTime.Now;
 
@@ -1523,7 +1511,6 @@ public partial class html_FillDetails : System.Web.UI.Page
                     date_status = "2 days remaining for completion date. If you have required more days please send request for date Extend.";
 
                 }
-                else
                 {
                     sss = System.DateTime.Now;
 
@@ -1873,7 +1860,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                 else
                 {
                     int location2 = Totalpercentages.IndexOf(".");
-                    Totalpercentages = Totalpercentages.Remove((location2));
+                    if (location2 >= 0) Totalpercentages = Totalpercentages.Remove((location2));
 
 
                     if (Totalpercentages == "25" || Totalpercentages == "50" || Totalpercentages == "75" || Totalpercentages == "80" || Totalpercentages == "90" || Totalpercentages == "100")

@@ -134,7 +134,7 @@ window.onload = function () {
 <tr><td>Activity</td><td><pm:ClientFilledDropDownList ID="ddl_projectmain_stage" runat="server" onchange="mainChanged()" /></td></tr>
 <tr><td>Stage</td><td><pm:ClientFilledDropDownList ID="ddl_sub_stages_list" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_item_name_SelectedIndexChanged" onchange="subChanged()" />
     <asp:Label ID="lbl_Remaining_percentages" runat="server" /></td></tr>
-<tr id="task_row" style="display:none"><td>Task</td><td><pm:ClientFilledDropDownList ID="ddl_subsubstage" runat="server" onchange="taskChanged()" /></td></tr>
+<tr id="task_row" style="display:none"><td>Task</td><td><pm:ClientFilledDropDownList ID="ddl_subsubstage" runat="server" onchange="taskChanged()"><asp:ListItem Value="">-Select-</asp:ListItem></pm:ClientFilledDropDownList></td></tr>
 <tr><td>Start / completion date</td><td><asp:TextBox ID="txt_startdate" runat="server" ReadOnly="true" /> <asp:TextBox ID="txt_pdcdate" runat="server" ReadOnly="true" OnTextChanged="txt_pdcdate_TextChanged" />
     <span id="date_msg"></span></td></tr>
 <tr><td></td><td><asp:Label ID="lbl_message" runat="server" ForeColor="Red" />
@@ -192,12 +192,12 @@ window.onload = function () {
 </asp:GridView>
 </asp:Panel>
 <asp:Button ID="btn_popup_target" runat="server" Style="display:none" />
-<asp:Panel ID="pnl_popup" runat="server" Style="display:none; background:#fff; border:1px solid #888; padding:10px">
+<asp:Panel ID="pnl_popup" runat="server" Style="position:fixed; top:30%; left:30%; background:#fff; border:1px solid #888; padding:10px;">
     <asp:Label ID="lbl_date_completion_msg" runat="server" />
     <asp:Label ID="lbl_msg_for_percentages" runat="server" />
     <p><asp:LinkButton ID="lnk_date_approval" runat="server" OnClick="send_request_for_date_change_Click">Send request for date extension</asp:LinkButton>
     <asp:LinkButton ID="lnk_per_approval" runat="server" OnClick="lnk_request_for_percentages_Click">Send request for percentage change</asp:LinkButton>
-    <input type="button" id="btn_popup_close" value="Close" /></p>
+    <input type="button" id="btn_popup_close" runat="server" value="Close" /></p>
 </asp:Panel>
 <ajaxToolkit:ModalPopupExtender ID="popup_for_date_approval" runat="server" TargetControlID="btn_popup_target" PopupControlID="pnl_popup" CancelControlID="btn_popup_close" />
 </asp:Content>
