@@ -123,6 +123,18 @@ public class Browser
         return Send(new HttpRequestMessage(HttpMethod.Post, new Uri(Response.RequestMessage.RequestUri, action)) { Content = new FormUrlEncodedContent(fields) });
     }
 
+    /// <summary>Posts the form back as multipart/form-data, as a browser does for a form with a file: file goes in fileField.</summary>
+    public string PostFile(string fileField, string fileName, string fileText, params string[] pairs)
+    {
+        var fields = Fields(Html);
+        for (int i = 0; i < pairs.Length; i += 2) fields[pairs[i]] = pairs[i + 1];
+        var content = new MultipartFormDataContent();
+        foreach (var field in fields) content.Add(new StringContent(field.Value), field.Key);
+        content.Add(new ByteArrayContent(Encoding.UTF8.GetBytes(fileText)), fileField, fileName);
+        string action = Attr(Regex.Match(Html, "<form[^>]*>").Value, "action");
+        return Send(new HttpRequestMessage(HttpMethod.Post, new Uri(Response.RequestMessage.RequestUri, action)) { Content = content });
+    }
+
     /// <summary>Calls a page method (POST JSON to page.aspx/Method) and returns the JSON answer.</summary>
     public string Call(string page, string method, string json) =>
         Send(new HttpRequestMessage(HttpMethod.Post, page + "/" + method) { Content = new StringContent(json, Encoding.UTF8, "application/json") });
