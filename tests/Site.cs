@@ -18,7 +18,8 @@ public class SiteCollection : ICollectionFixture<Site> { }
 /// <summary>
 /// Runs the site once for all tests: start.sh (built already, as this project references the site and the
 /// stand-in) with the SQL Server stand-in on a fresh database, fastcgi-mono-server4 and nginx on free loopback
-/// ports, from a temp copy of web/ whose web.config points at that stand-in and at its own mail folder.
+/// ports, from a temp copy of web/ whose web.config points at that stand-in and at its own mail stand-in, which
+/// writes to the folder Mail.
 /// </summary>
 public class Site : IDisposable
 {
@@ -29,7 +30,7 @@ public class Site : IDisposable
     {
         string root = AppDomain.CurrentDomain.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "start.sh"))) root = Path.GetDirectoryName(root);
-        int sql = FreePort(), http = FreePort();
+        int sql = FreePort(), http = FreePort(), mail = FreePort();
         Web = Path.Combine(Path.GetTempPath(), "pm-web-" + http);
         Mail = Web + "-mail";
         Directory.CreateDirectory(Mail);
@@ -38,13 +39,15 @@ public class Site : IDisposable
         foreach (string file in Directory.GetFiles(Path.Combine(root, "web"), "*", SearchOption.AllDirectories))
             File.Copy(file, file.Replace(Path.Combine(root, "web"), Web));
         string config = Path.Combine(Web, "web.config");
-        File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1,14330", "127.0.0.1," + sql).Replace("/tmp/projectmonitor-mail", Mail));
+        File.WriteAllText(config, File.ReadAllText(config).Replace("127.0.0.1,14330", "127.0.0.1," + sql).Replace("port=\"2525\"", "port=\"" + mail + "\""));
         Db = Regex.Match(File.ReadAllText(config), "connectionString=\"([^\"]*)\"").Groups[1].Value;
         var start = new ProcessStartInfo("bash", Path.Combine(root, "start.sh")) { UseShellExecute = false, RedirectStandardOutput = true };
         start.EnvironmentVariables["NO_BUILD"] = "1";
         start.EnvironmentVariables["WEB"] = Web;
         start.EnvironmentVariables["SQL_PORT"] = sql.ToString();
         start.EnvironmentVariables["HTTP_PORT"] = http.ToString();
+        start.EnvironmentVariables["MAIL_PORT"] = mail.ToString();
+        start.EnvironmentVariables["MAIL"] = Mail;
         start.EnvironmentVariables["FCGI_PORT"] = FreePort().ToString();
         host = Process.Start(start);
         string line;

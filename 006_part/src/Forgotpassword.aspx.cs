@@ -102,7 +102,7 @@ public partial class ForgotPassword : System.Web.UI.Page
                     oMessage.AlternateViews.Add(plainView);
                     oMessage.AlternateViews.Add(htmlView);
 
-                    sender1 = new SmtpClient("mail.monitorsoft.example", 25);
+                    sender1 = new SmtpClient();
                     NetworkCredential basicCredential = new NetworkCredential("noreply@monitorsoft.example", "SMTP_PASSWORD");                    
                     sender1.Credentials = basicCredential;
                     sender1.EnableSsl = false;

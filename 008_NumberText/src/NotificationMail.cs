@@ -220,7 +220,7 @@ public class NotificationMail
             }
 
             System.Net.NetworkCredential credentialss = new System.Net.NetworkCredential("sender@mailhost.example", "SMTP_PASSWORD");
-            SmtpClient smtp = new SmtpClient("mail.mailhost.example", 25);
+            SmtpClient smtp = new SmtpClient();
             smtp.Credentials = credentialss;
             smtp.EnableSsl = false;
             // If the count passes 20, nothing is sent, and no error is logged.

@@ -251,7 +251,7 @@ public partial class html_CreateAdmin : System.Web.UI.Page
             AlternateView htmlView = AlternateView.CreateAlternateViewFromString(str, null, "text/html");
             mail.AlternateViews.Add(plainView);
             mail.AlternateViews.Add(htmlView);
-            SmtpServer = new SmtpClient("mail.projects.example", 25);
+            SmtpServer = new SmtpClient();
             NetworkCredential NetworkCred = new NetworkCredential("noreply@projects.example", "<smtp-password>");
 
             SmtpServer.Credentials = NetworkCred;
@@ -291,7 +291,7 @@ public partial class html_CreateAdmin : System.Web.UI.Page
             AlternateView htmlView = AlternateView.CreateAlternateViewFromString(str.ToString(), null, "text/html");
             mail.AlternateViews.Add(plainView);
             mail.AlternateViews.Add(htmlView);
-            SmtpClient SmtpServer = new SmtpClient("mail.projects.example", 25);
+            SmtpClient SmtpServer = new SmtpClient();
             NetworkCredential NetworkCred = new NetworkCredential("noreply@projects.example", "<smtp-password>");
             SmtpServer.Credentials = NetworkCred;
             SmtpServer.EnableSsl = false;

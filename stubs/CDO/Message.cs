@@ -30,8 +30,8 @@ namespace CDO
         public string HTMLBody { get; set; }
 
         /// <summary>
-        /// Sends through the SMTP server, port and basic login saved in Configuration.Fields, or to the pickup folder
-        /// when the mail settings name one (Mono's SmtpClient does not read that setting itself).
+        /// Sends with the basic login saved in Configuration.Fields, through the SMTP server and port saved there, or
+        /// through the host and port of the site's mail settings when they name one (the mail stand-in on this machine).
         /// </summary>
         public void Send()
         {
@@ -48,10 +48,10 @@ namespace CDO
                 smtp.Credentials = new NetworkCredential(Convert.ToString(Saved("sendusername")), Convert.ToString(Saved("sendpassword")));
             }
             SmtpSection settings = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
-            if (settings != null && settings.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+            if (settings != null && !string.IsNullOrEmpty(settings.Network.Host))
             {
-                smtp.DeliveryMethod = settings.DeliveryMethod;
-                smtp.PickupDirectoryLocation = settings.SpecifiedPickupDirectory.PickupDirectoryLocation;
+                smtp.Host = settings.Network.Host;
+                smtp.Port = settings.Network.Port;
             }
             smtp.Send(mail);
         }
