@@ -9,7 +9,7 @@ using System.Data.SqlClient;
 using System.Web.Profile;
 
 
-public partial class html_ChangePwd : System.Web.UI.Page
+public partial class html_AdminChangePwd : System.Web.UI.Page
 {
     protected void Page_Load(object sender, EventArgs e)
     {

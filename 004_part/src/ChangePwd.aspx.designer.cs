@@ -7,7 +7,7 @@
 // </auto-generated>
 //------------------------------------------------------------------------------
 
-public partial class html_ChangePwd {
+public partial class html_AdminChangePwd {
     
     /// <summary>
     /// Label1 control.

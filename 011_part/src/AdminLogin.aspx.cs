@@ -7,7 +7,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
 
-public partial class html_AdminLogin : System.Web.UI.Page
+public partial class html_AdminSignin : System.Web.UI.Page
 {
     private int flagAdmin;
     private int flagEmp;
