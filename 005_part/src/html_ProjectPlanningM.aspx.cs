@@ -185,7 +185,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             string filename = "";
             string ext;
             string folderPath;
-            bool status;
             string statu;
             string outStr;
 
@@ -199,7 +198,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                         ext = System.IO.Path.GetExtension(FileUpload1.PostedFile.FileName);
                         folderPath = ConfigurationManager.AppSettings["FolderPath"];
 
-                        status = true;
+                        bool status = true;
                         statu = (status ? "Yes" : "No");
                         outStr = Server.MapPath(folderPath + filename);
                         FileUpload1.SaveAs(outStr);
