@@ -17,6 +17,7 @@ using System.Globalization;
 using System.Text;
 using System.Web.Services;
 using AjaxControlToolkit;
+using ExcelDataReader;
 
 public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
 {
@@ -351,32 +352,19 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         {
 
             string excle_task_list = "";
-            string conStr = "";
+            // The first sheet is read with ExcelDataReader (Mono has no Jet/ACE OleDb provider); its first row is the header.
+            IExcelDataReader dr1 = null;
             switch (Extension)
             {
                 case ".xls": //Excel 97-03
-                    conStr = ConfigurationManager.ConnectionStrings["Excel03ConString"]
-                             .ConnectionString;
+                    dr1 = ExcelReaderFactory.CreateBinaryReader(File.OpenRead(FilePath));
                     break;
                 case ".xlsx": //Excel 07
-                    conStr = ConfigurationManager.ConnectionStrings["Excel07ConString"]
-                              .ConnectionString;
+                    dr1 = ExcelReaderFactory.CreateOpenXmlReader(File.OpenRead(FilePath));
                     break;
             }
-            conStr = String.Format(conStr, FilePath, isHDR);
-            OleDbConnection connExcel = new OleDbConnection(conStr);
-            OleDbCommand cmdExcel = new OleDbCommand();
-            OleDbDataAdapter oda = new OleDbDataAdapter();
+            if (isHDR == "Yes") dr1.Read();
             DataTable dt = new DataTable();
-            cmdExcel.Connection = connExcel;
-            connExcel.Open();
-            DataTable dtExcelSchema;
-            dtExcelSchema = connExcel.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, null);
-            string SheetName = dtExcelSchema.Rows[0]["TABLE_NAME"].ToString();
-            connExcel.Close();
-            connExcel.Open();
-            cmdExcel.CommandText = "SELECT * From [" + SheetName + "]";
-            OleDbDataReader dr1 = cmdExcel.ExecuteReader();
 
             try
             {
@@ -388,10 +376,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                     bulkCopy.DestinationTableName = "Task_list_upload_temp";
                     bulkCopy.WriteToServer(dr1);
-                    connExcel.Close();
-                    oda.SelectCommand = cmdExcel;
-                    oda.Fill(dt);
-                    connExcel.Close();
+                    dr1.Close();
                     cn.Close();
                 }
 
@@ -2097,7 +2082,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
     {
         try
         {
-            GridView grid = (GridView)this.FindControl("GridView1");
+            GridView grid = (GridView)sender;
             GridViewRow row = grid.Rows[e.RowIndex];
             TextBox txtstagedesc = (TextBox)row.FindControl("txt_sub_desc1");
             TextBox txt_stdate = (TextBox)row.FindControl("txt_startdate1");
@@ -2160,7 +2145,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
     }
     protected void GridView1_RowCancelingEdit1(object sender, GridViewCancelEditEventArgs e)
     {
-        GridView grid = (GridView)this.FindControl("GridView1");
+        GridView grid = (GridView)sender;
         grid.EditIndex = -1;
         Bind_palning_dateilsnew(prid, grid, hf_mainstage_id.Value);
     }
@@ -2169,7 +2154,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
     {
         try
         {
-            GridView grid = (GridView)this.FindControl("GridView1");
+            GridView grid = (GridView)sender;
             GridViewRow row = grid.Rows[e.RowIndex];
 
             Label lbl_stageid = (Label)row.Cells[0].FindControl("lbl_subid");
@@ -2190,7 +2175,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
     protected void GridView1_PageIndexChanging1(object sender, GridViewPageEventArgs e)
     {
-        GridView grid = (GridView)this.FindControl("GridView1");
+        GridView grid = (GridView)sender;
         grid.PageIndex = e.NewPageIndex;
         Bind_palning_dateilsnew(prid, grid, hf_mainstage_id.Value);
     }
@@ -2238,7 +2223,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 srno.Text = System.Convert.ToString(sub_srno_print) + "." + ch1;
                 ch1++;
             }
-            else if (check_pre_sub_id != "")
+            else if (check_pre_sub_id == lbl_main_stage_id.Text)
             {
                 srno.Text = System.Convert.ToString(sub_srno_print) + "." + ch1;
                 ch1++;
@@ -2247,7 +2232,9 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             {
                 check_pre_sub_id = lbl_main_stage_id.Text;
                 ch1 = 'A';
+                sub_srno_print++;
                 srno.Text = System.Convert.ToString(sub_srno_print) + "." + ch1;
+                ch1++;
             }
         }
         catch (Exception ex)

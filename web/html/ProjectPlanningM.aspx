@@ -70,14 +70,13 @@
                         <asp:LinkButton ID="InsertSubstage" runat="server" OnClick="InsertSubstage_Click" CommandArgument='<%# Eval("Mainstage_ID") %>' data-addstage='<%# Eval("Mainstage_ID") %>' CausesValidation="false" OnClientClick="if (event.isTrusted) sessionStorage.removeItem('editStage');">Add stage</asp:LinkButton>
                         <asp:SqlDataSource ID="sds_stages" runat="server" ConnectionString="<%$ ConnectionStrings:Project_monitorConnectionString %>"
                             SelectCommand="select p.sub_stage_desc, CONVERT(CHAR(10),p.start_date,101) AS start_date, CONVERT(CHAR(10),p.start_date,105) AS startdate_DATE, CONVERT(CHAR(10),p.PDC_date,101) AS PDC_date, CONVERT(CHAR(10),p.PDC_date,105) AS pdc1_DATE, p.total_days, p.per_stage_cost, p.substage_percentages, p.substage_id, p.MainStage_ID, SUBSTRING((select ', '+ee.EName as [text()] from Sub_stage_employee_info ei, EmployeeMaster ee where ee.EID=ei.emp_id and ei.Sub_stage_id=p.substage_id order by ei.emp_id for xml path ('')),2,1000) as EName from Project_Sub_stages p where p.MainStage_ID=@main order by p.substage_id asc"
-                            UpdateCommand="select @substage_id" DeleteCommand="select @substage_id">
+                            UpdateCommand="select @substage_id">
                             <SelectParameters><asp:ControlParameter Name="main" ControlID="blMain_id" PropertyName="Text" Type="Int32" /></SelectParameters>
                             <UpdateParameters><asp:Parameter Name="substage_id" Type="Int32" /></UpdateParameters>
-                            <DeleteParameters><asp:Parameter Name="substage_id" Type="Int32" /></DeleteParameters>
                         </asp:SqlDataSource>
-                        <asp:GridView ID="GridView1" runat="server" DataSourceID="sds_stages" DataKeyNames="substage_id" AutoGenerateColumns="false"
+                        <asp:GridView ID="GridView1" runat="server" DataSourceID="sds_stages" AutoGenerateColumns="false"
                             OnRowUpdating="GridView1_RowUpdating1" OnRowCancelingEdit="GridView1_RowCancelingEdit1" OnRowDeleting="GridView1_RowDeleting1"
-                            OnPageIndexChanging="GridView1_PageIndexChanging1" OnRowDataBound="GridView1_RowDataBound" AllowPaging="true" PageSize="20">
+                            OnPageIndexChanging="GridView1_PageIndexChanging1" OnRowDataBound="GridView1_RowDataBound">
                             <Columns>
                                 <asp:TemplateField HeaderText="Sr.No.">
                                     <ItemTemplate><asp:Label ID="lbl_srno" runat="server" /><asp:Label ID="lbl_Main_Stage_ID" runat="server" Text='<%# Eval("MainStage_ID") %>' Visible="false" /><asp:Label ID="lbl_subid" runat="server" Text='<%# Eval("substage_id") %>' Visible="false" /></ItemTemplate>
@@ -116,8 +115,7 @@
                                     </ItemTemplate>
                                     <EditItemTemplate>
                                         <asp:LinkButton ID="lnk_update_stage" runat="server" CommandName="Update" CausesValidation="false">Update</asp:LinkButton>
-                                        <asp:LinkButton ID="lnk_cancel_stage" runat="server" CommandName="Cancel" CausesValidation="false">Cancel</asp:LinkButton>
-                                        <asp:LinkButton ID="lnk_delete_stage" runat="server" CommandName="Delete" CausesValidation="false" OnClientClick="return confirm('Delete this stage?');">Delete</asp:LinkButton>
+                                        <asp:LinkButton ID="lnk_cancel_stage" runat="server" CommandName="Cancel" CausesValidation="false" OnClientClick="bumpPlan();">Cancel</asp:LinkButton>
                                     </EditItemTemplate>
                                 </asp:TemplateField>
                             </Columns>
