@@ -879,7 +879,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     DateTime dt1;
                     DateTime ndt;
                     dt1 = System.Convert.ToDateTime(txt_stdate.Text);
-                    ndt = dt1.AddDays(ntask_tme);
+                    ndt = dt1.AddDays(ntask_tme - 1);
                     txt_enddate.Text = System.Convert.ToString(ndt).ToString();
                     cmd.Connection.Close();
 
@@ -2107,7 +2107,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     DateTime dt;
                     DateTime ndt;
                     dt = System.Convert.ToDateTime(txt_stdate.Text);
-                    ndt = dt.AddDays(ntask_tme);
+                    ndt = dt.AddDays(ntask_tme - 1);
                     txt_enddate.Text = System.Convert.ToString(ndt).ToString();
                     cmd.Connection.Close();
 
@@ -2251,7 +2251,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         {
             string del = "delete from ProjectMain_stages where Mainstage_ID=" + to_sql_number(Mainstage_ID) + "  delete from  mainstage_per_cost where Mainstage_ID=" + to_sql_number(Mainstage_ID) + "";
             int status = dbconnect.ExecuteNonQuery(del);
-            if (status == 1)
+            if (status > 0)
             {
                 show = "Yes";
             }
