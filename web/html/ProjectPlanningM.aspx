@@ -43,7 +43,7 @@
             <input type="button" value="Extend end date" onclick="extendEndDate()" /></p>
         <p><asp:Button ID="Existingpro" runat="server" Text="Copy the plan of an existing project" Enabled="false" OnClick="Existingpro_Click" CausesValidation="false" /></p>
         <div id="existdrop" runat="server" visible="false">
-            <p><label>Copy from project</label><asp:DropDownList ID="DropDownList3" runat="server" AutoPostBack="true" OnSelectedIndexChanged="DropDownList3_SelectedIndexChanged" /></p>
+            <p><label>Copy from project</label><asp:DropDownList ID="DropDownList3" runat="server" AutoPostBack="true" AppendDataBoundItems="true" OnSelectedIndexChanged="DropDownList3_SelectedIndexChanged" /></p>
         </div>
         <div id="sublist" runat="server" visible="false">
             <p><asp:Label ID="lbyes" runat="server" Visible="false" Text="Add the plan of the chosen project to this project?" />
@@ -236,7 +236,7 @@
 
     <%-- The planning sheet of a project --%>
     <asp:Panel ID="pnl_show_Project_ddl" runat="server" Visible="false" CssClass="form">
-        <p><label>Project</label><asp:DropDownList ID="ddl_projectName" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_projectName_SelectedIndexChanged" /></p>
+        <p><label>Project</label><asp:DropDownList ID="ddl_projectName" runat="server" AutoPostBack="true" AppendDataBoundItems="true" OnSelectedIndexChanged="ddl_projectName_SelectedIndexChanged" /></p>
     </asp:Panel>
 
     <%-- The whole plan of the chosen project: activities, their stages (click an activity) and tasks (click a stage) --%>
