@@ -123,6 +123,18 @@ public class Browser
         return Send(new HttpRequestMessage(HttpMethod.Post, new Uri(Response.RequestMessage.RequestUri, action)) { Content = new FormUrlEncodedContent(fields) });
     }
 
+    /// <summary>Posts the form back as multipart/form-data, as Post does, with a file in the named file input.</summary>
+    public string PostFile(string input, string fileName, byte[] file, params string[] pairs)
+    {
+        var fields = Fields(Html);
+        for (int i = 0; i < pairs.Length; i += 2) fields[pairs[i]] = pairs[i + 1];
+        var form = new MultipartFormDataContent();
+        foreach (var field in fields) { var part = new StringContent(field.Value); part.Headers.ContentType = null; form.Add(part, "\"" + field.Key + "\""); }
+        form.Add(new ByteArrayContent(file), "\"" + input + "\"", "\"" + fileName + "\"");
+        string action = Attr(Regex.Match(Html, "<form[^>]*>").Value, "action");
+        return Send(new HttpRequestMessage(HttpMethod.Post, new Uri(Response.RequestMessage.RequestUri, action)) { Content = form });
+    }
+
     /// <summary>Calls a page method (POST JSON to page.aspx/Method) and returns the JSON answer.</summary>
     public string Call(string page, string method, string json) =>
         Send(new HttpRequestMessage(HttpMethod.Post, page + "/" + method) { Content = new StringContent(json, Encoding.UTF8, "application/json") });
