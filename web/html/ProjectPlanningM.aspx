@@ -226,7 +226,7 @@
                     <asp:BoundField DataField="total_time" HeaderText="Time" ReadOnly="true" />
                     <asp:TemplateField HeaderText="Team">
                         <ItemTemplate><%# Eval("ename") %></ItemTemplate>
-                        <EditItemTemplate><asp:CheckBoxList ID="chk_employee_list" runat="server" DataTextField="EName" DataValueField="EID" RepeatLayout="Flow" /></EditItemTemplate>
+                        <EditItemTemplate><asp:CheckBoxList ID="chk_employee_list" runat="server" ClientIDMode="AutoID" DataTextField="EName" DataValueField="EID" RepeatLayout="Flow" /></EditItemTemplate>
                     </asp:TemplateField>
                     <asp:CommandField ShowEditButton="true" ShowDeleteButton="true" CausesValidation="false" />
                 </Columns>
