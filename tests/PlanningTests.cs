@@ -278,7 +278,7 @@ public class PlanningTests
         b.Post("__EVENTTARGET", P + "rb_upload_ExcelSheet", P + "upload", "rb_upload_ExcelSheet");
         byte[] sheet = Sheet(new[] { "No.", "Task", "Minutes", "Start", "End" }, new object[] { 1, "Dig trench", 45, "01/09/2025", "01/10/2025" },
             new object[] { 2, "Lay pipe", 90, "01/10/2025", "01/11/2025" }, new object[] { 3, "", 10, "", "" });
-        b.PostFile(P + "FileUpload1", "tasks.xlsx", sheet, P + "btninsert_stages", "Save task", P + "ddl_employee$1", employee.ToString());
+        b.PostFile(P + "FileUpload1", "tasks.xlsx", sheet, P + "btninsert_stages", "Save task", P + "ddl_employee$0", director.ToString());
         Assert.Contains("<b>2</b> number(s) of rows successfully uploaded.", b.Html);
         Assert.Contains("<b>1</b> number(s) of rows deleted", b.Html);
         DataTable tasks = site.Sql("select sub_sub_stage_desc, total_time, start_date from Project_sub_sub_stage where substage_id=@p0 order by subsubstage_id", plan.stages[1]);
