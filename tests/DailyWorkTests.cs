@@ -3,6 +3,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Text;
 using Xunit;
 
 /// <summary>
@@ -182,7 +183,7 @@ public class DailyWorkTests
         int[] s = Stage(5);
         Browser b = Open();
         PickStage(b, s);
-        b.PostFile("ctl00$ContentPlaceHolder1$fileupload", "dw-minutes.txt", "minutes of the site meeting",
+        b.PostFile("ctl00$ContentPlaceHolder1$fileupload", "dw-minutes.txt", Encoding.UTF8.GetBytes("minutes of the site meeting"),
             "ctl00$ContentPlaceHolder1$txt_sub_stages_progress", "Met the client", "ctl00$ContentPlaceHolder1$txt_cost", "75",
             "ctl00$ContentPlaceHolder1$txt_sub_expenses", "lunch", "ctl00$ContentPlaceHolder1$txt_mom_Title", "Review",
             "ctl00$ContentPlaceHolder1$btn_submittimesheet", "Save with attachment");
