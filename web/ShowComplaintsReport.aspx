@@ -50,7 +50,7 @@ function showPopup(id) {
 <asp:HiddenField ID="hf_commissioning" runat="server" />
 <asp:HiddenField ID="hf_amc" runat="server" />
 <asp:Panel ID="pln_show_Enq_Quo_reoprt" runat="server">
-<asp:RadioButton ID="rb_Complaint_report" runat="server" GroupName="report" Text="Complaint" AutoPostBack="true" OnCheckedChanged="rb_Complaint_CheckedChanged" />
+<asp:RadioButton ID="rb_Complaint_report" runat="server" GroupName="report" Text="Complaint" Checked="true" AutoPostBack="true" OnCheckedChanged="rb_Complaint_CheckedChanged" />
 <asp:RadioButton ID="rb_commissioning_reoprt" runat="server" GroupName="report" Text="Commissioning" AutoPostBack="true" OnCheckedChanged="rb_commissioning_CheckedChanged" />
 <asp:RadioButton ID="rb_AMC_report" runat="server" GroupName="report" Text="AMC" AutoPostBack="true" OnCheckedChanged="rb_AMC_CheckedChanged" />
 <asp:RadioButton ID="rb_warranty_service" runat="server" GroupName="report" Text="Warranty Service" AutoPostBack="true" OnCheckedChanged="rb_warranty_service_CheckedChanged" />

@@ -795,7 +795,7 @@ public partial class fillreport1 : System.Web.UI.Page
                         }
             if (Request.QueryString["Freeservice"] != null)
                 {
-                    Response.Redirect("DebtorsMaster.aspx?showremark=ShowAssignedInvoice");
+                    Response.Redirect("~/html/DebtorsMaster.aspx?showremark=ShowAssignedInvoice");
                 }
         }
         catch (Exception ex)
@@ -2726,10 +2726,11 @@ public partial class fillreport1 : System.Web.UI.Page
         {
             int rowindex = Convert.ToInt32(e.RowIndex);
             DataTable dt = ViewState["CurrentTable"] as DataTable;
-            dt.Rows[rowindex].Delete();
+            dt.Rows[rowindex + 1].Delete();
             ViewState["CurrentTable"] = dt;
             gv_add_multiple_product.DataSource = dt;
             gv_add_multiple_product.DataBind(); 
+            SetPreviousData();
         }
         catch (Exception ex)
         {

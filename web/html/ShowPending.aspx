@@ -45,7 +45,7 @@
 <asp:TemplateField HeaderText="Employees">
 <ItemTemplate><asp:Label ID="lblEmpname" runat="server" Text='<%# Eval("EmpName") %>' /></ItemTemplate>
 <EditItemTemplate><asp:Label ID="lblEmpname" runat="server" Text='<%# Eval("EmpName") %>' />
-<asp:CheckBoxList ID="ddl_enquiry_employee_update" runat="server" ClientIDMode="AutoID" DataSourceID="sdsEmployees" DataTextField="EName" DataValueField="ECode" /></EditItemTemplate>
+<asp:CheckBoxList ID="ddl_enquiry_employee_update" runat="server" ClientIDMode="AutoID" RepeatLayout="Flow" DataSourceID="sdsEmployees" DataTextField="EName" DataValueField="ECode" /></EditItemTemplate>
 </asp:TemplateField>
 <asp:TemplateField HeaderText="Follow-ups / PDF">
 <ItemTemplate><asp:LinkButton ID="lnkCustomer_Name_enquiry" runat="server" Text='<%# Eval("followup_count") %>' Enabled="false" />
@@ -62,7 +62,7 @@
 </asp:GridView>
 <asp:Button ID="btn_hidden_close" runat="server" Style="display:none" />
 <asp:Panel ID="pnl_close" runat="server" Style="display:none; background:#fff; border:1px solid #333; padding:10px">
-Reason for closing: <asp:DropDownList ID="ddl_delete_close_reason" runat="server" AppendDataBoundItems="true" />
+Reason for closing: <asp:DropDownList ID="ddl_delete_close_reason" runat="server" AppendDataBoundItems="true"><asp:ListItem Text="-Select-" /></asp:DropDownList>
 <asp:Label ID="lbl_no_tour_msg" runat="server" ForeColor="Red" /><br />
 <asp:Button ID="btn_yes_delete_close" runat="server" Text="Yes" OnClick="btn_yes_delete_close_Click" />
 <asp:Button ID="btn_no_delete_close" runat="server" Text="No" OnClick="btn_no_delete_close_Click" />
