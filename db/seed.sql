@@ -25,9 +25,9 @@ VALUES (2, 'Demo Employee', 'E002', 'employee', 'employee123', 'Project Manager'
     'employee@example.com', 'employee@example.com', 1)
 GO
 
--- The login keeps the user's EID in Session["RowId"], which the service pages look up here.
+-- The login keeps the Director's EID in Session["RowId"], which the service pages look up here.
 INSERT INTO AdminSignin (Rowid, Username, Password, user_id)
-SELECT EID, EUname, EPwd, User_id FROM EmployeeMaster WHERE EUname IN ('director', 'employee')
+SELECT EID, EUname, EPwd, User_id FROM EmployeeMaster WHERE EUname = 'director'
 GO
 
 -- Lookups read by the pages and written by none of them.
