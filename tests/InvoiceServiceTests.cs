@@ -249,13 +249,20 @@ public class InvoiceServiceTests
         return comid;
     }
 
-    /// <summary>The director picks the breakdown visit, the complaint's customer and then the complaint.</summary>
-    Browser PickComplaint(string company, int comid)
+    /// <summary>The director opens the report form, picks a visit type and then a customer.</summary>
+    Browser Visit(string checkBox, int customer)
     {
         var b = Login("director");
         b.Get(Fill);
-        b.Post("__EVENTTARGET", P + "CheckBox1", P + "CheckBox1", "on");
-        b.Post("__EVENTTARGET", P + "ddlcustnm", P + "ddlcustnm", site.Sql("select custid from complaintform where comid = @p0", comid).Rows[0][0].ToString());
+        b.Post("__EVENTTARGET", P + checkBox, P + checkBox, "on");
+        b.Post("__EVENTTARGET", P + "ddlcustnm", P + "ddlcustnm", customer.ToString());
+        return b;
+    }
+
+    /// <summary>The director picks the breakdown visit, the complaint's customer and then the complaint.</summary>
+    Browser PickComplaint(string company, int comid)
+    {
+        var b = Visit("CheckBox1", Id("select custid from complaintform where comid = @p0", comid));
         b.Post("__EVENTTARGET", P + "ddlccode", P + "ddlccode", comid.ToString());
         return b;
     }
@@ -275,11 +282,7 @@ public class InvoiceServiceTests
     {
         int cid = Customer(company, email);
         site.Sql("insert into AMC_duration (CID, PID, todate, user_id) select @p0, Rowid, '2030-01-01', 2 from PersonMaster where CID = @p0", cid);
-        var b = Login("director");
-        b.Get(Fill);
-        b.Post("__EVENTTARGET", P + "CheckBox3", P + "CheckBox3", "on");
-        b.Post("__EVENTTARGET", P + "ddlcustnm", P + "ddlcustnm", cid.ToString());
-        Submit(b);
+        Browser b = Submit(Visit("CheckBox3", cid));
         Assert.Contains("First click on submit item button and then submit report", b.Html);
         string g = P + "gv_add_multiple_product$ctl02$";
         b.Post(g + "txt_machinesrno", "M1", g + "txt_machinename", company + " press", g + "working", "rdb_working_y", P + "ButtonAdd", "Submit item");
@@ -333,9 +336,7 @@ public class InvoiceServiceTests
         site.Sql("update DebtorsMaster set RegionStatus = null where Rowid = @p0; insert into Free_service (Invoiceid, empid) values (@p0, @p1)", rowid, director);
         site.Sql("insert into ProductMaster (Product_Name, [Model Name], user_id) values ('Lathe', 'L-1', 2); insert into ProductMaster (Product_Name, [Model Name], user_id) values ('Lathe', 'L-2', 2)");
         site.Sql("insert into invoice_mul_items (invoice_id, PID) select @p0, PID from ProductMaster where [Model Name] in ('L-1', 'L-2')", rowid);
-        b.Get(Fill);
-        b.Post("__EVENTTARGET", P + "CheckBox4", P + "CheckBox4", "on");
-        b.Post("__EVENTTARGET", P + "ddlcustnm", P + "ddlcustnm", cid.ToString());
+        b = Visit("CheckBox4", cid);
         Assert.Equal("j125w@cust.example", Value(b, "txtemail"));
         Assert.Equal(new[] { "-Select Invoice-", "J125-W" }, Options(b, "ddl_customers_Invoiceno_list"));
         b.Post("__EVENTTARGET", P + "ddl_customers_Invoiceno_list", P + "ddl_customers_Invoiceno_list", rowid.ToString());
@@ -400,11 +401,7 @@ public class InvoiceServiceTests
         int cid = Client("J129 Ltd");
         int rowid = Invoice("J129-I", 60m, director, 1, cid: cid, client: "J129 Ltd");
         site.Sql("update DebtorsMaster set RegionStatus = null where Rowid = @p0", rowid);
-        var b = Login("director");
-        b.Get(Fill);
-        b.Post("__EVENTTARGET", P + "CheckBox2", P + "CheckBox2", "on");
-        b.Post("__EVENTTARGET", P + "ddlcustnm", P + "ddlcustnm", cid.ToString());
-        Submit(b);
+        Browser b = Submit(Visit("CheckBox2", cid));
         Assert.Contains("Please select Yes or No", b.Html);
         b.Get(Fill + "?Freeservice=" + rowid);
         Assert.Equal(new[] { "J129 Ltd" }, Options(b, "ddlcustnm"));
