@@ -36,9 +36,9 @@ function showAttachments() {
     x.send(body);
 }
 </script>
-<p><asp:Button ID="btnPreEmp" runat="server" Text="&lt; Previous" OnClick="btnPreEmp_Click" />
+<p><asp:Button ID="btnPreEmp" runat="server" Text="Previous" OnClick="btnPreEmp_Click" />
 <asp:Label ID="lblCurrentmonth" runat="server" Font-Bold="true" />
-<asp:Button ID="btnNxtEmp" runat="server" Text="Next &gt;" OnClick="btnNxtEmp_Click" />
+<asp:Button ID="btnNxtEmp" runat="server" Text="Next" OnClick="btnNxtEmp_Click" />
 <asp:TextBox ID="txtFrmEmp" runat="server" Visible="false" /><asp:TextBox ID="txtToEmp" runat="server" Visible="false" /></p>
 <asp:Label ID="lbl_reoprt_end_records" runat="server" ForeColor="Red" />
 <asp:Label ID="lblView" runat="server" ForeColor="Red" />

@@ -70,7 +70,7 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                 }
                 foreach (var value in arr)
                 {
-                    int i = Convert.ToDateTime("01-" + Month1 + "-" + Year1).Month;
+                    int i = Convert.ToInt32(Month1);
                     string tem_month = i.ToString("00");
                     string new_date_get = "01" + "/" + tem_month + "/" + Year1;
                     DateTime tem_day = DateTime.ParseExact(new_date_get, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
@@ -81,7 +81,7 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                         {
                             if (start_leave >= 1)
                             {
-                                month_day = month_day + 1;
+                                month_day = month_day + start_leave - 1;
                                 tem_day = tem_day.AddDays(1);
                                 start_leave = 0;
                             }
@@ -175,6 +175,8 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                                         int mdays = Convert.ToInt32(days123) + 1;
                                         for (int diff_day = 0; diff_day < mdays; diff_day++)
                                         {
+                                            if (arr.IndexOf(value) == 0 && diff_day > 0)
+                                                dbconnect.ExecuteNonQuery("alter table TestMonthly add [" + month_day.ToString("00") + "] varchar(100)");
                                             type = "L";
                                             dbconnect.ExecuteNonQuery("update TestMonthly set [" + month_day.ToString("00") + "]='" + type + "' where EID='" + value.ToString() + "'");
                                             type = "";
@@ -224,7 +226,7 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
         try
         {
             Month1 = month1;
-            int i = Convert.ToDateTime("01-" + Month1 + "-" + Year1).Month;
+            int i = Convert.ToInt32(Month1);
             string tem_month = i.ToString("00");
             string dmonth = Year1 + "-" + tem_month + "-01";
             DateTime dt = Convert.ToDateTime(dmonth);

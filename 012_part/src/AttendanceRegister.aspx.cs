@@ -1048,7 +1048,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
         {
             hf_year.Value = ddlYear.Text;
             hf_month_no.Value = ddlMonth.SelectedValue;
-            DateTime from = Convert.ToDateTime("01/" + ddlMonth.SelectedValue + "/" + hf_year.Value);
+            DateTime from = new DateTime(Convert.ToInt32(hf_year.Value), Convert.ToInt32(ddlMonth.SelectedValue), 1);
             add_data_in_attendance_table_for_selected_month(from, ddlYear.Text);
             Atten_bind(ddlMonth.Text, ddlYear.Text);
             //show excel button 
@@ -1642,7 +1642,8 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                     foreach (string Saturday in mySaturday)
                                     {
                                         Attendence_update n = new Attendence_update();
-                                        n.Attendence_update1(month_no, emp_no, currentYear, week_off1, Saturday, user_id.ToString());
+                                        foreach (DataRow dr_emp in dt1.Rows)
+                                            n.Attendence_update1(month_no, Convert.ToInt16(dr_emp["EID"]), currentYear, week_off1, Saturday, user_id.ToString());
                                         from = from.AddDays(1);
                                     }
                                 }
@@ -1673,7 +1674,8 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                             week_off1 = 'S'.ToString();
 
                                             Attendence_update n = new Attendence_update();
-                                            n.Attendence_update1(month_no, emp_no, currentYear, week_off1, wekoff, user_id.ToString());
+                                            foreach (DataRow dr_emp in dt1.Rows)
+                                                n.Attendence_update1(month_no, Convert.ToInt16(dr_emp["EID"]), currentYear, week_off1, wekoff, user_id.ToString());
                                             from = from.AddDays(1);
 
                                         }

@@ -203,7 +203,6 @@ public partial class ShowExpenses : System.Web.UI.Page
                 }
                 else
                 {
-                    lblView.Text = "No Records Found.";
                 }
             }
         }

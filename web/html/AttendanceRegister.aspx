@@ -17,14 +17,14 @@ Year <asp:DropDownList ID="ddlYear" runat="server" />
 <asp:Button ID="btn_show_reoprt_attandance" runat="server" Text="Show" OnClick="btn_show_reoprt_attandance_Click" />
 <asp:Button ID="btnShow" runat="server" Text="Monthly Register" OnClick="btnShow_Click" />
 <asp:Button ID="btnexport" runat="server" Text="Export to Excel" OnClick="btnexport_Click" Visible="false" /></p>
-<p><asp:Button ID="btn_previus" runat="server" Text="&lt; Previous" OnClick="btn_previus_Click" />
-<asp:Button ID="btn_next" runat="server" Text="Next &gt;" OnClick="btn_next_Click" />
+<p><asp:Button ID="btn_previus" runat="server" Text="Previous" OnClick="btn_previus_Click" />
+<asp:Button ID="btn_next" runat="server" Text="Next" OnClick="btn_next_Click" />
 <input type="button" value="Quick list" onclick="quickList()" /> <b id="quickMonth"></b></p>
 <div id="quickTable"></div>
 <asp:GridView ID="gv_show_attandance_reoprt_31days" runat="server" AutoGenerateColumns="false"
     OnRowDataBound="gv_show_attandance_reoprt_RowDataBound" OnRowCreated="gv_show_attandance_reoprt_31days_RowCreated">
 <Columns>
-<asp:TemplateField HeaderText="Employee"><ItemTemplate><%# Eval("EName") %><asp:Label ID="llb_row_id31" runat="server" Text='<%# Eval("RowId") %>' Visible="false" /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Employee"><ItemTemplate><%# Eval("EName") %><asp:Label ID="llb_row_id31" runat="server" Text='<%# Eval("Emp_id") %>' Visible="false" /></ItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="1"><ItemTemplate><asp:Label ID="lbl01" runat="server" Text='<%# Eval("1") %>' /></ItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="2"><ItemTemplate><asp:Label ID="lbl02" runat="server" Text='<%# Eval("2") %>' /></ItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="3"><ItemTemplate><asp:Label ID="lbl03" runat="server" Text='<%# Eval("3") %>' /></ItemTemplate></asp:TemplateField>
@@ -73,7 +73,8 @@ function quickList() {
         var rows = new DOMParser().parseFromString(xml, 'text/xml').getElementsByTagName('AttendanceList'), html = '<table border="1">';
         for (var i = 0; i < rows.length; i++) {
             html += '<tr>';
-            for (var c = rows[i].firstElementChild; c; c = c.nextElementSibling) html += '<td>' + c.textContent + '</td>';
+            for (var c = rows[i].firstElementChild; c; c = c.nextElementSibling)
+                html += '<td>' + c.nodeName.replace(/_x([0-9A-F]{4})_/g, function (m, h) { return String.fromCharCode(parseInt(h, 16)); }) + ': ' + c.textContent + '</td>';
             html += '</tr>';
         }
         document.getElementById('quickTable').innerHTML = rows.length ? html + '</table>' : 'No records';
