@@ -54,6 +54,14 @@ public class Site : IDisposable
         while ((line = host.StandardOutput.ReadLine()) != null && !line.StartsWith("Login:")) { }
         if (line == null) throw new Exception("start.sh stopped before the site was up");
         Url = "http://127.0.0.1:" + http + "/";
+        for (int i = 0; i < 600 && !Answers(Url + "index.aspx"); i++) System.Threading.Thread.Sleep(100);
+    }
+
+    /// <summary>False while nginx or the FastCGI server behind it (502) is still starting.</summary>
+    static bool Answers(string url)
+    {
+        try { using (var client = new HttpClient()) return client.GetAsync(url).Result.StatusCode != HttpStatusCode.BadGateway; }
+        catch (AggregateException) { return false; }
     }
 
     static int FreePort()

@@ -1845,7 +1845,6 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
             if (new DateTime(year, month, i).DayOfWeek == dayName)
             {
 
-                Response.Write(i.ToString() + ",");
                 day = day + i.ToString() + ",";
 
             }
