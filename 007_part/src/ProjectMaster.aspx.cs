@@ -156,7 +156,7 @@ public partial class html_ProjectMaster : System.Web.UI.Page
     }
     protected void btnExit_Click(object sender, EventArgs e)
     {
-        Response.Redirect("ClientMaster.aspx");
+        Response.Redirect("Home.aspx");
     }
 
     protected void btnAddAssign_Click(object sender, EventArgs e)
