@@ -216,7 +216,35 @@ CREATE TABLE Add_Customer_PO_Details (
     prince_id int,
     [Date] datetime,
     Status int,
-    user_id int
+    user_id int,
+    -- the order and what it has reached at each monitoring stage (Monitor_stages shows one column a stage)
+    PO_No nvarchar(50),
+    stage1 nvarchar(100),
+    stage2 nvarchar(100),
+    stage3 nvarchar(100),
+    stage4 nvarchar(100),
+    stage5 nvarchar(100),
+    stage6 nvarchar(100),
+    stage7 nvarchar(100),
+    stage8 nvarchar(100),
+    stage9 nvarchar(100),
+    stage10 nvarchar(100),
+    stage11 nvarchar(100),
+    stage12 nvarchar(100),
+    stage13 nvarchar(100),
+    stage14 nvarchar(100),
+    stage15 nvarchar(100),
+    stage16 nvarchar(100),
+    stage17 nvarchar(100),
+    stage18 nvarchar(100),
+    stage19 nvarchar(100),
+    stage20 nvarchar(100),
+    stage21 nvarchar(100),
+    stage22 nvarchar(100),
+    stage23 nvarchar(100),
+    stage24 nvarchar(100),
+    stage25 nvarchar(100),
+    stage26 nvarchar(100)
 )
 GO
 CREATE TABLE PName_codes (

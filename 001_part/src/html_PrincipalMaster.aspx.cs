@@ -194,8 +194,9 @@ public partial class html_PrincipalMaster : System.Web.UI.Page
                         if (str != "" && Int32.TryParse(hf_edit.Value, out princId) && str.Split(',').All(v => Int32.TryParse(v, out stageId)))
                         {
                             // This removes every stage of this principal and user whose id is not
-                            // among the checked values, however that stage row was added. Example:
-                            // with 1, 3 and 5 checked, str is "1,3,5", and stage 2 is deleted.
+                            // among the checked values or the default ids every principal gets on
+                            // insert. Example: with 10 and 14 checked, stage 24 is deleted.
+                            str = "1,2,3,4,5,6,7,8,9,11,12,13,19," + str;
                             string stringr = "delete from Monitoring_Stages_id where Princ_id=" + princId + "" + " and stages_id not in(" + str + ")" + " and user_id=" + user_id + "";
                             dbconnect.ExecuteNonQuery(stringr);
                         }

@@ -1,4 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ProjectMaster.aspx.cs" Inherits="html_ProjectMaster" MasterPageFile="~/html/MasterPage.master" %>
+<%@ Register Assembly="AjaxControlToolkit" Namespace="AjaxControlToolkit" TagPrefix="ajaxToolkit" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="head" runat="server">
     <title>Project Master</title>
 </asp:Content>
@@ -33,9 +34,11 @@
             <asp:ListItem Text="INR" /><asp:ListItem Text="USD" /><asp:ListItem Text="EUR" /></asp:RadioButtonList></td></tr>
         <tr><td>Payment</td><td>
             <asp:RadioButton ID="rbPartial" runat="server" GroupName="payment" Text="Partial" AutoPostBack="true" OnCheckedChanged="rbPartial_CheckedChanged" />
-            <asp:RadioButton ID="rbFull" runat="server" GroupName="payment" Text="Full" AutoPostBack="true" OnCheckedChanged="rbFull_CheckedChanged" /></td></tr>
-        <tr><td>Start date (yyyy-mm-dd)</td><td><asp:TextBox ID="txt_time" runat="server" AutoPostBack="true" OnTextChanged="txt_time_TextChanged" /></td></tr>
-        <tr><td>End date (yyyy-mm-dd)</td><td><asp:TextBox ID="EndDate" runat="server" AutoPostBack="true" OnTextChanged="EndDate_TextChanged" /></td></tr>
+            <asp:RadioButton ID="rbFull" runat="server" GroupName="payment" Text="Full" Checked="true" AutoPostBack="true" OnCheckedChanged="rbFull_CheckedChanged" /></td></tr>
+        <tr><td>Start date</td><td><asp:TextBox ID="txt_time" runat="server" AutoPostBack="true" OnTextChanged="txt_time_TextChanged" />
+            <ajaxToolkit:CalendarExtender ID="ceStart" runat="server" TargetControlID="txt_time" Format="yyyy-MM-dd" /></td></tr>
+        <tr><td>End date</td><td><asp:TextBox ID="EndDate" runat="server" AutoPostBack="true" OnTextChanged="EndDate_TextChanged" />
+            <ajaxToolkit:CalendarExtender ID="ceEnd" runat="server" TargetControlID="EndDate" Format="yyyy-MM-dd" /></td></tr>
         <tr><td>Days</td><td><asp:TextBox ID="txt_completion_time" runat="server" /></td></tr>
         <tr><td>Project head</td><td><asp:DropDownList ID="ddl_selectProjectManager" runat="server" /></td></tr>
         <tr><td>Team</td><td><asp:CheckBoxList ID="ddl_employee11" runat="server" DataSourceID="sdsEmployees" DataTextField="EName" DataValueField="EID" /></td></tr>
@@ -60,7 +63,7 @@
             </asp:TemplateField>
             <asp:TemplateField HeaderText="Team">
                 <ItemTemplate><%# Eval("Project_team") %></ItemTemplate>
-                <EditItemTemplate><asp:CheckBoxList ID="chkprojectteam" runat="server" DataSourceID="sdsEmployees" DataTextField="EName" DataValueField="EID" /></EditItemTemplate>
+                <EditItemTemplate><asp:CheckBoxList ID="chkprojectteam" runat="server" ClientIDMode="AutoID" DataSourceID="sdsEmployees" DataTextField="EName" DataValueField="EID" /></EditItemTemplate>
             </asp:TemplateField>
             <asp:BoundField HeaderText="Client" DataField="CName" ReadOnly="true" />
             <asp:TemplateField HeaderText="End user">
@@ -88,9 +91,8 @@
                 <ItemTemplate><%# Eval("project_Time") %></ItemTemplate>
                 <EditItemTemplate><asp:TextBox ID="txt_time" runat="server" Text='<%# Eval("project_Time") %>' ReadOnly="true" /></EditItemTemplate>
             </asp:TemplateField>
-            <asp:TemplateField HeaderText="Status">
-                <ItemTemplate><%# Convert.ToString(Eval("project_status")) == "0" ? "Closed" : "Open" %>,
-                    plan <%# Convert.ToString(Eval("P_plan_approval")) == "1" || Convert.ToString(Eval("P_plan_approval")) == "True" ? "approved" : "not approved" %></ItemTemplate>
+            <asp:TemplateField HeaderText="Plan">
+                <ItemTemplate><%# Convert.ToString(Eval("P_plan_approval")) == "1" ? "approved" : "not approved" %></ItemTemplate>
             </asp:TemplateField>
             <asp:CommandField ShowEditButton="true" ShowDeleteButton="true" />
             <asp:ButtonField CommandName="Close" Text="Close" />
