@@ -31,7 +31,7 @@ public class AccountTests
         var b = new Browser(site);
         string form = b.Get("html/AdminSignin.aspx");
         b.Post("txtUser", "director", "txtPass", "director123", "btnSubmit", "Login");
-        Assert.Equal("/html/ClientMaster.aspx", b.Location);
+        Assert.Equal("/html/Home.aspx", b.Location);
         b.Html = form;
         b.Post("txtUser", "employee", "txtPass", "employee123", "btnSubmit", "Login");
         Assert.EndsWith("/Employee/FillTimesheetDaily.aspx", b.Location);

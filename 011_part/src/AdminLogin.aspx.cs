@@ -38,7 +38,7 @@ public partial class html_AdminSignin : System.Web.UI.Page
             if (m == "1")
             {
                 Session["Admin"] = txtUser.Text;
-                Response.Redirect("ClientMaster.aspx");
+                Response.Redirect("Home.aspx");
             }
             else
             {
