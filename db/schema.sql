@@ -353,8 +353,10 @@ CREATE TABLE Task_list_upload_temp (
     task_end nvarchar(50)
 )
 GO
+-- An uploaded task waiting for approval; subsubstageid is the id of its pending Project_sub_sub_stage row,
+-- which the approval (html/Asign_task.aspx) replaces by an approved copy.
 CREATE TABLE taskupload (
-    subsubstageid int IDENTITY(1,1) PRIMARY KEY,
+    subsubstageid int,
     empid int,
     substageid int,
     cid int,

@@ -24,17 +24,16 @@ public partial class html_currentwork : System.Web.UI.Page
         {
             Response.Redirect("~/index.aspx");
         }
+        // The Designation text must equal "Director" exactly to get the full listing. Any
+        // other value, including null, falls to the per-employee listing, on postbacks too.
+        designation = dbconnect.ExecScal("select Designation from EmployeeMaster where EID=" + Int32.Parse(Session["EID"].ToString()) + "");
+        EID = Int32.Parse(Session["EID"].ToString());
         // Only the first request binds the grid. Postbacks rely on the grid's saved state and on
         // the handlers below to rebind.
         if (Page.IsPostBack == false)
         {
            
          
-            // The Designation text must equal "Director" exactly to get the full listing. Any
-            // other value, including null, falls to the per-employee listing.
-            designation = dbconnect.ExecScal("select Designation from EmployeeMaster where EID=" + Int32.Parse(Session["EID"].ToString()) + "");
-            // EID is set only on the first request, so on a postback it keeps its default of 0.
-            EID = Int32.Parse(Session["EID"].ToString());
             User_id = Int32.Parse(Session["User_id"].ToString());
           
                 if (designation == "Director")
@@ -60,7 +59,7 @@ public partial class html_currentwork : System.Web.UI.Page
     {
         try
         {
-            if (e.Row.RowIndex > 0)
+            if (e.Row.RowIndex <= -1)
                 return;
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
@@ -136,6 +135,7 @@ public partial class html_currentwork : System.Web.UI.Page
     {
         try
         {
+            if (designation != "Director") { Bind_palning_dateils_employee(); return; }
             string sqlstr = "SELECT ROW_NUMBER()OVER(ORDER BY pss.substage_id DESC) AS Row, [sub_sub_stage_desc], CONVERT(CHAR(10),pss.start_date,105) AS startdate_DATE,pss.start_date,CONVERT(CHAR(10),pss.PDC_date,105) AS pdc1_DATE, pss.PDC_date, pss.total_days,pss.per_stage_cost as mainstage_cost ,pss.per_stage_cost, [subsubstage_percentages],subsubstage_id ,pms.Mainstage_name,ps.sub_stage_desc,pm.PName,e. EName FROM [Project_Sub_sub_stage] pss inner join ProjectMain_stages pms on pss.Mainstage_ID=pms.Mainstage_ID inner join Project_Sub_stages ps on pss.substage_id=ps.substage_id inner join Project_master pm on pm.PrID=pms.prid inner join EmployeeMaster e on pss.EMPid=e.eid where pss.start_date= convert(varchar, getdate(), 23)  and pss.user_id=" + User_id + " ";
 
             dt = new DataTable();

@@ -65,9 +65,7 @@ public partial class html_problemshow : System.Web.UI.Page
     {
         try
         {
-            // Returns for every row after the first, so only the first data row on a page gets its
-            // cost reformatted.
-            if (e.Row.RowIndex > 0)
+            if (e.Row.RowIndex <= -1)
             {
                 return;
             }

@@ -14,15 +14,13 @@
                     <asp:Label ID="lbl_subid" runat="server" Text='<%# Eval("subsubstageid") %>' Visible="false"></asp:Label>
                 </ItemTemplate>
             </asp:TemplateField>
-            <asp:BoundField DataField="Row" HeaderText="Sr. No." />
             <asp:BoundField DataField="EName" HeaderText="Employee" />
             <asp:BoundField DataField="PName" HeaderText="Project" />
-            <asp:BoundField DataField="Mainstage_name" HeaderText="Main Stage" />
-            <asp:BoundField DataField="sub_stage_desc" HeaderText="Sub Stage" />
             <asp:BoundField DataField="subsubstagedesc" HeaderText="Task" />
             <asp:BoundField DataField="startdate" HeaderText="Start Date" />
             <asp:BoundField DataField="pdcdate" HeaderText="Due Date" />
             <asp:BoundField DataField="totaldays" HeaderText="Total days" />
+            <asp:BoundField DataField="dayshrs" HeaderText="Days/hrs" />
         </Columns>
     </asp:GridView>
     <div id="div_approve_not_approve" runat="server">

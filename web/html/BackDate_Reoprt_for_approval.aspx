@@ -14,14 +14,11 @@
                         <asp:Label ID="lbl_req_id" runat="server" Text='<%# Eval("work_progress_id") %>' Visible="false"></asp:Label>
                     </ItemTemplate>
                 </asp:TemplateField>
-                <asp:BoundField DataField="Row" HeaderText="Sr. No." />
+                <asp:BoundField DataField="add_date" HeaderText="Report date" />
                 <asp:BoundField DataField="EName" HeaderText="Employee" />
                 <asp:BoundField DataField="PName" HeaderText="Project" />
-                <asp:BoundField DataField="Mainstage_name" HeaderText="Main Stage" />
-                <asp:BoundField DataField="sub_stage_desc" HeaderText="Sub Stage" />
                 <asp:BoundField DataField="progress_desc" HeaderText="Progress" />
                 <asp:BoundField DataField="progress_percentages" HeaderText="Work %" />
-                <asp:BoundField DataField="report_date" HeaderText="Report date" />
             </Columns>
         </asp:GridView>
         <asp:Button ID="btn_approval" runat="server" Text="Approve" OnClick="btn_approval_Click" />

@@ -6,10 +6,11 @@
     <h3>Sub stage completion alerts</h3>
     <asp:GridView ID="gv_Remainingdays_percentages_wise_alert" runat="server" AutoGenerateColumns="false">
         <Columns>
-            <asp:BoundField DataField="Row" HeaderText="Sr. No." />
             <asp:BoundField DataField="PName" HeaderText="Project" />
             <asp:BoundField DataField="Mainstage_name" HeaderText="Main Stage" />
             <asp:BoundField DataField="sub_stage_desc" HeaderText="Sub Stage" />
+            <asp:BoundField DataField="EName" HeaderText="Employee" />
+            <asp:BoundField DataField="start_date" HeaderText="Start Date" />
             <asp:BoundField DataField="PDC_date" HeaderText="Due Date" />
             <asp:BoundField DataField="per_centages" HeaderText="Completed %" />
         </Columns>

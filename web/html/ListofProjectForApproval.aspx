@@ -25,14 +25,13 @@
         <asp:GridView ID="gv_show_all_project_plan" runat="server" AutoGenerateColumns="false" AllowPaging="true" PageSize="10"
             OnPageIndexChanging="gv_show_all_project_plan_PageIndexChanging">
             <Columns>
-                <asp:BoundField DataField="Row" HeaderText="Sr. No." />
                 <asp:BoundField DataField="Mainstage_name" HeaderText="Main Stage" />
                 <asp:BoundField DataField="sub_stage_desc" HeaderText="Sub Stage" />
-                <asp:BoundField DataField="substage_percentages" HeaderText="Assigned %" />
-                <asp:BoundField DataField="per_stage_cost" HeaderText="Cost" />
+                <asp:BoundField DataField="EName" HeaderText="Employee" />
                 <asp:BoundField DataField="start_date" HeaderText="Start Date" />
                 <asp:BoundField DataField="PDC_date" HeaderText="Due Date" />
                 <asp:BoundField DataField="total_days" HeaderText="Total days" />
+                <asp:BoundField DataField="per_stage_cost" HeaderText="Cost" />
             </Columns>
         </asp:GridView>
         <p>Suggestion: <asp:TextBox ID="txt_sueggtion" runat="server" TextMode="MultiLine" Rows="3" Columns="50"></asp:TextBox></p>
