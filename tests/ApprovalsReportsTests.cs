@@ -286,29 +286,34 @@ public class ApprovalsReportsTests
         return prid;
     }
 
+    /// <summary>The page with a new archived project chosen in its project list.</summary>
+    Browser Chosen(string name, string page)
+    {
+        int prid = Archived(name);
+        Browser b = Open("director", page);
+        Choose(b, "ddl_projectclientwise", prid.ToString());
+        return b;
+    }
+
     [Fact]
     public void J72_user_views_an_archived_projects_summary()
     {
-        int prid = Archived("J72"); Project("J72 open");
-        Browser b = Open("director", "Archives.aspx");
+        Project("J72 open");
+        Browser b = Chosen("J72", "Archives.aspx");
         Assert.DoesNotContain("J72 open", b.Html);
-        Choose(b, "ddl_projectclientwise", prid.ToString());
         Assert.Contains("Total project work completion:", b.Html);
         Assert.Contains(">25%<", b.Html);
         Assert.Contains("J72 client", b.Html);
         Assert.Contains((string)One("select EName from EmployeeMaster where EUname='employee'"), b.Html);
-        Assert.Contains("J72 build", b.Html);
-        Assert.Matches("<td>J72 build</td><td>50</td>", b.Html);
+        Assert.Contains("<td>J72 build</td><td>50</td>", b.Html);
     }
 
     [Fact]
     public void J73_user_drills_into_an_archived_main_stage()
     {
-        int prid = Archived("J73");
-        Browser b = Open("director", "Archives.aspx");
-        Choose(b, "ddl_projectclientwise", prid.ToString());
+        Browser b = Chosen("J73", "Archives.aspx");
         Click(b, "J73 design", "J73 design");
-        Assert.Matches("<td>J73 design</td><td>75</td>", b.Html);
+        Assert.Contains("<td>J73 design</td><td>75</td>", b.Html);
         Assert.Contains("Sub Stage completion <b style='width:300px;color:Green;font-size:14px;'>30%", b.Html);
         Assert.Contains("J73 drew plan", b.Html);
         Assert.Contains("03/01/2024", b.Html);
@@ -317,11 +322,10 @@ public class ApprovalsReportsTests
     [Fact]
     public void J74_user_switches_archived_project_charts()
     {
-        int prid = Archived("J74");
-        Browser b = Open("director", "Archives_graphs.aspx");
-        Choose(b, "ddl_projectclientwise", prid.ToString());
+        Browser b = Chosen("J74", "Archives_graphs.aspx");
         Assert.Contains("(Pie)", b.Html);
-        Assert.Matches("<td>J74 design</td><td>75</td>", b.Html);
+        Assert.Contains("<td>J74 design</td><td>75</td>", b.Html);
+        Assert.Contains("J74 client", b.Html);
         Choose(b, "ddl_graph_type", "Bar chart");
         Assert.DoesNotContain("(Pie)", b.Html);
         Assert.Matches("(?s)Work progress %[^<]*</caption>.*<td>J74 build</td><td>20</td>", b.Html);
@@ -330,9 +334,7 @@ public class ApprovalsReportsTests
     [Fact]
     public void J75_user_views_a_sub_stages_planned_and_actual_line()
     {
-        int prid = Archived("J75");
-        Browser b = Open("director", "Archives_graphs.aspx");
-        Choose(b, "ddl_projectclientwise", prid.ToString());
+        Browser b = Chosen("J75", "Archives_graphs.aspx");
         Choose(b, "ddl_graph_type", "Line graph");
         Choose(b, "ddl_projectmain_stage", One("select Mainstage_ID from ProjectMain_stages where Mainstage_name='J75 design'").ToString());
         Choose(b, "ddl_sub_stages_list", One("select substage_id from Project_Sub_stages where sub_stage_desc='J75 drawings'").ToString());
@@ -343,9 +345,7 @@ public class ApprovalsReportsTests
     [Fact]
     public void J76_user_views_a_project_plan_with_its_progress()
     {
-        int prid = Archived("J76");
-        Browser b = Open("director", "New_TimeSheet.aspx");
-        Choose(b, "ddl_projectclientwise", prid.ToString());
+        Browser b = Chosen("J76", "New_TimeSheet.aspx");
         Assert.Matches("(?s)J76 design.*J76 drawings.*J76 drew plan.*J76 checked plan.*J76 build", b.Html);
         Assert.Contains("<td>01/01/2024</td><td>04/01/2024</td>", b.Html);
     }
