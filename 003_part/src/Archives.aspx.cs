@@ -331,7 +331,7 @@ public partial class html_Archives : System.Web.UI.Page
         {
             bind_mainstage.Visible = true;
             project_name = ddl_projectclientwise.SelectedItem.ToString();
-            lbl_project_name.Text = project_name;
+            lbl_project_name.Text = HttpUtility.HtmlEncode(project_name);
             int project_id = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
             bind_total_percenatges_graph(project_id);
             pnl_showinfo.Visible = true;
@@ -350,7 +350,7 @@ public partial class html_Archives : System.Web.UI.Page
                 string emp_name1;
                 emp_name1 = Convert.ToString(dt.Rows[0]["EName"].ToString());
                 emp_name = emp_name1;
-                lbl_employee_name.Text = emp_name;
+                lbl_employee_name.Text = HttpUtility.HtmlEncode(emp_name);
             }
             //Bind Client_name
             string strgeno = "select CName from ClientMaster e inner join  Project_master p on p.c_id=e.CID where PrID=" + project_id + "";
@@ -361,7 +361,7 @@ public partial class html_Archives : System.Web.UI.Page
             {
                 string emp_noo = Convert.ToString(dt1.Rows[0]["CName"].ToString());
                 Client_name = emp_noo;
-                lbl_select_client_name.Text = Client_name;
+                lbl_select_client_name.Text = HttpUtility.HtmlEncode(Client_name);
             }
         }
         catch (Exception er)

@@ -30,9 +30,9 @@
             </asp:DropDownList>
             <asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="ddl_sub_stages_list" InitialValue="-Select--" ErrorMessage="Select a sub stage"></asp:RequiredFieldValidator>
             <asp:Panel ID="pnl_showinfo" runat="server" Visible="false">
-                <p>Project: <%= project_name %>
-                | <asp:Label ID="lbl_emp_name" runat="server" Text="Project manager:"></asp:Label> <%= emp_name %>
-                | <asp:Label ID="lbl_client_name" runat="server" Text="Client:"></asp:Label> <%= Client_name %></p>
+                <p>Project: <%: project_name %>
+                | <asp:Label ID="lbl_emp_name" runat="server" Text="Project manager:"></asp:Label> <%: emp_name %>
+                | <asp:Label ID="lbl_client_name" runat="server" Text="Client:"></asp:Label> <%: Client_name %></p>
                 <div id="piechart_div" runat="server">
                     <asp:Chart ID="Chart_actual" runat="server" Width="350px" Height="300px">
                         <Series><asp:Series Name="Series1" ChartType="Pie" XValueMember="Mainstage_name" YValueMembers="per_days_percentages" LegendText="Planned %"></asp:Series></Series>
