@@ -53,7 +53,7 @@
                 <asp:Chart ID="target_achievement" runat="server" Width="600px" Height="300px">
                     <ChartAreas><asp:ChartArea Name="ChartArea1"></asp:ChartArea></ChartAreas>
                 </asp:Chart>
-                <asp:Button ID="btn_more_graph" runat="server" Text="More graphs" OnClientClick="location.href='Archives_graphs.aspx'; return false;" />
+                <asp:Button ID="btn_more_graph" runat="server" Text="More graphs" />
                 <div id="substages"><%= sbody %></div>
             </asp:Panel>
         </ContentTemplate>
