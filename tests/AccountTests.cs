@@ -13,17 +13,6 @@ public class AccountTests
     readonly Site site;
     public AccountTests(Site site) { this.site = site; }
 
-    /// <summary>Waits for a mail to the address that holds the text; returns it with quoted-printable undone.</summary>
-    string Mail(string to, string holding)
-    {
-        for (int i = 0; i < 60; i++, Thread.Sleep(500))
-            foreach (string file in Directory.GetFiles(site.Mail, "*.eml"))
-            {
-                string text = Regex.Replace(File.ReadAllText(file).Replace("=\r\n", ""), "=([0-9A-F]{2})", m => ((char)Convert.ToByte(m.Groups[1].Value, 16)).ToString());
-                if (text.Contains("X-Receiver: " + to + "\r\n") && text.Contains(holding)) return text;
-            }
-        throw new Exception("no mail to " + to + " holding " + holding);
-    }
 
     [Fact]
     public void J5_AdminSignin_login_sends_admins_to_clients_and_employees_to_the_timesheet()
@@ -61,7 +50,7 @@ public class AccountTests
         Assert.Contains("Enter Valid email id.", b.Html);
         b.Post("txtEmail", "director@example.com", "txtSubmit", "Send password");
         Assert.Contains("Your password has been sent to your email id.", b.Html);
-        string mail = Mail("director@example.com", "Password: &nbsp;" + user["password"] + "<");
+        string mail = site.MailTo("director@example.com", "Password: &nbsp;" + user["password"] + "<");
         Assert.Contains("User Name: &nbsp;" + user["User_Name"] + "<", mail);
     }
 
@@ -113,8 +102,8 @@ public class AccountTests
         Assert.Equal("j12@trial.example", row["User_Name"]);
         Assert.Equal("J12 Company|India|12", row["Company_name"] + "|" + row["country"] + "|" + row["no_emp"]);
         Assert.Matches("^[a-zA-Z2-9#@!]{12}$", row["password"].ToString());
-        Assert.Contains("Dear Jay,", Mail("j12@trial.example", "is under review"));
-        Assert.Contains("<b>Password :</b>" + row["password"] + "<", Mail("admin@projects.example", "Projectuser=" + row["user_id"] + "'"));
+        Assert.Contains("Dear Jay,", site.MailTo("j12@trial.example", "is under review"));
+        Assert.Contains("<b>Password :</b>" + row["password"] + "<", site.MailTo("admin@projects.example", "Projectuser=" + row["user_id"] + "'"));
     }
 
     [Fact]
@@ -143,7 +132,7 @@ public class AccountTests
         Assert.Contains("Your updated request sent to approvel.", b.Html);
         DataRow row = site.Sql("select * from tb_admin_user where user_id=@p0", id).Rows[0];
         Assert.Equal("J14 Renamed|15|Germany|14 Road", row["Company_name"] + "|" + row["no_emp"] + "|" + row["country"] + "|" + row["company_address"]);
-        Assert.Contains("Dear Jo,", Mail("j14@trial.example", "is under review"));
-        Assert.Contains("<b>Password :</b>J14secret<", Mail("admin@projects.example", "Projectuser=" + id + "'"));
+        Assert.Contains("Dear Jo,", site.MailTo("j14@trial.example", "is under review"));
+        Assert.Contains("<b>Password :</b>J14secret<", site.MailTo("admin@projects.example", "Projectuser=" + id + "'"));
     }
 }

@@ -58,7 +58,7 @@ public class DailyWorkTests
         var b = new Browser(site);
         b.Login(Login, "dw123");
         b.Get(url);
-        Assert.Equal(200, b.Status);
+        Assert.True(b.Status == 200, b.Html);
         return b;
     }
 

@@ -67,17 +67,6 @@ public class InvoiceServiceTests
     static string Tick(Browser b, string list, string value) =>
         Regex.Match(b.Html, "name=\"([^\"]*\\$" + list + "\\$\\d+)\" (?:checked=\"checked\" )?value=\"" + value + "\"").Groups[1].Value;
 
-    /// <summary>Waits for a mail to the address that holds the text; returns it with quoted-printable undone.</summary>
-    string Mail(string to, string holding)
-    {
-        for (int i = 0; i < 60; i++, Thread.Sleep(500))
-            foreach (string file in Directory.GetFiles(site.Mail, "*.eml"))
-            {
-                string text = Regex.Replace(File.ReadAllText(file).Replace("=\r\n", ""), "=([0-9A-F]{2})", m => ((char)Convert.ToByte(m.Groups[1].Value, 16)).ToString());
-                if (text.Contains("X-Receiver: " + to + "\r\n") && text.Contains(holding)) return text;
-            }
-        throw new Exception("no mail to " + to + " holding " + holding);
-    }
 
     static string Indian(decimal amount)
     {
@@ -437,7 +426,7 @@ public class InvoiceServiceTests
         Amc("J131 Co", "j131@cust.example");
         for (int i = 0; i < 60 && alerts() == before; i++) Thread.Sleep(500);
         Assert.Equal(before + 1, alerts());
-        Assert.Contains("AMC Report Added.", Mail("director@example.com", "Subject: Alert/Notification- AMC Report Added - By"));
+        Assert.Contains("AMC Report Added.", site.MailTo("director@example.com", "Subject: Alert/Notification- AMC Report Added - By"));
     }
 
     [Fact]
@@ -445,7 +434,7 @@ public class InvoiceServiceTests
     {
         int comid = Complaint("J132-C", "J132 Co", "j132@cust.example", "J132 Pump", employee);
         Breakdown("J132 Co", comid);
-        string mail = Mail("employee@example.com", "Complaint No : J132-C");
+        string mail = site.MailTo("employee@example.com", "Complaint No : J132-C");
         Assert.Contains("Complaint Closed.", mail);
         Assert.Contains("Cc: director@example.com", mail);
         Assert.Equal(1, site.Sql("select * from Add_Multiple_notificaions_complaint where Rowid = @p0 and EID = @p1 and sendflag = 2", comid, employee).Rows.Count);
@@ -456,7 +445,7 @@ public class InvoiceServiceTests
     {
         int comid = Complaint("J133-C", "J133 Co", "j133@cust.example", "J133 Pump");
         Breakdown("J133 Co", comid);
-        string mail = Mail("j133@cust.example", "Subject: Servicing Complaint Attended");
+        string mail = site.MailTo("j133@cust.example", "Subject: Servicing Complaint Attended");
         Assert.Contains("Complaint Reference No: J133-C", Regex.Replace(mail, "<[^>]+>", ""));
         Assert.Contains("J133 Pump", mail);
     }

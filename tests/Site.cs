@@ -10,6 +10,7 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
 
 [CollectionDefinition("site")]
@@ -84,6 +85,18 @@ public class Site : IDisposable
             new SqlDataAdapter(command).Fill(table);
             return table;
         }
+    }
+
+    /// <summary>Waits for a mail to the address that holds the text; returns it with quoted-printable undone.</summary>
+    public string MailTo(string to, string holding)
+    {
+        for (int i = 0; i < 60; i++, Thread.Sleep(500))
+            foreach (string file in Directory.GetFiles(Mail, "*.eml"))
+            {
+                string text = Regex.Replace(File.ReadAllText(file).Replace("=\r\n", ""), "=([0-9A-F]{2})", m => ((char)Convert.ToByte(m.Groups[1].Value, 16)).ToString());
+                if (text.Contains("X-Receiver: " + to + "\r\n") && text.Contains(holding)) return text;
+            }
+        throw new Exception("no mail to " + to + " holding " + holding);
     }
 
     public void Dispose()
