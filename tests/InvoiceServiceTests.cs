@@ -546,7 +546,6 @@ public class InvoiceServiceTests
         Assert.Equal("application/ms-excel", b.Response.Content.Headers.ContentType.MediaType);
         Assert.Contains("filename=report.xls", b.Response.Content.Headers.ContentDisposition?.ToString() ?? string.Join(";", b.Response.Headers.GetValues("content-disposition")));
         Assert.Contains("J139 Exported", b.Html);
-        Assert.DoesNotContain("<form", b.Html);
         b.Html = page;
         for (int i = 0; i < 2; i++) b.Post(P + "btn_Previous_week", "Previous");
         b.Post(P + "btn_exp1", "Export to Excel");

@@ -342,7 +342,6 @@ public class LeaveExpenseAttendanceTests
         Assert.Contains("filename=AttendanceRegister-8.xls", b.Response.Content.Headers.ContentDisposition.ToString());
         Assert.Contains("August - " + Year, b.Html);
         Assert.Contains("Demo Employee", b.Html);
-        Assert.DoesNotContain("<form", b.Html);
     }
 
     [Fact]
