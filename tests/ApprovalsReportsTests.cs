@@ -12,9 +12,7 @@ public class ApprovalsReportsTests
     readonly Site site;
     public ApprovalsReportsTests(Site site) { this.site = site; }
 
-    int Id(string sql, params object[] values) => Convert.ToInt32(site.Sql(sql + "; select SCOPE_IDENTITY()", values).Rows[0][0]);
     object One(string sql, params object[] values) => site.Sql(sql, values).Rows[0][0];
-    int Eid(string login) => (int)One("select EID from EmployeeMaster where EUname=@p0", login);
 
     Browser Open(string login, string page)
     {
@@ -25,7 +23,6 @@ public class ApprovalsReportsTests
         return b;
     }
 
-    static int Badge(Browser b) => int.Parse(Regex.Match(b.Html, "id=\"badge\">(\\d+)<").Groups[1].Value);
 
     /// <summary>The grid row (tr) that holds the text.</summary>
     static string Row(Browser b, string text) =>
@@ -49,34 +46,34 @@ public class ApprovalsReportsTests
 
     int Project(string name, int status = 1, int planApproval = 0)
     {
-        int client = Id("insert into ClientMaster (CName, user_id) values (@p0, 2)", name + " client");
-        return Id("insert into Project_master (PName, PCode, c_id, projectmanager_id, user_id, send_for_approval, P_plan_approval, project_status) values (@p0, 'PC', @p1, @p2, 2, 1, @p3, @p4)",
-            name, client, Eid("employee"), planApproval, status);
+        int client = site.Id("insert into ClientMaster (CName, user_id) values (@p0, 2)", name + " client");
+        return site.Id("insert into Project_master (PName, PCode, c_id, projectmanager_id, user_id, send_for_approval, P_plan_approval, project_status) values (@p0, 'PC', @p1, @p2, 2, 1, @p3, @p4)",
+            name, client, site.Eid("employee"), planApproval, status);
     }
 
     int Stage(int prid, string name, int planned, int progress)
     {
-        int id = Id("insert into ProjectMain_stages (Mainstage_name, user_id, prid, per_days_percentages, mainstage_progress_percentages, Extanded_days) values (@p0, 2, @p1, @p2, @p3, 0)", name, prid, planned, progress);
+        int id = site.Id("insert into ProjectMain_stages (Mainstage_name, user_id, prid, per_days_percentages, mainstage_progress_percentages, Extanded_days) values (@p0, 2, @p1, @p2, @p3, 0)", name, prid, planned, progress);
         site.Sql("insert into mainstage_per_cost (mainstage_percentage, mainstage_cost, mainstage_id, prid, user_id) values (@p0, 1000, @p1, @p2, 2)", planned, id, prid);
         return id;
     }
 
     int SubStage(int prid, int stage, string name, string start = "2024-01-01", string pdc = "2024-01-04") =>
-        Id("insert into Project_Sub_stages (Prid, Mainstage_ID, sub_stage_desc, start_date, PDC_date, total_days, per_stage_cost, EMPid, substage_percentages, User_id) values (@p0, @p1, @p2, @p3, @p4, 3, 5000, @p5, 50, 2)",
-            prid, stage, name, start, pdc, Eid("employee"));
+        site.Id("insert into Project_Sub_stages (Prid, Mainstage_ID, sub_stage_desc, start_date, PDC_date, total_days, per_stage_cost, EMPid, substage_percentages, User_id) values (@p0, @p1, @p2, @p3, @p4, 3, 5000, @p5, 50, 2)",
+            prid, stage, name, start, pdc, site.Eid("employee"));
 
     /// <summary>A task of a new project, starting today unless a start is given.</summary>
     int Task(string name, string login = "employee", int cost = 150000, int delete = 0, string start = null)
     {
         int prid = Project(name + " project"), stage = Stage(prid, name + " stage", 100, 0), sub = SubStage(prid, stage, name + " sub");
-        return Id("insert into Project_sub_sub_stage (Prid, Mainstage_ID, substage_id, sub_sub_stage_desc, start_date, PDC_date, total_days, per_stage_cost, EMPid, subsubstage_percentages, User_id, status_delete, approved_sub_sub_stage) "
+        return site.Id("insert into Project_sub_sub_stage (Prid, Mainstage_ID, substage_id, sub_sub_stage_desc, start_date, PDC_date, total_days, per_stage_cost, EMPid, subsubstage_percentages, User_id, status_delete, approved_sub_sub_stage) "
             + "values (@p0, @p1, @p2, @p3, isnull(@p4, convert(varchar, getdate(), 23)), isnull(@p4, convert(varchar, getdate(), 23)), 1, @p5, @p6, 10, 2, @p7, 0)",
-            prid, stage, sub, name, (object)start ?? DBNull.Value, cost, Eid(login), delete);
+            prid, stage, sub, name, (object)start ?? DBNull.Value, cost, site.Eid(login), delete);
     }
 
     int Progress(int prid, int stage, int sub, string text, int percent, string date, object remark = null, int task = 0) =>
-        Id("insert into Work_progress (progress_desc, progress_percentages, substage_id, subsubstage_id, add_date, Mainstage_ID, Prid, Empid, User_id, remark, back_reoprt_approve_status) values (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, 2, @p8, 0)",
-            text, percent, sub, task, date, stage, prid, Eid("employee"), remark ?? DBNull.Value);
+        site.Id("insert into Work_progress (progress_desc, progress_percentages, substage_id, subsubstage_id, add_date, Mainstage_ID, Prid, Empid, User_id, remark, back_reoprt_approve_status) values (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, 2, @p8, 0)",
+            text, percent, sub, task, date, stage, prid, site.Eid("employee"), remark ?? DBNull.Value);
 
     [Fact]
     public void J55_Director_lists_plans_sent_for_approval()
@@ -107,9 +104,9 @@ public class ApprovalsReportsTests
         SubStage(prid, stage, "J57 sub");
         Browser b = Open("director", "ListofProjectForApproval.aspx");
         Click(b, "J57 plan", "View plan");
-        int before = Badge(b);
+        int before = b.Badge;
         b.Post(P + "btn_approve", "Approve");
-        Assert.Equal(before - 1, Badge(b));
+        Assert.Equal(before - 1, b.Badge);
         Assert.DoesNotContain("J57 plan", b.Html);
         Assert.Equal(1, One("select P_plan_approval from Project_master where PrID=@p0", prid));
         Assert.Equal(1, One("select approved_sub_stage from ProjectMain_stages where prid=@p0", prid));
@@ -168,9 +165,9 @@ public class ApprovalsReportsTests
         int first = Progress(prid, 0, 0, "J62 first report", 10, "2024-01-02"), second = Progress(prid, 0, 0, "J62 second report", 20, "2024-01-03");
         Browser b = Open("director", "BackDate_Reoprt_for_approval.aspx");
         Assert.Contains("J62 second report", b.Html);
-        int before = Badge(b);
+        int before = b.Badge;
         b.Post(Tick(b, "J62 first report", "chk_approval_request"), "on", Tick(b, "J62 second report", "chk_approval_request"), "on", P + "btn_approval", "Approve");
-        Assert.Equal(before - 2, Badge(b));
+        Assert.Equal(before - 2, b.Badge);
         Assert.DoesNotContain("J62 first report", b.Html);
         Assert.Equal(2, One("select count(*) from Work_progress where work_progress_id in (@p0, @p1) and back_reoprt_approve_status=1", first, second));
     }
@@ -204,7 +201,7 @@ public class ApprovalsReportsTests
         Assert.DoesNotContain("J65 first", b.Html);
         Assert.Equal(2, One("select count(*) from taskupload where subsubstageid in (@p0, @p1) and sendforapproval=1 and taskapproved=4", first, second));
         Assert.Equal(0, One("select count(*) from Project_sub_sub_stage where subsubstage_id in (@p0, @p1)", first, second));
-        Assert.Equal(2, One("select count(*) from Project_sub_sub_stage where sub_sub_stage_desc like 'J65%' and approved_sub_sub_stage=1 and EMPid=@p0", Eid("employee")));
+        Assert.Equal(2, One("select count(*) from Project_sub_sub_stage where sub_sub_stage_desc like 'J65%' and approved_sub_sub_stage=1 and EMPid=@p0", site.Eid("employee")));
     }
 
     [Fact]

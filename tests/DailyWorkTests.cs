@@ -25,26 +25,25 @@ public class DailyWorkTests
         lock (once)
         {
             if (eid != 0) return;
-            eid = Id("insert into EmployeeMaster (User_id, EName, EUname, EPwd, Designation, EEmailid, working_status) values (3, 'DW Worker', @p0, 'dw123', 'Engineer', @p0, 1)", Login);
-            cid = Id("insert into ClientMaster (CName, CAddr, Mobile_no, Emailid, stateCountry, user_id) values ('DW Client', 'DW Street', '12345', 'dw-client@example.com', 'DW State', 3)");
-            prid = Id("insert into Project_master (PName, c_id, projectmanager_id, user_id, project_status) values ('DW Project', @p0, @p1, 3, 1)", cid, eid);
+            eid = site.Id("insert into EmployeeMaster (User_id, EName, EUname, EPwd, Designation, EEmailid, working_status) values (3, 'DW Worker', @p0, 'dw123', 'Engineer', @p0, 1)", Login);
+            cid = site.Id("insert into ClientMaster (CName, CAddr, Mobile_no, Emailid, stateCountry, user_id) values ('DW Client', 'DW Street', '12345', 'dw-client@example.com', 'DW State', 3)");
+            prid = site.Id("insert into Project_master (PName, c_id, projectmanager_id, user_id, project_status) values ('DW Project', @p0, @p1, 3, 1)", cid, eid);
             site.Sql("insert into Sub_stage_employee_info (emp_id, user_id, prid) values (@p0, 3, @p1)", eid, prid);
             site.Sql("insert into tb_holiday_setting ([day], week_no, user_id) values ('Sunday', 'All Week', 3)");
             site.Sql("insert into tb_holiday_setting ([day], week_no, user_id) values ('Saturday', '2,4', 3)");
         }
     }
 
-    int Id(string sql, params object[] values) => Convert.ToInt32(site.Sql(sql + "; select SCOPE_IDENTITY()", values).Rows[0][0]);
 
     /// <summary>A main stage with one sub-stage due in pdcDays days, and its tasks (each due in its own number of days).</summary>
     int[] Stage(int pdcDays, params int[] taskDays)
     {
-        int main = Id("insert into ProjectMain_stages (Mainstage_name, user_id, prid, mainstage_manager_id) values ('DW Main', 3, @p0, @p1)", prid, eid);
-        int sub = Id("insert into Project_Sub_stages (cid, Prid, Mainstage_ID, sub_stage_desc, start_date, PDC_date, per_stage_cost, EMPid, User_id, allow_s_s_stage) " +
+        int main = site.Id("insert into ProjectMain_stages (Mainstage_name, user_id, prid, mainstage_manager_id) values ('DW Main', 3, @p0, @p1)", prid, eid);
+        int sub = site.Id("insert into Project_Sub_stages (cid, Prid, Mainstage_ID, sub_stage_desc, start_date, PDC_date, per_stage_cost, EMPid, User_id, allow_s_s_stage) " +
             "values (@p0, @p1, @p2, 'DW Stage', dateadd(day, -10, convert(date, getdate())), dateadd(day, @p3, convert(date, getdate())), 5000, @p4, 3, @p5)", cid, prid, main, pdcDays, eid, taskDays.Length > 0 ? 1 : 0);
         var ids = new[] { main, sub }.ToList();
         foreach (int days in taskDays)
-            ids.Add(Id("insert into Project_sub_sub_stage (Prid, Mainstage_ID, substage_id, sub_sub_stage_desc, start_date, PDC_date, EMPid, User_id) " +
+            ids.Add(site.Id("insert into Project_sub_sub_stage (Prid, Mainstage_ID, substage_id, sub_sub_stage_desc, start_date, PDC_date, EMPid, User_id) " +
                 "values (@p0, @p1, @p2, 'DW Task', dateadd(day, -5, convert(date, getdate())), dateadd(day, @p3, convert(date, getdate())), @p4, 3)", prid, main, sub, days, eid));
         return ids.ToArray();
     }

@@ -13,7 +13,6 @@ public class LeaveExpenseAttendanceTests
     readonly Site site;
     public LeaveExpenseAttendanceTests(Site site) { this.site = site; }
 
-    int Eid(string login) => Convert.ToInt32(site.Sql("select EID from EmployeeMaster where EUname=@p0", login).Rows[0][0]);
 
     /// <summary>Logged in and through the master once, which keeps the Director's designation in the session.</summary>
     Browser As(string login, string page)
@@ -41,7 +40,7 @@ public class LeaveExpenseAttendanceTests
         b.Post(P + "txtFrom", "2031-03-10", P + "txtTo", "2031-03-12", P + "txtPurpose2", "J93 trip", P + "btnSubmit", "Submit");
         DataRow half = Leaves("J93 half").Rows[0], trip = Leaves("J93 trip").Rows[0];
         site.Sql("delete from AvailLeaves where Purpose like 'J93%'");
-        Assert.Equal(new object[] { Eid("employee").ToString(), "Half", 5, "PM", "05-03-2031", "Pending" }, new[] { half["ECode"], half["Type"], half["Hours"], half["am_pm"], half["fromdatevar"], half["Approve"] });
+        Assert.Equal(new object[] { site.Eid("employee").ToString(), "Half", 5, "PM", "05-03-2031", "Pending" }, new[] { half["ECode"], half["Type"], half["Hours"], half["am_pm"], half["fromdatevar"], half["Approve"] });
         Assert.Equal(new object[] { "Multiple", 0, 3, "12-03-2031" }, new[] { trip["Type"], trip["Hours"], trip["Dayscount"], trip["Todatevar"] });
         Assert.Contains("<td>J93 trip</td><td>Multiple</td><td>10-03-2031</td><td>12-03-2031</td><td>Pending</td>", b.Html);
     }
@@ -60,8 +59,8 @@ public class LeaveExpenseAttendanceTests
     [Fact]
     public void J94_employee_sees_only_own_leaves()
     {
-        site.Sql("insert into AvailLeaves (ECode, Purpose, [Type], fromdatevar, Todatevar, FromDate, Approve, user_id) values (@p0, 'J94 mine', 'Single', '01-02-2031', '01-02-2031', '2031-02-01', 'Approve', 2)", Eid("employee").ToString());
-        site.Sql("insert into AvailLeaves (ECode, Purpose, [Type], FromDate, Approve, user_id) values (@p0, 'J94 theirs', 'Single', '2031-02-02', 'Pending', 2)", Eid("director").ToString());
+        site.Sql("insert into AvailLeaves (ECode, Purpose, [Type], fromdatevar, Todatevar, FromDate, Approve, user_id) values (@p0, 'J94 mine', 'Single', '01-02-2031', '01-02-2031', '2031-02-01', 'Approve', 2)", site.Eid("employee").ToString());
+        site.Sql("insert into AvailLeaves (ECode, Purpose, [Type], FromDate, Approve, user_id) values (@p0, 'J94 theirs', 'Single', '2031-02-02', 'Pending', 2)", site.Eid("director").ToString());
         Browser b = As("employee", "Admin/AvailLeaves.aspx");
         site.Sql("delete from AvailLeaves where Purpose like 'J94%'");
         Assert.Contains("<td>J94 mine</td><td>Single</td><td>01-02-2031</td><td>01-02-2031</td><td>Approve</td>", b.Html);
@@ -72,7 +71,7 @@ public class LeaveExpenseAttendanceTests
     [Fact]
     public void J95_Director_looks_up_an_employees_leaves_in_a_range()
     {
-        string ecode = Eid("employee").ToString();
+        string ecode = site.Eid("employee").ToString();
         foreach (string day in new[] { "2031-05-04", "2031-05-20", "2031-06-02" })
             site.Sql("insert into AvailLeaves (ECode, Purpose, FromDate, ToDate, Dayscount, user_id) values (@p0, 'J95', @p1, @p1, 1, 2)", ecode, day);
         Browser b = As("director", "Admin/AvailLeaves.aspx");
@@ -98,16 +97,16 @@ public class LeaveExpenseAttendanceTests
         DataTable row = site.Sql("select Empid, add_date, back_date_reoprt, back_reoprt_approve_status from Work_progress where progress_desc='J96 site visit'");
         site.Sql("delete from Work_progress where progress_desc='J96 site visit'");
         Assert.Contains("Reoprt reason submited successfully.", b.Html);
-        Assert.Equal(new object[] { Eid("employee"), new DateTime(2031, 4, 7), false, false }, row.Rows[0].ItemArray);
+        Assert.Equal(new object[] { site.Eid("employee"), new DateTime(2031, 4, 7), false, false }, row.Rows[0].ItemArray);
     }
 
     /// <summary>Two sent claims (350 and 100) and one advance of 1000 for the employee.</summary>
     void Claims()
     {
         site.Sql("delete from AddExpenses; delete from AssignAdvance");
-        site.Sql("insert into AddExpenses (EmpID, SubmittedDate, TA, DA, Lodging, Others, Total, TANarration, SentFlag, ApproveExpenses, user_id) values (@p0, '2031-03-04', 100, 50, 200, 0, 350, 'J97 bus', 1, 0, 2)", Eid("employee"));
-        site.Sql("insert into AddExpenses (EmpID, SubmittedDate, TA, DA, Lodging, Others, Total, TANarration, SentFlag, ApproveExpenses, user_id) values (@p0, '2031-03-05', 40, 50, 0, 10, 100, 'J97 auto', 1, 0, 2)", Eid("employee"));
-        site.Sql("insert into AssignAdvance (EmpID, AssignAdvance, AssignedDate, user_id) values (@p0, 1000, '2031-03-01', 2)", Eid("employee"));
+        site.Sql("insert into AddExpenses (EmpID, SubmittedDate, TA, DA, Lodging, Others, Total, TANarration, SentFlag, ApproveExpenses, user_id) values (@p0, '2031-03-04', 100, 50, 200, 0, 350, 'J97 bus', 1, 0, 2)", site.Eid("employee"));
+        site.Sql("insert into AddExpenses (EmpID, SubmittedDate, TA, DA, Lodging, Others, Total, TANarration, SentFlag, ApproveExpenses, user_id) values (@p0, '2031-03-05', 40, 50, 0, 10, 100, 'J97 auto', 1, 0, 2)", site.Eid("employee"));
+        site.Sql("insert into AssignAdvance (EmpID, AssignAdvance, AssignedDate, user_id) values (@p0, 1000, '2031-03-01', 2)", site.Eid("employee"));
     }
 
     Browser OpenClaims()
@@ -224,7 +223,7 @@ public class LeaveExpenseAttendanceTests
     [Fact]
     public void J106_J107_admin_assigns_an_advance_carrying_the_balance_and_views_them()
     {
-        int eid = Eid("employee");
+        int eid = site.Eid("employee");
         site.Sql("delete from AssignAdvance; insert into AssignAdvance (EmpID, AssignAdvance, AssignedDate, Balance, user_id) values (@p0, 500, '2020-01-01', 300, 2)", eid);
         Browser b = As("director", "Admin/AssignAdvance.aspx");
         b.Post(P + "ddlEName", eid.ToString(), P + "txtAdvanceAmount", "1000", P + "btnSubmitAdvance", "Assign");
@@ -247,10 +246,10 @@ public class LeaveExpenseAttendanceTests
     {
         DateTime now = DateTime.Now, last = now.AddMonths(-1);
         site.Sql("insert into Work_progress (progress_desc, add_date, Empid, User_id, daily_expenses_cost, daily_expenses_description, daily_travel_cost, daily_mtrl_cost, TotalExpenses) values ('J108', @p1, @p0, 2, 100, 'J108 lunch', 50, 0, 150), ('J108', @p2, @p0, 2, 30, 'J108 tea', 20, 10, 60)",
-            Eid("employee"), new DateTime(now.Year, now.Month, 1), new DateTime(last.Year, last.Month, 2));
+            site.Eid("employee"), new DateTime(now.Year, now.Month, 1), new DateTime(last.Year, last.Month, 2));
         Browser b = As("director", "ShowExpenses.aspx");
         Assert.Contains(MonthYear(now), b.Html);
-        b.Post("__EVENTTARGET", P + "ddlEName", P + "ddlEName", Eid("employee").ToString());
+        b.Post("__EVENTTARGET", P + "ddlEName", P + "ddlEName", site.Eid("employee").ToString());
         string employee = b.Html;
         b.Post(P + "btnPreEmp", "Previous");
         string previous = b.Html;
@@ -288,7 +287,7 @@ public class LeaveExpenseAttendanceTests
         DateTime monday = new DateTime(Year, 5, 1);
         while (monday.DayOfWeek != DayOfWeek.Monday) monday = monday.AddDays(1);
         Func<int, DateTime> day = n => monday.AddDays(n);
-        int director = Eid("director"), employee = Eid("employee");
+        int director = site.Eid("director"), employee = site.Eid("employee");
         site.Sql("insert into Work_progress (progress_desc, add_date, Empid, User_id) values ('J111', @p0, @p1, 2)", day(0).AddHours(10), employee);
         site.Sql("insert into HolidayMaster (FromDate, ToDate, [Type], user_id) values (@p0, @p0, 'Single', 2)", day(1));
         site.Sql("insert into AvailLeaves (ECode, FromDate, ToDate, Approve, [Type], Purpose, user_id) values (@p0, @p1, @p2, 'Approve', 'Multiple', 'J111', 2), (@p3, @p4, @p5, 'Approve', 'Multiple', 'J111', 2)",
@@ -347,7 +346,7 @@ public class LeaveExpenseAttendanceTests
     [Fact]
     public void J115_attendance_page_methods()
     {
-        site.Sql("insert into Attendence_modify (Emp_id, [Month], [Year], user_id, [4]) values (@p0, 1, 2001, 2, 'L')", Eid("employee"));
+        site.Sql("insert into Attendence_modify (Emp_id, [Month], [Year], user_id, [4]) values (@p0, 1, 2001, 2, 'L')", site.Eid("employee"));
         Browser b = As("director", "html/AttendanceRegister.aspx");
         string name = b.Call("html/AttendanceRegister.aspx", "find_month_name", "{\"MonthNo\":\"7\"}");
         string list = b.Call("html/AttendanceRegister.aspx", "bind_Attendance_list", "{\"MonthNo\":\"1\",\"YearNo\":\"2001\",\"user_id\":\"2\"}");

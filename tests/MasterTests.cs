@@ -19,13 +19,12 @@ public class MasterTests
         return b;
     }
 
-    static int Badge(Browser b) => int.Parse(Regex.Match(b.Html, "id=\"badge\">(\\d+)<").Groups[1].Value);
 
     [Fact]
     public void J16_Director_sees_director_menus_and_approval_badges()
     {
         Browser b = MainPage("director");
-        int before = Badge(b);
+        int before = b.Badge;
         Assert.Contains("princmaster", b.Html);
         Assert.DoesNotContain("fillreoprt", b.Html);
         Assert.DoesNotContain("lnk_Leave_Approval", b.Html);
@@ -34,7 +33,7 @@ public class MasterTests
         MainPage("director", b);
         site.Sql("delete from AvailLeaves where Approve='Pending'");
         site.Sql("delete from Project_master where PName='J16'");
-        Assert.Equal(before + 2, Badge(b));
+        Assert.Equal(before + 2, b.Badge);
         Assert.Contains("lnk_Leave_Approval", b.Html);
         Assert.Contains("lnl_project_plan_approval", b.Html);
     }
@@ -44,14 +43,14 @@ public class MasterTests
     {
         object eid = User("employee")["EID"];
         Browser b = MainPage("employee");
-        int before = Badge(b);
+        int before = b.Badge;
         Assert.Contains("fillreoprt", b.Html);
         Assert.DoesNotContain("princmaster", b.Html);
         Assert.DoesNotContain("lnk_Admin_Uploaded_Task_List", b.Html);
         site.Sql("insert into task_employee_info (emp_id, user_id, admin_added_task) values (@p0, 2, 1)", eid);
         MainPage("employee", b);
         site.Sql("delete from task_employee_info where emp_id=@p0", eid);
-        Assert.Equal(before + 1, Badge(b));
+        Assert.Equal(before + 1, b.Badge);
         Assert.Contains("lnk_Admin_Uploaded_Task_List", b.Html);
     }
 

@@ -88,6 +88,11 @@ public class Site : IDisposable
     }
 
     /// <summary>Waits for a mail to the address that holds the text; returns it with quoted-printable undone.</summary>
+    /// <summary>Runs an INSERT and returns the new row's identity.</summary>
+    public int Id(string sql, params object[] values) => Convert.ToInt32(Sql(sql + "; select SCOPE_IDENTITY()", values).Rows[0][0]);
+
+    public int Eid(string login) => Convert.ToInt32(Sql("select EID from EmployeeMaster where EUname=@p0", login).Rows[0][0]);
+
     public string MailTo(string to, string holding)
     {
         for (int i = 0; i < 60; i++, Thread.Sleep(500))
@@ -122,6 +127,9 @@ public class Browser
 
     public int Status => (int)Response.StatusCode;
     public string Location => Response.Headers.Location == null ? null : Response.Headers.Location.ToString();
+
+    /// <summary>The html master's count of pending approvals and alerts.</summary>
+    public int Badge => int.Parse(Regex.Match(Html, "id=\"badge\">(\\d+)<").Groups[1].Value);
 
     public string Get(string url) => Send(new HttpRequestMessage(HttpMethod.Get, url));
 
