@@ -533,6 +533,12 @@ public class InvoiceServiceTests
         Assert.Contains("J138 Notified", b.Html);
         Assert.DoesNotContain("J138 Plain", b.Html);
         Assert.Equal(0, site.Sql("select * from Add_Multiple_notificaions_fillreport where EID = @p0 and sendflag = 1", director).Rows.Count);
+        // The AMC link lists AMC reports, though the Complaint radio is the markup's default.
+        fillid = Report("AMC", "J138 AMC", director, ThisMonth.AddMonths(-5));
+        site.Sql("insert into Add_Multiple_notificaions_amcreport (Rowid, EID, user_id, Status, Ecode, sendflag) values (@p0, @p1, 2, 1, '', 1)", fillid, director);
+        b.Get(Reports + "?page=addedshow_amc");
+        Assert.Contains("J138 AMC", b.Html);
+        Assert.Equal(0, site.Sql("select * from Add_Multiple_notificaions_amcreport where EID = @p0 and sendflag = 1", director).Rows.Count);
     }
 
     [Fact]

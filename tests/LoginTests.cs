@@ -45,15 +45,15 @@ public class LoginTests
     [Fact]
     public void J4_second_step_prompt_goes_on_or_to_Monitorsoft()
     {
-        DataRow user = site.Sql("select User_id from EmployeeMaster where EUname=@p0", "employee").Rows[0];
         var b = new Browser(site);
-        b.Login("employee", "employee123");
-        string login = b.Html;
+        b.Login("director", "director123");
+        b.Get("index.aspx");
+        string prompt = b.Html;
         b.Post("btnNo", "No", "hf_flag", "0");
-        Assert.Equal("http://www.monitorsoft.example/projectmonitor.aspx?puid=" + user["User_id"], b.Location);
-        b.Html = login;
+        Assert.Equal("http://www.monitorsoft.example/projectmonitor.aspx?puid=2", b.Location);
+        b.Html = prompt;
         b.Post("btnYes", "Yes", "hf_flag", "1");
-        Assert.EndsWith("/html/mainpage.aspx", b.Location);
+        Assert.EndsWith("/html/Home.aspx", b.Location);
     }
 
     [Fact]

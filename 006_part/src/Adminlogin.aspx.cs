@@ -72,7 +72,7 @@ public partial class html_AdminLogin : System.Web.UI.Page
     {
         if(hf_flag.Value == "1")
         {
-            string CompanyID = hf_eid.Value;
+            string CompanyID = Convert.ToString(Session["EID"]);
             designation = dbconnect.ExecScal("select Designation from EmployeeMaster where EID=N'" + CompanyID.Replace("'", "''") + "'");
             if (designation == "Director")
             {
@@ -86,7 +86,7 @@ public partial class html_AdminLogin : System.Web.UI.Page
         }
         else
         {
-            User_id = hf_user_id.Value.ToString();
+            User_id = Convert.ToString(Session["User_id"]);
             string url = "http://www.monitorsoft.example/projectmonitor.aspx?puid=" + User_id;
             Response.Redirect(url, false);
         }

@@ -437,6 +437,24 @@ public class ShowComplaintsReport : global::System.Web.UI.Page, System.Web.Sessi
                 }
                 ViewState["EID"] = EID;
                 ViewState["Type"] = Type;
+                if (Request.QueryString["page"] == "addedshow_amc")
+                {
+                    rb_Complaint_report.Checked = false;
+                    rb_AMC_report.Checked = true;
+                    hf_selecttype.Value = "AMC";
+                }
+                else if (Request.QueryString["page"] == "addedshow_service_c")
+                {
+                    rb_Complaint_report.Checked = false;
+                    rb_commissioning_reoprt.Checked = true;
+                    hf_selecttype.Value = "Commissioning";
+                }
+                else if (Request.QueryString["page"] == "addedshow_service")
+                {
+                    rb_Complaint_report.Checked = false;
+                    rb_warranty_service.Checked = true;
+                    hf_selecttype.Value = "Warranty Service";
+                }
                 bind_complaint_list_grid("");
             }
             else
