@@ -423,10 +423,22 @@ public class InvoiceServiceTests
         Func<int> alerts = () => Directory.GetFiles(site.Mail, "*.eml").Select(File.ReadAllText)
             .Count(m => m.Contains("X-Receiver: director@example.com\r\n") && m.Contains("Subject: Alert/Notification- AMC Report Added - By"));
         int before = alerts();
-        Amc("J131 Co", "j131@cust.example");
-        for (int i = 0; i < 60 && alerts() == before; i++) Thread.Sleep(500);
-        Assert.Equal(before + 1, alerts());
-        Assert.Contains("AMC Report Added.", site.MailTo("director@example.com", "Subject: Alert/Notification- AMC Report Added - By"));
+        // Five more admins of the account (not working, so no other list shows them): six addresses in all.
+        for (int i = 1; i <= 5; i++)
+            site.Sql("insert into AdminSignin (Rowid, Username, Password, user_id) values (@p1, @p0, 'x', 2)", "j131admin" + i,
+                Id("insert into EmployeeMaster (User_id, EName, EUname, EEmail, [Type], working_status) values (2, 'J131 Admin', @p0, @p0 + '@example.com', 'A', 0); select SCOPE_IDENTITY()", "j131admin" + i));
+        try
+        {
+            Amc("J131 Co", "j131@cust.example");
+            for (int i = 0; i < 60 && alerts() == before; i++) Thread.Sleep(500);
+            Assert.Equal(before + 1, alerts());
+            Assert.Contains("AMC Report Added.", site.MailTo("director@example.com", "Subject: Alert/Notification- AMC Report Added - By"));
+            site.MailTo("j131admin5@example.com", "Subject: Alert/Notification- AMC Report Added - By");
+        }
+        finally
+        {
+            site.Sql("delete from AdminSignin where Username like 'j131admin%'; delete from EmployeeMaster where EUname like 'j131admin%'");
+        }
     }
 
     [Fact]

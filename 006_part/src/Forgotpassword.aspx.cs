@@ -103,7 +103,7 @@ public partial class ForgotPassword : System.Web.UI.Page
                     oMessage.AlternateViews.Add(htmlView);
 
                     sender1 = new SmtpClient();
-                    NetworkCredential basicCredential = new NetworkCredential("noreply@monitorsoft.example", "SMTP_PASSWORD");                    
+                    NetworkCredential basicCredential = new NetworkCredential("noreply@monitorsoft.example", ConfigurationManager.AppSettings["noreply@monitorsoft.example"]);                    
                     sender1.Credentials = basicCredential;
                     sender1.EnableSsl = false;
                     sender1.Send(oMessage);

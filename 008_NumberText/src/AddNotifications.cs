@@ -617,7 +617,7 @@ public class AddNotifications {
                 else if (subject == "Leadedit") {
 
                     cn.ConnectionString = ConfigurationManager.ConnectionStrings["garrevex_membConnectionString"].ConnectionString;
-                    SqlCommand cmd = new SqlCommand("SpAddnotification_employee", cn);
+                    SqlCommand cmd = new SqlCommand("SpAddnotification_Lead", cn);
                     cmd.CommandType = CommandType.StoredProcedure;
                     cmd.Parameters.Add("@Rowid", SqlDbType.Int).Value = rowid;
                     cmd.Parameters.Add("@userid", SqlDbType.Int).Value = user_id;

@@ -17,12 +17,8 @@ public class Area
     private string cityid="";
 
     private string state3;
-    /// <summary>
-    /// These are static fields, so the last value written is shared by every Area instance until it
-    /// is overwritten.
-    /// </summary>
-    private static string statesinarea;
-    private static string statesinareaAdmin;
+    private string statesinarea;
+    private string statesinareaAdmin;
     public string[] state;
     public string[] PrevStates;
     public string[] state1;
@@ -69,11 +65,11 @@ public class Area
                 inList.Append(name);
                 adapter.SelectCommand.Parameters.AddWithValue(name, value);
             }
-            names[l] = inList.ToString();
+            names[l] = inList.Length > 0 ? inList.ToString() : "NULL";
         }
         // string.Format puts each parameter-name list into the {0}, {1}... slots in order, so the
         // query text must not hold any other braces. For example, lists "3, 7,,9" and "12" become
-        // "@p0_0,@p0_1,@p0_2" and "@p1_0".
+        // "@p0_0,@p0_1,@p0_2" and "@p1_0"; an empty list becomes NULL, which matches no row.
         adapter.SelectCommand.CommandText = string.Format(query, names);
         DataTable table = new DataTable();
         adapter.Fill(table);
@@ -188,8 +184,8 @@ public class Area
                     AreaList = AreaList + dtr["AID"].ToString() + ',';
                 }
             }
-            // With no matching rows this is empty, and the list helper then inserts no parameters
-            // into "in ({0})".
+            // With no matching rows this is empty, and the list helper then puts NULL into
+            // "in ({0})", so the queries below find nothing.
             regionnames = AreaList.TrimEnd(',');
 
             // The AID list comes from the previous query's rows. Only sub-subregions tied to both
@@ -358,12 +354,12 @@ public class Area
                 }
             }
 
-            // This block runs only when sub-subregions were found. It passes ss_id as the AID list
-            // and appends to the list already built, so one state name can appear more than once
-            // in the result.
+            // This block runs only when sub-subregions were found. It reads the subregions of those
+            // sub-subregions and appends to the list already built, so one state name can appear
+            // more than once in the result.
             if (ss_id != "")
             {
-                DataTable dtcoo = GetDataByLists("select SID from Select_multiple_regions_for_emp where AID in ({0}) and Emp_id=@EID and User_id=" + Userid + "", EID, ss_id);
+                DataTable dtcoo = GetDataByLists("select SID from Select_multiple_regions_for_emp where SSID in ({0}) and Emp_id=@EID and User_id=" + Userid + "", EID, ss_id);
 
                 if (dtcoo.Rows.Count > 0)
                 {

@@ -138,9 +138,9 @@ public class Assignedadmin
             cityid = cityChk.Rows[0]["CityId"].ToString();
             if (cityid != "")
             {
-                // CityId is matched with LIKE against a stored list, so id 1 also matches 10 or
-                // 21. The WHERE clause on ea makes the left join act as an inner join.
-                DataTable employeeChk = getData("select em.EName,em.EID, em.EEmail from EmployeeMaster em left join Employee_assign_areas ea on em.EID = ea.EID where ea.CityId like '%' + @cityid + '%'  and em.user_id = @userid ", param("@cityid", cityid), param("@userid", userid));
+                // CityId is matched as a whole item of the stored comma list, so id 1 does not
+                // match 10 or 21. The WHERE clause on ea makes the left join act as an inner join.
+                DataTable employeeChk = getData("select em.EName,em.EID, em.EEmail from EmployeeMaster em left join Employee_assign_areas ea on em.EID = ea.EID where ',' + ea.CityId + ',' like '%,' + @cityid + ',%'  and em.user_id = @userid ", param("@cityid", cityid), param("@userid", userid));
                 if (employeeChk.Rows.Count > 0)
                 {
                     foreach (DataRow row in employeeChk.Rows)
@@ -174,7 +174,7 @@ public class Assignedadmin
             cityid = cityChk.Rows[0]["CityId"].ToString();
             if (cityid != "")
             {
-                DataTable employeeChk = getData("select em.EName,em.EID, em.EEmail from EmployeeMaster em left join Employee_assign_areas ea on em.EID = ea.EID where ea.CityId like '%' + @cityid + '%'  and em.user_id = @userid ", param("@cityid", cityid), param("@userid", userid));
+                DataTable employeeChk = getData("select em.EName,em.EID, em.EEmail from EmployeeMaster em left join Employee_assign_areas ea on em.EID = ea.EID where ',' + ea.CityId + ',' like '%,' + @cityid + ',%'  and em.user_id = @userid ", param("@cityid", cityid), param("@userid", userid));
                 if (employeeChk.Rows.Count > 0)
                 {
                     foreach (DataRow row in employeeChk.Rows)
@@ -203,7 +203,7 @@ public class Assignedadmin
             {
                 // Same as checkemployeeidsfromcites, but limited to employees whose service_Access
                 // is 'ServiceEMP'.
-                DataTable employeeChk = getData("select em.EName,em.EID from EmployeeMaster em left join Employee_assign_areas ea on em.EID = ea.EID where ea.CityId like '%' + @cityid + '%'  and service_Access = 'ServiceEMP' and em.user_id = @userid ", param("@cityid", cityid), param("@userid", userid));
+                DataTable employeeChk = getData("select em.EName,em.EID from EmployeeMaster em left join Employee_assign_areas ea on em.EID = ea.EID where ',' + ea.CityId + ',' like '%,' + @cityid + ',%'  and service_Access = 'ServiceEMP' and em.user_id = @userid ", param("@cityid", cityid), param("@userid", userid));
                 if (employeeChk.Rows.Count > 0)
                 {
                     foreach (DataRow row in employeeChk.Rows)
@@ -229,7 +229,7 @@ public class Assignedadmin
             if (cityid != "")
             {
                 // The same loose CityId LIKE match as above, limited to 'ServiceEMP' employees.
-                DataTable employeeChk = getData("select em.EName,em.EID, em.EEmail from EmployeeMaster em left join Employee_assign_areas ea on em.EID = ea.EID where  em.service_Access = 'ServiceEMP' and ea.CityId like '%' + @cityid + '%'  and em.user_id = @userid ", param("@cityid", cityid), param("@userid", userid));
+                DataTable employeeChk = getData("select em.EName,em.EID, em.EEmail from EmployeeMaster em left join Employee_assign_areas ea on em.EID = ea.EID where  em.service_Access = 'ServiceEMP' and ',' + ea.CityId + ',' like '%,' + @cityid + ',%'  and em.user_id = @userid ", param("@cityid", cityid), param("@userid", userid));
                 if (employeeChk.Rows.Count > 0)
                 {
                     foreach (DataRow row in employeeChk.Rows)

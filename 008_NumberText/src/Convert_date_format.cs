@@ -45,11 +45,11 @@ public class Convert_date_format
                             day = Convert.ToInt32(convertDate.Split('.')[0]);
                             month = Convert.ToInt32(convertDate.Split('.')[1]);
                             // A middle part of 13 or more cannot be a month, so the parts are
-                            // swapped: "05.13.2020 10:00" builds 13 May 2020.
+                            // swapped: "05.13.2020 10:00" builds 13 May 2020, 10:00.
                             if (month >= 13)
                             {
                                 year = Convert.ToInt32(convertDate.Split('.')[2]);
-                                dtOld = new DateTime(year, day, month);
+                                dtOld = new DateTime(year, day, month).Add(DateTime.Parse(e_date1.Substring(convertDate.Length)).TimeOfDay);
                                 newDate = dtOld.ToString("MM/dd/yyyy hh:mm:ss tt").Replace('.', '/');
                             }
                             else
@@ -101,7 +101,7 @@ public class Convert_date_format
                             if (month >= 13)
                             {
                                 year = Convert.ToInt32(convertDate.Split('-')[2]);
-                                dtOld = new DateTime(year, day, month);
+                                dtOld = new DateTime(year, day, month).Add(DateTime.Parse(e_date1.Substring(convertDate.Length)).TimeOfDay);
                                 newDate = dtOld.ToString("MM/dd/yyyy hh:mm:ss tt").Replace('-', '/');
                             }
                             else
@@ -115,7 +115,13 @@ public class Convert_date_format
                             year = Convert.ToInt32(convertDate.Split('-')[2]);
                             day = Convert.ToInt32(convertDate.Split('-')[0]);
                             month = Convert.ToInt32(convertDate.Split('-')[1]);
-                            if (month >= 13)
+                            if (convertDate.Split('-')[0].Length == 4)
+                            {
+                                // Year first: "2020-03-25" has year 2020 in day and day 25 in year.
+                                dtOld = new DateTime(day, month, year);
+                                newDate = dtOld.ToString("MM/dd/yyyy hh:mm:ss tt").Replace('-', '/');
+                            }
+                            else if (month >= 13)
                             {
                                 dtOld = new DateTime(year, day, month);
                                 newDate = dtOld.ToString("MM/dd/yyyy hh:mm:ss tt").Replace('-', '/');
@@ -148,7 +154,7 @@ public class Convert_date_format
                             if (month >= 13)
                             {
                                 year = Convert.ToInt32(convertDate.Split('/')[2]);
-                                dtOld = new DateTime(year, day, month);
+                                dtOld = new DateTime(year, day, month).Add(DateTime.Parse(e_date1.Substring(convertDate.Length)).TimeOfDay);
                                 // Replacing '/' with '/' leaves the string as ToString produced
                                 // it.
                                 newDate = dtOld.ToString("MM/dd/yyyy hh:mm:ss tt").Replace('/', '/');

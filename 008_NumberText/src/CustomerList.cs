@@ -112,7 +112,7 @@ public class CustomerList
             Areaid = ar.Areawise(EID, Convert.ToInt32(user_id),Type_val);
             if (Areaid == "")
             {
-                dt = GetParameterizedData(" SELECT distinct CName+'-'+CrCity as CName,c.CID from ClientMaster   where c.user_id=@user_id ", BigIntParameter("@user_id", user_id));
+                dt = GetParameterizedData(" SELECT distinct CrName+'-'+CrCity as CrName,c.CID,keycust from CustomerMaster c  where c.user_id=@user_id ", BigIntParameter("@user_id", user_id));
             }
             else
             {

@@ -43,7 +43,7 @@ public class EmailSend
                 fields[@"http://schemas.microsoft.com/cdo/configuration/smtpserver"].Value = "localhost";
                 fields[@"http://schemas.microsoft.com/cdo/configuration/smtpauthenticate"].Value = CdoProtocolsAuthentication.cdoBasic;
                 fields[@"http://schemas.microsoft.com/cdo/configuration/sendusername"].Value = "SMTP_USERNAME";
-                fields[@"http://schemas.microsoft.com/cdo/configuration/sendpassword"].Value = "SMTP_PASSWORD";
+                fields[@"http://schemas.microsoft.com/cdo/configuration/sendpassword"].Value = ConfigurationManager.AppSettings["SMTP_USERNAME"];
                 fields[@"http://schemas.microsoft.com/cdo/configuration/smtpserverport"].Value = 25;
                 fields[@"http://schemas.microsoft.com/cdo/configuration/smtpusessl"].Value = "False";
                 // Connection timeout in seconds.

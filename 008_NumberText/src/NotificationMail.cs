@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
 using System.Net.Mail;
@@ -209,17 +210,17 @@ public class NotificationMail
             {
                 if (toss != null && toss != "")
                 {
-                    // Each added address increases totalcnt by the whole current To count, not by
-                    // one. For example, starting at 1, three recipients give 2, 4 and then 7.
+                    // Each added address increases totalcnt by one. For example, starting at 1,
+                    // three recipients give 2, 3 and then 4.
                     if (totalcnt <= 20)
                     {
                         mail.To.Add(toss.ToString());
                     }
-                    totalcnt += mail.To.Count();
+                    totalcnt++;
                 }
             }
 
-            System.Net.NetworkCredential credentialss = new System.Net.NetworkCredential("sender@mailhost.example", "SMTP_PASSWORD");
+            System.Net.NetworkCredential credentialss = new System.Net.NetworkCredential("sender@mailhost.example", ConfigurationManager.AppSettings["sender@mailhost.example"]);
             SmtpClient smtp = new SmtpClient();
             smtp.Credentials = credentialss;
             smtp.EnableSsl = false;

@@ -43,9 +43,8 @@ public class SpecificFunctionEmp_AccessRights
         adt.SelectCommand.Parameters.Add("@pagename", SqlDbType.VarChar).Value = pagename;
         adt.SelectCommand.Parameters.Add("@categoryId", SqlDbType.Int).Value = categoryId;
         dt = new DataTable(); adt.Fill(dt);
-        // Only the first row's Rights column is read; if the procedure returns no rows this line
-        // throws, and there is no catch in this method.
-        string rights = dt.Rows[0]["Rights"].ToString();
+        // Only the first row's Rights column is read; no rows give empty rights.
+        string rights = dt.Rows.Count > 0 ? dt.Rows[0]["Rights"].ToString() : "";
         return rights;
     }
 }

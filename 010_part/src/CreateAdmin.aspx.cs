@@ -252,7 +252,7 @@ public partial class html_CreateAdmin : System.Web.UI.Page
             mail.AlternateViews.Add(plainView);
             mail.AlternateViews.Add(htmlView);
             SmtpServer = new SmtpClient();
-            NetworkCredential NetworkCred = new NetworkCredential("noreply@projects.example", "<smtp-password>");
+            NetworkCredential NetworkCred = new NetworkCredential("noreply@projects.example", ConfigurationManager.AppSettings["noreply@projects.example"]);
 
             SmtpServer.Credentials = NetworkCred;
 
@@ -292,7 +292,7 @@ public partial class html_CreateAdmin : System.Web.UI.Page
             mail.AlternateViews.Add(plainView);
             mail.AlternateViews.Add(htmlView);
             SmtpClient SmtpServer = new SmtpClient();
-            NetworkCredential NetworkCred = new NetworkCredential("noreply@projects.example", "<smtp-password>");
+            NetworkCredential NetworkCred = new NetworkCredential("noreply@projects.example", ConfigurationManager.AppSettings["noreply@projects.example"]);
             SmtpServer.Credentials = NetworkCred;
             SmtpServer.EnableSsl = false;
 
