@@ -125,7 +125,10 @@ public class AccountTests
         site.Sql("insert into tb_admin_user (User_Name, password, Company_name, Company_email_id, company_address, company_mobile, companyweb_site, no_emp, your_name, your_postion, city, country)" +
             " values (@p0, 'J14secret', 'J14 Company', @p0, '14 Road', '1414', 'j14.example', 14, 'Jo', 'Owner', 'Pune', 'Germany')", "j14@trial.example");
         object id = site.Sql("select user_id from tb_admin_user where Company_email_id=@p0", "j14@trial.example").Rows[0][0];
+        Assert.DoesNotContain("J14 Company", new Browser(site).Get("html/CreateAdmin.aspx?ID=" + id));
+        site.Sql("insert into EmployeeMaster (User_id, EName, EUname, EPwd, Designation, working_status) values (@p0, 'Jo', 'j14owner', 'j14pwd', 'Director', 1)", id);
         var b = new Browser(site);
+        b.Login("j14owner", "j14pwd");
         b.Get("html/CreateAdmin.aspx?ID=" + id);
         Assert.Contains("value=\"J14 Company\"", b.Html);
         b.Post("txt_comp_name", "J14 Renamed", "txt_noof_emp", "15", "btn_sunmit_user", "Update");

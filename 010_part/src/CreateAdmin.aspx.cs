@@ -30,7 +30,7 @@ public partial class html_CreateAdmin : System.Web.UI.Page
         if (!IsPostBack)
         {
             ddlcountry.Items.Insert(0, new ListItem("-Select Country-"));
-            if (Request.QueryString["ID"] != null)
+            if (Request.QueryString["ID"] != null && Request.QueryString["ID"] == Convert.ToString(Session["User_id"]))
             {
                 user_id = Request.QueryString["ID"].ToString();
                 DataTable dt = new DataTable();
@@ -55,7 +55,7 @@ public partial class html_CreateAdmin : System.Web.UI.Page
                 }
             }
         }
-        if (Request.QueryString["ID"] != null)
+        if (Request.QueryString["ID"] != null && Request.QueryString["ID"] == Convert.ToString(Session["User_id"]))
         {
             user_id = Request.QueryString["ID"].ToString();
         }
