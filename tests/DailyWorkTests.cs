@@ -61,7 +61,8 @@ public class DailyWorkTests
         return b;
     }
 
-    string Call(string method, string json) => Regex.Match(new Browser(site).Call(Fill, method, json), "^\\{\"d\":(.*)\\}$").Groups[1].Value;
+    Browser caller;
+    string Call(string method, string json) => Regex.Match((caller = caller ?? Open()).Call(Fill, method, json), "^\\{\"d\":(.*)\\}$").Groups[1].Value;
 
     /// <summary>The postback a browser makes when a stage is picked: the lists the script filled, the hidden fields it set.</summary>
     static void PickStage(Browser b, int[] s, string task = "") =>
@@ -86,6 +87,9 @@ public class DailyWorkTests
         Open();
         DataTable row = site.Sql("select * from Attendence_modify where Emp_id=@p0 and Month=@p1 and Year=@p2 and user_id=3", eid, DateTime.Today.Month, DateTime.Today.Year);
         Assert.Equal(1, row.Rows.Count);
+        site.Sql("delete from Attendence_modify where Emp_id=@p0", eid);
+        b.Post("ctl00$ContentPlaceHolder1$Button1", "Show entries");
+        Assert.Equal(1, site.Sql("select * from Attendence_modify where Emp_id=@p0", eid).Rows.Count);
         var first = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
         var saturdays = Enumerable.Range(0, DateTime.DaysInMonth(first.Year, first.Month)).Select(i => first.AddDays(i)).Where(d => d.DayOfWeek == DayOfWeek.Saturday).ToList();
         for (DateTime d = first; d.Month == first.Month; d = d.AddDays(1))
@@ -99,6 +103,7 @@ public class DailyWorkTests
     public void J78_drill_down_from_client_to_task()
     {
         int[] s = Stage(3, 1, 8);
+        Assert.Equal("{\"d\":[]}", new Browser(site).Call(Fill, "Bind_project_name_list", "{\"user_id\":\"3\",\"CID\":\"" + cid + "\",\"EID\":\"" + eid + "\"}"));
         Assert.Contains("{\"Prid\":" + prid + ",\"PName\":\"DW Project\"", Call("Bind_project_name_list", "{\"user_id\":\"3\",\"CID\":\"" + cid + "\",\"EID\":\"" + eid + "\"}"));
         Assert.Contains("{\"Mainstage_ID\":" + s[0] + ",\"Mainstage_name\":\"DW Main\"}", Call("Bind_project_wise_Activity", "{\"user_id\":\"3\",\"project_id\":\"" + prid + "\"}"));
         string today = DateTime.Today.ToString("dd-MM-yyyy");
@@ -161,6 +166,7 @@ public class DailyWorkTests
         site.Sql("update ProjectMain_stages set see_report=1 where Mainstage_ID=@p0", s[0]);
         site.Sql("update Attendence_modify set [" + DateTime.Today.Day + "]=NULL where Emp_id=@p0", eid);
         Open();
+        Assert.Equal("\"\"", Call("Add_work_details", Entry(s, "25").Replace("\"100\"", "\"1OO\"")));
         Assert.Equal("\"m\"", Call("Add_work_details", Entry(s, "25", "", "Site visit")));
         Assert.Equal("\"m\"", Call("Add_work_details", Entry(other, "60", other[2].ToString())));
         DataRow w = site.Sql("select * from Work_progress where substage_id=@p0", s[1]).Rows[0];
@@ -192,6 +198,9 @@ public class DailyWorkTests
         Assert.Equal(new object[] { "Met the client", 75L, "lunch", eid }, new[] { w["progress_desc"], w["daily_expenses_cost"], w["daily_expenses_description"], w["Empid"] });
         Assert.Equal("~/Reports/dw-minutes.txt", site.Sql("select attachment from Mom_Details where report_id=@p0", w["work_progress_id"]).Rows[0][0]);
         Assert.Contains(">Met the client<", b.Html);
+        b.PostFile("ctl00$ContentPlaceHolder1$fileupload", "dw-minutes.html", Encoding.UTF8.GetBytes("minutes"), "ctl00$ContentPlaceHolder1$btn_submittimesheet", "Save with attachment");
+        Assert.StartsWith("Please attach a document or image file", Text(b, "lbl_message"));
+        Assert.False(File.Exists(Path.Combine(site.Web, "Reports", "dw-minutes.html")));
     }
 
     [Fact]

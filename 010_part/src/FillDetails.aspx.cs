@@ -45,6 +45,12 @@ public partial class html_FillDetails : System.Web.UI.Page
         return id;
     }
 
+    /// <summary>True when the signed-in session's User_id or EID (key) is the id a page method was given.</summary>
+    private static bool IsSessions(string key, string id)
+    {
+        return HttpContext.Current.Session != null && HttpContext.Current.Session[key] != null && Convert.ToString(HttpContext.Current.Session[key]) == id;
+    }
+
     protected void Page_Load(object sender, EventArgs e)
     {
         try
@@ -113,6 +119,17 @@ public partial class html_FillDetails : System.Web.UI.Page
 
                 txt_sub_expenses.Text = txt_cost.Text + txt_mtrl.Text + txt_other.Text + txt_travel.Text;
             }
+
+            if (Session["EID"] != null)
+            {
+              
+
+                empid = Convert.ToInt32(Session["EID"].ToString());
+                hf_EID.Value = empid.ToString();
+            }
+
+            User_id = int.Parse(Session["User_id"].ToString());
+            hf_user_id.Value = User_id.ToString();
 
             string idcount = dbconnect.ExecScal("select Count(*)  from Attendence_modify where Month="+currentMonth+" and  Year=" + currentYear+ " and user_id=" + User_id +" and Emp_id = "+ empid);
 
@@ -234,16 +251,6 @@ public partial class html_FillDetails : System.Web.UI.Page
                 #endregion
             }
           }
-            if (Session["EID"] != null)
-            {
-              
-
-                empid = Convert.ToInt32(Session["EID"].ToString());
-                hf_EID.Value = empid.ToString();
-            }
-
-            User_id = int.Parse(Session["User_id"].ToString());
-            hf_user_id.Value = User_id.ToString();
         }
         catch (Exception ex)
         {
@@ -347,6 +354,11 @@ public partial class html_FillDetails : System.Web.UI.Page
             if (fileupload.PostedFile != null && fileupload.PostedFile.FileName != "")
             {
                 filename = Path.GetFileName(filename);
+                if (!new[] { ".txt", ".pdf", ".doc", ".docx", ".xls", ".xlsx", ".jpg", ".jpeg", ".png" }.Contains(Path.GetExtension(filename).ToLower()))
+                {
+                    lbl_message.Text = "Please attach a document or image file (.txt, .pdf, .doc, .docx, .xls, .xlsx, .jpg, .jpeg, .png).";
+                    return;
+                }
                 fileupload.PostedFile.SaveAs(Server.MapPath("~/Reports/") + filename);
 
                 path = "~/Reports/" + filename;
@@ -857,6 +869,7 @@ public partial class html_FillDetails : System.Web.UI.Page
     [WebMethod]
     public static ProjectNameList[] Bind_project_name_list(string user_id, string CID, string EID)
     {
+        if (!IsSessions("User_id", user_id) || !IsSessions("EID", EID)) return new ProjectNameList[0];
         
         SqlDataAdapter adp = new SqlDataAdapter();
         DataTable dt = new DataTable();
@@ -901,6 +914,7 @@ public partial class html_FillDetails : System.Web.UI.Page
     [WebMethod]
     public static ProjectMainstgaes[] Bind_project_wise_Activity(string user_id, string project_id)
     {
+        if (!IsSessions("User_id", user_id)) return new ProjectMainstgaes[0];
         SqlDataAdapter adp = new SqlDataAdapter();
         DataTable dt = new DataTable();
 
@@ -946,6 +960,7 @@ public partial class html_FillDetails : System.Web.UI.Page
     [WebMethod]
     public static Projectsub_stages_list_details[] Bind_Mainstages_wise_sub_stages_list(string user_id, string project_id,string Mainstage_ID)
     {
+        if (!IsSessions("User_id", user_id)) return new Projectsub_stages_list_details[0];
         SqlDataAdapter adp = new SqlDataAdapter();
         DataTable dt = new DataTable();
 
@@ -994,6 +1009,7 @@ public partial class html_FillDetails : System.Web.UI.Page
     [WebMethod]
     public static Projectsub_stages_list_details[] Bind_substage_wise_sub_sub_stages_list(string user_id, string substage_id, string plan_non_plan,string EMPid)
     {
+        if (!IsSessions("User_id", user_id) || !IsSessions("EID", EMPid)) return new Projectsub_stages_list_details[0];
         SqlDataAdapter adp = new SqlDataAdapter();
         DataTable dt = new DataTable();
 
@@ -1036,6 +1052,7 @@ public partial class html_FillDetails : System.Web.UI.Page
     [WebMethod]
     public static string show_Remaining_percentages(string user_id, string substage_id,string Mainstage_ID)
     {
+        if (!IsSessions("User_id", user_id)) return "";
         SqlDataAdapter adp = new SqlDataAdapter();
         DataTable dt = new DataTable();
 
@@ -1077,6 +1094,7 @@ public partial class html_FillDetails : System.Web.UI.Page
     [WebMethod]
     public static string Bind_sub_stage_start_end_date(string user_id, string substage_id)
     {
+        if (!IsSessions("User_id", user_id)) return "";
         string sub_stage_start_end_date = "";
         DataTable dt = new DataTable();
         try
@@ -1101,6 +1119,7 @@ public partial class html_FillDetails : System.Web.UI.Page
     [WebMethod]
     public static string check_completion_date_over_or_not(string user_id, string substage_id, string Mainstage_ID)
     {
+        if (!IsSessions("User_id", user_id)) return "";
         string date_status = "";
         DateTime pdc_date;
         pdc_date = new DateTime();
@@ -1243,6 +1262,7 @@ public partial class html_FillDetails : System.Web.UI.Page
     [WebMethod]
     public static string Enter_Percentage_sub_sub_stage(string user_id, string substage_id, string subsubstage_id,int percentages)
     {
+        if (!IsSessions("User_id", user_id)) return "";
         string message = "";
         DataTable dt = new DataTable();
         try
@@ -1296,6 +1316,7 @@ public partial class html_FillDetails : System.Web.UI.Page
     [WebMethod]
     public static string Enter_Percen_tagesub_sta_ge(string user_id, string substage_id, int percentages)
     {
+        if (!IsSessions("User_id", user_id)) return "";
         string message = "";
         DataTable dt = new DataTable();
         try
@@ -1356,6 +1377,7 @@ public partial class html_FillDetails : System.Web.UI.Page
     [WebMethod]
     public static string show_Remain_ing_percen_tages_subsub_stage(string user_id, string substage_id, string Mainstage_ID,string subsubstage_id)
     {
+        if (!IsSessions("User_id", user_id)) return "";
         SqlDataAdapter adp = new SqlDataAdapter();
         DataTable dt = new DataTable();
 
@@ -1399,6 +1421,7 @@ public partial class html_FillDetails : System.Web.UI.Page
     [WebMethod]
     public static string Bind_sub_sub_stage_start_end_date(string user_id, string substage_id,string subsubstage_id)
     {
+        if (!IsSessions("User_id", user_id)) return "";
         string sub_stage_start_end_date = "";
         DataTable dt = new DataTable();
         try
@@ -1422,6 +1445,7 @@ public partial class html_FillDetails : System.Web.UI.Page
     [WebMethod]
     public static string check_sub_sub_stage_completion_date_over_or_not(string user_id, string substage_id, string Mainstage_ID,string subsubstage_id)
     {
+        if (!IsSessions("User_id", user_id)) return "";
         string date_status = "";
         DateTime pdc_date;
         pdc_date = new DateTime();
@@ -1543,7 +1567,7 @@ public partial class html_FillDetails : System.Web.UI.Page
         string allowss = "";
        
 
-        allowss = dbconnect.ExecScal("select allow_s_s_stage from Project_Sub_stages where substage_id= "+ToSqlId(substageid));
+        allowss = dbconnect.ExecScal("select allow_s_s_stage from Project_Sub_stages where substage_id= "+ToSqlId(substageid) + " and user_id=" + ToSqlId(Convert.ToString(HttpContext.Current.Session["User_id"])));
 
         if (allowss == "")
         {
@@ -1587,6 +1611,7 @@ public partial class html_FillDetails : System.Web.UI.Page
     [WebMethod]
     public static string bind_total_work_time_for_day(string empid, string user_id)
     {
+        if (!IsSessions("User_id", user_id) || !IsSessions("EID", empid)) return "";
         string totaltime = "";
         try
         {
@@ -1618,6 +1643,7 @@ public partial class html_FillDetails : System.Web.UI.Page
     [WebMethod]
     public static string Add_work_details(string user_id, string substage_id, string Mainstage_ID, string subsubstage_id, string project_id, string client_id, string work_details, string percentages, string Cost_val, string ExpensesDesc, string travel_expenses, string travel_desc, string mtrl_txt, string mtrl_txtdesc, string empid, string _mom_Title, string _Brief_discussion, string _action, string path, string start_time, string end_time, string dateover_or_not,string remark,string otherExpenses, string otherExpensesDesc)
     {
+        if (!IsSessions("User_id", user_id) || !IsSessions("EID", empid)) return "";
         DateTime st = DateTime.Parse(start_time);
         DateTime et = DateTime.Parse(end_time);
         TimeSpan diff = et - st;
@@ -1886,6 +1912,7 @@ public partial class html_FillDetails : System.Web.UI.Page
         catch (Exception ex)
         {
             ErrorLog.write(ex);
+            return "";
         }
         return "m";
     }
@@ -1897,6 +1924,7 @@ public partial class html_FillDetails : System.Web.UI.Page
         try
         {
             file();
+            if (path == null) return;
             string progress_desc = txt_sub_stages_progress.Text;
             string percentages = "0";
             string timetoday = System.DateTime.Now.ToString();
@@ -2073,6 +2101,7 @@ public partial class html_FillDetails : System.Web.UI.Page
     [WebMethod]
     public static string Bind_custdata_list(string user_id, string CID)
     {
+        if (!IsSessions("User_id", user_id)) return "";
         SqlDataAdapter adp = new SqlDataAdapter();
         DataTable dt = new DataTable();
         List<ProjectNameList> TagList_lists = new List<ProjectNameList>();
