@@ -107,7 +107,7 @@ function saveWork() {
         dateover_or_not: el('dateover').value, remark: el('remark').value, otherExpenses: val('other'), otherExpensesDesc: el('other_desc').value
     };
     if (a.substage_id == '' || a.end_time == '') { alert('Select a stage and enter the minutes worked.'); return; }
-    pm('Add_work_details', a, function (d) { if (d == 'm') { alert('Work details saved.'); el('show').click(); } });
+    pm('Add_work_details', a, function (d) { if (d == 'm') { alert('Work details saved.'); el('show').click(); } else alert('Work details not saved.'); });
 }
 // After a postback the client-filled lists hold only the picked values: fill them again, keeping the picks.
 window.onload = function () {
