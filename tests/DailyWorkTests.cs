@@ -296,6 +296,9 @@ public class DailyWorkTests
         int[] s = Stage(5), late = Stage(-1);
         Browser b = OldPage(s);
         Assert.Equal(DateTime.Today.AddDays(5).ToString("dd-MM-yyyy"), Value(b, "txt_pdcdate"));
+        var other = new Browser(site);
+        other.Login("director", "director123");
+        other.Get("Employee/Dailyprogress_details.aspx");
         b.Post("ctl00$ContentPlaceHolder1$txt_sub_stages_progress", "Poured base", "ctl00$ContentPlaceHolder1$txt_percentages", "40",
             "ctl00$ContentPlaceHolder1$txt_cost", "300", "ctl00$ContentPlaceHolder1$txt_sub_expenses", "cement", "ctl00$ContentPlaceHolder1$btn_submittimesheet", "Save");
         Assert.Contains("Data inserted successfully", b.Html);

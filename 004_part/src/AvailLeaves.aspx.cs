@@ -13,8 +13,8 @@ using System.Web.Profile;
 public partial class Admin_AvailLeaves : System.Web.UI.Page
 {
     SqlConnection cn = new SqlConnection();
-    static string EID;
-    static int user_id;
+    string EID { get { return (string)ViewState["EID"]; } set { ViewState["EID"] = value; } }
+    int user_id { get { return Convert.ToInt32(ViewState["user_id"]); } set { ViewState["user_id"] = value; } }
     protected void Page_Load(object sender, EventArgs e)
     {
         lblInsert.Text = "";

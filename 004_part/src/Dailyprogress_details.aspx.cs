@@ -14,9 +14,9 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
     SqlDataReader dr;
     SqlCommand cmd;
     SqlDataAdapter adt;
-    static int User_id;
+    int User_id { get { return Convert.ToInt32(ViewState["User_id"]); } set { ViewState["User_id"] = value; } }
     int flg;
-    public static int empid;
+    public int empid { get { return Convert.ToInt32(ViewState["empid"]); } set { ViewState["empid"] = value; } }
     DateTime pdc_date_project = new DateTime();
   
     protected void Page_Load(object sender, EventArgs e)
@@ -24,7 +24,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
        
         if (!IsPostBack)
         {
-            if (Session["Admin"] == null && Session["User_id"] == null)
+            if (Session["Admin"] == null || Session["User_id"] == null)
             {
                 Response.Redirect("~/index.aspx");
             }
@@ -50,6 +50,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                 {
                     empid = Convert.ToInt32(dr.GetSqlValue(0).ToString());
                 }
+                con.Close();
             }
         }
     }

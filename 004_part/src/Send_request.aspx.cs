@@ -14,7 +14,7 @@ public partial class html_Send_request : System.Web.UI.Page
 {
     public SqlConnection con = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["Project_monitorConnectionString"].ConnectionString);
     public DataTable dt;
-    static int User_id;
+    int User_id;
     private SqlDataReader dr;
     private SqlCommand cmd;
     private SqlDataAdapter adt;
@@ -23,7 +23,7 @@ public partial class html_Send_request : System.Web.UI.Page
 
     protected void Page_Load(object sender, EventArgs e)
     {
-        if (Session["Admin"] == null && Session["User_id"] == null)
+        if (Session["Admin"] == null || Session["User_id"] == null)
         {
             Response.Redirect("~/index.aspx");
         }
@@ -99,10 +99,10 @@ public partial class html_Send_request : System.Web.UI.Page
             cmd.Parameters.Add("@reason", SqlDbType.VarChar, 200).Value= reason;
             cmd.Connection.Open();
             int i = cmd.ExecuteNonQuery();
+            cmd.Connection.Close();
             if (i > 0)
             {
                 ScriptManager.RegisterClientScriptBlock(this.Page, this.GetType(), "MyScript", "alert('Request Sent successfully..!!');", true);
-                cmd.Connection.Close();
                 clear();
             }
         }
@@ -134,9 +134,9 @@ public partial class html_Send_request : System.Web.UI.Page
             cmd.Connection = con;
             cmd.Connection.Open();
             int i = cmd.ExecuteNonQuery();
+            cmd.Connection.Close();
             if (i > 0)
             {
-                cmd.Connection.Close();
                 lbl_msg_percentages.Text = "Your request sent successfully.";
                 txt_percentages.Text = "";
                 txt_reason_forpercentages.Text = "";
