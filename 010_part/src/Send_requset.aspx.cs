@@ -23,7 +23,7 @@ public partial class html_Send_requset : System.Web.UI.Page
     int main_stage_id;
     protected void Page_Load(object sender, EventArgs e)
     {
-        if (Session["Admin"] == null && Session["User_id"] == null)
+        if (Session["Admin"] == null || Session["User_id"] == null)
         {
             Response.Redirect("~/index.aspx");
         }
@@ -124,10 +124,10 @@ public partial class html_Send_requset : System.Web.UI.Page
                 cmd.Parameters.Add("@request_date", SqlDbType.VarChar).Value = DateTime.Now.ToString("dd-MM-yyyy");
                 cmd.Connection.Open();
                 int i = cmd.ExecuteNonQuery();
+                cmd.Connection.Close();
                 if (i > 0)
                 {
                     ScriptManager.RegisterClientScriptBlock(this.Page, this.GetType(), "MyScript", "alert('Request Sent successfully..!!');", true);
-                    cmd.Connection.Close();
                     clear();
                 }
             }
@@ -170,10 +170,10 @@ public partial class html_Send_requset : System.Web.UI.Page
                 cmd.Parameters.Add("@sub_sub_stage_emp_id", SqlDbType.Int).Value = sub_sub_stage_id;
                 cmd.Connection.Open();
                 int i = cmd.ExecuteNonQuery();
+                cmd.Connection.Close();
                 if (i > 0)
                 {
                     ScriptManager.RegisterClientScriptBlock(this.Page, this.GetType(), "MyScript", "alert('Request Sent successfully..!!');", true);
-                    cmd.Connection.Close();
                     clear();
                 }
             }
@@ -212,9 +212,9 @@ public partial class html_Send_requset : System.Web.UI.Page
             cmd.Parameters.Add("@task_id", SqlDbType.BigInt).Value = task_id;
             cmd.Connection.Open();
             int i = cmd.ExecuteNonQuery();
+            cmd.Connection.Close();
             if (i > 0)
             {
-                cmd.Connection.Close();
                 lbl_msg_percentages.Text = "Your request sent successfully.";
                 txt_percentages.Text = "";
                 txt_reason_forpercentages.Text = "";
