@@ -75,5 +75,9 @@ public class MasterTests
         Assert.Contains("Welcome, " + user["EName"], b.Html);
         Assert.Matches("lnkDebtorsMaster\"><a[^>]*>[^<]*<span class=\"badge\">1</span>", b.Html);
         Assert.Matches("ContentPlaceHolder1_Li1\"><a[^>]*>[^<]*<span class=\"badge\">1</span>", b.Html);
+        int other = site.Id("insert into EmployeeMaster (User_id, EName, EUname, EPwd, Designation, working_status) values (22, 'J22 Other', 'j22', 'j22123', 'Engineer', 1)");
+        site.Sql("insert into DebtorsMaster (user_id, payment_terms) values (22, '2020-01-01')");
+        site.Sql("insert into Add_Multiple_ECode_Debtors1 (InvoiceRowid, EID, User_id, sendflag) select max(Rowid), @p0, 22, 1 from DebtorsMaster", other);
+        Assert.Matches("lnkDebtorsMaster\"><a[^>]*>[^<]*<span class=\"badge\">1</span>", MainPage("j22").Html);
     }
 }

@@ -33,7 +33,7 @@ public partial class Admin_mainpage : System.Web.UI.Page
         }
         else
         {
-            int.Parse(Session["User_id"].ToString());
+            user_id = int.Parse(Session["User_id"].ToString());
             lblName.Text = "Welcome, " + Session["User_Name"].ToString();
 
             string EName, type;
@@ -65,7 +65,7 @@ public partial class Admin_mainpage : System.Web.UI.Page
 
                 adt = new SqlDataAdapter("select_data_invoice", dbconnect.getConnection());
                 adt.SelectCommand.CommandType = CommandType.StoredProcedure;
-                adt.SelectCommand.Parameters.Add("@user_id", SqlDbType.BigInt).Value = 2;
+                adt.SelectCommand.Parameters.Add("@user_id", SqlDbType.BigInt).Value = user_id;
                 adt.SelectCommand.Parameters.Add("@EmpID", SqlDbType.BigInt).Value = EID;
                 DataTable dt = new DataTable();
                 adt.Fill(dt);

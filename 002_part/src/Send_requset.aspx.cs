@@ -24,7 +24,7 @@ public partial class html_Send_requset : System.Web.UI.Page
     int main_stage_id;
     protected void Page_Load(object sender, EventArgs e)
     {
-        if (Session["Admin"] == null && Session["User_id"] == null)
+        if (Session["Admin"] == null || Session["User_id"] == null)
         {
             Response.Redirect("~/index.aspx");
         }
@@ -130,10 +130,10 @@ public partial class html_Send_requset : System.Web.UI.Page
                 
                 cmd.Connection.Open();
                 int result = cmd.ExecuteNonQuery();
+                cmd.Connection.Close();
                 if ( result > 0)
                 {
                     ScriptManager.RegisterClientScriptBlock(this.Page, this.GetType(), "MyScript", "alert('Request Sent successfully..!!');", true);
-                    cmd.Connection.Close();
                     clear();
                 }
             }
@@ -178,10 +178,10 @@ public partial class html_Send_requset : System.Web.UI.Page
                 cmd.Parameters.Add("@sub_sub_stage_emp_id", SqlDbType.Int).Value = sub_sub_stage_id;
                 cmd.Connection.Open();
                 int result = cmd.ExecuteNonQuery();
+                cmd.Connection.Close();
                 if (result > 0)
                 {
                     ScriptManager.RegisterClientScriptBlock(this.Page, this.GetType(), "MyScript", "alert('Request Sent successfully..!!');", true);
-                    cmd.Connection.Close();
                     clear();
                 }
             }
@@ -218,9 +218,9 @@ public partial class html_Send_requset : System.Web.UI.Page
 
             cmd.Connection.Open();
             int result = cmd.ExecuteNonQuery();
+            cmd.Connection.Close();
             if (result > 0)
             {
-                cmd.Connection.Close();
                 lbl_msg_percentages.Text = "Your request sent successfully.";
                 txt_percentages.Text = "" ;
                 txt_reason_forpercentages.Text = "";
