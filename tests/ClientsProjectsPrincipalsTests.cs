@@ -218,6 +218,14 @@ public class ClientsProjectsPrincipalsTests
         Assert.Contains("Record updated successfully", b.Html);
         Assert.Equal("Alfa Ltd", site.Sql("select Principal_Name from Principal_Master where Prince_id=@p0", id).Rows[0][0]);
         Assert.Equal("1,2,3,4,5,6,7,8,9,10,11,12,13,19,24", Stages(id));
+        Principal(610, "Beta", 26);
+        b.Post(C + "btnshow", "Show");
+        b.Post("__EVENTTARGET", C + "Gr_Principal_Master$ctl02$lnkEdit");
+        b.Post(C + "btnshow", "Show");
+        b.Post("__EVENTTARGET", C + "Gr_Principal_Master$ctl03$lnkEdit");
+        Assert.Equal("Beta", Value(b, "txtprinc"));
+        Assert.DoesNotContain("checked=\"checked\" value=\"24\"", b.Html);
+        Assert.Contains("checked=\"checked\" value=\"26\"", b.Html);
     }
 
     [Fact]

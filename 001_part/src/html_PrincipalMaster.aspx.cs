@@ -26,13 +26,13 @@ public partial class html_PrincipalMaster : System.Web.UI.Page
     /// </summary>
     protected void Page_Load(object sender, EventArgs e)
     {
+        if (Session["Admin"] == null || Session["User_id"] == null)//It is Check for Session TimeOut
+        {
+            Response.Redirect("~/index.aspx");
+
+        }
         if (!IsPostBack)
         {
-            if (Session["Admin"] == null && Session["User_id"] == null)//It is Check for Session TimeOut
-            {
-                Response.Redirect("~/index.aspx");
-
-            }
             user_id = Int32.Parse(Session["User_id"].ToString());
         }
 
@@ -90,8 +90,8 @@ public partial class html_PrincipalMaster : System.Web.UI.Page
                         cmd1.Parameters.Add("@Princ_id", System.Data.SqlDbType.Int).Value = PID;
                         cmd1.Parameters.Add("@stages_id", System.Data.SqlDbType.VarChar).Value = stg;
                         cmd1.Parameters.Add("@user_id", System.Data.SqlDbType.Int).Value = user_id;
-                        // A failed stage insert is logged and the loop moves on, so a principal
-                        // can end up with only some of its stages.
+                        // A failed stage insert is logged and ends the insert, which then shows
+                        // its failure instead of the success text.
                         try
                         {
                             cn.Open();
@@ -101,6 +101,7 @@ public partial class html_PrincipalMaster : System.Web.UI.Page
                         catch (Exception ee)
                         {
                             ErrorLog.write(ee);
+                            throw;
                         }
                     }
                     //for checkbox
@@ -129,17 +130,20 @@ public partial class html_PrincipalMaster : System.Web.UI.Page
                             catch (Exception ee)
                             {
                                 ErrorLog.write(ee);
+                                throw;
                             }
                         }
                     }
-           
+                    cn.Close();
                 }
                 catch (Exception ee)
                 {
                     ErrorLog.write(ee);
+                    cn.Close();
+                    lblInsert.Visible = true;
+                    lblInsert.Text = "Record not inserted";
+                    return;
                 }
-                // The success text and the form reset run even when the inner catch has logged a
-                // failure.
                 lblInsert.Visible = true;
                 lblInsert.Text = "Record inserted successfully";
                 Clear();
@@ -205,6 +209,10 @@ public partial class html_PrincipalMaster : System.Web.UI.Page
                     catch (Exception ee)
                     {
                         ErrorLog.write(ee);
+                        cn.Close();
+                        lblInsert.Visible = true;
+                        lblInsert.Text = "Record not updated";
+                        return;
                     }
                     lblInsert.Visible = true;
                     lblInsert.Text = "Record updated successfully";
@@ -505,6 +513,7 @@ public partial class html_PrincipalMaster : System.Web.UI.Page
             txtpterms.Text = pterm;
 
             DataTable dt1 = dbconnect.getData("select stages_id from Monitoring_stages_id where user_id=" + user_id + " and Princ_id ="+pname+"");
+            CheckBoxList1.ClearSelection();
             foreach (DataRow dr in dt1.Rows)
             {
                 string stge = dr["stages_id"].ToString();
