@@ -63,6 +63,13 @@ public class LoginTests
         b.Get("html/mainpage.aspx");
         Assert.Equal(302, b.Status);
         Assert.Equal("/index.aspx", b.Location);
+        b.Get("html/AdminSignin.aspx");
+        b.Post("txtUser", "director", "txtPass", "director123", "btnSubmit", "Login");
+        foreach (string page in new[] { "html/Send_request.aspx?sub=1", "Employee/Send_request.aspx?sub=1", "Employee/Dailyprogress_details.aspx", "html/PrincipalMaster.aspx" })
+        {
+            b.Get(page);
+            Assert.Equal("/index.aspx", b.Location);
+        }
     }
 
     [Fact]
