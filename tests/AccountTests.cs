@@ -27,6 +27,10 @@ public class AccountTests
         b.Html = form;
         b.Post("txtUser", "director", "txtPass", "employee123", "btnSubmit", "Login");
         Assert.Contains("User Name and Password do not match", b.Html);
+        site.Sql("insert into AdminSignin (Rowid, Username, Password, user_id) values (5005, 'j5admin', 'admin5', 2)");
+        b.Html = form;
+        b.Post("txtUser", "j5admin", "txtPass", "admin5", "btnSubmit", "Login");
+        Assert.Equal("/html/Home.aspx", b.Location);
     }
 
     [Fact]

@@ -30,7 +30,7 @@ public partial class html_AdminSignin : System.Web.UI.Page
             flagEmp = 1;
         }
 
-        if (flagAdmin == 1 && flagEmp == 1)
+        if (flagAdmin == 1)
         {
             string a = txtPass.Text.Replace("'", "''");
             string n = "SELECT COUNT(*) FROM [AdminSignin] WHERE Username= N'" + i + "' AND Password= N'" + a + "'";
