@@ -345,6 +345,8 @@ public class InvoiceServiceTests
         b.Post("__EVENTTARGET", P + "gv_add_multiple_product", "__EVENTARGUMENT", "Delete$0");
         Assert.Equal(new[] { "M2", "" }, new[] { "ctl02", "ctl03" }.Select(r => Value(b, "gv_add_multiple_product$" + r + "$txt_machinesrno")));
         Assert.DoesNotContain("ctl04$txt_machinesrno", b.Html);
+        b.Post(g + "ctl02$txt_machinesrno", "M2x", g + "ctl03$txt_machinesrno", "M3", P + "ButtonAdd", "Submit item");
+        Assert.Equal(new[] { "M2x", "M3", "" }, new[] { "ctl02", "ctl03", "ctl04" }.Select(r => Value(b, "gv_add_multiple_product$" + r + "$txt_machinesrno")));
     }
 
     [Fact]
@@ -382,6 +384,21 @@ public class InvoiceServiceTests
         Assert.Equal(("Attanded", "Completed", "Seal worn"), ((string)complaint[0], (string)complaint[1], (string)complaint[2]));
         Assert.Equal(3, Id("select totalfailure from MTBF where serialno = 'SN-J128'"));
         Assert.Equal(1, Id("select sendflag from Add_Multiple_notificaions_fillreport where Rowid = @p0 and EID = @p1", report["fillid"], director));
+        // Two users pick complaints at the same time: each report completes its own complaint.
+        int x = Complaint("J128-X", "J128 X Co", "j128x@cust.example", "J128 X Pump"), y = Complaint("J128-Y", "J128 Y Co", "j128y@cust.example", "J128 Y Pump");
+        Browser first = PickComplaint("J128 X Co", x);
+        PickComplaint("J128 Y Co", y);
+        Submit(first, P + "txtsolution", "Fixed", P + "close", "rdb_closeno", P + "letter", "rdbbypost", P + "warranty", "rdb_warranty");
+        Func<int, string> status = c => (string)site.Sql("select status from complaintform where comid = @p0", c).Rows[0][0];
+        Assert.Equal(("Attanded", "Pending"), (status(x), status(y)));
+        // The complaint picked first, then its customer.
+        b = Login("director");
+        b.Get(Fill);
+        b.Post("__EVENTTARGET", P + "CheckBox1", P + "CheckBox1", "on");
+        b.Post("__EVENTTARGET", P + "ddlccode", P + "ddlccode", y.ToString());
+        b.Post("__EVENTTARGET", P + "ddlcustnm", P + "ddlcustnm", Id("select custid from complaintform where comid = @p0", y).ToString());
+        Submit(b, P + "txtsolution", "Fixed", P + "close", "rdb_closeno", P + "letter", "rdbbypost", P + "warranty", "rdb_warranty");
+        Assert.Equal("Attanded", status(y));
     }
 
     [Fact]
@@ -398,8 +415,8 @@ public class InvoiceServiceTests
         Submit(b, P + "ins", "rdb_insbridemexn_yes", P + "txt_remark", "Installed");
         Assert.Equal(302, b.Status);
         Assert.EndsWith("/html/DebtorsMaster.aspx?showremark=ShowAssignedInvoice", b.Location);
-        DataRow report = site.Sql("select visittype, customernm from fillcompalintreport where invoicerowid = @p0", rowid).Rows[0];
-        Assert.Equal(("Commissioning", "J129 Ltd"), ((string)report[0], (string)report[1]));
+        DataRow report = site.Sql("select visittype, customernm, days from fillcompalintreport where invoicerowid = @p0", rowid).Rows[0];
+        Assert.Equal(("Commissioning", "J129 Ltd", "0"), ((string)report[0], (string)report[1], (string)report[2]));
         DataRow invoice = site.Sql("select DeleStatus, reason from DebtorsMaster where Rowid = @p0", rowid).Rows[0];
         Assert.Equal((1, "Installed"), ((int)invoice[0], (string)invoice[1]));
         Assert.Equal(1, Id("select comm_update from Add_Multiple_ECode_Debtors1 where InvoiceRowid = @p0", rowid));
@@ -410,11 +427,21 @@ public class InvoiceServiceTests
     {
         Browser b = Amc("J130 Co", "j130@cust.example");
         Assert.Contains("Report sent successfully", b.Html);
-        DataRow report = site.Sql("select fillid, visittype from fillcompalintreport where customernm = 'J130 Co'").Rows[0];
-        Assert.Equal("AMC", report["visittype"]);
+        DataRow report = site.Sql("select fillid, visittype, days from fillcompalintreport where customernm = 'J130 Co'").Rows[0];
+        Assert.Equal(("AMC", "0"), ((string)report["visittype"], (string)report["days"]));
         DataRow machine = site.Sql("select SrNo, MachineName, Working from Multiple_machines where comid = @p0", report["fillid"]).Rows[0];
         Assert.Equal(("M1", "J130 Co press", "Yes"), ((string)machine[0], (string)machine[1], (string)machine[2]));
         Assert.Equal(1, Id("select count(*) from Add_Multiple_notificaions_amcreport where Rowid = @p0 and EID = @p1", report["fillid"], director));
+        // A first machine without a serial number does not hide the next ones.
+        int cid = Customer("J130 Two Co", "j130b@cust.example");
+        site.Sql("insert into AMC_duration (CID, PID, todate, user_id) select @p0, Rowid, '2030-01-01', 2 from PersonMaster where CID = @p0", cid);
+        b = Visit("CheckBox3", cid);
+        string g = P + "gv_add_multiple_product$";
+        b.Post(g + "ctl02$txt_machinename", "Unnumbered press", P + "ButtonAdd", "Submit item");
+        b.Post(g + "ctl03$txt_machinesrno", "M2", g + "ctl03$txt_machinename", "Drill", P + "ButtonAdd", "Submit item");
+        Submit(b);
+        Assert.Equal(new[] { "M2" }, site.Sql("select m.SrNo from Multiple_machines m inner join fillcompalintreport f on f.fillid = m.comid where f.customernm = 'J130 Two Co'")
+            .Rows.Cast<DataRow>().Select(r => (string)r[0]));
     }
 
     [Fact]

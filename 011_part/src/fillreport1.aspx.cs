@@ -21,9 +21,9 @@ public partial class fillreport1 : System.Web.UI.Page
     string RefinedStates = "";
     SqlConnection cn = new SqlConnection();
     static string area;
-    static string Type;
+    string Type;
     static string type;
-    static string value;
+    string value { get { return (string)ViewState["value"]; } set { ViewState["value"] = value; } }
     CustomerList cust_list = new CustomerList();
     employee emp = new employee();
    
@@ -36,7 +36,7 @@ public partial class fillreport1 : System.Web.UI.Page
     string natureofcomplaint = "";
     private string date22;
 
-    static string strFileName = null;
+    string strFileName = null;
     static string strattache = null;
     private string downdate;
     public static string FileName;
@@ -238,7 +238,7 @@ public partial class fillreport1 : System.Web.UI.Page
                         RadioButton rdb_working_n = (RadioButton)gv_add_multiple_product.Rows[rowIndex].Cells[1].FindControl("rdb_working_n");
                         TextBox txt_hrs = (TextBox)gv_add_multiple_product.Rows[rowIndex].Cells[1].FindControl("txt_hrs");
 
-                        drCurrentRow = dtCurrentTable.NewRow();
+                        drCurrentRow = i < dtCurrentTable.Rows.Count ? dtCurrentTable.Rows[i] : dtCurrentTable.NewRow();
                         drCurrentRow["Column1"] = txt_machinesrno.Text;
                         drCurrentRow["Column2"] = txt_machinename.Text;
                         drCurrentRow["Column3"] = txt_mechfault.Text;
@@ -249,6 +249,7 @@ public partial class fillreport1 : System.Web.UI.Page
                         }
                         else
                         {
+                            drCurrentRow["Column5"] = rdb_working_y.Checked;
                             drCurrentRow["Column6"] = rdb_working_n.Checked;
                         }                       
                         drCurrentRow["Column7"] = txt_hrs.Text;
@@ -514,7 +515,7 @@ public partial class fillreport1 : System.Web.UI.Page
                                     dwcollect = "Inhand";
                                     if (FileUpload2.HasFile)
                                     {
-                                        if (FileUpload2.PostedFile != null && FileUpload2.PostedFile.FileName != "")
+                                        if (FileUpload2.PostedFile != null && FileUpload2.PostedFile.FileName != "" && letterfile(FileUpload2.PostedFile.FileName))
                                         {
                                             strFileName = System.IO.Path.GetFileName(strFileName);
                                             FileUpload2.PostedFile.SaveAs(Server.MapPath("Uploadletter/") + strFileName);
@@ -813,7 +814,7 @@ public partial class fillreport1 : System.Web.UI.Page
             {
                 HttpPostedFile PostedFile = FileUpload2.PostedFile;
                 int intFileLength = PostedFile.ContentLength;
-                if (intFileLength > 0)
+                if (intFileLength > 0 && letterfile(PostedFile.FileName))
                 {
                     strFileName = System.IO.Path.GetFileName(FileUpload2.PostedFile.FileName);
                     strFileName = strFileName.Trim();
@@ -868,7 +869,7 @@ public partial class fillreport1 : System.Web.UI.Page
                                 dwcollect = "Inhand";
                                 if (FileUpload2.HasFile)
                                 {
-                                    if (FileUpload2.PostedFile != null && FileUpload2.PostedFile.FileName != "")
+                                    if (FileUpload2.PostedFile != null && FileUpload2.PostedFile.FileName != "" && letterfile(FileUpload2.PostedFile.FileName))
                                     {
 
                                         strFileName = System.IO.Path.GetFileName(strFileName);
@@ -958,6 +959,7 @@ public partial class fillreport1 : System.Web.UI.Page
                         cmd.Parameters.Add("@customernm", SqlDbType.VarChar).Value = ddlcustnm.SelectedItem.Text;
                         cmd.Parameters.Add("@state", SqlDbType.VarChar).Value = txtstate.Text;
                         cmd.Parameters.Add("@area", SqlDbType.VarChar).Value = txtarea.Text;
+                        date = txtdate.Text;
                         cmd.Parameters.Add("@registerdate", SqlDbType.VarChar).Value = date;
 
                         DataTable dt1 = DB.dbconnect.getData("select CONVERT(CHAR(11), GETDATE(), 121) as date");
@@ -1053,9 +1055,9 @@ public partial class fillreport1 : System.Web.UI.Page
                                             if (txt_machinesrno.Text != "")
                                             {
                                                 sc.Add(txt_machinesrno.Text + "," + txt_machinename.Text + "," + txt_mechfault.Text + "," + txt_elefault.Text + "," + working + "," + txt_hrs.Text);
-                                                rowIndex++;
                                             }
                                         }
+                                        rowIndex++;
                                     }
                                     savemachines(sc, id1);
                                 }
@@ -1107,9 +1109,9 @@ public partial class fillreport1 : System.Web.UI.Page
                                             if (txt_machinesrno.Text != "")
                                             {
                                                 sc.Add(txt_machinesrno.Text + "," + txt_machinename.Text + "," + txt_mechfault.Text + "," + txt_elefault.Text + "," + working + "," + txt_hrs.Text + ",");
-                                                rowIndex++;
                                             }
                                         }
+                                        rowIndex++;
                                     }
                                     s_body += "<tr><td  colspan='6'  style='padding:0px 20px; '><br />";
                                     s_body = s_body + "<b>Warm Regards<br/>" + hf_employeename.Value + "<br/>" + designation + " <br/>Mob:- " + mobile + " <br/> </b> Email:-" + email + "<br/>   <br/></p>";
@@ -1382,7 +1384,7 @@ public partial class fillreport1 : System.Web.UI.Page
                     dwcollect = "Inhand";
                     if (FileUpload2.HasFile)
                     {
-                        if (FileUpload2.PostedFile != null && FileUpload2.PostedFile.FileName != "")
+                        if (FileUpload2.PostedFile != null && FileUpload2.PostedFile.FileName != "" && letterfile(FileUpload2.PostedFile.FileName))
                         {
 
                             strFileName = System.IO.Path.GetFileName(strFileName);
@@ -1470,6 +1472,7 @@ public partial class fillreport1 : System.Web.UI.Page
                 }
             }
 
+            date = txtdate.Text;
             DataTable d1 = DB.dbconnect.getData("select CONVERT(CHAR(11), GETDATE(), 121) as date");
             DataTable dd = DB.dbconnect.getData("select DATEDIFF(DAY, '" + date + "', '" + d1.Rows[0]["date"].ToString() + "') as days");
             string days = dd.Rows[0]["days"].ToString();
@@ -1855,7 +1858,7 @@ public partial class fillreport1 : System.Web.UI.Page
             if (FileUpload2.HasFile)
             {
                 strFileName = System.IO.Path.GetFileName(FileUpload2.PostedFile.FileName);
-                if (strFileName != null && strFileName != "")
+                if (strFileName != null && strFileName != "" && letterfile(strFileName))
                 {
                     strFileName = System.IO.Path.GetFileName(strFileName);
                     FileUpload2.PostedFile.SaveAs(Server.MapPath("Uploadletter/") + strFileName);
@@ -2078,8 +2081,8 @@ public partial class fillreport1 : System.Web.UI.Page
             else
             {
 
-                value = ddlcustnm.SelectedItem.Text;
-                DataTable dss = getDataParam("select * from complaintform where companynm =  @companynm  and user_id = " + user_id + "  and adminstatus = 'Pending'", param("@companynm", value));
+                string companynm = ddlcustnm.SelectedItem.Text;
+                DataTable dss = getDataParam("select * from complaintform where companynm =  @companynm  and user_id = " + user_id + "  and adminstatus = 'Pending'", param("@companynm", companynm));
                 if (dss.Rows.Count > 0)
                 {
                     ddlccode.Items.Clear();
@@ -2144,7 +2147,7 @@ public partial class fillreport1 : System.Web.UI.Page
             strFileName = this.FileUpload2.FileName;
             if (FileUpload2.HasFile)
             {
-                if (FileUpload2.PostedFile != null && FileUpload2.PostedFile.FileName != "")
+                if (FileUpload2.PostedFile != null && FileUpload2.PostedFile.FileName != "" && letterfile(FileUpload2.PostedFile.FileName))
                 {
 
                     strFileName = System.IO.Path.GetFileName(strFileName);
@@ -2743,6 +2746,15 @@ public partial class fillreport1 : System.Web.UI.Page
         gv_add_multiple_product.DataBind(); 
     }
 
+    private bool letterfile(string name)
+    {
+        if (new[] { ".pdf", ".doc", ".docx", ".txt", ".jpg", ".jpeg", ".png", ".gif" }.Contains(System.IO.Path.GetExtension(name).ToLower()))
+        {
+            return true;
+        }
+        lblmessage.Text = "Please attach the letter as a PDF, Word, text or image file";
+        return false;
+    }
     private static SqlParameter param(string name, object val)
     {
         return new SqlParameter(name, val ?? "");
