@@ -216,6 +216,7 @@ namespace SqlServerStandIn
                         var s = Query(q.QueryExpression, sc, cols);
                         return new("(" + s + ")", cols.Count > 0 ? cols[0].Ty : null);
                     }
+                case NullIfExpression ni: { var a = Expr(ni.FirstExpression, sc); return new($"nullif({a.S}, {Expr(ni.SecondExpression, sc).S})", a.T); }
                 case CoalesceExpression co:
                     {
                         var es = co.Expressions.Select(e => Expr(e, sc)).ToList();
