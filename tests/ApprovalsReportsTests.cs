@@ -303,6 +303,18 @@ public class ApprovalsReportsTests
         Assert.Contains("J72 client", b.Html);
         Assert.Contains((string)One("select EName from EmployeeMaster where EUname='employee'"), b.Html);
         Assert.Contains("<td>J72 build</td><td>50</td>", b.Html);
+        // A postback after the session is gone goes to the login.
+        var gone = new Browser(site) { Html = b.Html, Response = b.Response };
+        gone.Post("__EVENTTARGET", P + "ddl_projectclientwise");
+        Assert.Equal(302, gone.Status);
+        Assert.EndsWith("index.aspx", gone.Location);
+        // A main stage without a planned per-day percentage still draws both lines.
+        int blank = Archived("J72 blank");
+        site.Sql("update ProjectMain_stages set per_days_percentages = null where Mainstage_name = 'J72 blank design'");
+        b = Open("director", "Archives.aspx");
+        Choose(b, "ddl_projectclientwise", blank.ToString());
+        Assert.Contains("<td>J72 blank build</td><td>60</td>", b.Html);
+        Assert.Contains("Work Progress percentages", b.Html);
     }
 
     [Fact]

@@ -52,15 +52,15 @@ public partial class html_Archives : System.Web.UI.Page
     /// </summary>
     protected void Page_Load(object sender, EventArgs e)
     {
+        // Checked on every request, postbacks included. Response.Redirect with one argument ends
+        // the response, so the parses below never run without a session user.
+        if (Session["Admin"] == null || Session["User_id"] == null)
+        {
+            Response.Redirect("~/index.aspx");
+        }
         if (!IsPostBack)
         {
             project_name = "";
-            if (Session["Admin"] == null || Session["User_id"] == null)
-            {
-                // Response.Redirect with one argument ends the response, so the parse below never
-                // runs without a session user.
-                Response.Redirect("~/index.aspx");
-            }
             User_id = int.Parse(Session["User_id"].ToString());
 
             // The placeholder is inserted before binding so that "-Select-" heads the list.
@@ -272,8 +272,8 @@ public partial class html_Archives : System.Web.UI.Page
                 foreach (DataRow dataRow in dt.Rows)
                 {
                     string pp = (dataRow["per_days_percentages"]).ToString();
-                    // A blank planned value is stored as "0" in the display list but adds no point
-                    // to the running-total list.
+                    // A blank planned value is stored as "0" in the display list and repeats the
+                    // running total, so both lists keep one point per stage.
                     if (pp != "")
                     {
                         per_num = Convert.ToDouble(pp);
@@ -284,6 +284,7 @@ public partial class html_Archives : System.Web.UI.Page
                     else
                     {
                         myArrayList.Add("0");
+                        myArrayList3.Add(total_per_num);
                     }
                     myArrayList2.Add((dataRow["Mainstage_name"]).ToString());
                     string pp_progress = (dataRow["mainstage_progress_percentages"]).ToString();
@@ -373,12 +374,12 @@ public partial class html_Archives : System.Web.UI.Page
     #region Mainstage wise graph 
     /// <summary>
     /// Charts one main stage's actual progress as a share of its planned percentage. For example,
-    /// 30 done against 40 planned gives 30*100/40 = 75.00. It swaps this chart's panel in for the
-    /// overall-completion panel.
+    /// 30 done against 40 planned gives 30*100/40 = 75.00; a planned percentage of zero gives no
+    /// value. It swaps this chart's panel in for the overall-completion panel.
     /// </summary>
     public void bind_mainstagewise_bar_graph(int project_id, int mainstage_id)
     {
-        string str = "select pms.Mainstage_ID,pms.Mainstage_name,mpc.mainstage_percentage,mpc.mainstage_cost,per_days_percentages,mainstage_progress_percentages,convert(decimal(5,2),round((mainstage_progress_percentages*100)/per_days_percentages,2)) as per_hundred " +
+        string str = "select pms.Mainstage_ID,pms.Mainstage_name,mpc.mainstage_percentage,mpc.mainstage_cost,per_days_percentages,mainstage_progress_percentages,convert(decimal(5,2),round((mainstage_progress_percentages*100)/NULLIF(per_days_percentages,0),2)) as per_hundred " +
                      " from ProjectMain_stages pms inner join mainstage_per_cost mpc on mpc.mainstage_id=pms.Mainstage_ID and pms.prid=mpc.prid where pms.prid=" + project_id + " and pms.user_id=" + User_id + " and pms.Mainstage_ID=" + mainstage_id + "";
         dt = new DataTable();
         dt = dbconnect.getData(str);
