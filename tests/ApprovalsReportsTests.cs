@@ -331,24 +331,37 @@ public class ApprovalsReportsTests
     [Fact]
     public void J74_user_switches_archived_project_charts()
     {
+        int next = Archived("J74 next");
         Browser b = Chosen("J74", "Archives_graphs.aspx");
         Assert.Contains("(Pie)", b.Html);
         Assert.Contains("<td>J74 design</td><td>75</td>", b.Html);
         Assert.Contains("J74 client", b.Html);
+        Chosen("J74 other", "Archives_graphs.aspx");
         Choose(b, "ddl_graph_type", "Bar chart");
         Assert.DoesNotContain("(Pie)", b.Html);
         Assert.Matches("(?s)Work progress %[^<]*</caption>.*<td>J74 build</td><td>20</td>", b.Html);
+        // Another user's project leaves this page's names alone; the next project keeps the bar chart filled.
+        Assert.Contains("J74 client", b.Html);
+        Assert.DoesNotContain("J74 other client", b.Html);
+        Choose(b, "ddl_projectclientwise", next.ToString());
+        Assert.Matches("(?s)Work progress %[^<]*</caption>.*<td>J74 next build</td><td>20</td>", b.Html);
     }
 
     [Fact]
     public void J75_user_views_a_sub_stages_planned_and_actual_line()
     {
         Browser b = Chosen("J75", "Archives_graphs.aspx");
+        int design = Convert.ToInt32(One("select Mainstage_ID from ProjectMain_stages where Mainstage_name='J75 design'"));
+        int review = SubStage(Convert.ToInt32(One("select prid from ProjectMain_stages where Mainstage_ID=@p0", design)), design, "J75 review", "2024-02-01", "2024-02-02");
         Choose(b, "ddl_graph_type", "Line graph");
-        Choose(b, "ddl_projectmain_stage", One("select Mainstage_ID from ProjectMain_stages where Mainstage_name='J75 design'").ToString());
+        Choose(b, "ddl_projectmain_stage", design.ToString());
         Choose(b, "ddl_sub_stages_list", One("select substage_id from Project_Sub_stages where sub_stage_desc='J75 drawings'").ToString());
         Assert.Matches("(?s)<td>01-01-2024</td><td>25</td>.*<td>04-01-2024</td><td>100</td>", b.Html);
         Assert.Matches("(?s)Work Progress percentages.*<td>20</td>.*<td>30</td>", b.Html);
+        // The planned line follows the chosen sub-stage, not the stage's first one.
+        Choose(b, "ddl_sub_stages_list", review.ToString());
+        Assert.Matches("(?s)<td>01-02-2024</td><td>25</td>.*<td>02-02-2024</td><td>50</td>", b.Html);
+        Assert.DoesNotContain("01-01-2024", b.Html);
     }
 
     [Fact]

@@ -214,6 +214,13 @@ public class InvoiceServiceTests
         Assert.Equal(("J122-B", "J122 New", newClient, "Goa", 750.25m, "edited", "Demo Director"),
             ((string)saved["Invoice_No"], (string)saved["CrName"], (int)saved["cid"], (string)saved["Crstate"], (decimal)saved["Amount"], (string)saved["Remarkbyadmin"], (string)saved["EmpName"]));
         Assert.Equal(new[] { "E001:1" }, site.Sql("select ECode, sendflag from Add_Multiple_ECode_Debtors1 where InvoiceRowid = @p0", rowid).Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]));
+        // An employee ticked in the list but gone before the update is skipped; the rest is still saved.
+        site.Sql("insert into EmployeeMaster (User_id, EName, ECode, EUname, EPwd, [Type], working_status) values (2, 'A J122 Leaver', 'J122L', 'j122l', 'x', 'E', 1)");
+        b.Post("__EVENTTARGET", Link(b, "J122-B", "lnkedit"));
+        site.Sql("delete from EmployeeMaster where ECode = 'J122L'");
+        b.Post(Tick(b, "ddl_enquiry_employee_update", "J122L"), "J122L", Tick(b, "ddl_enquiry_employee_update", "E001"), "", "__EVENTTARGET", P + Regex.Match(b.Html, "GridView3\\$ctl\\d+\\$lnkupdate").Value);
+        Assert.Contains("Record Updated successfully.", b.Html);
+        Assert.Equal(0, site.Sql("select * from Add_Multiple_ECode_Debtors1 where InvoiceRowid = @p0", rowid).Rows.Count);
     }
 
     // ---------------------------------------------------------------- service reports
@@ -545,10 +552,14 @@ public class InvoiceServiceTests
     public void J139_reports_are_exported_to_excel()
     {
         Report("Breakdown", "J139 Exported", director, ThisMonth);
+        for (int i = 1; i <= 20; i++) Report("Breakdown", "J139 Page " + i, director, ThisMonth);
         var b = Login("director");
         b.Get(Reports);
         string page = b.Html;
         b.Post(P + "btn_exp1", "Export to Excel");
+        site.Sql("delete from fillcompalintreport where customernm like 'J139 Page %'");
+        // All rows are exported, not just the grid's first page of 20.
+        Assert.All(Enumerable.Range(1, 20), i => Assert.Contains("J139 Page " + i + "<", b.Html));
         Assert.Equal("application/ms-excel", b.Response.Content.Headers.ContentType.MediaType);
         Assert.Contains("filename=report.xls", b.Response.Content.Headers.ContentDisposition?.ToString() ?? string.Join(";", b.Response.Headers.GetValues("content-disposition")));
         Assert.Contains("J139 Exported", b.Html);

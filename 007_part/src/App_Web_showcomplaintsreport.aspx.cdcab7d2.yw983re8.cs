@@ -840,8 +840,9 @@ public class ShowComplaintsReport : global::System.Web.UI.Page, System.Web.Sessi
                 StringWriter string_writer = new StringWriter();
                 HtmlTextWriter html_writer = new HtmlTextWriter(string_writer);
                 GridView1.Columns[17].Visible = false;
-                bind_complaint_list_grid(Convert.ToString(ViewState["search_value"]));
+                // Paging is turned off before the grid is bound, so every row is exported.
                 GridView1.AllowPaging = false;
+                bind_complaint_list_grid(Convert.ToString(ViewState["search_value"]));
                 GridView1.HeaderRow.Style.Add("background-color", "#FFFFFF");
                 GridView1.GridLines = GridLines.Both;
                 for (int cell_index = 0; cell_index < GridView1.HeaderRow.Cells.Count; cell_index++)
@@ -1161,7 +1162,7 @@ public class ShowComplaintsReport : global::System.Web.UI.Page, System.Web.Sessi
         return month_name;
     }
 
-    [System.Web.Services.WebMethod]
+    [System.Web.Services.WebMethod(EnableSession = true)]
     public static string find_person_mobile_no(string CID, string user_id)
     {
         DataSet result = new DataSet();
@@ -1169,7 +1170,8 @@ public class ShowComplaintsReport : global::System.Web.UI.Page, System.Web.Sessi
         try
         {
             int user_no, report_id;
-            if (int.TryParse(user_id, out user_no) && int.TryParse(CID, out report_id))
+            // Only the signed-in user's own records are read.
+            if (user_id == Convert.ToString(HttpContext.Current.Session["User_id"]) && int.TryParse(user_id, out user_no) && int.TryParse(CID, out report_id))
             {
                 person = dbconnect.getData("select fillid, customernm from fillcompalintreport where user_id=" + user_no + " and fillid=" + report_id);
                 person.TableName = "PersonMobile";
@@ -1186,14 +1188,14 @@ public class ShowComplaintsReport : global::System.Web.UI.Page, System.Web.Sessi
         return result.GetXml();
     }
 
-    [System.Web.Services.WebMethod]
+    [System.Web.Services.WebMethod(EnableSession = true)]
     public static string bindmachinedetails(string enq_quot_id, string userid)
     {
         DataSet result = new DataSet();
         try
         {
             int user_no, complaint_id;
-            if (int.TryParse(userid, out user_no) && int.TryParse(enq_quot_id, out complaint_id))
+            if (userid == Convert.ToString(HttpContext.Current.Session["User_id"]) && int.TryParse(userid, out user_no) && int.TryParse(enq_quot_id, out complaint_id))
             {
                 DataTable machines = dbconnect.getData("select ID, SrNo, MachineName, MachFault, ElectFaulr, Working, MChrs from Multiple_machines where userid=" + user_no + " and comid=" + complaint_id);
                 machines.TableName = "Machindetails";
@@ -1210,14 +1212,14 @@ public class ShowComplaintsReport : global::System.Web.UI.Page, System.Web.Sessi
         return result.GetXml();
     }
 
-    [System.Web.Services.WebMethod]
+    [System.Web.Services.WebMethod(EnableSession = true)]
     public static string bindcomplaintdetails(string enq_quot_id, string userid)
     {
         DataSet result = new DataSet();
         try
         {
             int user_no, report_id;
-            if (int.TryParse(userid, out user_no) && int.TryParse(enq_quot_id, out report_id))
+            if (userid == Convert.ToString(HttpContext.Current.Session["User_id"]) && int.TryParse(userid, out user_no) && int.TryParse(enq_quot_id, out report_id))
             {
                 DataTable details = dbconnect.getData("select vendorcode, designation, department, timein, timeout, industrytype, remark, visittype from fillcompalintreport where fillid = " + report_id + " and user_id = " + user_no);
                 details.TableName = "reportdetails";

@@ -52,16 +52,15 @@ public partial class html_Archives : System.Web.UI.Page
 
     protected void Page_Load(object sender, EventArgs e)
     {
+        // Response.Redirect ends the request, so the parses below run only when both session
+        // keys exist, on postbacks too.
+        if (Session["Admin"] == null || Session["User_id"] == null)
+        {
+            Response.Redirect("~/index.aspx");
+        }
         if (!IsPostBack)
         {
             project_name = "";
-            // Response.Redirect ends the request, so the parse below runs only when both session
-            // keys exist.
-            if (Session["Admin"] == null || Session["User_id"] == null)
-            {
-                Response.Redirect("~/index.aspx");
-            }
-
             User_id = int.Parse(Session["User_id"].ToString());
             ddl_projectclientwise.Items.Insert(0, new ListItem("-Select-"));
             bind_project_namelist();
@@ -284,15 +283,14 @@ public partial class html_Archives : System.Web.UI.Page
                         total_per_day = Convert.ToDouble(pdap);
                         avg_per_day = total_per_day + avg_per_day;
                         per_days_percentages.Add(pdap);
-                        // A stage with no planned share adds no point to this series, so it can
-                        // end up shorter than mainstage_name and the X/Y binding below would not
-                        // line up.
                         ar_avg_per_day.Add(avg_per_day);
                     }
                     else
                     {
-
+                        // A stage with no planned share repeats the running total, so this series
+                        // keeps one point per entry of mainstage_name for the X/Y binding below.
                         per_days_percentages.Add("0");
+                        ar_avg_per_day.Add(avg_per_day);
 
                     }
                     mainstage_name.Add(row["Mainstage_name"].ToString());
@@ -401,9 +399,8 @@ public partial class html_Archives : System.Web.UI.Page
     public void bind_mainstagewise_bar_graph(int project_id, int mainstage_id)
     {
         // per_hundred is progress as a percentage of the planned share, for example 15 against 30
-        // gives 50.00. decimal(5,2) holds at most 999.99, and a zero planned share makes the
-        // division fail.
-        string bind = "select pms.Mainstage_ID,pms.Mainstage_name,mpc.mainstage_percentage,mpc.mainstage_cost,per_days_percentages,mainstage_progress_percentages,convert(decimal(5,2),round((mainstage_progress_percentages*100)/per_days_percentages,2)) as per_hundred  from ProjectMain_stages pms inner join mainstage_per_cost mpc on mpc.mainstage_id=pms.Mainstage_ID and pms.prid=mpc.prid where pms.prid=" + project_id + " and pms.user_id=" + User_id + " and pms.Mainstage_ID=" + mainstage_id + "";
+        // gives 50.00. decimal(5,2) holds at most 999.99, and a zero planned share gives NULL.
+        string bind = "select pms.Mainstage_ID,pms.Mainstage_name,mpc.mainstage_percentage,mpc.mainstage_cost,per_days_percentages,mainstage_progress_percentages,convert(decimal(5,2),round((mainstage_progress_percentages*100)/NULLIF(per_days_percentages,0),2)) as per_hundred  from ProjectMain_stages pms inner join mainstage_per_cost mpc on mpc.mainstage_id=pms.Mainstage_ID and pms.prid=mpc.prid where pms.prid=" + project_id + " and pms.user_id=" + User_id + " and pms.Mainstage_ID=" + mainstage_id + "";
         dt = new DataTable();
         dt = dbconnect.getData(bind);
         if (dt.Rows.Count > 0)

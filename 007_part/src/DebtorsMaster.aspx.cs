@@ -260,12 +260,14 @@ public partial class html_DebtorsMaster : System.Web.UI.Page
         }
     }
 
-[WebMethod]
+[WebMethod(EnableSession = true)]
     public static string Bind_custdata_list(string user_id, string CID)
     {
         System.Data.SqlClient.SqlDataAdapter da = new System.Data.SqlClient.SqlDataAdapter();
         DataTable dt = new System.Data.DataTable();
         string temp = "";
+        // Only the signed-in user's own clients are looked up.
+        if (Convert.ToString(HttpContext.Current.Session["User_id"]) != user_id) return temp;
         da = new SqlDataAdapter("sp_select_client_wise_datalist", dbconnect.getConnection());
         da.SelectCommand.CommandType = CommandType.StoredProcedure;
 

@@ -48,15 +48,14 @@ public partial class html_New_TimeSheet : System.Web.UI.Page
 
     protected void Page_Load(object sender, EventArgs e)
     {
+        if (Session["Admin"] == null || Session["User_id"] == null)
+        {
+            Response.Redirect("~/index.aspx");
+        }
         if (!IsPostBack)
         {
-            if (Session["Admin"] == null || Session["User_id"] == null)
-            {
-                Response.Redirect("~/index.aspx");
-            }
-
             // Only reached when both session keys are set, because Response.Redirect ends the
-            // request before this line runs.
+            // request before this line runs; the same holds for the postback read below.
             User_id = int.Parse(Session["User_id"].ToString());
             // Inserted before DataBind, so the placeholder stays at index 0 only if the list's
             // AppendDataBoundItems keeps it; picking it would make the Convert.ToInt32 in the

@@ -544,6 +544,9 @@ public partial class html_ShowPending : System.Web.UI.Page
                         DataTable eidTable = GetData("select EID from employeemaster where ECode=@ECode and user_id=" + User_id + "",
                             new SqlParameter("@ECode", uservalue));
                         EID = eidTable.Rows.Count > 0 ? eidTable.Rows[0][0].ToString() : "";
+                        // An employee no longer found is skipped, as on the Debtors page, so the
+                        // other assignees are still saved.
+                        if (EID == "") continue;
                         SqlCommand cmd = null;
                         cn.ConnectionString = ConfigurationManager.ConnectionStrings["garrevex_membConnectionString"].ConnectionString;
                         cmd = new SqlCommand("Sp_Add_Multiple_Ecode_Debtors", cn);

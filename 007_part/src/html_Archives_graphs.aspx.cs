@@ -20,7 +20,11 @@ public partial class html_Archives_graphs : System.Web.UI.Page
     public DataTable dt;
     SqlDataReader dr;
     SqlCommand cmd;
-    public static string project_name, emp_name, Client_name;
+    // Kept in each page's view state, so every user sees the names of the project he picked, also
+    // after the graph-type and stage postbacks.
+    public string project_name { get { return (string)ViewState["project_name"]; } set { ViewState["project_name"] = value; } }
+    public string emp_name { get { return (string)ViewState["emp_name"]; } set { ViewState["emp_name"] = value; } }
+    public string Client_name { get { return (string)ViewState["Client_name"]; } set { ViewState["Client_name"] = value; } }
     int User_id;
     protected void Page_Load(object sender, EventArgs e)
     {
@@ -94,6 +98,9 @@ public partial class html_Archives_graphs : System.Web.UI.Page
                 Client_name = temp;
             }
             Bind_chart_data(pri_id, graph_type);
+            // The bar chart is filled too, as on a change of graph type, so it is not empty when
+            // the bar chart is already the chosen type.
+            Chart_dispaly_per_assignPer_prog(pri_id);
             // The list is cleared before rebinding, so switching projects does not pile up stages
             // from earlier picks.
             ddl_projectmain_stage.Items.Clear(); //  Binding the project main stage to ddlMainsatge..
@@ -117,9 +124,9 @@ public partial class html_Archives_graphs : System.Web.UI.Page
         try
         {
             // t_percenates is actual progress as a share of the planned percentage, e.g. progress
-            // 30 against planned 60 gives 50.00. If either column is NULL the result is NULL,
-            // which shows up below as an empty string.
-            string qry = "select Mainstage_name,(convert(decimal(10,2),((100 * mainstage_progress_percentages)/per_days_percentages))) as t_percenates,per_days_percentages from ProjectMain_stages where prid=" + pri_id + "";
+            // 30 against planned 60 gives 50.00. If either column is NULL or the planned
+            // percentage is zero the result is NULL, which shows up below as an empty string.
+            string qry = "select Mainstage_name,(convert(decimal(10,2),((100 * mainstage_progress_percentages)/NULLIF(per_days_percentages,0)))) as t_percenates,per_days_percentages from ProjectMain_stages where prid=" + pri_id + "";
             dt = new DataTable();
             dt = dbconnect.getData(qry);
             // The graph type is matched by its exact display text, so these strings must match the
@@ -214,10 +221,10 @@ public partial class html_Archives_graphs : System.Web.UI.Page
         try
         {
             StringBuilder Assignment_per_dates = new StringBuilder();           
-            // The sub-stage ids come from the main stage selected in the dropdown, not from the
-            // sub_stage_id argument. That argument is only used for the work progress query.
+            // The sub-stage id is the chosen one of the main stage selected in the dropdown, so
+            // the batch below returns the one result set that is loaded.
             int ddl_mainstage_id = Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString());               
-            string qrt = "select substage_id from Project_Sub_stages where Mainstage_ID=" + ddl_mainstage_id + "";
+            string qrt = "select substage_id from Project_Sub_stages where Mainstage_ID=" + ddl_mainstage_id + " and substage_id=" + sub_stage_id + "";
             DataTable dt_sub_stages_id = new DataTable();
             dt_sub_stages_id = dbconnect.getData(qrt);
             int sub_stags_id;
