@@ -146,6 +146,28 @@ public class LeaveExpenseAttendanceTests
     }
 
     [Fact]
+    public void J99_ticked_claims_are_approved_together_and_each_approval_counts_its_own()
+    {
+        Claims();
+        Browser b = OpenClaims();
+        b.Post(P + "GridView2$ctl02$chk_all", "on", P + "GridView2$ctl03$chk_all", "on", P + "btnApprove", "Approve");
+        object[] both = { site.Sql("select * from AddExpenses where ApproveExpenses=1").Rows.Count, site.Sql("select Sanctioned, Balance from AssignAdvance").Rows[0][0] };
+        Claims();
+        site.Sql("delete from AssignAdvance");
+        b = OpenClaims();
+        b.Post(P + "GridView2$ctl02$chk_all", "on", P + "btnApprove", "Approve");
+        site.Sql("insert into AssignAdvance (EmpID, AssignAdvance, AssignedDate, user_id) values (@p0, 1000, '2031-03-01', 2)", site.Eid("employee"));
+        b.Post(P + "GridView2$ctl02$chk_all", "on", P + "btnApprove", "Approve");
+        DataRow second = site.Sql("select Sanctioned, Balance from AssignAdvance").Rows[0];
+        var gone = new Browser(site) { Html = b.Html, Response = b.Response };
+        gone.Post();
+        site.Sql("delete from AddExpenses; delete from AssignAdvance");
+        Assert.Equal(new object[] { 2, 450m }, both);
+        Assert.Equal(new object[] { 100m, 900m }, second.ItemArray);
+        Assert.Equal("/index.aspx", gone.Location);
+    }
+
+    [Fact]
     public void J100_manager_views_expense_limits()
     {
         site.Sql("insert into ExpenseMaster (Head, Grade, AreaType, limit, user_id) values ('J100 Lodging', 'G1', 'Metro', '1500', 2)");
@@ -170,6 +192,9 @@ public class LeaveExpenseAttendanceTests
         site.Sql("delete from ExpenseHead where ExpenseHead like 'J101%'");
         Assert.Contains("Expense Head inserted successfully", b.Html);
         Assert.Equal(1, count);
+        var gone = new Browser(site) { Html = b.Html, Response = b.Response };
+        gone.Post();
+        Assert.Equal("/index.aspx", gone.Location);
     }
 
     [Fact]

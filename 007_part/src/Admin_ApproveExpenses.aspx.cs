@@ -18,20 +18,20 @@ public partial class Admin_ApproveExpenses : System.Web.UI.Page
     /// </summary>
     int Rowid;
     int EID;
-    static double FinalTotal;
+    double FinalTotal;
     int user_id;
     protected void Page_Load(object sender, EventArgs e)
     {
         lblInsertApprove.Text = "";
         lblremaining.Text = "";
+        // Without both session values the user is sent to the login page before anything is
+        // queried.
+        if(Session["Admin"]==null||Session["User_id"]==null)
+        {
+            Response.Redirect("~/index.aspx");
+        }
         if (!IsPostBack)
         {
-            // Without both session values the user is sent to the login page before anything is
-            // queried.
-            if(Session["Admin"]==null||Session["User_id"]==null)
-            {
-                Response.Redirect("~/index.aspx");
-            }
         user_id = Int32.Parse(Session["User_id"].ToString());
 
             DataTable dt;
@@ -128,10 +128,9 @@ public partial class Admin_ApproveExpenses : System.Web.UI.Page
                     // A blank total adds nothing to FinalTotal.
                     if(Total!="")
                     FinalTotal += Convert.ToDouble(Total);
-
-                    bindgrid(Rowid, EID);
                 }
             }
+            bindgrid(Rowid, EID);
 
             // Row stays empty only when no checkbox was ticked, so the advance is left untouched.
             if (Row == "")

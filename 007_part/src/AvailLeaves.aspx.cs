@@ -25,12 +25,12 @@ public partial class Admin_AvailLeaves : System.Web.UI.Page
         try
         {
             lblInsert.Text = "";
+            if (Session["Admin"] == null || Session["User_id"] == null)
+            {
+                Response.Redirect("~/index.aspx");
+            }
             if (!IsPostBack)
             {
-                if (Session["Admin"] == null || Session["User_id"] == null)
-                {
-                    Response.Redirect("~/index.aspx");
-                }
                 user_id = int.Parse(Session["User_id"].ToString());
                 if (Session["designation"] != null)
                 {
@@ -209,8 +209,8 @@ public partial class Admin_AvailLeaves : System.Web.UI.Page
             str = "select CONVERT(CHAR(10),FromDate,105) as FromDate,CONVERT(CHAR(10),ToDate,105) as ToDate,Dayscount,ECode from AvailLeaves where ECode=@ECode and FromDate between @FromDate and @ToDate and user_id=@user_id order by FromDate";
             cmd = new SqlCommand(str, cn);
             cmd.Parameters.Add("@ECode", SqlDbType.VarChar).Value = txtECode.Text;
-            cmd.Parameters.Add("@FromDate", SqlDbType.VarChar).Value = txtFrom_date.Text;
-            cmd.Parameters.Add("@ToDate", SqlDbType.VarChar).Value = txtTo_date.Text;
+            cmd.Parameters.Add("@FromDate", SqlDbType.DateTime).Value = Convert.ToDateTime(txtFrom_date.Text);
+            cmd.Parameters.Add("@ToDate", SqlDbType.DateTime).Value = Convert.ToDateTime(txtTo_date.Text);
             cmd.Parameters.Add("@user_id", SqlDbType.Int).Value = user_id;
             DataTable dt;
             dt = new DataTable();

@@ -19,12 +19,12 @@ public partial class Admin_EventMater : System.Web.UI.Page
         lblInsert.Text = "";
         lblInsertLimit.Text = "";
 
+        if (Session["Admin"] == null || Session["User_id"]==null)
+        {
+            Response.Redirect("~/index.aspx");
+        }
         if (!IsPostBack)
-        {   if (Session["Admin"] == null || Session["User_id"]==null)
-                {
-                    Response.Redirect("~/index.aspx");
-                }
-           
+        {
             user_id = int.Parse(Session["User_id"].ToString());
         }
          user_id = int.Parse(Session["User_id"].ToString());
@@ -95,6 +95,7 @@ public partial class Admin_EventMater : System.Web.UI.Page
                 btnSubmitHead.Enabled = true; 
             }
         }
+        dr.Close();
     }
    
     protected void btnSubmitLimit_Click(object sender, EventArgs e)
@@ -180,6 +181,7 @@ public partial class Admin_EventMater : System.Web.UI.Page
 
             }
         }
+        dr.Close();
     }
     public void bind_desigation_check_box()
     {
@@ -249,6 +251,7 @@ public partial class Admin_EventMater : System.Web.UI.Page
                 btnSubmitAreaType.Enabled = true;
             }
         }
+        dr.Close();
     }
 
     protected void btnSubmitAreaType_Click(object sender, EventArgs e)
