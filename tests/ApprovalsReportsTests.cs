@@ -83,6 +83,9 @@ public class ApprovalsReportsTests
         Assert.Contains("J55 first", b.Html);
         Assert.Contains("J55 second", b.Html);
         Assert.DoesNotContain("J55 approved", b.Html);
+        var gone = new Browser(site) { Html = b.Html, Response = b.Response };
+        gone.Post();
+        Assert.Equal("/index.aspx", gone.Location);
     }
 
     [Fact]

@@ -24,13 +24,12 @@ public partial class html_ListofProjectForApproval : System.Web.UI.Page
 
     protected void Page_Load(object sender, EventArgs e)
     {
+        if (Session["Admin"] == null || Session["User_id"] == null)
+        {
+            Response.Redirect("~/index.aspx");
+        }
         if (!IsPostBack)
         {
-            if (Session["Admin"] == null || Session["User_id"] == null)
-            {
-                Response.Redirect("~/index.aspx");
-            }
-
             if (Session["Admin"] != null && Session["EID"] != null)
             {
                 Home_EMPID = Session["EID"].ToString();
@@ -84,11 +83,11 @@ public partial class html_ListofProjectForApproval : System.Web.UI.Page
                 return;
             }
             prid_for_approval = prid_value.ToString();
-            String updateQuery_prjt_master = "update Project_master set P_plan_approval=1 where prid=" + prid_for_approval;
+            String updateQuery_prjt_master = "update Project_master set P_plan_approval=1 where prid=" + prid_for_approval + " and user_id=" + User_id;
             int result = dbconnect.ExecuteNonQuery(updateQuery_prjt_master);
 
-            String updateQuery_prjt_master_subStages = "update  Project_Sub_stages set send_for_approval=1,approved_sub_stage=1 where prid=" + prid_for_approval;
-            String updateQuery_prjt_master_main_stages = "update ProjectMain_stages set send_for_approval=1, approved_sub_stage=1 where prid=" + prid_for_approval;
+            String updateQuery_prjt_master_subStages = "update  Project_Sub_stages set send_for_approval=1,approved_sub_stage=1 where prid=" + prid_for_approval + " and user_id=" + User_id;
+            String updateQuery_prjt_master_main_stages = "update ProjectMain_stages set send_for_approval=1, approved_sub_stage=1 where prid=" + prid_for_approval + " and user_id=" + User_id;
             dbconnect.ExecuteNonQuery(updateQuery_prjt_master_subStages);
             dbconnect.ExecuteNonQuery(updateQuery_prjt_master_main_stages);
 
@@ -112,11 +111,12 @@ public partial class html_ListofProjectForApproval : System.Web.UI.Page
         try
         {
             String prid_for_approval = HiddenField_project_id_for_approval.Value;
-            String updateQuery_prjt_master = "update Project_master set pro_appro_sugge=@pro_appro_sugge,send_for_approval=0 where prid=@prid";
+            String updateQuery_prjt_master = "update Project_master set pro_appro_sugge=@pro_appro_sugge,send_for_approval=0 where prid=@prid and user_id=@user_id";
 
             cmd = new SqlCommand(updateQuery_prjt_master, con);
             cmd.Parameters.Add("@pro_appro_sugge", SqlDbType.VarChar).Value = txt_sueggtion.Text;
             cmd.Parameters.Add("@prid", SqlDbType.Int).Value = prid_for_approval;
+            cmd.Parameters.Add("@user_id", SqlDbType.Int).Value = User_id;
             int result;
             try
             {
