@@ -70,6 +70,8 @@ public class ClientsProjectsPrincipalsTests
         Assert.Equal("C01|Acme Tools|Pune, 411001|Maharashtra, India", row["CCode"] + "|" + row["CName"] + "|" + row["citypincode"] + "|" + row["stateCountry"]);
         b.Post("__EVENTTARGET", C + "insert_time");
         Assert.DoesNotContain("Record inserted successfully", b.Html);
+        b.Post(C + "txtCName", "acme's tools", C + "txtCity", "pune", C + "txtPin", "411001", C + "txtState", "maharashtra", C + "txtCountry", "india", C + "btnSave", "Save");
+        Assert.Equal("Acme's Tools", site.Sql("select CName from ClientMaster where user_id=601 and CCode='C02'").Rows[0][0]);
     }
 
     [Fact]
@@ -132,9 +134,12 @@ public class ClientsProjectsPrincipalsTests
     public void J28_Director_creates_a_project_with_its_team_and_days()
     {
         Client(605, "C01", "Alpha");
+        site.Sql("insert into PName_codes (PName, PCode, user_id) values ('Tower', 'P07', 605)");
         Browser b = Director(605, "html/ProjectMaster.aspx");
         int emp = Eid(605, "Emp");
         Assert.Equal("P01", Value(b, "txtPCode"));
+        b.Post(C + "EndDate", "2025-01-19", "__EVENTTARGET", C + "EndDate");
+        Assert.Equal(200, b.Status);
         b.Post(C + "txt_time", "2025-01-10", "__EVENTTARGET", C + "txt_time");
         b.Post(C + "EndDate", "2025-01-01", "__EVENTTARGET", C + "EndDate");
         Assert.Contains("End Date should not be less than start date", b.Html);
@@ -152,6 +157,8 @@ public class ClientsProjectsPrincipalsTests
         Assert.Equal("P02", Value(b, "txtPCode"));
         DataRow p = site.Sql("select * from Project_master where user_id=605").Rows.Cast<DataRow>().Single();
         Assert.Equal("P01|Bridge Work|Emp605,|" + emp + ",|10|INR|1|" + emp, string.Join("|", p["PCode"], p["PName"], p["Project_team"], p["Project_team_id"], p["project_Time"], p["currency"], p["P_plan_approval"], p["projectmanager_id"]));
+        b.Post(C + "ddlPDetails", "Tower", "__EVENTTARGET", C + "ddlPDetails");
+        Assert.Equal("P07", Value(b, "txtPCode"));
     }
 
     [Fact]
@@ -190,6 +197,9 @@ public class ClientsProjectsPrincipalsTests
         b.Post("__EVENTTARGET", C + "gv_Project_details", "__EVENTARGUMENT", "Approve$0");
         Assert.Contains("project plan approved", b.Html);
         Assert.Equal(1, site.Sql("select P_plan_approval from Project_master where PrID=@p0", kept).Rows[0][0]);
+        b.Post("__EVENTTARGET", C + "gv_Project_details", "__EVENTARGUMENT", "Delete$0");
+        b.Get("html/ProjectMaster.aspx");
+        Assert.Equal("P03", Value(b, "txtPCode"));
     }
 
     [Fact]

@@ -25,13 +25,12 @@ public partial class html_Home : System.Web.UI.Page
     {
         try
         {
+            if (Session["Admin"] == null && Session["User_id"] == null)  //Check session value
+            {
+                Response.Redirect("~/index.aspx");
+            }
             if (!IsPostBack)
             {
-                if (Session["Admin"] == null && Session["User_id"] == null)  //Check session value
-                {
-                    Response.Redirect("~/index.aspx");
-                }
-
                 User_id = Convert.ToInt32(Session["User_id"].ToString());
                 bind_client_id();
             }
@@ -94,9 +93,9 @@ public partial class html_Home : System.Web.UI.Page
     protected void btnSave_Click(object sender, EventArgs e)
     {
 
-        String State = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(txtState.Text.Trim().Replace("'", "''"));
-        String Country = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(txtCountry.Text.Trim().Replace("'", "''"));
-        String City = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(txtCity.Text.Trim().Replace("'", "''"));
+        String State = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(txtState.Text.Trim());
+        String Country = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(txtCountry.Text.Trim());
+        String City = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(txtCity.Text.Trim());
         String Pin = txtPin.Text;
 
         string emailid, mobileno;
@@ -104,9 +103,9 @@ public partial class html_Home : System.Web.UI.Page
         mobileno = txt_mobileno.Text.Trim();
         emailid = txt_emailid.Text.Trim();
         lblTest.Text = "";
-        cname = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(txtCName.Text.Trim().Replace("'", "''"));
+        cname = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(txtCName.Text.Trim());
         caadr = (txtCAddress.Text.Trim());
-        cattention = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(txtCAttention.Text.Trim().Replace("'", "''"));
+        cattention = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(txtCAttention.Text.Trim());
         cadmin = "";
         cn.ConnectionString = ConfigurationManager.ConnectionStrings["Project_monitorConnectionString"].ConnectionString;
         SqlCommand cmd = new SqlCommand("SpAddClient", cn);
@@ -290,7 +289,14 @@ public partial class html_Home : System.Web.UI.Page
         cmd.Connection = cn;
         cn.Open();
         sda.SelectCommand = cmd;
-        sda.Fill(dt);
+        try
+        {
+            sda.Fill(dt);
+        }
+        finally
+        {
+            cn.Close();
+        }
         return dt;
     }
     protected void insert_time_Tick(object sender, EventArgs e)

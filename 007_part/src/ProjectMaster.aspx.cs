@@ -27,14 +27,13 @@ public partial class html_ProjectMaster : System.Web.UI.Page
     {
         try
         {
+            //ID:Purpose: If we didn't get Admin session then this page will redirect to login page for security issue.
+            if (Session["Admin"] == null || Session["User_id"] == null)
+            {
+                Response.Redirect("~/index.aspx");
+            }
             if (IsPostBack == false)
             {
-                //ID:Purpose: If we didn't get Admin session then this page will redirect to login page for security issue.
-                if (Session["Admin"] == null || Session["User_id"] == null)
-                {
-                    Response.Redirect("~/index.aspx");
-                }
-
                 User_id = int.Parse(Session["User_id"].ToString());
                 Bind_Project_Manager();
                 bind_client_list();
@@ -56,7 +55,7 @@ public partial class html_ProjectMaster : System.Web.UI.Page
         try
         {
 
-            strSelect = "select count(PrID) from Project_master where user_id=" + User_id + "";
+            strSelect = "select isnull(max(cast(substring(PCode,2,10) as int)),0) from Project_master where user_id=" + User_id + "";
             dt = new DataTable();
             dt = dbconnect.getData(strSelect);
             if (dt.Rows.Count > 0)
@@ -138,6 +137,7 @@ public partial class html_ProjectMaster : System.Web.UI.Page
     {
         try
         {
+            pname = ddlPDetails.SelectedValue;
             cn.ConnectionString = ConfigurationManager.ConnectionStrings["Project_monitorConnectionString"].ConnectionString;
             strSelect = "Select PCode from PName_codes where PName=@PName and user_id="+User_id+"";
             SqlCommand command = new SqlCommand(strSelect, cn);
@@ -601,15 +601,22 @@ public partial class html_ProjectMaster : System.Web.UI.Page
 
     protected void EndDate_TextChanged(object sender, System.EventArgs e)
     {
-        DateTime date1 = Convert.ToDateTime(txt_time.Text);
-        DateTime date2 = Convert.ToDateTime(EndDate.Text);
-        if (date2 >= date1)
+        try
         {
-            CalculateDays();
+            DateTime date1 = Convert.ToDateTime(txt_time.Text);
+            DateTime date2 = Convert.ToDateTime(EndDate.Text);
+            if (date2 >= date1)
+            {
+                CalculateDays();
+            }
+            else
+            {
+                lblmsg.Text = "End Date should not be less than start date";
+            }
         }
-        else
+        catch (Exception ex)
         {
-            lblmsg.Text = "End Date should not be less than start date";
+            ErrorLog.write(ex);
         }
     }
     protected void txt_time_TextChanged(object sender, EventArgs e)

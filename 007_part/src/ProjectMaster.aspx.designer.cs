@@ -46,6 +46,15 @@ public partial class html_ProjectMaster {
     protected global::System.Web.UI.WebControls.TextBox txtPCode;
     
     /// <summary>
+    /// ddlPDetails control.
+    /// </summary>
+    /// <remarks>
+    /// Auto-generated field.
+    /// To modify move field declaration from designer file to code-behind file.
+    /// </remarks>
+    protected global::System.Web.UI.WebControls.DropDownList ddlPDetails;
+    
+    /// <summary>
     /// ddlCName control.
     /// </summary>
     /// <remarks>
