@@ -158,12 +158,12 @@ public class LeaveExpenseAttendanceTests
         b.Post(P + "GridView2$ctl02$chk_all", "on", P + "btnApprove", "Approve");
         site.Sql("insert into AssignAdvance (EmpID, AssignAdvance, AssignedDate, user_id) values (@p0, 1000, '2031-03-01', 2)", site.Eid("employee"));
         b.Post(P + "GridView2$ctl02$chk_all", "on", P + "btnApprove", "Approve");
-        DataRow second = site.Sql("select Sanctioned, Balance from AssignAdvance").Rows[0];
+        DataRow second = site.Sql("select Sanctioned, Balance, TillDate from AssignAdvance").Rows[0];
         var gone = new Browser(site) { Html = b.Html, Response = b.Response };
         gone.Post();
         site.Sql("delete from AddExpenses; delete from AssignAdvance");
         Assert.Equal(new object[] { 2, 450m }, both);
-        Assert.Equal(new object[] { 100m, 900m }, second.ItemArray);
+        Assert.Equal(new object[] { 100m, 900m, new DateTime(2031, 3, 1) }, second.ItemArray);
         Assert.Equal("/index.aspx", gone.Location);
     }
 

@@ -130,7 +130,6 @@ public partial class Admin_ApproveExpenses : System.Web.UI.Page
                     FinalTotal += Convert.ToDouble(Total);
                 }
             }
-            bindgrid(Rowid, EID);
 
             // Row stays empty only when no checkbox was ticked, so the advance is left untouched.
             if (Row == "")
@@ -141,6 +140,7 @@ public partial class Admin_ApproveExpenses : System.Web.UI.Page
 
             else
             {
+                bindgrid(Rowid, EID);
                 DataTable dt1;
                 // The advance updated is the employee's one with the latest AssignedDate.
                 dt1 = dbconnect.getData("select AdvanceID,AssignAdvance from AssignAdvance where EmpID='" + EID + "' and AssignedDate=(select max(AssignedDate) from AssignAdvance where EmpID='" + EID + "' and user_id=" + user_id + ") and user_id=" + user_id);
@@ -166,7 +166,7 @@ public partial class Admin_ApproveExpenses : System.Web.UI.Page
 
                     TillDate = Convert.ToDateTime(dbconnect.ExecScal("select max(AssignedDate) from AssignAdvance where EmpID='" + EID + "' and user_id=" + user_id));
 
-                    dbconnect.ExecuteNonQuery("update AssignAdvance set TotalExpenses='" + TotalExpenses + "',TillDate='" + TillDate + "',Sanctioned='" + FinalTotal + "',Balance='" + Balance + "' where AdvanceID='" + AdvanceID + "' and user_id=" + user_id);
+                    dbconnect.ExecuteNonQuery("update AssignAdvance set TotalExpenses='" + TotalExpenses + "',TillDate='" + TillDate.ToString("s") + "',Sanctioned='" + FinalTotal + "',Balance='" + Balance + "' where AdvanceID='" + AdvanceID + "' and user_id=" + user_id);
                     // FinalTotal is cleared only when an advance row was found.
                     FinalTotal = 0;
                 }
