@@ -18,20 +18,20 @@ public partial class Admin_ApproveExpenses : System.Web.UI.Page
     /// </summary>
     int Rowid;
     int EID;
-    static double FinalTotal;
+    double FinalTotal;
     int user_id;
     protected void Page_Load(object sender, EventArgs e)
     {
         lblInsertApprove.Text = "";
         lblremaining.Text = "";
+        // Without both session values the user is sent to the login page before anything is
+        // queried.
+        if(Session["Admin"]==null||Session["User_id"]==null)
+        {
+            Response.Redirect("~/index.aspx");
+        }
         if (!IsPostBack)
         {
-            // Without both session values the user is sent to the login page before anything is
-            // queried.
-            if(Session["Admin"]==null||Session["User_id"]==null)
-            {
-                Response.Redirect("~/index.aspx");
-            }
         user_id = Int32.Parse(Session["User_id"].ToString());
 
             DataTable dt;
@@ -128,8 +128,6 @@ public partial class Admin_ApproveExpenses : System.Web.UI.Page
                     // A blank total adds nothing to FinalTotal.
                     if(Total!="")
                     FinalTotal += Convert.ToDouble(Total);
-
-                    bindgrid(Rowid, EID);
                 }
             }
 
@@ -142,6 +140,7 @@ public partial class Admin_ApproveExpenses : System.Web.UI.Page
 
             else
             {
+                bindgrid(Rowid, EID);
                 DataTable dt1;
                 // The advance updated is the employee's one with the latest AssignedDate.
                 dt1 = dbconnect.getData("select AdvanceID,AssignAdvance from AssignAdvance where EmpID='" + EID + "' and AssignedDate=(select max(AssignedDate) from AssignAdvance where EmpID='" + EID + "' and user_id=" + user_id + ") and user_id=" + user_id);
@@ -167,7 +166,7 @@ public partial class Admin_ApproveExpenses : System.Web.UI.Page
 
                     TillDate = Convert.ToDateTime(dbconnect.ExecScal("select max(AssignedDate) from AssignAdvance where EmpID='" + EID + "' and user_id=" + user_id));
 
-                    dbconnect.ExecuteNonQuery("update AssignAdvance set TotalExpenses='" + TotalExpenses + "',TillDate='" + TillDate + "',Sanctioned='" + FinalTotal + "',Balance='" + Balance + "' where AdvanceID='" + AdvanceID + "' and user_id=" + user_id);
+                    dbconnect.ExecuteNonQuery("update AssignAdvance set TotalExpenses='" + TotalExpenses + "',TillDate='" + TillDate.ToString("s") + "',Sanctioned='" + FinalTotal + "',Balance='" + Balance + "' where AdvanceID='" + AdvanceID + "' and user_id=" + user_id);
                     // FinalTotal is cleared only when an advance row was found.
                     FinalTotal = 0;
                 }
