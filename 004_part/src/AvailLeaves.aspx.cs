@@ -94,8 +94,8 @@ public partial class Admin_AvailLeaves : System.Web.UI.Page
         SqlCommand cmd = new SqlCommand("SpAvailLeaves", cn);
         cmd.CommandType = CommandType.StoredProcedure;
         cmd.Parameters.Add("@ECode", SqlDbType.VarChar).Value = EID;
-        cmd.Parameters.Add("@FromDate", SqlDbType.VarChar).Value = date;
-        cmd.Parameters.Add("@Todate", SqlDbType.VarChar).Value = to;
+        cmd.Parameters.Add("@FromDate", SqlDbType.DateTime).Value = date;
+        cmd.Parameters.Add("@Todate", SqlDbType.DateTime).Value = to;
         cmd.Parameters.Add("@Purpose", SqlDbType.VarChar).Value = purpose;
         cmd.Parameters.Add("@Approve", SqlDbType.VarChar).Value = "Pending";
         cmd.Parameters.Add("@Hours", SqlDbType.Int).Value = hrs;
