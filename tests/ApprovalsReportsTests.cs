@@ -197,6 +197,9 @@ public class ApprovalsReportsTests
         Browser b = Open("director", "Asign_task.aspx");
         string all = Regex.Match(b.Html, "name=\"([^\"]*selectAll)\"").Groups[1].Value;
         b.Post(all, "on", "__EVENTTARGET", all);
+        var gone = new Browser(site) { Html = b.Html, Response = b.Response };
+        gone.Post(P + "btn_approve", "Approve");
+        Assert.Equal(0, One("select count(*) from Project_sub_sub_stage where sub_sub_stage_desc like 'J65%' and approved_sub_sub_stage=1"));
         b.Post(P + "btn_approve", "Approve");
         Assert.DoesNotContain("J65 first", b.Html);
         Assert.Equal(2, One("select count(*) from taskupload where subsubstageid in (@p0, @p1) and sendforapproval=1 and taskapproved=4", first, second));
@@ -270,6 +273,11 @@ public class ApprovalsReportsTests
         Browser b = Open("employee", "Completiondaysremaining.aspx");
         Assert.Contains(">50<", Row(b, "J71 half done"));
         Assert.DoesNotContain("J71 all done", b.Html);
+        var admin = new Browser(site);
+        admin.Get("html/AdminSignin.aspx");
+        admin.Post("txtUser", "director", "txtPass", "director123", "btnSubmit", "Login");
+        admin.Get("html/Completiondaysremaining.aspx");
+        Assert.EndsWith("/index.aspx", admin.Location);
     }
 
     /// <summary>A closed project with two main stages; the first has a sub-stage with two progress entries.</summary>
@@ -345,5 +353,8 @@ public class ApprovalsReportsTests
         Browser b = Chosen("J76", "New_TimeSheet.aspx");
         Assert.Matches("(?s)J76 design.*J76 drawings.*J76 drew plan.*J76 checked plan.*J76 build", b.Html);
         Assert.Contains("<td>01/01/2024</td><td>04/01/2024</td>", b.Html);
+        var gone = new Browser(site) { Html = b.Html, Response = b.Response };
+        gone.Post("__EVENTTARGET", P + "ddl_projectclientwise");
+        Assert.EndsWith("/index.aspx", gone.Location);
     }
 }

@@ -274,5 +274,6 @@ public class ClientsProjectsPrincipalsTests
         string xml = b.Call("html/Monitor_stages.aspx", "bind_principal_colunm", "{\"user_id\":\"613\",\"Prince_id\":\"" + alfa + "\"}");
         Assert.Contains("<stages_id>10</stages_id>", Regex.Unescape(xml));
         Assert.DoesNotContain("<stages_id>24</stages_id>", Regex.Unescape(xml));
+        Assert.DoesNotContain("stages_id", new Browser(site).Call("html/Monitor_stages.aspx", "bind_principal_colunm", "{\"user_id\":\"613\",\"Prince_id\":\"" + alfa + "\"}"));
     }
 }

@@ -237,6 +237,11 @@ public class LeaveExpenseAttendanceTests
         Assert.Contains("<td>1300.00</td>", shown);
         Assert.Contains("<td>01-01-2020</td><td>500.00</td>", shown);
         Assert.Contains("Please select Employee from list", b.Html);
+        b.Post(P + "ddlEName", "-Select-", P + "txtAdvanceAmount", "1000", P + "btnSubmitAdvance", "Assign");
+        Assert.Contains("Record not inserted", b.Html);
+        var gone = new Browser(site) { Html = b.Html, Response = b.Response };
+        gone.Post(P + "btnShow", "Show Advances");
+        Assert.EndsWith("/index.aspx", gone.Location);
     }
 
     static string MonthYear(DateTime d) => d.ToString("MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture);
@@ -245,10 +250,14 @@ public class LeaveExpenseAttendanceTests
     public void J108_J109_admin_views_an_employees_expenses_by_month()
     {
         DateTime now = DateTime.Now, last = now.AddMonths(-1);
-        site.Sql("insert into Work_progress (progress_desc, add_date, Empid, User_id, daily_expenses_cost, daily_expenses_description, daily_travel_cost, daily_mtrl_cost, TotalExpenses) values ('J108', @p1, @p0, 2, 100, 'J108 lunch', 50, 0, 150), ('J108', @p2, @p0, 2, 30, 'J108 tea', 20, 10, 60)",
+        site.Sql("insert into Work_progress (progress_desc, add_date, Empid, User_id, daily_expenses_cost, daily_expenses_description, daily_travel_cost, daily_mtrl_cost, TotalExpenses) values ('J108', @p1, @p0, 2, 100, 'J108 lunch', 50, 0, 150), ('J108', @p2, @p0, 2, 30, 'J108 tea', 20, 10, 60), ('J108', @p2, @p0, 108, 1, 'J108 theirs', 1, 1, 3)",
             site.Eid("employee"), new DateTime(now.Year, now.Month, 1), new DateTime(last.Year, last.Month, 2));
         Browser b = As("director", "ShowExpenses.aspx");
         Assert.Contains(MonthYear(now), b.Html);
+        site.Sql("insert into EmployeeMaster (User_id, EName, EUname, EPwd, Designation, working_status) values (108, 'J108 Dir', 'j108', 'pw', 'Director', 1)");
+        var other = new Browser(site);
+        other.Login("j108", "pw");
+        other.Get("ShowExpenses.aspx");
         b.Post("__EVENTTARGET", P + "ddlEName", P + "ddlEName", site.Eid("employee").ToString());
         string employee = b.Html;
         b.Post(P + "btnPreEmp", "Previous");
@@ -261,6 +270,7 @@ public class LeaveExpenseAttendanceTests
         Assert.Contains(MonthYear(last), previous);
         Assert.Contains("J108 tea", previous);
         Assert.DoesNotContain("J108 lunch", previous);
+        Assert.DoesNotContain("J108 theirs", previous);
         Assert.DoesNotContain("No Records Found.", previous);
         Assert.Contains("You have reached at end of the record.", b.Html);
         Assert.Matches("btnNxtEmp\"[^>]*disabled", b.Html);
@@ -269,13 +279,17 @@ public class LeaveExpenseAttendanceTests
     [Fact]
     public void J110_admin_opens_meeting_attachments()
     {
-        site.Sql("insert into Work_progress (progress_desc, substage_id, User_id) values ('J110', 9110, 2)");
+        string eid = site.Eid("employee").ToString();
+        site.Sql("insert into Work_progress (progress_desc, substage_id, User_id, Empid) values ('J110', 9110, 2, @p0)", eid);
         site.Sql("insert into Mom_Details (MomTitle, attachment, sub_stage_id, report_id) select 'J110 kickoff', 'Reports/j110.pdf', 9110, max(work_progress_id) from Work_progress");
         Browser b = As("director", "ShowExpenses.aspx");
-        string json = b.Call("ShowExpenses.aspx", "show_attachments", "{\"user_id\":\"2\",\"UploadedEID\":\"2\"}");
+        string json = b.Call("ShowExpenses.aspx", "show_attachments", "{\"user_id\":\"2\",\"UploadedEID\":\"" + eid + "\"}");
+        string none = b.Call("ShowExpenses.aspx", "show_attachments", "{\"user_id\":\"2\",\"UploadedEID\":\"0\"}");
+        string anonymous = new Browser(site).Call("ShowExpenses.aspx", "show_attachments", "{\"user_id\":\"2\",\"UploadedEID\":\"" + eid + "\"}");
         site.Sql("delete from Mom_Details where MomTitle='J110 kickoff'; delete from Work_progress where progress_desc='J110'");
         Assert.Contains("Reports/j110.pdf", json);
         Assert.Contains("J110 kickoff", json);
+        Assert.DoesNotContain("j110.pdf", none + anonymous);
     }
 
     /// <summary>Attendance months are of last year (the page's year list runs back from this year).</summary>

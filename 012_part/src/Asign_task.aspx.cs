@@ -37,17 +37,16 @@ public partial class html_Asign_task : System.Web.UI.Page
     {
         try
         {
+            // Redirects on every request, postbacks too, when Admin, User_id or EID is missing.
+            if (Session["Admin"] == null || Session["User_id"] == null || Session["EID"] == null)
+            {
+                // Response.Redirect ends the request by throwing ThreadAbortException, which
+                // the catch below receives and logs.
+                Response.Redirect("~/index.aspx");
+            }
             if (!Page.IsPostBack)
             {
                 gv_palnningdeatils.Visible = true;
-                // && binds tighter than ||, so this redirects when both Admin and User_id are
-                // missing, or when EID is missing whatever the other two hold.
-                if (Session["Admin"] == null && Session["User_id"] == null || Session["EID"] == null)
-                {
-                    // Response.Redirect ends the request by throwing ThreadAbortException, which
-                    // the catch below receives and logs.
-                    Response.Redirect("~/index.aspx");
-                }
                 User_id = int.Parse(Session["User_id"].ToString());
                 
                     EID = int.Parse(Session["EID"].ToString());

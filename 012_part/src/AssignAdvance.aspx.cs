@@ -23,12 +23,12 @@ public partial class Admin_AssignAdvance : System.Web.UI.Page
         lblInsert.Text = "";
         lblPrevBal.Text = "";
         lblView.Text = "";
+        if (Session["Admin"] == null || Session["User_id"] == null)
+        {
+            Response.Redirect("~/index.aspx");
+        }
         if (!IsPostBack)
         {
-            if (Session["Admin"] == null || Session["User_id"] == null)
-            {
-                Response.Redirect("~/index.aspx");
-            }
             user_id = int.Parse(Session["User_id"].ToString());
             ddlEName.Items.Insert(0, new ListItem("-Select-"));
         }
@@ -106,6 +106,7 @@ public partial class Admin_AssignAdvance : System.Web.UI.Page
             catch (Exception ex)
             {
                 ErrorLog.write(ex);
+                lblView.Text = "Record not inserted";
             }
             finally
             {
@@ -118,6 +119,7 @@ public partial class Admin_AssignAdvance : System.Web.UI.Page
         catch (Exception ex)
         {
             ErrorLog.write(ex);
+            lblView.Text = "Record not inserted";
         }
     }
 

@@ -10,7 +10,7 @@ public partial class html_Completiondaysremaining : System.Web.UI.Page
     int User_id;
     protected void Page_Load(object sender, EventArgs e)
     {
-        if (Session["Admin"] == null && Session["User_id"] == null)
+        if (Session["Admin"] == null || Session["User_id"] == null)
         {
             Response.Redirect("~/index.aspx");
         }

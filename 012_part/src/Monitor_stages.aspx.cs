@@ -17,7 +17,7 @@ public partial class html_closed_principal_monitoringstages : System.Web.UI.Page
         {
             if (!IsPostBack)
             {
-                if (Session["Admin"] == null && Session["User_id"] == null)
+                if (Session["Admin"] == null || Session["User_id"] == null)
                 {
                     Response.Redirect("~/index.aspx");
                 }
@@ -93,6 +93,11 @@ public partial class html_closed_principal_monitoringstages : System.Web.UI.Page
         DataSet ds = new DataSet();
         SqlDataAdapter da = new SqlDataAdapter();
         DataTable dt = new DataTable();
+        // Only the signed-in user's own principals.
+        if (HttpContext.Current.Session["User_id"] == null || HttpContext.Current.Session["User_id"].ToString() != user_id)
+        {
+            return ds.GetXml();
+        }
         da = new SqlDataAdapter("sp_select_principal", dbconnect.getConnection());
         da.SelectCommand.CommandType = CommandType.StoredProcedure;
         da.SelectCommand.Parameters.Add("@Prince_id", SqlDbType.Int).Value = Prince_id;

@@ -45,20 +45,16 @@ public partial class html_New_TimeSheet : System.Web.UI.Page
 
     public string sbody = "";
     /// <summary>
-    /// The login check runs only on the first request, while the user id is read again on every
-    /// postback.
+    /// The login check runs on every request, and the user id is read again on every postback.
     /// </summary>
     protected void Page_Load(object sender, EventArgs e)
     {
-        if (!IsPostBack)
-        {
-            
-        
-            if (Session["Admin"] == null || Session["User_id"] == null)
+        if (Session["Admin"] == null || Session["User_id"] == null)
         {
             Response.Redirect("~/index.aspx");
         }
-
+        if (!IsPostBack)
+        {
         User_id = int.Parse(Session["User_id"].ToString());
 
         // The placeholder goes in before binding; it keeps index 0 only if the list appends data

@@ -19,22 +19,22 @@ public partial class ShowExpenses : System.Web.UI.Page
 {
     SqlConnection cn = new SqlConnection();
     ArrayList arr=new ArrayList();
-    private static int user_id;
+    private int user_id;
     public int k, j, empid;
     public string link;
     public string EID;
     protected void Page_Load(object sender, EventArgs e)
     {
 
+        if (Session["Admin"] == null || Session["User_id"] == null)
+        {
+            Response.Redirect("~/index.aspx");
+        }
+        user_id = int.Parse(Session["User_id"].ToString());
         if (!IsPostBack)
         {
             GridView1.Visible = false;
 
-            if (Session["Admin"] == null || Session["User_id"] == null)
-            {
-                Response.Redirect("~/index.aspx");
-            }
-            user_id = int.Parse(Session["User_id"].ToString());
             hf_user_id.Value = user_id.ToString();
             bindData_Emp();     
         }
@@ -326,7 +326,8 @@ public partial class ShowExpenses : System.Web.UI.Page
 
             try
             {
-                SqlDataAdapter sqlda = new SqlDataAdapter("select distinct (select CONVERT(CHAR(10),add_date,105)) as add_date,e.ename,daily_expenses_cost,daily_expenses_description, daily_travel_cost,daily_mtrl_cost,daily_travel_description,daily_mtrl_description ,TotalExpenses from Work_progress wp inner join employeemaster e on e.EID=wp.empid where wp.add_date between @fromdate and @todate ", dbconnect.getConnection());
+                SqlDataAdapter sqlda = new SqlDataAdapter("select distinct (select CONVERT(CHAR(10),add_date,105)) as add_date,e.ename,daily_expenses_cost,daily_expenses_description, daily_travel_cost,daily_mtrl_cost,daily_travel_description,daily_mtrl_description ,TotalExpenses from Work_progress wp inner join employeemaster e on e.EID=wp.empid where wp.user_id = @user_id and wp.add_date between @fromdate and @todate ", dbconnect.getConnection());
+                sqlda.SelectCommand.Parameters.AddWithValue("@user_id", user_id);
                 sqlda.SelectCommand.Parameters.Add("@fromdate", SqlDbType.DateTime).Value = DateTime.ParseExact(fromdate, "d/M/yyyy", CultureInfo.InvariantCulture);
                 sqlda.SelectCommand.Parameters.Add("@todate", SqlDbType.DateTime).Value = DateTime.ParseExact(todate, "d/M/yyyy", CultureInfo.InvariantCulture);
                 DataTable dt = new DataTable();
@@ -380,9 +381,15 @@ public partial class ShowExpenses : System.Web.UI.Page
             DataTable dt = new System.Data.DataTable();
             try
             {
-
-
-                dt = dbconnect.getData("select m.attachment,m.MomTitle from Mom_Details m inner join Work_progress w on w.work_progress_id = m.report_id where m.sub_stage_id = w.substage_id and m.attachment != ''");
+                // Only the signed-in user's own reports, of the chosen employee.
+                if (HttpContext.Current.Session["User_id"] == null || HttpContext.Current.Session["User_id"].ToString() != user_id)
+                {
+                    return ds.GetXml();
+                }
+                da = new SqlDataAdapter("select m.attachment,m.MomTitle from Mom_Details m inner join Work_progress w on w.work_progress_id = m.report_id where m.sub_stage_id = w.substage_id and m.attachment != '' and w.user_id = @user_id and w.Empid = @UploadedEID", dbconnect.getConnection());
+                da.SelectCommand.Parameters.Add("@user_id", SqlDbType.Int).Value = user_id;
+                da.SelectCommand.Parameters.Add("@UploadedEID", SqlDbType.Int).Value = UploadedEID;
+                da.Fill(dt);
                 dt.TableName = "QuotationAttach";
                 if (dt.Rows.Count > 0)
                 {
