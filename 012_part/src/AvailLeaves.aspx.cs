@@ -38,7 +38,7 @@ public partial class Admin_AvailLeaves : System.Web.UI.Page
 
                 if (Session["designation"] != null)
                 {
-                    if (Session["designation"] == "Director")
+                    if (Convert.ToString(Session["designation"]) == "Director")
                     {
                         designation_emp = "Director";
                     }
@@ -321,10 +321,9 @@ public partial class Admin_AvailLeaves : System.Web.UI.Page
             // ExecuteNonQuery returns the number of affected rows, so the success message appears
             // only when the procedure reports at least one.
             int Result = cmd.ExecuteNonQuery();
-
+            cn.Close();
             if (Result > 0)
             {
-                cn.Close();
                 lbl_msg_report.Text = "Reoprt reason submited successfully.";
                 txt_report_date.Text = "";
                 txt_report_desc.Text = "";

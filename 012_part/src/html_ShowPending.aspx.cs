@@ -117,10 +117,11 @@ public partial class html_ShowPending : System.Web.UI.Page
 
                 }
 
-                bindgridview3();
+                if (Request.QueryString["showremark"] != "ShowInvoice" && Request.QueryString["showdue"] != "Showduedate") bindgridview3();
 
 
             }
+            else User_id = int.Parse(Session["User_id"].ToString());
         }
         catch (Exception ex)
         {
@@ -170,7 +171,7 @@ public partial class html_ShowPending : System.Web.UI.Page
         {
             DataTable dt12 = new DataTable();
 
-            dt12 = dbconnect.getData("select d.Rowid, Invoice_No, (SELECT[dbo].[ufsFormat](invoice_date_var, 'dd Mmm yyyy')) as invoice_date_var, CrName, person, pono, Crstate, Amount, Remarkbyadmin, cid, payment_terms, pdf_url, Amount as Balance, d.EmpName, Invoice_Advance_Received, 0 as followup_count  from DebtorsMaster d  inner join Add_Multiple_ECode_Debtors1 ad on d.Rowid = ad.InvoiceRowid where d.user_id = 2 and ad.sendflag = 1 and d.DeleStatus is null order by invoice_date_var desc");
+            dt12 = dbconnect.getData("select d.Rowid, Invoice_No, (SELECT[dbo].[ufsFormat](invoice_date_var, 'dd Mmm yyyy')) as invoice_date_var, CrName, person, pono, Crstate, Amount, Remarkbyadmin, cid, payment_terms, pdf_url, Amount as Balance, d.EmpName, Invoice_Advance_Received, 0 as followup_count  from DebtorsMaster d  inner join Add_Multiple_ECode_Debtors1 ad on d.Rowid = ad.InvoiceRowid where d.user_id = " + User_id + " and ad.sendflag = 1 and d.DeleStatus is null order by invoice_date_var desc");
 
 
             if (dt12.Rows.Count > 0)
@@ -205,7 +206,7 @@ public partial class html_ShowPending : System.Web.UI.Page
 
             DataTable dt12 = new DataTable();
 
-            dt12 = dbconnect.getData("select d.Rowid, Invoice_No, (SELECT[dbo].[ufsFormat](invoice_date_var, 'dd mm yyyy')) as invoice_date_var, CrName, person, pono, Crstate,Amount, Remarkbyadmin, cid, payment_terms, pdf_url, Amount as Balance, d.EmpName, Invoice_Advance_Received, 0 as followup_count  from DebtorsMaster d where user_id = 31   and d.DeleStatus is null order by invoice_date_var desc");
+            dt12 = dbconnect.getData("select d.Rowid, Invoice_No, (SELECT[dbo].[ufsFormat](invoice_date_var, 'dd mm yyyy')) as invoice_date_var, CrName, person, pono, Crstate,Amount, Remarkbyadmin, cid, payment_terms, pdf_url, Amount as Balance, d.EmpName, Invoice_Advance_Received, 0 as followup_count  from DebtorsMaster d where user_id = " + User_id + "   and d.DeleStatus is null order by invoice_date_var desc");
 
             if (dt12.Rows.Count > 0)
             {
@@ -427,14 +428,14 @@ public partial class html_ShowPending : System.Web.UI.Page
                 ddr.Visible = true;
                 txtcname.Visible = false;
 
-                DataTable dt = dbconnect.getData("select CName,CID from ClientMaster where user_id = '2'");
+                DataTable dt = dbconnect.getData("select CName,CID from ClientMaster where user_id = " + User_id);
 
                 if (dt.Rows.Count > 0)
                 {
                     ddr.ClearSelection();
                     ddr.Items.Clear();
                     ddr.AppendDataBoundItems = true;
-                    ddr.Items.Insert(0, new ListItem(lblCrName.Text));
+                    ddr.Items.Insert(0, new ListItem(lblCrName.Text, lblcid.Text));
                     ddr.SelectedIndex = 0;
 
                     ddr.DataSource = dt;
@@ -459,12 +460,12 @@ public partial class html_ShowPending : System.Web.UI.Page
                     foreach (DataRow dr in dtass.Rows)
                     {
                         string ecode = dr["ECode"].ToString();
-                        assignemp += ecode.TrimEnd(',');
+                        assignemp += "," + ecode.TrimEnd(',') + ",";
                     }
                 }
                 for (int i = 0; i < ddlemp.Items.Count; i++)
                 {
-                    if (assignemp.Contains(ddlemp.Items[i].Value))
+                    if (assignemp.Contains("," + ddlemp.Items[i].Value + ","))
                     {
                         ddlemp.Items[i].Selected = true;
                     }
@@ -495,8 +496,9 @@ public partial class html_ShowPending : System.Web.UI.Page
 
                 if (userid != "0")
                 {
-                var rbl = (TextBox)GridView3.Rows[e.RowIndex].FindControl("txtcname");
-                dropcustnm = rbl.Text;
+                var rbl = (DropDownList)GridView3.Rows[e.RowIndex].FindControl("ddlcname");
+                dropcustnm = rbl.SelectedItem.Text;
+                custid = rbl.SelectedItem.Value;
                 }
                 else
                 {
@@ -530,7 +532,7 @@ public partial class html_ShowPending : System.Web.UI.Page
                  SqlCommand cmdUpdate = new SqlCommand(str121, con);
                  cmdUpdate.Parameters.AddWithValue("@Invoice_No", invoice);
                  cmdUpdate.Parameters.AddWithValue("@CrName", (object)dropcustnm ?? DBNull.Value);
-                 cmdUpdate.Parameters.AddWithValue("@cid", userid);
+                 cmdUpdate.Parameters.AddWithValue("@cid", custid);
                  cmdUpdate.Parameters.AddWithValue("@Amount", Amount11);
                  cmdUpdate.Parameters.AddWithValue("@Remarkbyadmin", Remarkbyadmin);
                  cmdUpdate.Parameters.AddWithValue("@Crstate", drop.SelectedItem.Text);
@@ -556,7 +558,7 @@ public partial class html_ShowPending : System.Web.UI.Page
                                     foreach (DataRow dr in dtass.Rows)
                                     {
                                         string ecode = dr["ecode"].ToString();
-                                        assignemp += ecode.TrimEnd(',');
+                                        assignemp += "," + ecode.TrimEnd(',') + ",";
                                     }
                                 }
                                 foreach (ListItem item in lst.Items)
@@ -566,7 +568,7 @@ public partial class html_ShowPending : System.Web.UI.Page
                                     {
 
                                         ecode = item.Value;
-                                        if (!(assignemp.Contains(ecode)))
+                                        if (!(assignemp.Contains("," + ecode + ",")))
                                         {
                                         SqlParameter pECode = new SqlParameter("@ECode", SqlDbType.VarChar);
                                         pECode.Value = ecode;
@@ -590,7 +592,7 @@ public partial class html_ShowPending : System.Web.UI.Page
                                     else
                                     {
                                         ecode = item.Value;
-                                        if (assignemp.Contains(ecode))
+                                        if (assignemp.Contains("," + ecode + ","))
                                         {
                                             string strQuery;
                                             strQuery = "delete from Add_Multiple_ECode_Debtors1 where InvoiceRowid=@InvoiceRowid and ECode=@ECode";
