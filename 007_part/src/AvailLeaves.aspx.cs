@@ -285,9 +285,9 @@ public partial class Admin_AvailLeaves : System.Web.UI.Page
             cmd.Parameters.Add("@result", SqlDbType.BigInt).Direction = ParameterDirection.Output;
             cn.Open();
             int result = cmd.ExecuteNonQuery();
+            cn.Close();
             if (result > 0)
             {
-                cn.Close();
                 lbl_msg_report.Text = "Reoprt reason submited successfully.";                
                 txt_report_date.Text = "";
                 txt_report_desc.Text = "";
