@@ -119,7 +119,7 @@ public partial class html_ShowPending : System.Web.UI.Page
             dt = dbconnect.getData("select d.Rowid, Invoice_No, (SELECT[dbo].[ufsFormat](invoice_date_var, 'dd Mmm yyyy')) as invoice_date_var, CrName, person, pono, Crstate, Amount, Remarkbyadmin, cid, payment_terms, pdf_url, Amount as Balance, d.EmpName, Invoice_Advance_Received, 0 as followup_count " +
                 " from DebtorsMaster d " +
                 " inner join Add_Multiple_ECode_Debtors1 ad on d.Rowid = ad.InvoiceRowid " +
-                "where d.user_id = 2 and ad.sendflag = 1 and d.DeleStatus is null order by invoice_date_var desc");
+                "where d.user_id = " + User_id + " and ad.sendflag = 1 and d.DeleStatus is null order by invoice_date_var desc");
             if (dt.Rows.Count > 0)
             {
                 GridView3.Visible = true;
@@ -152,7 +152,7 @@ public partial class html_ShowPending : System.Web.UI.Page
 
             System.Data.DataTable dt = new System.Data.DataTable();
             dt = dbconnect.getData("select d.Rowid, Invoice_No, (SELECT[dbo].[ufsFormat](invoice_date_var, 'dd Mmm yyyy')) as invoice_date_var, CrName, person, pono, Crstate," +
-                "Amount, Remarkbyadmin, cid, payment_terms, pdf_url, Amount as Balance, d.EmpName, Invoice_Advance_Received, (SELECT count(followup_id) from Payment_follow_up where user_id = d.user_id and payment_Rowid = d.Rowid) as followup_count  from DebtorsMaster d where user_id = 2 " +
+                "Amount, Remarkbyadmin, cid, payment_terms, pdf_url, Amount as Balance, d.EmpName, Invoice_Advance_Received, (SELECT count(followup_id) from Payment_follow_up where user_id = d.user_id and payment_Rowid = d.Rowid) as followup_count  from DebtorsMaster d where user_id = " + User_id + " " +
                 "  and d.DeleStatus is null order by invoice_date_var desc");
             if (dt.Rows.Count > 0)
             {
@@ -205,7 +205,7 @@ public partial class html_ShowPending : System.Web.UI.Page
             SqlDataAdapter da;
             da = new SqlDataAdapter("sp_bind_dropdown_enquiry_end_status", dbconnect.getConnection());
             da.SelectCommand.CommandType = CommandType.StoredProcedure;
-            da.SelectCommand.Parameters.AddWithValue("@user_id", SqlDbType.Int).Value = 2;
+            da.SelectCommand.Parameters.AddWithValue("@user_id", SqlDbType.Int).Value = User_id;
             da.SelectCommand.Parameters.AddWithValue("@status_Value", SqlDbType.Int).Value = 5;
             dt = new System.Data.DataTable();
             da.Fill(dt);
@@ -250,7 +250,7 @@ public partial class html_ShowPending : System.Web.UI.Page
             cn.ConnectionString = ConfigurationManager.ConnectionStrings["Project_monitorConnectionString"].ConnectionString;
             SqlCommand cmd = new SqlCommand("sp_update_Debtors_close_ref", cn);
             cmd.CommandType = CommandType.StoredProcedure;
-            cmd.Parameters.Add("@user_id", SqlDbType.BigInt).Value = 2;
+            cmd.Parameters.Add("@user_id", SqlDbType.BigInt).Value = User_id;
             cmd.Parameters.Add("@db_id", SqlDbType.VarChar).Value = debtors_Rowid;
             cmd.Parameters.Add("@db_no", SqlDbType.VarChar).Value = db_no;
             cn.Open();
@@ -426,7 +426,7 @@ public partial class html_ShowPending : System.Web.UI.Page
             {
                 ddlcname.Visible = true;
                 txtcname.Visible = false;
-                System.Data.DataTable dcln = dbconnect.getData("select CName,CID from ClientMaster where user_id = '2'");
+                System.Data.DataTable dcln = dbconnect.getData("select CName,CID from ClientMaster where user_id = " + User_id);
                 if (dcln.Rows.Count > 0)
                 {
                     ddlcname.ClearSelection();
