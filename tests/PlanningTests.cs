@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -151,6 +152,16 @@ public class PlanningTests
         var (cid, prid) = Project("J40");
         var b = Login("director");
         Assert.Equal("13/01/2025", Call(b, "ActivityEnd_date", "start_date", "06/01/2025", "days", "7", "User_id", tenant));   // skips Sunday 12 Jan
+        site.Sql("insert into tb_holiday_setting ([day], week_no, user_id) values ('Saturday', '2,4', @p0)", tenant);
+        string secondSaturday = Call(b, "ActivityEnd_date", "start_date", "06/01/2025", "days", "7", "User_id", tenant);
+        site.Sql("delete from tb_holiday_setting where [day]='Saturday'");
+        Assert.Equal("14/01/2025", secondSaturday);   // also skips Saturday 11 Jan, the month's second
+        DateTime thursday = new DateTime(DateTime.Today.Year, 3, 1);   // holidays of this year count
+        while (thursday.DayOfWeek != DayOfWeek.Thursday) thursday = thursday.AddDays(1);
+        site.Sql("insert into HolidayMaster (FromDate, ToDate, [Type], user_id) values (@p0, @p1, 'Multiple', @p2)", thursday.AddDays(1), thursday.AddDays(2), tenant);
+        string afterHoliday = Call(b, "ActivityEnd_date", "start_date", thursday.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), "days", "4", "User_id", tenant);
+        site.Sql("delete from HolidayMaster");
+        Assert.Equal(thursday.AddDays(6).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), afterHoliday);   // Friday and Saturday off, then Sunday
         Assert.Equal("Record inserted successfully.", Activity(b, prid, "Design", "06/01/2025", 7, "13/01/2025"));
         int main = Id("select Mainstage_ID from ProjectMain_stages where prid=@p0", prid);
         Assert.Equal(7, Id("select mainstage_percentage from mainstage_per_cost where mainstage_id=@p0", main));
@@ -179,6 +190,7 @@ public class PlanningTests
         int main = Id("select Mainstage_ID from ProjectMain_stages where prid=@p0", prid);
         Assert.Equal("13/01/2025", Call(b, "StageEnd_Date", "start_date", "09/01/2025", "days", "4", "user_id", tenant));
         Assert.Contains("<EName>Demo Employee</EName>", Call(b, "bind_Employee_Name_checkbox_list", "User_id", tenant, "prid", prid));
+        Assert.Equal("Data not submited.", Stage(b, cid, prid, main, "Survey", "", "", employee.ToString()));   // no dates given
         Assert.Equal("yes", Stage(b, cid, prid, main, "Survey", "06/01/2025", "08/01/2025", director + "," + employee));
         int stage = Id("select substage_id from Project_Sub_stages where Prid=@p0", prid);
         Assert.Equal(1, Id("select send_for_approval from Project_Sub_stages where substage_id=@p0", stage));
@@ -221,10 +233,12 @@ public class PlanningTests
     public void J45_user_views_the_plan_tree()
     {
         var plan = Plan("J45");
+        site.Sql("update Project_Sub_stages set sub_stage_desc='Drawings & details' where substage_id=@p0", plan.stages[1]);
         string tree = Call(Login("employee"), "bindallactivity_stage_task", "User_id", tenant, "prid", plan.prid);
         Assert.Contains("id='plannningSheet'", tree);
         foreach (string row in new[] { ">1<", ">Design<", ">1.A <", ">Survey<", ">1.A.1 <", ">Soil test<", ">1.B <", ">2<", ">2.A <", ">Piers<" })
             Assert.Contains(row, tree);
+        Assert.Contains(">Drawings &amp; details<", tree);
     }
 
     [Fact]
@@ -284,6 +298,13 @@ public class PlanningTests
         DataTable tasks = site.Sql("select sub_sub_stage_desc, total_time, start_date from Project_sub_sub_stage where substage_id=@p0 order by subsubstage_id", plan.stages[1]);
         Assert.Equal(new object[] { "Dig trench", "45", new DateTime(2025, 1, 9) }, tasks.Rows[0].ItemArray);
         Assert.Equal("Lay pipe", tasks.Rows[1][0]);
+        Assert.Equal(0, Id("select count(*) from Task_list_upload_temp"));
+        b.PostFile(P + "FileUpload1", "tasks.csv", Encoding.ASCII.GetBytes("No.,Task,Minutes\n1,Dig trench,45\n"), P + "btninsert_stages", "Save task", P + "ddl_employee$0", director.ToString());
+        Assert.Equal("Please upload an Excel sheet (.xls, .xlsx).", Text(b, "lbl_message"));
+        Assert.False(File.Exists(Path.Combine(site.Web, "TaskUploads", "tasks.csv")));
+        sheet = Sheet(new[] { "No.", "Task", "Minutes", "Start", "End" }, new object[] { 1, "Backfill", "1.5", "01/11/2025", "01/12/2025" });
+        b.PostFile(P + "FileUpload1", "more.xlsx", sheet, P + "btninsert_stages", "Save task", P + "ddl_employee$0", director.ToString());
+        Assert.Equal("Data not submited.", Text(b, "lbl_message"));
         Assert.Equal(0, Id("select count(*) from Task_list_upload_temp"));
     }
 
@@ -376,5 +397,7 @@ public class PlanningTests
         foreach (string row in new[] { "> 1.A</td>", "> 1.A.1</td>", "> 1.B</td>", "> 2.A</td>" })
             Assert.Contains(row, b.Html);
         Assert.Equal(1, Regex.Matches(Regex.Match(b.Html, "> 1.A.1</td>.*?</tr>", RegexOptions.Singleline).Value, "#009933").Count);   // the 7 Jan task, done
+        b.Post();
+        Assert.Contains("> 1.A.1</td>", b.Html);   // a postback builds the sheet again
     }
 }

@@ -46,21 +46,16 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
         {
             try
             {
-                if (!IsPostBack)
+                // A missing session sends the user back to the index page, on postbacks too.
+                if (Session["Admin"] == null || Session["User_id"] == null)                        
                 {
-                    // A missing session sends the user back to the index page. The check runs only
-                    // on the first load, not on postbacks.
-                    if (Session["Admin"] == null || Session["User_id"] == null)                        
-                    {
-                        Response.Redirect("~/index.aspx");
-                    }
-                    User_id = int.Parse(Session["User_id"].ToString());
+                    Response.Redirect("~/index.aspx");
                 }
+                User_id = int.Parse(Session["User_id"].ToString());
                 // Runs on every request, postbacks included, so the sheet is rebuilt from the
                 // database each time.
                 prid = Request.QueryString["PrID"];
                 bindheading();
-                User_id = int.Parse(Session["User_id"].ToString());
                 Bind_planing_sheet_report(); 
                 hf_project_selected.Value = "Yes";
             }
@@ -664,9 +659,7 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
                             }
                             mainstage_percentages mper = new mainstage_percentages();
                             mper._percenatges = count_main_stage_per;
-                            // Convert.ToInt16 throws for ids above 32767. The catch then logs the
-                            // error, and main stages not yet reached get no entry.
-                            mper.mainstage_id = Convert.ToInt16(find_main_stage_id);
+                            mper.mainstage_id = Convert.ToInt32(find_main_stage_id);
                             _mper.Add(mper);
                         }
 

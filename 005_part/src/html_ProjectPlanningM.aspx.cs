@@ -197,6 +197,11 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     {
                         filename = System.IO.Path.GetFileName(FileUpload1.PostedFile.FileName);
                         ext = System.IO.Path.GetExtension(FileUpload1.PostedFile.FileName);
+                        if (ext != ".xls" && ext != ".xlsx")
+                        {
+                            lbl_message.Text = "Please upload an Excel sheet (.xls, .xlsx).";
+                            return;
+                        }
                         folderPath = ConfigurationManager.AppSettings["FolderPath"];
 
                         bool status = true;
@@ -470,7 +475,9 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             }
             catch (Exception ex)
             {
-
+                ErrorLog.write(ex);
+                lbl_message.Text = "Data not submited.";
+                dbconnect.ExecuteNonQuery("truncate table Task_list_upload_temp");
             }
 
         }
@@ -734,7 +741,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
         DateTime temp;
         temp = sdate;
-        string str_holiday = "select day from tb_holiday_setting where week_no='All Week'";
+        string str_holiday = "select day from tb_holiday_setting where week_no='All Week' and user_id=" + User_id;
 
         this.dt = new DataTable();
         this.dt = dbconnect.getData(str_holiday);
@@ -2249,7 +2256,8 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         string show = "";
         try
         {
-            string del = "delete from ProjectMain_stages where Mainstage_ID=" + to_sql_number(Mainstage_ID) + "  delete from  mainstage_per_cost where Mainstage_ID=" + to_sql_number(Mainstage_ID) + "";
+            string user_id = to_sql_number(Convert.ToString(HttpContext.Current.Session["User_id"]));
+            string del = "delete from ProjectMain_stages where Mainstage_ID=" + to_sql_number(Mainstage_ID) + " and user_id=" + user_id + "  delete from  mainstage_per_cost where Mainstage_ID=" + to_sql_number(Mainstage_ID) + " and user_id=" + user_id + "";
             int status = dbconnect.ExecuteNonQuery(del);
             if (status > 0)
             {
@@ -2278,7 +2286,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         try
         {
 
-            string del = "delete from Project_Sub_stages where substage_id=" + to_sql_number(Stage_ID) + " ";
+            string del = "delete from Project_Sub_stages where substage_id=" + to_sql_number(Stage_ID) + " and User_id=" + to_sql_number(Convert.ToString(HttpContext.Current.Session["User_id"])) + " ";
             int status = dbconnect.ExecuteNonQuery(del);
             if (status == 1)
             {
@@ -2306,7 +2314,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         try
         {
 
-            string str_get_Comment = " select mainstage_manager_id from ProjectMain_stages  where mainstage_id=" + to_sql_number(mainstage_id) + " ";
+            string str_get_Comment = " select mainstage_manager_id from ProjectMain_stages  where mainstage_id=" + to_sql_number(mainstage_id) + " and user_id=" + to_sql_number(Convert.ToString(HttpContext.Current.Session["User_id"])) + " ";
 
             string manager_idnew = dbconnect.ExecScal(str_get_Comment);
             datashow = manager_idnew;
@@ -2368,7 +2376,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         }
 
         int total;
-        total = dbconnect.ExecuteNonQuery("update Project_master set End_Date='" + cur_date + "',project_Time='" + show + "' where PrID='" + to_sql_number(PRID) + "'");
+        total = dbconnect.ExecuteNonQuery("update Project_master set End_Date='" + cur_date + "',project_Time='" + show + "' where PrID='" + to_sql_number(PRID) + "' and user_id=" + to_sql_number(Convert.ToString(HttpContext.Current.Session["User_id"])));
         if (total > 0)
         {
             final = "Project end date extended successfully.";
@@ -2405,6 +2413,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
         try
         {
+            if (User_id != Convert.ToString(HttpContext.Current.Session["User_id"])) return returnresult;
             if (add_update == "Submit")
             {
                 string qry = "select P_plan_approval from Project_master where prid=" + to_sql_number(prid);
@@ -2558,6 +2567,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         string result_date = "";
         try
         {
+            if (User_id != Convert.ToString(HttpContext.Current.Session["User_id"])) return result_date;
             if (start_date.Contains('-'))
             {
                 start_date = start_date.Replace('-', '/');
@@ -2681,7 +2691,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                             for (; DateTime.Compare(sdate, edate) <= 0; sdate = sdate.AddDays(1))
                             {
                                 DateTime ccc = sdate;
-                                int week = ((ccc.Day + (int)ccc.DayOfWeek) / 7) + 1;
+                                int week = ((ccc.Day - 1) / 7) + 1;
                                 if (w.Contains(week.ToString()))
                                 {
                                     if (r == "Sunday")
@@ -2781,8 +2791,8 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                         }
                         else if (type == "Multiple")
                         {
-                            DateTime sdate1 = sdate;
-                            string str_holiday = "select day from tb_holiday_setting where week_no='All Week'";
+                            DateTime sdate1 = System.Convert.ToDateTime(h_Start_Date);
+                            string str_holiday = "select day from tb_holiday_setting where week_no='All Week' and user_id=" + to_sql_number(User_id);
 
                             dt = new DataTable();
                             dt = dbconnect.getData(str_holiday);
@@ -2793,10 +2803,11 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 foreach (DataRow dr1 in dt.Rows)
                                 {
                                     sdate = sdate1;
+                                    aa = 0;
 
                                     string day = dr1[0].ToString();
 
-                                    for (; DateTime.Compare(sdate, edate) <= 0; sdate = sdate.AddDays(1))
+                                    for (; DateTime.Compare(sdate, System.Convert.ToDateTime(h_End_Date)) <= 0; sdate = sdate.AddDays(1))
                                     {
 
                                         if (day == "Sunday")
@@ -2890,6 +2901,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         string result_date = "";
         try
         {
+            if (user_id != Convert.ToString(HttpContext.Current.Session["User_id"])) return result_date;
             if (start_date.Contains('-'))
             {
                 start_date = start_date.Replace('-', '/');
@@ -3011,7 +3023,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                             for (; DateTime.Compare(sdate, edate) <= 0; sdate = sdate.AddDays(1))
                             {
                                 DateTime ccc = sdate;
-                                int week = ((ccc.Day + (int)ccc.DayOfWeek) / 7) + 1;
+                                int week = ((ccc.Day - 1) / 7) + 1;
                                 if (w.Contains(week.ToString()))
                                 {
                                     if (r == "Sunday")
@@ -3098,16 +3110,16 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     {
                         type = dr["Type"].ToString();
 
-                        dr["FromDate"].ToString();
-                        dr["ToDate"].ToString();
+                        string h_Start_Date = dr["FromDate"].ToString();
+                        string h_End_Date = dr["ToDate"].ToString();
                         if (type == "Single")
                         {
                             h++;
                         }
                         else if (type == "Multiple")
                         {
-                            DateTime sdate1 = sdate;
-                            string str_holiday = "select day from tb_holiday_setting where week_no='All Week'";
+                            DateTime sdate1 = System.Convert.ToDateTime(h_Start_Date);
+                            string str_holiday = "select day from tb_holiday_setting where week_no='All Week' and user_id=" + to_sql_number(user_id);
 
                             dt = new DataTable();
                             dt = dbconnect.getData(str_holiday);
@@ -3118,10 +3130,11 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 foreach (DataRow dr1 in dt.Rows)
                                 {
                                     sdate = sdate1;
+                                    aa = 0;
 
                                     string day = dr1[0].ToString();
 
-                                    for (; DateTime.Compare(sdate, edate) <= 0; sdate = sdate.AddDays(1))
+                                    for (; DateTime.Compare(sdate, System.Convert.ToDateTime(h_End_Date)) <= 0; sdate = sdate.AddDays(1))
                                     {
 
                                         if (day == "Sunday")
@@ -3215,6 +3228,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         char ch1 = 'A';
         try
         {
+            if (User_id != Convert.ToString(HttpContext.Current.Session["User_id"])) return strfinal;
             StringBuilder strbldr = new StringBuilder();
             string Main_Stage_ID = "";
             cmd = new SqlDataAdapter("select_main_stages_list", dbconnect.getConnection());
@@ -3248,12 +3262,12 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                     strbldr.Append("<td  class='one'>" + m + "</td>");
 
-                    strbldr.Append("<td class='two'><a id='" + Main_Stage_ID + "' title='View Stage' style='color:Blue;cursor:pointer;font-size:13px;font-family:Verdana;'>" + dr["mainstage_name"].ToString() + "</a></td>");
+                    strbldr.Append("<td class='two'><a id='" + Main_Stage_ID + "' title='View Stage' style='color:Blue;cursor:pointer;font-size:13px;font-family:Verdana;'>" + HttpUtility.HtmlEncode(dr["mainstage_name"].ToString()) + "</a></td>");
                     strbldr.Append("<td  class='three'>" + dr["main_cost"].ToString() + "</td>");
                     strbldr.Append("<td  class='four'>" + dr["mainstage_percentage"].ToString() + "</td>");
                     strbldr.Append("<td  class='five'>" + dr["start_datenew"].ToString() + "</td>");
                     strbldr.Append("<td  class='six'>" + dr["end_datenew"].ToString() + "</td>");
-                    strbldr.Append("<td  class='seven'>" + dr["EName"].ToString() + "</td>");
+                    strbldr.Append("<td  class='seven'>" + HttpUtility.HtmlEncode(dr["EName"].ToString()) + "</td>");
                     strbldr.Append("<td  class='eight'><img src='../images/edit-icon.png' style='width:20px;cursor: pointer' /> <div style='display: none;' class='help_div' > <a  id='" + Main_Stage_ID + "'  title='Edit Activity' style='color:Blue;cursor:pointer;font-size:13px;font-family:Verdana;' >Edit</a> <br/><a id='" + Main_Stage_ID + "' title='Delete Activity'  style='color:Blue;cursor:pointer;font-size:13px;font-family:Verdana;' >Delete</a><br/><a id='" + Main_Stage_ID + "' title='Add Stage' style='color:Blue;cursor:pointer;font-size:13px;font-family:Verdana;' >Add Stage</a></div></td>");
                     strbldr.Append("</tr>");
 
@@ -3296,18 +3310,18 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                             strbldr.Append("<td  class='one'>" + m + "." + ch1 + " </td>");
                             if (dt_task.Rows.Count > 0)
                             {
-                                strbldr.Append("<td  class='two'><a id='" + sub_stage_id + "' title='View Task' style='color:Blue;cursor:pointer;font-size:13px;font-family:Verdana;'>" + dr1["sub_stage_desc"].ToString() + "</a></td>");
+                                strbldr.Append("<td  class='two'><a id='" + sub_stage_id + "' title='View Task' style='color:Blue;cursor:pointer;font-size:13px;font-family:Verdana;'>" + HttpUtility.HtmlEncode(dr1["sub_stage_desc"].ToString()) + "</a></td>");
                             }
                             else
                             {
-                                strbldr.Append("<td  class='two'>" + dr1["sub_stage_desc"].ToString() + "</td>");
+                                strbldr.Append("<td  class='two'>" + HttpUtility.HtmlEncode(dr1["sub_stage_desc"].ToString()) + "</td>");
                             }
 
                             strbldr.Append("<td  class='three'>" + dr1["per_stage_cost"].ToString() + "</td>");
                             strbldr.Append("<td  class='four'>" + dr1["total_days"].ToString() + "</td>");
                             strbldr.Append("<td  class='five'>" + dr1["startdate_DATE"].ToString() + "</td>");
                             strbldr.Append("<td  class='six'>" + dr1["pdc1_DATE"].ToString() + "</td>");
-                            strbldr.Append("<td  class='seven' >" + dr1["EName"].ToString() + "</td>");
+                            strbldr.Append("<td  class='seven' >" + HttpUtility.HtmlEncode(dr1["EName"].ToString()) + "</td>");
                             strbldr.Append("<td class='eight'><img src='../images/edit-icon.png' style='width:20px;cursor: pointer;' /> <div style='display: none;' class='help_div'><a id='" + sub_stage_id + "' title='Edit Stage' style='color:Blue;cursor:pointer;font-size:13px;font-family:Verdana;' >Edit</a> <br/><a id='" + sub_stage_id + "' title='Delete Stage' style='color:Blue;cursor:pointer;font-size:13px;font-family:Verdana;' >Delete</a><div/></td>");
                             strbldr.Append("</tr>");
 
@@ -3324,12 +3338,12 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                                     strbldr.Append("<tr id='" + sub_stage_id + "' class='aaaabb' id='ABC" + sub_stage_id + "' style='background-color:white;color:Black;'>\t");
                                     strbldr.Append("<td  class='one'>" + m + "." + ch1 + "." + brow + " </td>");
-                                    strbldr.Append("<td  class='two'>" + dr_task["sub_Sub_stage_desc"].ToString() + "</td>");
+                                    strbldr.Append("<td  class='two'>" + HttpUtility.HtmlEncode(dr_task["sub_Sub_stage_desc"].ToString()) + "</td>");
                                     strbldr.Append("<td  class='three'>" + dr_task["per_stage_cost"].ToString() + "</td>");
                                     strbldr.Append("<td  class='four'>" + dr_task["total_days"].ToString() + "</td>");
                                     strbldr.Append("<td class='five'>" + dr_task["startdate_DATE"].ToString() + "</td>");
                                     strbldr.Append("<td class='six'>" + dr_task["pdc1_DATE"].ToString() + "</td>");
-                                    strbldr.Append("<td class='seven'>" + dr_task["EName"].ToString() + "</td>");
+                                    strbldr.Append("<td class='seven'>" + HttpUtility.HtmlEncode(dr_task["EName"].ToString()) + "</td>");
                                     strbldr.Append("<td></td>");
                                     strbldr.Append("</tr>");
 
@@ -3370,6 +3384,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         DataTable dt = new DataTable();
         try
         {
+            if (User_id != Convert.ToString(HttpContext.Current.Session["User_id"])) return ds1.GetXml();
 
             string emp_list = dbconnect.ExecScal("select Project_team_id from Project_master where user_id=" + to_sql_number(User_id) + " and PrID=" + to_sql_number(prid) + "");
 
@@ -3399,7 +3414,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         DataTable dt = new DataTable();
         try
         {
-            string qr = " select emp_id from Sub_stage_employee_info where Sub_stage_id=" + to_sql_number(Sub_stage_id) + " ";
+            string qr = " select emp_id from Sub_stage_employee_info where Sub_stage_id=" + to_sql_number(Sub_stage_id) + " and user_id=" + to_sql_number(Convert.ToString(HttpContext.Current.Session["User_id"])) + " ";
             dt = dbconnect.getData(qr);
             dt.TableName = "EmployeeIDS";
             if (dt.Rows.Count > 0)
@@ -3425,6 +3440,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
         try
         {
+            if (User_id != Convert.ToString(HttpContext.Current.Session["User_id"])) return "";
             if (TypeButton == "Submit")
             {
                 DateTime sdate;
@@ -3507,6 +3523,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 catch (Exception ex)
                 {
                     ErrorLog.write(ex);
+                    return "Data not submited.";
                 }
                 finally
                 {
@@ -3585,6 +3602,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 catch (Exception ex)
                 {
                     ErrorLog.write(ex);
+                    return "Data not submited.";
                 }
                 finally
                 {
@@ -3597,6 +3615,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         catch (Exception ex)
         {
             ErrorLog.write(ex);
+            return "Data not submited.";
         }
 
         return "yes";

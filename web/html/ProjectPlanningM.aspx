@@ -63,7 +63,7 @@
                 <ItemTemplate>
                     <div style="border-top: 1px solid #999; margin-top: .5em;">
                         <b><asp:Label ID="blMain_id" runat="server" Text='<%# Eval("Mainstage_ID") %>' />.
-                        <asp:Label ID="lbl_main_stage_name" runat="server" Text='<%# Eval("Mainstage_name") %>' /></b>
+                        <asp:Label ID="lbl_main_stage_name" runat="server" Text='<%# HttpUtility.HtmlEncode(Convert.ToString(Eval("Mainstage_name"))) %>' /></b>
                         (<asp:Label ID="lbstart_date" runat="server" Text='<%# Eval("start_datenew") %>' /> to
                         <asp:Label ID="lbend_date" runat="server" Text='<%# Eval("end_datenew") %>' />)
                         <asp:LinkButton ID="EditButton" runat="server" OnClick="EditButton_Click" CommandArgument='<%# Eval("Mainstage_ID") %>' data-edit='<%# Eval("Mainstage_ID") %>' CausesValidation="false">Edit</asp:LinkButton>
@@ -84,7 +84,7 @@
                                     <EditItemTemplate><asp:Label ID="lbl_srno" runat="server" /><asp:Label ID="lbl_Main_Stage_ID" runat="server" Text='<%# Eval("MainStage_ID") %>' Visible="false" /><asp:Label ID="lbl_subid1" runat="server" Text='<%# Eval("substage_id") %>' /></EditItemTemplate>
                                 </asp:TemplateField>
                                 <asp:TemplateField HeaderText="Stage">
-                                    <ItemTemplate><%# Eval("sub_stage_desc") %></ItemTemplate>
+                                    <ItemTemplate><%# HttpUtility.HtmlEncode(Convert.ToString(Eval("sub_stage_desc"))) %></ItemTemplate>
                                     <EditItemTemplate><asp:TextBox ID="txt_sub_desc1" runat="server" Text='<%# Eval("sub_stage_desc") %>' /></EditItemTemplate>
                                 </asp:TemplateField>
                                 <asp:TemplateField HeaderText="Start date">
@@ -204,7 +204,7 @@
                         <EditItemTemplate><%# Eval("Row") %> <asp:Label ID="lbl_subid1" runat="server" Text='<%# Eval("subsubstage_id") %>' /></EditItemTemplate>
                     </asp:TemplateField>
                     <asp:TemplateField HeaderText="Task">
-                        <ItemTemplate><%# Eval("sub_sub_stage_desc") %></ItemTemplate>
+                        <ItemTemplate><%# HttpUtility.HtmlEncode(Convert.ToString(Eval("sub_sub_stage_desc"))) %></ItemTemplate>
                         <EditItemTemplate><asp:TextBox ID="txt_sub_desc" runat="server" Text='<%# Eval("sub_sub_stage_desc") %>' /></EditItemTemplate>
                     </asp:TemplateField>
                     <asp:TemplateField HeaderText="Start date">
@@ -225,7 +225,7 @@
                     </asp:TemplateField>
                     <asp:BoundField DataField="total_time" HeaderText="Time" ReadOnly="true" />
                     <asp:TemplateField HeaderText="Team">
-                        <ItemTemplate><%# Eval("ename") %></ItemTemplate>
+                        <ItemTemplate><%# HttpUtility.HtmlEncode(Convert.ToString(Eval("ename"))) %></ItemTemplate>
                         <EditItemTemplate><asp:CheckBoxList ID="chk_employee_list" runat="server" ClientIDMode="AutoID" DataTextField="EName" DataValueField="EID" RepeatLayout="Flow" /></EditItemTemplate>
                     </asp:TemplateField>
                     <asp:CommandField ShowEditButton="true" ShowDeleteButton="true" CausesValidation="false" />
