@@ -52,6 +52,16 @@ public class MasterTests
         site.Sql("delete from task_employee_info where emp_id=@p0", eid);
         Assert.Equal(before + 1, b.Badge);
         Assert.Contains("lnk_Admin_Uploaded_Task_List", b.Html);
+        Assert.DoesNotContain("id=\"ctl00_Li1\"", b.Html);   // no task starts today
+        int prid = site.Id("insert into Project_master (PName, user_id) values ('J17', 2)");
+        int main = site.Id("insert into ProjectMain_stages (Mainstage_name, user_id, prid) values ('J17', 2, @p0)", prid);
+        int stage = site.Id("insert into Project_Sub_stages (sub_stage_desc, Prid, Mainstage_ID, User_id) values ('J17', @p0, @p1, 2)", prid, main);
+        site.Sql("insert into Project_sub_sub_stage (sub_sub_stage_desc, Prid, Mainstage_ID, substage_id, start_date, EMPid, User_id) values ('J17', @p0, @p1, @p2, @p3, @p4, 2), "
+            + "('J17', @p0, @p1, @p2, @p3, @p4, 2)", prid, main, stage, System.DateTime.Today, eid);
+        MainPage("employee", b);
+        site.Sql("delete from Project_sub_sub_stage where Prid=@p0", prid);
+        Assert.Equal(before + 2, b.Badge);
+        Assert.Contains("id=\"ctl00_Li1\"", b.Html);
     }
 
     [Fact]
@@ -60,7 +70,8 @@ public class MasterTests
         site.Sql("insert into AddExpenses (EmpID, SentFlag, ApproveExpenses, user_id) values (@p0, 1, 0, 2)", User("employee")["EID"]);
         Browser director = MainPage("director"), employee = MainPage("employee");
         site.Sql("delete from AddExpenses");
-        foreach (var b in new[] { director, employee }) Assert.Contains("lnk_expenses_approval", b.Html);
+        Assert.Contains("lnk_expenses_approval", director.Html);
+        Assert.DoesNotContain("lnk_expenses_approval", employee.Html);   // approving expenses is the director's
         Assert.Contains(">" + User("employee")["EName"] + "</span>", employee.Html);
     }
 

@@ -97,8 +97,8 @@ public class html_MasterPage : System.Web.UI.MasterPage
 
     /// <summary>
     /// Order matters: the first designation branch sets up counts and links, the second branch
-    /// overrides visibility and adds more counts, and the expense and approved-task counts at the
-    /// end apply to every user.
+    /// overrides visibility and adds more counts, the expense count at the end applies to directors
+    /// and the approved-task count to every user.
     /// </summary>
     protected void Page_Load(object sender, EventArgs e)
     {
@@ -395,13 +395,12 @@ public class html_MasterPage : System.Web.UI.MasterPage
             
          
             lbl_user_name.Text = Session["User_Name"].ToString();
-            // Runs for every designation, but the link stays hidden for non-directors only when no
-            // rows match. One row per employee with unapproved sent expenses, so two claims from
-            // one person count as one.
+            // Directors only: one row per employee with unapproved sent expenses, so two claims
+            // from one person count as one.
             string query1 = "select distinct(e.EName),a.EmpID from EmployeeMaster e,AddExpenses a  where e.EID=a.EmpID and SentFlag=1 and ApproveExpenses=0 and e.user_id=" + Convert.ToInt64(Session["User_id"]) + "";
             DataTable dt_expenses = new DataTable();
             dt_expenses = dbconnect.getData(query1);
-            if (dt_expenses.Rows.Count > 0)
+            if (designation == "Director" && dt_expenses.Rows.Count > 0)
             {
                 count_recodes_app = count_recodes_app + dt_expenses.Rows.Count;
                 lnk_expenses_approval.Visible = true;
@@ -477,21 +476,20 @@ public class html_MasterPage : System.Web.UI.MasterPage
 
 
     /// <summary>
-    /// ExecScal takes the first column of the first row, which for this query is the ROW_NUMBER
-    /// value; with ORDER BY ... DESC that is the highest row number, so it equals the number of
-    /// rows starting today.
+    /// ExecScal takes the first column of the first row, which for this query is the COUNT(*) OVER()
+    /// value, the number of rows starting today; with no rows it is empty.
     /// </summary>
     public void todays_work_admin()
     {
         try
         {
-            string query5 = "SELECT ROW_NUMBER()OVER(ORDER BY pss.substage_id DESC) AS Row, [sub_sub_stage_desc], CONVERT(CHAR(10),pss.start_date,105) AS startdate_DATE,pss.start_date,CONVERT(CHAR(10),pss.PDC_date,105)" +
+            string query5 = "SELECT COUNT(*) OVER() AS Row, [sub_sub_stage_desc], CONVERT(CHAR(10),pss.start_date,105) AS startdate_DATE,pss.start_date,CONVERT(CHAR(10),pss.PDC_date,105)" +
             " AS pdc1_DATE, pss.PDC_date, pss.total_days,pss.per_stage_cost as mainstage_cost ,pss.per_stage_cost, [subsubstage_percentages],subsubstage_id ,pms.Mainstage_name,ps.sub_stage_desc,pm.PName,e. EName" +
             " FROM [Project_Sub_Sub_stage] pss inner join ProjectMain_stages pms on pss.Mainstage_ID=pms.Mainstage_ID inner join Project_Sub_stages ps on pss.substage_id=ps.substage_id inner join Project_master pm on pm.PrID=pms.prid inner join EmployeeMaster e" +
             " on pss.EMPid=e.eid where pss.start_date=" +
             " convert(varchar, getdate(), 23)  and pss.user_id=" + Convert.ToInt64(Session["User_id"]) + "  ";
             string co = dbconnect.ExecScal(query5);
-            if (co == "0")
+            if (co == "0" || co == "")
             {
 
                 Li1.Visible = false;
@@ -553,15 +551,15 @@ public class html_MasterPage : System.Web.UI.MasterPage
     {
         try
         {
-            // Same query as the admin version with an extra EMPid filter; the first ROW_NUMBER
+            // Same query as the admin version with an extra EMPid filter; the first COUNT(*) OVER()
             // value gives the employee's count of tasks starting today.
-            string query5 = "SELECT ROW_NUMBER()OVER(ORDER BY pss.substage_id DESC) AS Row, [sub_sub_stage_desc], CONVERT(CHAR(10),pss.start_date,105) AS startdate_DATE,pss.start_date,CONVERT(CHAR(10),pss.PDC_date,105)" +
+            string query5 = "SELECT COUNT(*) OVER() AS Row, [sub_sub_stage_desc], CONVERT(CHAR(10),pss.start_date,105) AS startdate_DATE,pss.start_date,CONVERT(CHAR(10),pss.PDC_date,105)" +
             " AS pdc1_DATE, pss.PDC_date, pss.total_days,pss.per_stage_cost as mainstage_cost ,pss.per_stage_cost, [subsubstage_percentages],subsubstage_id ,pms.Mainstage_name,ps.sub_stage_desc,pm.PName,e. EName" +
             " FROM [Project_Sub_sub_stage] pss inner join ProjectMain_stages pms on pss.Mainstage_ID=pms.Mainstage_ID inner join Project_Sub_stages ps on pss.substage_id=ps.substage_id inner join Project_master pm on pm.PrID=pms.prid inner join EmployeeMaster e" +
             " on pss.EMPid=e.eid where pss.start_date=" +
             " convert(varchar, getdate(), 23)  and pss.user_id=" + Convert.ToInt64(Session["User_id"]) + " and pss.EMPid=" + Convert.ToInt64(Session["EID"]) + " ";
             string co = dbconnect.ExecScal(query5);
-            if (co == "0")
+            if (co == "0" || co == "")
             {
 
                 Li1.Visible = false;

@@ -286,8 +286,7 @@ public partial class html_MasterPage: System.Web.UI.MasterPage
             else
             {
                 // This is the employee menu. ProjectPlanning stays visible for both roles. Every
-                // approval link is hidden here, but the expense check further down can show
-                // lnk_expenses_approval again.
+                // approval link is hidden here.
                 fillreoprt.Visible = true;
                 Li2.Visible = false;
                 lnk_expenses_approval.Visible = false;
@@ -337,14 +336,13 @@ public partial class html_MasterPage: System.Web.UI.MasterPage
             lbl_user_name.Text = Session["User_Name"].ToString();
 
 
-            // This check runs for both roles. It counts distinct employee rows with unapproved,
-            // sent expenses, not individual expense entries. A result here overrides the earlier
-            // hiding of lnk_expenses_approval for employees.
+            // This check counts, for directors only, distinct employee rows with unapproved, sent
+            // expenses, not individual expense entries.
             string sql2 = "select distinct(e.EName),a.EmpID from EmployeeMaster e,AddExpenses a  where e.EID=a.EmpID and SentFlag=1 and ApproveExpenses=0 and e.user_id=" + Convert.ToInt64(Session["User_id"].ToString());
 
             DataTable dt_exp_count = new DataTable();
             dt_exp_count = dbconnect.getData(sql2);
-            if (dt_exp_count.Rows.Count > 0)
+            if (desig == "Director" && dt_exp_count.Rows.Count > 0)
             {
                 count_recodes_app = count_recodes_app + dt_exp_count.Rows.Count;
                 lnk_expenses_approval.Visible = true;
@@ -411,18 +409,18 @@ public partial class html_MasterPage: System.Web.UI.MasterPage
     }
 
     /// <summary>
-    /// The result is the first value returned by the query, compared against "0". The query matches
-    /// sub-sub-stages whose start_date is today.
+    /// The result is the first value returned by the query, the COUNT(*) OVER() of the sub-sub-stages
+    /// whose start_date is today; it is empty when there are none.
     /// </summary>
     public void todays_work_admin()
     {
         try
         {
-            string sql = "SELECT ROW_NUMBER()OVER(ORDER BY pss.substage_id DESC) AS Row, [sub_sub_stage_desc], CONVERT(CHAR(10),pss.start_date,105) AS startdate_DATE,pss.start_date,CONVERT(CHAR(10),pss.PDC_date,105) AS pdc1_DATE, pss.PDC_date, pss.total_days,pss.per_stage_cost as mainstage_cost ,pss.per_stage_cost, [subsubstage_percentages],subsubstage_id ,pms.Mainstage_name,ps.sub_stage_desc,pm.PName,e. EName FROM [Project_Sub_Sub_stage] pss inner join ProjectMain_stages pms on pss.Mainstage_ID=pms.Mainstage_ID inner join Project_Sub_stages ps on pss.substage_id=ps.substage_id inner join Project_master pm on pm.PrID=pms.prid inner join EmployeeMaster e on pss.EMPid=e.eid where pss.start_date= convert(varchar, getdate(), 23)  and pss.user_id=" + Convert.ToInt64(Session["User_id"].ToString()) + "  ";
+            string sql = "SELECT COUNT(*) OVER() AS Row, [sub_sub_stage_desc], CONVERT(CHAR(10),pss.start_date,105) AS startdate_DATE,pss.start_date,CONVERT(CHAR(10),pss.PDC_date,105) AS pdc1_DATE, pss.PDC_date, pss.total_days,pss.per_stage_cost as mainstage_cost ,pss.per_stage_cost, [subsubstage_percentages],subsubstage_id ,pms.Mainstage_name,ps.sub_stage_desc,pm.PName,e. EName FROM [Project_Sub_Sub_stage] pss inner join ProjectMain_stages pms on pss.Mainstage_ID=pms.Mainstage_ID inner join Project_Sub_stages ps on pss.substage_id=ps.substage_id inner join Project_master pm on pm.PrID=pms.prid inner join EmployeeMaster e on pss.EMPid=e.eid where pss.start_date= convert(varchar, getdate(), 23)  and pss.user_id=" + Convert.ToInt64(Session["User_id"].ToString()) + "  ";
 
 
             string task_count = dbconnect.ExecScal(sql);
-            if (task_count == "0")
+            if (task_count == "0" || task_count == "")
             {
                 Li1.Visible = false;
             }
@@ -476,11 +474,11 @@ public partial class html_MasterPage: System.Web.UI.MasterPage
     {
         try
         {
-            string sql = "SELECT ROW_NUMBER()OVER(ORDER BY pss.substage_id DESC) AS Row, [sub_sub_stage_desc], CONVERT(CHAR(10),pss.start_date,105) AS startdate_DATE,pss.start_date,CONVERT(CHAR(10),pss.PDC_date,105) AS pdc1_DATE, pss.PDC_date, pss.total_days,pss.per_stage_cost as mainstage_cost ,pss.per_stage_cost, [subsubstage_percentages],subsubstage_id ,pms.Mainstage_name,ps.sub_stage_desc,pm.PName,e. EName FROM [Project_Sub_sub_stage] pss inner join ProjectMain_stages pms on pss.Mainstage_ID=pms.Mainstage_ID inner join Project_Sub_stages ps on pss.substage_id=ps.substage_id inner join Project_master pm on pm.PrID=pms.prid inner join EmployeeMaster e on pss.EMPid=e.eid where pss.start_date= convert(varchar, getdate(), 23)  and pss.user_id=" + Convert.ToInt64(Session["User_id"].ToString()) + " and pss.EMPid=" + Convert.ToInt64(Session["EID"].ToString()) + " ";
+            string sql = "SELECT COUNT(*) OVER() AS Row, [sub_sub_stage_desc], CONVERT(CHAR(10),pss.start_date,105) AS startdate_DATE,pss.start_date,CONVERT(CHAR(10),pss.PDC_date,105) AS pdc1_DATE, pss.PDC_date, pss.total_days,pss.per_stage_cost as mainstage_cost ,pss.per_stage_cost, [subsubstage_percentages],subsubstage_id ,pms.Mainstage_name,ps.sub_stage_desc,pm.PName,e. EName FROM [Project_Sub_sub_stage] pss inner join ProjectMain_stages pms on pss.Mainstage_ID=pms.Mainstage_ID inner join Project_Sub_stages ps on pss.substage_id=ps.substage_id inner join Project_master pm on pm.PrID=pms.prid inner join EmployeeMaster e on pss.EMPid=e.eid where pss.start_date= convert(varchar, getdate(), 23)  and pss.user_id=" + Convert.ToInt64(Session["User_id"].ToString()) + " and pss.EMPid=" + Convert.ToInt64(Session["EID"].ToString()) + " ";
 
 
             string task_count = dbconnect.ExecScal(sql);
-            if (task_count == "0")
+            if (task_count == "0" || task_count == "")
             {
                 Li1.Visible = false;
             }
