@@ -46,15 +46,20 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
         {
             try
             {
-                // A missing session sends the user back to the index page, on postbacks too.
-                if (Session["Admin"] == null || Session["User_id"] == null)                        
+                if (!IsPostBack)
                 {
-                    Response.Redirect("~/index.aspx");
+                    // A missing session sends the user back to the index page. The check runs only
+                    // on the first load, not on postbacks.
+                    if (Session["Admin"] == null || Session["User_id"] == null)                        
+                    {
+                        Response.Redirect("~/index.aspx");
+                    }
+                    User_id = int.Parse(Session["User_id"].ToString());
                 }
-                User_id = int.Parse(Session["User_id"].ToString());
                 // Runs on every request, postbacks included, so the sheet is rebuilt from the
                 // database each time.
                 prid = Request.QueryString["PrID"];
+                User_id = int.Parse(Session["User_id"].ToString());
                 bindheading();
                 Bind_planing_sheet_report(); 
                 hf_project_selected.Value = "Yes";
