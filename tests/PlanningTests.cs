@@ -306,6 +306,9 @@ public class PlanningTests
         b.PostFile(P + "FileUpload1", "more.xlsx", sheet, P + "btninsert_stages", "Save task", P + "ddl_employee$0", director.ToString());
         Assert.Equal("Data not submited.", Text(b, "lbl_message"));
         Assert.Equal(0, Id("select count(*) from Task_list_upload_temp"));
+        sheet = Sheet(new[] { "No.", "Task", "Minutes", "Start", "End" }, new object[] { 1, "Compact", 20, "25/01/2025", "25/01/2025" });   // day first
+        b.PostFile(P + "FileUpload1", "more.xlsx", sheet, P + "btninsert_stages", "Save task", P + "ddl_employee$0", director.ToString());
+        Assert.Equal("Data not submited.", Text(b, "lbl_message"));
     }
 
     /// <summary>A minimal .xlsx: one sheet of inline strings and numbers.</summary>

@@ -584,6 +584,8 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         catch (Exception ex)
         {
             ErrorLog.write(ex);
+            con.Close();
+            throw;
         }
     }
 
