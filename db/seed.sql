@@ -3,7 +3,7 @@
 -- Loaded into a new database after schema.sql, so the identity columns start at 1.
 
 -- The company; its user_id (2) is the tenant id that EmployeeMaster.User_id and every user_id
--- column refer to (the master, landing and pending-invoice pages name tenant 2 in their SQL).
+-- column refer to.
 -- User_Name/password follow the Director's login (ChangePwd keeps them in step).
 SET IDENTITY_INSERT tb_admin_user ON
 INSERT INTO tb_admin_user (user_id, User_Name, password, Company_name, Company_email_id, company_address, company_mobile,
