@@ -297,7 +297,7 @@ public class LeaveExpenseAttendanceTests
         Assert.EndsWith("/html/AttendanceMaster.aspx", b.Location);
         b.Follow();
         string report = b.Html;
-        DataTable rows = site.Sql("select * from TestMonthly");
+        DataTable rows = site.Sql("select * from TestMonthly" + director);
         b.Post(P + "Button4", "Back");
         site.Sql("delete from Work_progress where progress_desc='J111'; delete from HolidayMaster where FromDate=@p0; delete from AvailLeaves where Purpose='J111'", day(1));
         Func<int, int, string> cell = (eid, n) => rows.Select("EID='" + eid + "'")[0][day(n).Day.ToString("00")].ToString();
@@ -308,6 +308,12 @@ public class LeaveExpenseAttendanceTests
         Assert.EndsWith("/html/AttendanceRegister.aspx", b.Location);
         b.Get("html/AttendanceMaster.aspx");
         Assert.DoesNotContain("DataSet1", b.Html);
+        Browser other = As("employee", "html/AttendanceRegister.aspx");   // two users open their registers at once
+        b.Get("html/AttendanceRegister.aspx");
+        other.Post(P + "ddlMonth", "6", P + "ddlYear", Year.ToString(), P + "btnShow", "Monthly Register");
+        b.Post(P + "ddlMonth", "5", P + "ddlYear", Year.ToString(), P + "btnShow", "Monthly Register");
+        System.Threading.Tasks.Task.WaitAll(System.Threading.Tasks.Task.Run(() => other.Follow()), System.Threading.Tasks.Task.Run(() => b.Follow()));
+        Assert.All(new[] { b, other }, x => Assert.Contains("DataSet1", x.Html));
     }
 
     Browser Register(int month)

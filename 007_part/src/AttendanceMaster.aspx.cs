@@ -15,6 +15,7 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
     string Month1;
     string Year1;
     int user_id;
+    string TestMonthly; // the signed-in employee's own report table, so two users' reports don't mix
     SqlCommand cmd;
     SqlDataAdapter adt;
     DataTable dt;
@@ -33,6 +34,8 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                 string type = "";
                 string XcalenderYear = "";
                 user_id = int.Parse(Session["User_id"].ToString());
+                TestMonthly = "TestMonthly" + int.Parse(Session["EID"].ToString());
+                SqlDataSource1.SelectCommand = "select * from " + TestMonthly;
                 if (Session["Month1"] != null && Session["Year1"] != null)
                 {
                     type = Session["Month1"].ToString();
@@ -55,9 +58,9 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
         int start_leave = 0;
         try
         {
-            dbconnect.ExecuteNonQuery("drop table [dbo].[TestMonthly]");
-            dbconnect.ExecuteNonQuery("create table [dbo].[TestMonthly]([RowID] [int] IDENTITY(1,1) NOT NULL,[EID] [varchar](max) NULL,[EName] [varchar](max) NULL)ON [PRIMARY]");
-            dbconnect.ExecuteNonQuery("insert into TestMonthly(EID,EName) select EID,EName from EmployeeMaster where user_id=" + user_id + "");
+            dbconnect.ExecuteNonQuery("drop table if exists [dbo].[" + TestMonthly + "]");
+            dbconnect.ExecuteNonQuery("create table [dbo].[" + TestMonthly + "]([RowID] [int] IDENTITY(1,1) NOT NULL,[EID] [varchar](max) NULL,[EName] [varchar](max) NULL)ON [PRIMARY]");
+            dbconnect.ExecuteNonQuery("insert into " + TestMonthly + "(EID,EName) select EID,EName from EmployeeMaster where user_id=" + user_id + "");
             string type = "";
             string sql_eid = "select distinct(EID) from EmployeeMaster where user_id=" + user_id + "";
             SqlDataReader reader_eid = dbconnect.ExecuteReader(sql_eid);
@@ -68,6 +71,7 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                     arr.Add(reader_eid.GetSqlValue(0));
 
                 }
+                reader_eid.Close();
                 foreach (var value in arr)
                 {
                     int i = Convert.ToInt32(Month1);
@@ -88,7 +92,7 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                         }
                         if (arr.IndexOf(value) == 0)
                         {
-                            dbconnect.ExecuteNonQuery("alter table TestMonthly add [" + month_day.ToString("00") + "] varchar(100)");
+                            dbconnect.ExecuteNonQuery("alter table " + TestMonthly + " add [" + month_day.ToString("00") + "] varchar(100)");
                         }
                         cmd = new SqlCommand("sp_select_attandance", dbconnect.getConnection());
                         cmd.CommandType = CommandType.StoredProcedure;
@@ -109,7 +113,7 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                         {
                             cmd = new SqlCommand("sp_select_holiday_check", dbconnect.getConnection());
                             cmd.CommandType = CommandType.StoredProcedure;
-                            cmd.Parameters.Add("@FromDate", SqlDbType.VarChar).Value = tem_day;
+                            cmd.Parameters.Add("@FromDate", SqlDbType.DateTime).Value = tem_day;
                             cmd.Parameters.Add("@user_id", SqlDbType.BigInt).Value = user_id;
                             adt = new SqlDataAdapter(cmd);
                             dt = new DataTable();
@@ -133,13 +137,13 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                                     for (int diff_day = 0; diff_day < days123; diff_day++)
                                     {
                                         type = "H";
-                                        dbconnect.ExecuteNonQuery("update TestMonthly set [" + month_day.ToString("00") + "]='" + type + "' where EID='" + value.ToString() + "'");
+                                        dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + month_day.ToString("00") + "]='" + type + "' where EID='" + value.ToString() + "'");
                                         type = "";
                                         tem_day = tem_day.AddDays(1);
                                         month_day = month_day + 1;
                                         if (arr.IndexOf(value) == 0)
                                         {
-                                            dbconnect.ExecuteNonQuery("alter table TestMonthly add [" + month_day.ToString("00") + "] varchar(100)");
+                                            dbconnect.ExecuteNonQuery("alter table " + TestMonthly + " add [" + month_day.ToString("00") + "] varchar(100)");
                                         }
                                     }
                                     exsist_holi_ltype = "";
@@ -149,7 +153,7 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                             {
                                 cmd = new SqlCommand("sp_select_leave_check", dbconnect.getConnection());
                                 cmd.CommandType = CommandType.StoredProcedure;
-                                cmd.Parameters.Add("@FromDate", SqlDbType.VarChar).Value = tem_day;
+                                cmd.Parameters.Add("@FromDate", SqlDbType.DateTime).Value = tem_day;
                                 cmd.Parameters.Add("@user_id", SqlDbType.BigInt).Value = user_id;
                                 cmd.Parameters.Add("@emp_id", SqlDbType.Int).Value = value.ToString();
                                 adt = new SqlDataAdapter(cmd);
@@ -170,15 +174,15 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                                     {
                                         DateTime start = Convert.ToDateTime(dt.Rows[0]["fromdate"].ToString());
                                         DateTime end = Convert.ToDateTime(dt.Rows[0]["todate"].ToString());
-                                        string strSql1 = "SELECT DATEDIFF(day, '" + start + "', '" + end + "') as day";
+                                        string strSql1 = "SELECT DATEDIFF(day, '" + start.ToString("yyyyMMdd") + "', '" + end.ToString("yyyyMMdd") + "') as day";
                                         string days123 = dbconnect.ExecScal(strSql1);
                                         int mdays = Convert.ToInt32(days123) + 1;
                                         for (int diff_day = 0; diff_day < mdays; diff_day++)
                                         {
                                             if (arr.IndexOf(value) == 0 && diff_day > 0)
-                                                dbconnect.ExecuteNonQuery("alter table TestMonthly add [" + month_day.ToString("00") + "] varchar(100)");
+                                                dbconnect.ExecuteNonQuery("alter table " + TestMonthly + " add [" + month_day.ToString("00") + "] varchar(100)");
                                             type = "L";
-                                            dbconnect.ExecuteNonQuery("update TestMonthly set [" + month_day.ToString("00") + "]='" + type + "' where EID='" + value.ToString() + "'");
+                                            dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + month_day.ToString("00") + "]='" + type + "' where EID='" + value.ToString() + "'");
                                             type = "";
                                             tem_day = tem_day.AddDays(1);
                                             month_day = month_day + 1;
@@ -207,7 +211,7 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                         }
                         else
                         {
-                            dbconnect.ExecuteNonQuery("update TestMonthly set [" + month_day.ToString("00") + "]='" + type + "' where EID='" + value.ToString() + "'");
+                            dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + month_day.ToString("00") + "]='" + type + "' where EID='" + value.ToString() + "'");
                             type = "";
                             tem_day = tem_day.AddDays(1);
                         }

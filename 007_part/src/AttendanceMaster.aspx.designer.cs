@@ -10,6 +10,15 @@
 public partial class Admin_AttendanceMaster {
     
     /// <summary>
+    /// SqlDataSource1 control.
+    /// </summary>
+    /// <remarks>
+    /// Auto-generated field.
+    /// To modify move field declaration from designer file to code-behind file.
+    /// </remarks>
+    protected global::System.Web.UI.WebControls.SqlDataSource SqlDataSource1;
+    
+    /// <summary>
     /// Panel2 control.
     /// </summary>
     /// <remarks>
