@@ -329,7 +329,10 @@ public class LeaveExpenseAttendanceTests
         Browser b = Register(6);
         DataTable rows = site.Sql("select * from Attendence_modify where [Month]=6 and [Year]=@p0 and user_id=2", Year);
         b.Post(P + "btn_next", "Next");
+        Browser february = Register(2);
+        february.Post(P + "ddlMonth", "4", P + "btn_show_reoprt_attandance", "Show");
         site.Sql("delete from Attendence_modify where [Year]=@p0", Year);
+        Assert.Contains("<th scope=\"col\">30</th>", february.Html);
         Assert.Equal(site.Sql("select EID from EmployeeMaster where user_id=2 and working_status=1").Rows.Count, rows.Rows.Count);
         int sunday = 1 + ((7 - (int)new DateTime(Year, 6, 1).DayOfWeek) % 7);
         foreach (DataRow row in rows.Rows) Assert.Equal("S", row[sunday.ToString()]);
@@ -347,6 +350,19 @@ public class LeaveExpenseAttendanceTests
         Assert.Contains("filename=AttendanceRegister-8.xls", b.Response.Content.Headers.ContentDisposition.ToString());
         Assert.Contains("August - " + Year, b.Html);
         Assert.Contains("Demo Employee", b.Html);
+        // February: the director's half day and two leaves are counted (a half day more is red), the employee's are not his
+        int director = site.Eid("director"), employee = site.Eid("employee");
+        DateTime monday = new DateTime(Year, 2, 1);
+        while (monday.DayOfWeek != DayOfWeek.Monday) monday = monday.AddDays(1);
+        site.Sql("insert into Work_progress (progress_desc, add_date, Empid, User_id) values ('J114', @p0, @p1, 2)", monday.AddHours(10), director);
+        site.Sql("insert into AvailLeaves (ECode, FromDate, ToDate, Approve, [Type], Purpose, user_id) values (@p0, @p1, @p1, 'Approve', 'Half', 'J114', 2), (@p0, @p2, @p2, 'Approve', 'Single', 'J114', 2), (@p0, @p3, @p3, 'Approve', 'Single', 'J114', 2)",
+            director.ToString(), monday, monday.AddDays(1), monday.AddDays(2));
+        b = Register(2);
+        site.Sql("update Attendence_modify set [5]='HF' where Emp_id=@p0 and [Year]=@p2; update Attendence_modify set [4]='HF' where Emp_id=@p1 and [Year]=@p2", director, employee, Year);
+        b.Post(P + "ddlMonth", "2", P + "ddlYear", Year.ToString(), P + "btnexport", "Export to Excel");
+        site.Sql("delete from Attendence_modify where [Year]=@p0; delete from Work_progress where progress_desc='J114'; delete from AvailLeaves where Purpose='J114'", Year);
+        Assert.Matches("lbl05_\\d\" style=\"color:Red;\">HF<", b.Html);
+        Assert.DoesNotMatch("lbl04_\\d\" style=\"color:Red;\">HF<", b.Html);
     }
 
     [Fact]
@@ -356,9 +372,11 @@ public class LeaveExpenseAttendanceTests
         Browser b = As("director", "html/AttendanceRegister.aspx");
         string name = b.Call("html/AttendanceRegister.aspx", "find_month_name", "{\"MonthNo\":\"7\"}");
         string list = b.Call("html/AttendanceRegister.aspx", "bind_Attendance_list", "{\"MonthNo\":\"1\",\"YearNo\":\"2001\",\"user_id\":\"2\"}");
+        string signedOut = new Browser(site).Call("html/AttendanceRegister.aspx", "bind_Attendance_list", "{\"MonthNo\":\"1\",\"YearNo\":\"2001\",\"user_id\":\"2\"}");
         site.Sql("delete from Attendence_modify where [Year]=2001");
         Assert.Equal("{\"d\":\"July\"}", name);
         Assert.Contains("EName\\u003eDemo Employee\\u003c/EName", list);
         Assert.Contains("_x0034_\\u003eL\\u003c/_x0034_", list);
+        Assert.DoesNotContain("Demo Employee", signedOut);
     }
 }

@@ -18,6 +18,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
     SqlConnection cn = new SqlConnection();
     
     int user_id;
+    string TestMonthly; // the signed-in employee's own report table, so two users' reports don't mix
     ArrayList list_count_HL_L= new ArrayList();
     ArrayList arr = new ArrayList();
 
@@ -63,6 +64,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
             Response.Redirect("~/index.aspx");
         }
         user_id = int.Parse(Session["User_id"].ToString());
+        TestMonthly = "TestMonthly" + int.Parse(Session["EID"].ToString());
         hf_user_id.Value = user_id.ToString();
 
     }
@@ -131,12 +133,13 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
     public void bind_attandance_grid_data(GridView gr_show, int month_count)
     {
         dt = new DataTable();
-        dt = dbconnect.getData("select * from TestMonthly");
+        dt = dbconnect.getData("select * from " + TestMonthly);
 
         int c = 0, d = 0,f=0;
 
         foreach (DataRow row in dt.Rows)
         {
+            c = 0; d = 0;
             for (int i = 0; i <= month_count; i++)
             {
                 f = int.Parse(row["RowID"].ToString());
@@ -1031,11 +1034,11 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
         try
         {
             this.Month1 = month1;
-            string mtn = Convert.ToDateTime("01-" + this.Month1 + "-" + Year1).Month.ToString("00");
+            string mtn = Convert.ToInt32(this.Month1).ToString("00");
             string bindDate = Year1 + "-" + mtn + "-" + "01";
             DateTime d = Convert.ToDateTime(bindDate);
             int monthCount = DateTime.DaysInMonth(d.Year, d.Month);
-            bind_attandance_grid_data(gv_show_attandance_reoprt_31days, 31);          
+            bind_attandance_grid_data(gv_show_attandance_reoprt_31days, monthCount);
         }
         catch (Exception ex)
         {
@@ -1065,11 +1068,11 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
         int k3 = 0;
         try
         {
-            dbconnect.ExecuteNonQuery("drop table [dbo].[TestMonthly]");
+            dbconnect.ExecuteNonQuery("drop table if exists [dbo].[" + TestMonthly + "]");
 
-            dbconnect.ExecuteNonQuery("create table [dbo].[TestMonthly]([RowID] [int] IDENTITY(1,1) NOT NULL,[EID] [varchar](max) NULL,[EName] [varchar](max) NULL)ON [PRIMARY]");
+            dbconnect.ExecuteNonQuery("create table [dbo].[" + TestMonthly + "]([RowID] [int] IDENTITY(1,1) NOT NULL,[EID] [varchar](max) NULL,[EName] [varchar](max) NULL)ON [PRIMARY]");
 
-            dbconnect.ExecuteNonQuery("insert into TestMonthly(EID,EName) select EID,EName from EmployeeMaster where user_id=" + user_id);
+            dbconnect.ExecuteNonQuery("insert into " + TestMonthly + "(EID,EName) select EID,EName from EmployeeMaster where user_id=" + user_id);
 
             string e_id1_values = "select distinct(EID) from EmployeeMaster where user_id=" + user_id;
 
@@ -1082,10 +1085,11 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                 {
                     arr.Add(dr.GetSqlValue(0));
                 }
+                dr.Close();
 
                 foreach (var item in arr)
                 {
-                    int mtn = Convert.ToDateTime("01-" + this.Month1 + "-" + Year1).Month;
+                    int mtn = Convert.ToInt32(this.Month1);
                     string pieces11 = mtn.ToString("00");
                     string from_date = "01/" + pieces11 + "/" + Year1;
                     week_count = 0;
@@ -1110,7 +1114,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
 
                         if (arr.IndexOf(item) == 0)
                         {
-                            dbconnect.ExecuteNonQuery("alter table TestMonthly add [" + i.ToString("00") + "] varchar(100)");
+                            dbconnect.ExecuteNonQuery("alter table " + TestMonthly + " add [" + i.ToString("00") + "] varchar(100)");
                         }
 
                        
@@ -1125,7 +1129,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                             adt.Fill(dt2);
                             if (dt2.Rows.Count > 0)
                             {
-                                string half_count_avail = dbconnect.ExecScal("select count(RowId) from AvailLeaves where FromDate='" + startDate + "' and ECode='" + item.ToString() + "' and Approve='Approve' and Type='Half'");
+                                string half_count_avail = dbconnect.ExecScal("select count(RowId) from AvailLeaves where FromDate='" + startDate.ToString("yyyyMMdd") + "' and ECode='" + item.ToString() + "' and Approve='Approve' and Type='Half'");
                                 if (half_count_avail == "0")
                                 {
                                     foreach (DataRow dr_d in dt2.Rows)
@@ -1171,13 +1175,13 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                         for (int j1 = 0; j1 < totaldays; j1++)
                                         {
                                             X = "H";
-                                            dbconnect.ExecuteNonQuery("update TestMonthly set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
+                                            dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
                                             X = "";
                                             startDate = startDate.AddDays(1);
                                             i = i + 1;
                                             if (arr.IndexOf(item) == 0)
                                             {
-                                                dbconnect.ExecuteNonQuery("alter table TestMonthly add [" + i.ToString("00") + "] varchar(100)");
+                                                dbconnect.ExecuteNonQuery("alter table " + TestMonthly + " add [" + i.ToString("00") + "] varchar(100)");
                                             }
                                         }
                                         type = "";
@@ -1210,7 +1214,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                         {
                                             DateTime fromdate1 = Convert.ToDateTime(dt.Rows[0]["fromdate"].ToString());
                                             DateTime todate1 = Convert.ToDateTime(dt.Rows[0]["todate"].ToString());
-                                            string sql_query = dbconnect.ExecScal("SELECT DATEDIFF(day, '" + fromdate1 + "', '" + todate1 + "') as day");
+                                            string sql_query = dbconnect.ExecScal("SELECT DATEDIFF(day, '" + fromdate1.ToString("yyyyMMdd") + "', '" + todate1.ToString("yyyyMMdd") + "') as day");
                                             int totaldays = Convert.ToInt32(sql_query);
                                             for (int j1 = 0; j1 < totaldays + 1; j1++)
                                             {
@@ -1223,7 +1227,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                                     if (noOfDaysInMonth == 31)
                                                     {
                                                         X = "L";
-                                                        dbconnect.ExecuteNonQuery("update TestMonthly set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
+                                                        dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
                                                         X = "";
                                                         startDate = startDate.AddDays(1);
                                                         i = i + 1;
@@ -1233,7 +1237,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                                     else if (noOfDaysInMonth == 30)
                                                     {
                                                         X = "L";
-                                                        dbconnect.ExecuteNonQuery("update TestMonthly set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
+                                                        dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
                                                         X = "";
                                                         startDate = startDate.AddDays(1);
                                                         i = i + 1;
@@ -1242,7 +1246,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                                     else if (noOfDaysInMonth == 28)
                                                     {
                                                         X = "L";
-                                                        dbconnect.ExecuteNonQuery("update TestMonthly set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
+                                                        dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
                                                         X = "";
                                                         startDate = startDate.AddDays(1);
                                                         i = i + 1;
@@ -1252,7 +1256,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                                     {
 
                                                         X = "L";
-                                                        dbconnect.ExecuteNonQuery("update TestMonthly set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
+                                                        dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
                                                         X = "";
                                                         startDate = startDate.AddDays(1);
                                                         i = i + 1;
@@ -1287,7 +1291,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                     type = "22";
 
                                     // to add a sunday in loop for perticuler day like sunday
-                                    dbconnect.ExecuteNonQuery("update TestMonthly set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
+                                    dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
                                     X = "";
                                     startDate = startDate.AddDays(1);
 
@@ -1297,7 +1301,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                     type = "22";
                                     X = "S";
                                     // to add a monday in loop for perticuler day like sunday
-                                    dbconnect.ExecuteNonQuery("update TestMonthly set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
+                                    dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
                                     X = "";
                                     startDate = startDate.AddDays(1);
                                 }
@@ -1307,7 +1311,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                     X = "S";
 
                                     // to add a Tuesday in loop for perticuler day like sunday
-                                    dbconnect.ExecuteNonQuery("update TestMonthly set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
+                                    dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
                                     X = "";
                                     startDate = startDate.AddDays(1);
                                 }
@@ -1317,7 +1321,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                     X = "S";
 
                                     // to add a Wednesday in loop for perticuler day like sunday
-                                    dbconnect.ExecuteNonQuery("update TestMonthly set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
+                                    dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
                                     X = "";
                                     startDate = startDate.AddDays(1);
                                 }
@@ -1327,7 +1331,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                     X = "S";
 
                                     // to add a Thursday in loop for perticuler day like sunday
-                                    dbconnect.ExecuteNonQuery("update TestMonthly set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
+                                    dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
                                     X = "";
                                     startDate = startDate.AddDays(1);
                                 }
@@ -1337,7 +1341,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                     X = "S";
 
                                     // to add a Friday in loop for perticuler day like sunday
-                                    dbconnect.ExecuteNonQuery("update TestMonthly set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
+                                    dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
                                     X = "";
                                     startDate = startDate.AddDays(1);
                                 }
@@ -1347,7 +1351,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                     X = "S";
 
                                     // to add a Saturday in loop for perticuler day like sunday
-                                    dbconnect.ExecuteNonQuery("update TestMonthly set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
+                                    dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
                                     X = "";
                                     startDate = startDate.AddDays(1);
                                 }
@@ -1380,7 +1384,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                         type = "22";
 
                                         // to add a sunday in loop for perticuler day like sunday
-                                        dbconnect.ExecuteNonQuery("update TestMonthly set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
+                                        dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
                                         X = "";
                                         startDate = startDate.AddDays(1);
                                         //weeksOFF
@@ -1403,7 +1407,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                         else if (type != "Multiple")
                         {
                             // to add a common reading of data
-                            dbconnect.ExecuteNonQuery("update TestMonthly set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
+                            dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + i.ToString("00") + "]='" + X + "' where EID='" + item.ToString() + "'");
                             X = "";
                             startDate = startDate.AddDays(1);
 
@@ -1430,7 +1434,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
         {
             Year1 = ddlYear.Text;
             
-            string mtn = Convert.ToDateTime("01-" + ddlMonth.Text + "-" + Year1).Month.ToString("00");
+            string mtn = Convert.ToInt32(ddlMonth.Text).ToString("00");
 
 
 
@@ -1776,7 +1780,8 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                             foreach (string Saturday in mySaturday)
                                             {
                                                 Attendence_update n = new Attendence_update();
-                                                n.Attendence_update1(month_no, emp_no, currentYear, week_off1, Saturday, user_id.ToString());
+                                                foreach (DataRow dr_emp in dt1.Rows)
+                                                    n.Attendence_update1(month_no, Convert.ToInt16(dr_emp["EID"]), currentYear, week_off1, Saturday, user_id.ToString());
                                                 from = from.AddDays(1);
                                             }
                                         }
@@ -1807,7 +1812,8 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                                     week_off1 = 'S'.ToString();
 
                                                     Attendence_update n = new Attendence_update();
-                                                    n.Attendence_update1(month_no, emp_no, currentYear, week_off1, wekoff, user_id.ToString());
+                                                    foreach (DataRow dr_emp in dt1.Rows)
+                                                        n.Attendence_update1(month_no, Convert.ToInt16(dr_emp["EID"]), currentYear, week_off1, wekoff, user_id.ToString());
                                                     from = from.AddDays(1);
 
                                                 }
@@ -1894,11 +1900,14 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                 else if (str1 == "30")
                 {
                     gv_show_attandance_reoprt_31days.Columns[31].Visible = false;
+                    gv_show_attandance_reoprt_31days.Columns[30].Visible = true;
+                    gv_show_attandance_reoprt_31days.Columns[29].Visible = true;
                 }
                 else if (str1 == "29")
                 {
                     gv_show_attandance_reoprt_31days.Columns[31].Visible = false;
                     gv_show_attandance_reoprt_31days.Columns[30].Visible = false;
+                    gv_show_attandance_reoprt_31days.Columns[29].Visible = true;
                 }
                 else if (str1 == "28")
                 {
@@ -1977,7 +1986,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
     }
 
 
-    [System.Web.Services.WebMethod]
+    [System.Web.Services.WebMethod(EnableSession = true)]
     public static string bind_Attendance_list(string MonthNo, string YearNo, string user_id)
     {
         DataSet ds = new DataSet();
@@ -1986,6 +1995,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
         DataTable dt = new DataTable();
         try
         {
+            if (user_id != Convert.ToString(HttpContext.Current.Session["User_id"])) return ds.GetXml();
             dt = dbconnect.getData("select e.EName,at.* from Attendence_modify at inner join  EmployeeMaster e on at.Emp_id=e.EID where Month= " + Convert.ToInt32(MonthNo) + " and  Year=" + Convert.ToInt32(YearNo) + " and Working_Status=1  and at.user_id=" + Convert.ToInt32(user_id) + "");
             dt.TableName = "AttendanceList";
             if (dt.Rows.Count > 0)
