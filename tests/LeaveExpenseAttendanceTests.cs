@@ -292,6 +292,8 @@ public class LeaveExpenseAttendanceTests
         site.Sql("insert into HolidayMaster (FromDate, ToDate, [Type], user_id) values (@p0, @p0, 'Single', 2)", day(1));
         site.Sql("insert into AvailLeaves (ECode, FromDate, ToDate, Approve, [Type], Purpose, user_id) values (@p0, @p1, @p2, 'Approve', 'Multiple', 'J111', 2), (@p3, @p4, @p5, 'Approve', 'Multiple', 'J111', 2)",
             director.ToString(), day(2), day(3), employee.ToString(), day(7), day(9));
+        site.Sql("insert into AvailLeaves (ECode, FromDate, ToDate, Approve, [Type], Purpose, user_id) values (@p0, @p1, @p2, 'Approve', 'Multiple', 'J111', 2), (@p0, @p3, @p4, 'Approve', 'Multiple', 'J111', 2), (@p5, @p6, @p3, 'Approve', 'Multiple', 'J111', 2)",
+            director.ToString(), new DateTime(Year, 4, 29), new DateTime(Year, 5, 1), new DateTime(Year, 5, 31), new DateTime(Year, 6, 2), employee.ToString(), new DateTime(Year, 5, 30));
         Browser b = As("director", "html/AttendanceRegister.aspx");
         b.Post(P + "ddlMonth", "5", P + "ddlYear", Year.ToString(), P + "btnShow", "Monthly Register");
         Assert.EndsWith("/html/AttendanceMaster.aspx", b.Location);
@@ -305,6 +307,8 @@ public class LeaveExpenseAttendanceTests
         Assert.Equal(34, rows.Columns.Count);
         Assert.Equal(new[] { "P", "H", "", "L", "L", "L", "", "S" }, new[] { 0, 1, 2, 7, 8, 9, 10, 13 }.Select(n => cell(employee, n)));
         Assert.Equal(new[] { "", "H", "L", "L", "", "S" }, new[] { 0, 1, 2, 3, 4, 6 }.Select(n => cell(director, n)));
+        Assert.Equal(new[] { "L", "L", "L", "L" }, new[] { "01", "31" }.Select(n => rows.Select("EID='" + director + "'")[0][n].ToString()).Concat(new[] { "30", "31" }.Select(n => rows.Select("EID='" + employee + "'")[0][n].ToString())));
+        Assert.NotEqual("L", rows.Select("EID='" + director + "'")[0]["02"].ToString());
         Assert.EndsWith("/html/AttendanceRegister.aspx", b.Location);
         b.Get("html/AttendanceMaster.aspx");
         Assert.DoesNotContain("DataSet1", b.Html);

@@ -74,6 +74,7 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                 reader_eid.Close();
                 foreach (var value in arr)
                 {
+                    start_leave = 0;
                     int i = Convert.ToInt32(Month1);
                     string tem_month = i.ToString("00");
                     string new_date_get = "01" + "/" + tem_month + "/" + Year1;
@@ -88,6 +89,8 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                                 month_day = month_day + start_leave - 1;
                                 tem_day = tem_day.AddDays(1);
                                 start_leave = 0;
+                                if (month_day > days)
+                                    break;
                             }
                         }
                         if (arr.IndexOf(value) == 0)
@@ -174,11 +177,13 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                                     {
                                         DateTime start = Convert.ToDateTime(dt.Rows[0]["fromdate"].ToString());
                                         DateTime end = Convert.ToDateTime(dt.Rows[0]["todate"].ToString());
-                                        string strSql1 = "SELECT DATEDIFF(day, '" + start.ToString("yyyyMMdd") + "', '" + end.ToString("yyyyMMdd") + "') as day";
+                                        string strSql1 = "SELECT DATEDIFF(day, '" + tem_day.ToString("yyyyMMdd") + "', '" + end.ToString("yyyyMMdd") + "') as day";
                                         string days123 = dbconnect.ExecScal(strSql1);
                                         int mdays = Convert.ToInt32(days123) + 1;
                                         for (int diff_day = 0; diff_day < mdays; diff_day++)
                                         {
+                                            if (month_day > days)
+                                                break;
                                             if (arr.IndexOf(value) == 0 && diff_day > 0)
                                                 dbconnect.ExecuteNonQuery("alter table " + TestMonthly + " add [" + month_day.ToString("00") + "] varchar(100)");
                                             type = "L";

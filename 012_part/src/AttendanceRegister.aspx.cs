@@ -1214,7 +1214,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                         {
                                             DateTime fromdate1 = Convert.ToDateTime(dt.Rows[0]["fromdate"].ToString());
                                             DateTime todate1 = Convert.ToDateTime(dt.Rows[0]["todate"].ToString());
-                                            string sql_query = dbconnect.ExecScal("SELECT DATEDIFF(day, '" + fromdate1.ToString("yyyyMMdd") + "', '" + todate1.ToString("yyyyMMdd") + "') as day");
+                                            string sql_query = dbconnect.ExecScal("SELECT DATEDIFF(day, '" + startDate.ToString("yyyyMMdd") + "', '" + todate1.ToString("yyyyMMdd") + "') as day");
                                             int totaldays = Convert.ToInt32(sql_query);
                                             for (int j1 = 0; j1 < totaldays + 1; j1++)
                                             {
