@@ -333,10 +333,15 @@ public class LeaveExpenseAttendanceTests
         Browser b = Register(6);
         DataTable rows = site.Sql("select * from Attendence_modify where [Month]=6 and [Year]=@p0 and user_id=2", Year);
         b.Post(P + "btn_next", "Next");
+        Browser may = Register(6);
+        may.Post(P + "btn_previus", "Previous");
+        DateTime maySunday = new DateTime(Year, 5, 1);
+        while (maySunday.DayOfWeek != DayOfWeek.Sunday) maySunday = maySunday.AddDays(1);
         Browser february = Register(2);
         february.Post(P + "ddlMonth", "4", P + "btn_show_reoprt_attandance", "Show");
         site.Sql("delete from Attendence_modify where [Year]=@p0", Year);
         Assert.Contains("<th scope=\"col\">30</th>", february.Html);
+        Assert.Matches("lbl" + maySunday.Day.ToString("00") + "_\\d\" style=\"color:Red;\">S<", may.Html);
         Assert.Equal(site.Sql("select EID from EmployeeMaster where user_id=2 and working_status=1").Rows.Count, rows.Rows.Count);
         int sunday = 1 + ((7 - (int)new DateTime(Year, 6, 1).DayOfWeek) % 7);
         foreach (DataRow row in rows.Rows) Assert.Equal("S", row[sunday.ToString()]);

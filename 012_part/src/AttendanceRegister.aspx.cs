@@ -1560,6 +1560,10 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
 
         string mname = find_month(conv_to_Int.ToString());
 
+        DateTime fromdate = Convert.ToDateTime("01/" + mname + "/" + hf_year.Value);
+
+        add_data_in_attendance_table_for_selected_month(fromdate, hf_year.Value);
+
         Atten_bind(conv_to_Int.ToString(), hf_year.Value);
     }
 
