@@ -294,6 +294,7 @@ public class LeaveExpenseAttendanceTests
             director.ToString(), day(2), day(3), employee.ToString(), day(7), day(9));
         site.Sql("insert into AvailLeaves (ECode, FromDate, ToDate, Approve, [Type], Purpose, user_id) values (@p0, @p1, @p2, 'Approve', 'Multiple', 'J111', 2), (@p0, @p3, @p4, 'Approve', 'Multiple', 'J111', 2), (@p5, @p6, @p3, 'Approve', 'Multiple', 'J111', 2)",
             director.ToString(), new DateTime(Year, 4, 29), new DateTime(Year, 5, 1), new DateTime(Year, 5, 31), new DateTime(Year, 6, 2), employee.ToString(), new DateTime(Year, 5, 30));
+        site.Sql("insert into AvailLeaves (ECode, FromDate, ToDate, Approve, [Type], Purpose, user_id) values (@p0, @p1, @p2, 'Approve', 'Multiple', 'J111', 2)", employee.ToString(), day(18), day(20));
         Browser b = As("director", "html/AttendanceRegister.aspx");
         b.Post(P + "ddlMonth", "5", P + "ddlYear", Year.ToString(), P + "btnShow", "Monthly Register");
         Assert.EndsWith("/html/AttendanceMaster.aspx", b.Location);
@@ -309,6 +310,7 @@ public class LeaveExpenseAttendanceTests
         Assert.Equal(new[] { "", "H", "L", "L", "", "S" }, new[] { 0, 1, 2, 3, 4, 6 }.Select(n => cell(director, n)));
         Assert.Equal(new[] { "L", "L", "L", "L" }, new[] { "01", "31" }.Select(n => rows.Select("EID='" + director + "'")[0][n].ToString()).Concat(new[] { "30", "31" }.Select(n => rows.Select("EID='" + employee + "'")[0][n].ToString())));
         Assert.NotEqual("L", rows.Select("EID='" + director + "'")[0]["02"].ToString());
+        Assert.Equal(new[] { "L", "" }, new[] { 20, 21 }.Select(n => cell(employee, n)));   // a leave to Sunday, then Monday
         Assert.EndsWith("/html/AttendanceRegister.aspx", b.Location);
         b.Get("html/AttendanceMaster.aspx");
         Assert.DoesNotContain("DataSet1", b.Html);

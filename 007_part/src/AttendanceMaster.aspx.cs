@@ -209,6 +209,7 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                         if (exsist_holi_ltype == "1")
                         {
                             exsist_holi_ltype = "";
+                            type = "";
                         }
                         else if (exsist_holi_ltype == "Multiple")
                         {
