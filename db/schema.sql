@@ -572,7 +572,7 @@ CREATE TABLE Attendence_modify (
     [31] nvarchar(10)
 )
 GO
--- Scratch table of the attendance report; the pages drop and re-create it with this shape.
+-- Scratch table of the attendance report; the pages drop and re-create one of this shape per signed-in employee, TestMonthly<EID>.
 CREATE TABLE TestMonthly (
     RowID int IDENTITY(1,1) NOT NULL,
     EID varchar(max),
