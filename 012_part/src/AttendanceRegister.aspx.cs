@@ -1560,7 +1560,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
 
         string mname = find_month(conv_to_Int.ToString());
 
-        DateTime fromdate = Convert.ToDateTime("01/" + mname + "/" + hf_year.Value);
+        DateTime fromdate = new DateTime(Convert.ToInt32(hf_year.Value), conv_to_Int, 1);
 
         add_data_in_attendance_table_for_selected_month(fromdate, hf_year.Value);
 
