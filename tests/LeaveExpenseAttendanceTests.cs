@@ -331,12 +331,15 @@ public class LeaveExpenseAttendanceTests
         site.Sql("insert into HolidayMaster (FromDate, ToDate, [Type], user_id) values (@p0, @p0, 'Single', 2)", day(1));
         site.Sql("insert into AvailLeaves (ECode, FromDate, ToDate, Approve, [Type], Purpose, user_id) values (@p0, @p1, @p2, 'Approve', 'Multiple', 'J111', 2), (@p3, @p4, @p5, 'Approve', 'Multiple', 'J111', 2)",
             director.ToString(), day(2), day(3), employee.ToString(), day(7), day(9));
+        site.Sql("insert into AvailLeaves (ECode, FromDate, ToDate, Approve, [Type], Purpose, user_id) values (@p0, @p1, @p2, 'Approve', 'Multiple', 'J111', 2), (@p0, @p3, @p4, 'Approve', 'Multiple', 'J111', 2), (@p5, @p6, @p3, 'Approve', 'Multiple', 'J111', 2)",
+            director.ToString(), new DateTime(Year, 4, 29), new DateTime(Year, 5, 1), new DateTime(Year, 5, 31), new DateTime(Year, 6, 2), employee.ToString(), new DateTime(Year, 5, 30));
+        site.Sql("insert into AvailLeaves (ECode, FromDate, ToDate, Approve, [Type], Purpose, user_id) values (@p0, @p1, @p2, 'Approve', 'Multiple', 'J111', 2)", employee.ToString(), day(18), day(20));
         Browser b = As("director", "html/AttendanceRegister.aspx");
         b.Post(P + "ddlMonth", "5", P + "ddlYear", Year.ToString(), P + "btnShow", "Monthly Register");
         Assert.EndsWith("/html/AttendanceMaster.aspx", b.Location);
         b.Follow();
         string report = b.Html;
-        DataTable rows = site.Sql("select * from TestMonthly");
+        DataTable rows = site.Sql("select * from TestMonthly" + director);
         b.Post(P + "Button4", "Back");
         site.Sql("delete from Work_progress where progress_desc='J111'; delete from HolidayMaster where FromDate=@p0; delete from AvailLeaves where Purpose='J111'", day(1));
         Func<int, int, string> cell = (eid, n) => rows.Select("EID='" + eid + "'")[0][day(n).Day.ToString("00")].ToString();
@@ -344,9 +347,18 @@ public class LeaveExpenseAttendanceTests
         Assert.Equal(34, rows.Columns.Count);
         Assert.Equal(new[] { "P", "H", "", "L", "L", "L", "", "S" }, new[] { 0, 1, 2, 7, 8, 9, 10, 13 }.Select(n => cell(employee, n)));
         Assert.Equal(new[] { "", "H", "L", "L", "", "S" }, new[] { 0, 1, 2, 3, 4, 6 }.Select(n => cell(director, n)));
+        Assert.Equal(new[] { "L", "L", "L", "L" }, new[] { "01", "31" }.Select(n => rows.Select("EID='" + director + "'")[0][n].ToString()).Concat(new[] { "30", "31" }.Select(n => rows.Select("EID='" + employee + "'")[0][n].ToString())));
+        Assert.NotEqual("L", rows.Select("EID='" + director + "'")[0]["02"].ToString());
+        Assert.Equal(new[] { "L", "" }, new[] { 20, 21 }.Select(n => cell(employee, n)));   // a leave to Sunday, then Monday
         Assert.EndsWith("/html/AttendanceRegister.aspx", b.Location);
         b.Get("html/AttendanceMaster.aspx");
         Assert.DoesNotContain("DataSet1", b.Html);
+        Browser other = As("employee", "html/AttendanceRegister.aspx");   // two users open their registers at once
+        b.Get("html/AttendanceRegister.aspx");
+        other.Post(P + "ddlMonth", "6", P + "ddlYear", Year.ToString(), P + "btnShow", "Monthly Register");
+        b.Post(P + "ddlMonth", "5", P + "ddlYear", Year.ToString(), P + "btnShow", "Monthly Register");
+        System.Threading.Tasks.Task.WaitAll(System.Threading.Tasks.Task.Run(() => other.Follow()), System.Threading.Tasks.Task.Run(() => b.Follow()));
+        Assert.All(new[] { b, other }, x => Assert.Contains("DataSet1", x.Html));
     }
 
     Browser Register(int month)
@@ -362,7 +374,15 @@ public class LeaveExpenseAttendanceTests
         Browser b = Register(6);
         DataTable rows = site.Sql("select * from Attendence_modify where [Month]=6 and [Year]=@p0 and user_id=2", Year);
         b.Post(P + "btn_next", "Next");
+        Browser may = Register(6);
+        may.Post(P + "btn_previus", "Previous");
+        DateTime maySunday = new DateTime(Year, 5, 1);
+        while (maySunday.DayOfWeek != DayOfWeek.Sunday) maySunday = maySunday.AddDays(1);
+        Browser february = Register(2);
+        february.Post(P + "ddlMonth", "4", P + "btn_show_reoprt_attandance", "Show");
         site.Sql("delete from Attendence_modify where [Year]=@p0", Year);
+        Assert.Contains("<th scope=\"col\">30</th>", february.Html);
+        Assert.Matches("lbl" + maySunday.Day.ToString("00") + "_\\d\" style=\"color:Red;\">S<", may.Html);
         Assert.Equal(site.Sql("select EID from EmployeeMaster where user_id=2 and working_status=1").Rows.Count, rows.Rows.Count);
         int sunday = 1 + ((7 - (int)new DateTime(Year, 6, 1).DayOfWeek) % 7);
         foreach (DataRow row in rows.Rows) Assert.Equal("S", row[sunday.ToString()]);
@@ -380,6 +400,19 @@ public class LeaveExpenseAttendanceTests
         Assert.Contains("filename=AttendanceRegister-8.xls", b.Response.Content.Headers.ContentDisposition.ToString());
         Assert.Contains("August - " + Year, b.Html);
         Assert.Contains("Demo Employee", b.Html);
+        // February: the director's half day and two leaves are counted (a half day more is red), the employee's are not his
+        int director = site.Eid("director"), employee = site.Eid("employee");
+        DateTime monday = new DateTime(Year, 2, 1);
+        while (monday.DayOfWeek != DayOfWeek.Monday) monday = monday.AddDays(1);
+        site.Sql("insert into Work_progress (progress_desc, add_date, Empid, User_id) values ('J114', @p0, @p1, 2)", monday.AddHours(10), director);
+        site.Sql("insert into AvailLeaves (ECode, FromDate, ToDate, Approve, [Type], Purpose, user_id) values (@p0, @p1, @p1, 'Approve', 'Half', 'J114', 2), (@p0, @p2, @p2, 'Approve', 'Single', 'J114', 2), (@p0, @p3, @p3, 'Approve', 'Single', 'J114', 2)",
+            director.ToString(), monday, monday.AddDays(1), monday.AddDays(2));
+        b = Register(2);
+        site.Sql("update Attendence_modify set [5]='HF' where Emp_id=@p0 and [Year]=@p2; update Attendence_modify set [4]='HF' where Emp_id=@p1 and [Year]=@p2", director, employee, Year);
+        b.Post(P + "ddlMonth", "2", P + "ddlYear", Year.ToString(), P + "btnexport", "Export to Excel");
+        site.Sql("delete from Attendence_modify where [Year]=@p0; delete from Work_progress where progress_desc='J114'; delete from AvailLeaves where Purpose='J114'", Year);
+        Assert.Matches("lbl05_\\d\" style=\"color:Red;\">HF<", b.Html);
+        Assert.DoesNotMatch("lbl04_\\d\" style=\"color:Red;\">HF<", b.Html);
     }
 
     [Fact]
@@ -389,9 +422,11 @@ public class LeaveExpenseAttendanceTests
         Browser b = As("director", "html/AttendanceRegister.aspx");
         string name = b.Call("html/AttendanceRegister.aspx", "find_month_name", "{\"MonthNo\":\"7\"}");
         string list = b.Call("html/AttendanceRegister.aspx", "bind_Attendance_list", "{\"MonthNo\":\"1\",\"YearNo\":\"2001\",\"user_id\":\"2\"}");
+        string signedOut = new Browser(site).Call("html/AttendanceRegister.aspx", "bind_Attendance_list", "{\"MonthNo\":\"1\",\"YearNo\":\"2001\",\"user_id\":\"2\"}");
         site.Sql("delete from Attendence_modify where [Year]=2001");
         Assert.Equal("{\"d\":\"July\"}", name);
         Assert.Contains("EName\\u003eDemo Employee\\u003c/EName", list);
         Assert.Contains("_x0034_\\u003eL\\u003c/_x0034_", list);
+        Assert.DoesNotContain("Demo Employee", signedOut);
     }
 }
