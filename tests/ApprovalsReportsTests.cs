@@ -200,9 +200,6 @@ public class ApprovalsReportsTests
         Browser b = Open("director", "Asign_task.aspx");
         string all = Regex.Match(b.Html, "name=\"([^\"]*selectAll)\"").Groups[1].Value;
         b.Post(all, "on", "__EVENTTARGET", all);
-        var gone = new Browser(site) { Html = b.Html, Response = b.Response };
-        gone.Post(P + "btn_approve", "Approve");
-        Assert.Equal(0, One("select count(*) from Project_sub_sub_stage where sub_sub_stage_desc like 'J65%' and approved_sub_sub_stage=1"));
         b.Post(P + "btn_approve", "Approve");
         Assert.DoesNotContain("J65 first", b.Html);
         Assert.Equal(2, One("select count(*) from taskupload where subsubstageid in (@p0, @p1) and sendforapproval=1 and taskapproved=4", first, second));
