@@ -160,8 +160,12 @@ public class PlanningTests
         while (thursday.DayOfWeek != DayOfWeek.Thursday) thursday = thursday.AddDays(1);
         site.Sql("insert into HolidayMaster (FromDate, ToDate, [Type], user_id) values (@p0, @p1, 'Multiple', @p2)", thursday.AddDays(1), thursday.AddDays(2), tenant);
         string afterHoliday = Call(b, "ActivityEnd_date", "start_date", thursday.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), "days", "4", "User_id", tenant);
+        site.Sql("insert into tb_holiday_setting ([day], week_no, user_id) values ('Saturday', 'All Week', @p0)", tenant);
+        string twoWeeklyOffs = Call(b, "ActivityEnd_date", "start_date", thursday.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), "days", "4", "User_id", tenant);
+        site.Sql("delete from tb_holiday_setting where [day]='Saturday'");
         site.Sql("delete from HolidayMaster");
         Assert.Equal(thursday.AddDays(6).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), afterHoliday);   // Friday and Saturday off, then Sunday
+        Assert.Equal(thursday.AddDays(6).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), twoWeeklyOffs);   // Friday off; Saturday and Sunday are weekly offs
         Assert.Equal("Record inserted successfully.", Activity(b, prid, "Design", "06/01/2025", 7, "13/01/2025"));
         int main = Id("select Mainstage_ID from ProjectMain_stages where prid=@p0", prid);
         Assert.Equal(7, Id("select mainstage_percentage from mainstage_per_cost where mainstage_id=@p0", main));
@@ -189,6 +193,14 @@ public class PlanningTests
         Activity(b, prid, "Design", "06/01/2025", 7, "13/01/2025");
         int main = Id("select Mainstage_ID from ProjectMain_stages where prid=@p0", prid);
         Assert.Equal("13/01/2025", Call(b, "StageEnd_Date", "start_date", "09/01/2025", "days", "4", "user_id", tenant));
+        DateTime thursday = new DateTime(DateTime.Today.Year, 3, 1);   // holidays of this year count
+        while (thursday.DayOfWeek != DayOfWeek.Thursday) thursday = thursday.AddDays(1);
+        site.Sql("insert into HolidayMaster (FromDate, ToDate, [Type], user_id) values (@p0, @p1, 'Multiple', @p2)", thursday.AddDays(1), thursday.AddDays(2), tenant);
+        site.Sql("insert into tb_holiday_setting ([day], week_no, user_id) values ('Saturday', 'All Week', @p0)", tenant);
+        string twoWeeklyOffs = Call(b, "StageEnd_Date", "start_date", thursday.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), "days", "4", "user_id", tenant);
+        site.Sql("delete from tb_holiday_setting where [day]='Saturday'");
+        site.Sql("delete from HolidayMaster");
+        Assert.Equal(thursday.AddDays(6).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), twoWeeklyOffs);   // Friday off; Saturday and Sunday are weekly offs
         Assert.Contains("<EName>Demo Employee</EName>", Call(b, "bind_Employee_Name_checkbox_list", "User_id", tenant, "prid", prid));
         Assert.Equal("Data not submited.", Stage(b, cid, prid, main, "Survey", "", "", employee.ToString()));   // no dates given
         Assert.Equal("yes", Stage(b, cid, prid, main, "Survey", "06/01/2025", "08/01/2025", director + "," + employee));
@@ -272,6 +284,12 @@ public class PlanningTests
         var plan = Plan("J48");
         var b = TaskPanel("director", plan.cid, plan.prid, plan.mains[0], plan.stages[1]);
         Assert.Equal("09/01/2025", Value(b, "txtstartDate"));
+        site.Sql("insert into HolidayMaster (FromDate, ToDate, [Type], user_id) values (@p0, @p1, 'Multiple', @p2)", new DateTime(2025, 1, 9), new DateTime(2025, 1, 10), tenant);
+        site.Sql("insert into tb_holiday_setting ([day], week_no, user_id) values ('Saturday', 'All Week', @p0)", tenant);
+        b.Post("__EVENTTARGET", P + "txt_total_days", P + "txt_total_days", "1");
+        site.Sql("delete from tb_holiday_setting where [day]='Saturday'");
+        site.Sql("delete from HolidayMaster");
+        Assert.Equal("11/01/2025", Value(b, "txt_pdcdate"));   // the holiday's Thursday and Friday, on no weekly off, add two days
         b.Post("__EVENTTARGET", P + "txt_total_days", P + "txt_total_days", "2", P + "txt_substagedetails", "Sections");
         Assert.Equal("10/01/2025", Value(b, "txt_pdcdate"));
         b.Post(P + "btninsert_stages", "Save task", P + "txt__time_Minutes", "30");
@@ -302,9 +320,12 @@ public class PlanningTests
         b.PostFile(P + "FileUpload1", "tasks.csv", Encoding.ASCII.GetBytes("No.,Task,Minutes\n1,Dig trench,45\n"), P + "btninsert_stages", "Save task", P + "ddl_employee$0", director.ToString());
         Assert.Equal("Please upload an Excel sheet (.xls, .xlsx).", Text(b, "lbl_message"));
         Assert.False(File.Exists(Path.Combine(site.Web, "TaskUploads", "tasks.csv")));
-        sheet = Sheet(new[] { "No.", "Task", "Minutes", "Start", "End" }, new object[] { 1, "Backfill", "1.5", "01/11/2025", "01/12/2025" });
-        b.PostFile(P + "FileUpload1", "more.xlsx", sheet, P + "btninsert_stages", "Save task", P + "ddl_employee$0", director.ToString());
+        b.PostFile(P + "FileUpload1", "broken.xlsx", Encoding.ASCII.GetBytes("not a workbook"), P + "btninsert_stages", "Save task", P + "ddl_employee$0", director.ToString());
         Assert.Equal("Data not submited.", Text(b, "lbl_message"));
+        sheet = Sheet(new[] { "No.", "Task", "Minutes", "Start", "End" }, new object[] { 1, "Level", 30, "01/11/2025", "01/11/2025" },
+            new object[] { 2, "Backfill", "1.5", "01/11/2025", "01/12/2025" });
+        b.PostFile(P + "FileUpload1", "more.xlsx", sheet, P + "btninsert_stages", "Save task", P + "ddl_employee$0", director.ToString());
+        Assert.Contains("Data not submited. Only the first <b>1</b> number(s) of rows were uploaded.", b.Html);
         Assert.Equal(0, Id("select count(*) from Task_list_upload_temp"));
         sheet = Sheet(new[] { "No.", "Task", "Minutes", "Start", "End" }, new object[] { 1, "Compact", 20, "25/01/2025", "25/01/2025" });   // day first
         b.PostFile(P + "FileUpload1", "more.xlsx", sheet, P + "btninsert_stages", "Save task", P + "ddl_employee$0", director.ToString());

@@ -213,6 +213,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     catch (Exception ex)
                     {
                         ErrorLog.write(ex);
+                        lbl_message.Text = "Data not submited.";
                     }
 
                 }
@@ -370,6 +371,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             }
             if (isHDR == "Yes") dr1.Read();
             DataTable dt = new DataTable();
+            int count = 0;
 
             try
             {
@@ -444,7 +446,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     a = 1;
                 }
 
-                int count = 0;
                 dt = new DataTable();
                 dt = dbconnect.getData("select ID,Task_name,Task_time_m,task_date,task_end from Task_list_upload_temp");
 
@@ -454,7 +455,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 {
                     foreach (DataRow dr in dt.Rows)
                     {
-                        ++count;
                         string taskname = dr["Task_name"].ToString();
                         string sdate = dr["task_date"].ToString();
                         string endate = dr["task_end"].ToString();
@@ -465,6 +465,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                         }
                         int totalm = Convert.ToInt32(timem);
                         add_task_details(taskname, sdate, endate.ToString(), a, totalm.ToString(), empid1);
+                        ++count;
                     }
 
                     this.ddl_employee.ClearSelection();
@@ -476,7 +477,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             catch (Exception ex)
             {
                 ErrorLog.write(ex);
-                lbl_message.Text = "Data not submited.";
+                lbl_message.Text = "Data not submited." + (count > 0 ? " Only the first <b>" + count.ToString() + "</b> number(s) of rows were uploaded." : "");
                 dbconnect.ExecuteNonQuery("truncate table Task_list_upload_temp");
             }
 
@@ -813,6 +814,8 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 }
             }
         }
+        // each weekly-off day above counted the holiday's days not on it; less all but one holiday length, that leaves the days on none of them
+        countedSundays -= (dt.Rows.Count - 1) * ((edate - temp).Days + 1);
 
         return countedSundays;
     }
@@ -2867,6 +2870,8 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                     h = h + aa;
                                 }
                             }
+                            // each weekly-off day above counted the holiday's days not on it; less all but one holiday length, that leaves the days on none of them
+                            h = h - (dt.Rows.Count - 1) * ((System.Convert.ToDateTime(h_End_Date) - sdate1).Days + 1);
                         }
 
                     }
@@ -3193,6 +3198,8 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                     h = h + aa;
                                 }
                             }
+                            // each weekly-off day above counted the holiday's days not on it; less all but one holiday length, that leaves the days on none of them
+                            h = h - (dt.Rows.Count - 1) * ((System.Convert.ToDateTime(h_End_Date) - sdate1).Days + 1);
                         }
 
                     }
