@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="html_PrincipalMaster.aspx.cs" Inherits="html_PrincipalMaster" MasterPageFile="~/html/MasterPage.master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="PrincipalMaster.aspx.cs" Inherits="html_PrincipalMaster" MasterPageFile="~/html/MasterPage.master" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="head" runat="server">
     <title>Principal Master</title>
 </asp:Content>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="html_currentwork.aspx.cs" Inherits="html_currentwork" MasterPageFile="~/html/MasterPage.master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="currentwork.aspx.cs" Inherits="html_currentwork" MasterPageFile="~/html/MasterPage.master" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="head" runat="server">
     <title>Today's work</title>
 </asp:Content>
