@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Admin_mainpage.aspx.cs" Inherits="Admin_mainpage" MasterPageFile="~/html/MasterPage.master" Title="Home" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="mainpage.aspx.cs" Inherits="Admin_mainpage" MasterPageFile="~/html/MasterPage.master" Title="Home" %>
 <asp:Content ID="Content2" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <h2><asp:Label ID="lblName" runat="server" /></h2>
     <ul>
