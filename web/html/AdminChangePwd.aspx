@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ChangePwd.aspx.cs" Inherits="html_AdminChangePwd" MasterPageFile="~/html/MasterPage.master" Title="Change admin password" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="AdminChangePwd.aspx.cs" Inherits="html_AdminChangePwd" MasterPageFile="~/html/MasterPage.master" Title="Change admin password" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="head" runat="server" />
 <asp:Content ID="Content2" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:UpdatePanel ID="UpdatePanel1" runat="server">
