@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="html_ProjectPlanningM.aspx.cs" Inherits="html_ProjectPlanningM" MasterPageFile="~/html/MasterPage.master" Title="Project planning" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ProjectPlanningM.aspx.cs" Inherits="html_ProjectPlanningM" MasterPageFile="~/html/MasterPage.master" Title="Project planning" %>
 <%@ Register Assembly="AjaxControlToolkit" Namespace="AjaxControlToolkit" TagPrefix="ajaxToolkit" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="head" runat="server">
     <style>
