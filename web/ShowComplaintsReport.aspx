@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="App_Web_showcomplaintsreport.aspx.cdcab7d2.yw983re8.cs" Inherits="ShowComplaintsReport" MasterPageFile="~/ServiceMaster.master" EnableEventValidation="false" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ShowComplaintsReport.aspx.cs" Inherits="ShowComplaintsReport" MasterPageFile="~/ServiceMaster.master" EnableEventValidation="false" %>
 <%-- Event validation is off: Mono's RadioButton validates a radio group that the browser did not post (none checked) and refuses the postback. --%>
 <%@ Register Assembly="AjaxControlToolkit" Namespace="AjaxControlToolkit" TagPrefix="ajaxToolkit" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="head" runat="server">

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Admin_ApproveExpenses.aspx.cs" Inherits="Admin_ApproveExpenses" MasterPageFile="~/html/MasterPage.master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ApproveExpenses.aspx.cs" Inherits="Admin_ApproveExpenses" MasterPageFile="~/html/MasterPage.master" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="head" runat="server"></asp:Content>
 <asp:Content ID="Content2" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
 <h3>Approve Expenses</h3>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="html_Archives_graphs.aspx.cs" Inherits="html_Archives_graphs" MasterPageFile="~/html/MasterPage.master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Archives_graphs.aspx.cs" Inherits="html_Archives_graphs" MasterPageFile="~/html/MasterPage.master" %>
 <%@ Register Assembly="System.Web.DataVisualization" Namespace="System.Web.UI.DataVisualization.Charting" TagPrefix="asp" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="head" runat="server">
     <title>Archive graphs</title>

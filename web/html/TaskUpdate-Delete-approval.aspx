@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="TaskUpdate_Delete_approval.aspx.cs" Inherits="html_TaskUpdate_Delete_approval" MasterPageFile="~/html/MasterPage.master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="TaskUpdate-Delete-approval.aspx.cs" Inherits="html_TaskUpdate_Delete_approval" MasterPageFile="~/html/MasterPage.master" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="head" runat="server">
     <title>Task delete requests</title>
 </asp:Content>
