@@ -1,4 +1,4 @@
-<%@ Page Title="Send request" Language="C#" MasterPageFile="~/html/MasterPage.master" AutoEventWireup="true" CodeBehind="Send_requset.aspx.cs" Inherits="html_Send_requset" %>
+<%@ Page Title="Send request" Language="C#" MasterPageFile="~/html/MasterPage.master" AutoEventWireup="true" CodeBehind="Send_request.aspx.cs" Inherits="html_Send_requset" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="head" runat="server">
 </asp:Content>
 <asp:Content ID="Content2" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
