@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="AdminLogin.aspx.cs" Inherits="html_AdminSignin" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="AdminSignin.aspx.cs" Inherits="html_AdminSignin" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">
