@@ -1,5 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Home.aspx.cs" Inherits="html_Home" MasterPageFile="~/html/MasterPage.master" %>
-<%-- Client master (class html_Home, 007_part/src/ClientMaster.aspx.cs). Served once, here at html/Home.aspx,
+<%-- Client master (class html_Home). Served once, here at html/Home.aspx,
      where the login sends Directors; the project page's exit button points here too. --%>
 <asp:Content ID="Content1" ContentPlaceHolderID="head" runat="server">
     <title>Client Master</title>
