@@ -76,10 +76,10 @@ public partial class html_PrincipalMaster : System.Web.UI.Page
                     // Checked boxes then add further ids, and a checked id that is also in this
                     // list is sent a second time.
                     string stg_id = "1,2,3,4,5,6,7,8,9,11,12,13,19";
-                    string[] staid1 = stg_id.Split(',');
-                    foreach (string s in staid1)
+                    string[] stage_ids = stg_id.Split(',');
+                    foreach (string s in stage_ids)
                     {
-                        stg = s.ToString();
+                        stg = s;
                         // The previous iteration leaves the connection open. Closing it first lets
                         // ConnectionString be set and Open be called again. Close on an already
                         // closed connection does nothing.
@@ -201,8 +201,8 @@ public partial class html_PrincipalMaster : System.Web.UI.Page
                             // among the checked values or the default ids every principal gets on
                             // insert. Example: with 10 and 14 checked, stage 24 is deleted.
                             str = "1,2,3,4,5,6,7,8,9,11,12,13,19," + str;
-                            string stringr = "delete from Monitoring_Stages_id where Princ_id=" + princId + "" + " and stages_id not in(" + str + ")" + " and user_id=" + user_id + "";
-                            dbconnect.ExecuteNonQuery(stringr);
+                            string deleteSql = "delete from Monitoring_Stages_id where Princ_id=" + princId + "" + " and stages_id not in(" + str + ")" + " and user_id=" + user_id + "";
+                            dbconnect.ExecuteNonQuery(deleteSql);
                         }
 
                     }
@@ -242,8 +242,7 @@ public partial class html_PrincipalMaster : System.Web.UI.Page
         try
         {
      
-            DataTable dt1 = new DataTable();
-            dt1 = dbconnect.getData("select Prince_id,Principal_Name,Princ_Address,Products,Payment_term,Delivery_period from principal_Master where user_id=" + user_id + "");
+            DataTable dt1 = dbconnect.getData("select Prince_id,Principal_Name,Princ_Address,Products,Payment_term,Delivery_period from principal_Master where user_id=" + user_id + "");
             if (dt1.Rows.Count > 0)
             {
                 Panel2.Visible = true;
@@ -295,7 +294,7 @@ public partial class html_PrincipalMaster : System.Web.UI.Page
                 int r = 0;
                 int s = 0;
 
-                Label pname = (Label)e.Row.FindControl("lblprince");
+                Label lbl_prince = (Label)e.Row.FindControl("lblprince");
                 Image c_form = (Image)e.Row.FindControl("lblprEC");
                 Image drw = (Image)e.Row.FindControl("lblprdraw");
                 Image commi = (Image)e.Row.FindControl("lblprcommiss");
@@ -313,10 +312,9 @@ public partial class html_PrincipalMaster : System.Web.UI.Page
                 int princId;
                 // lblprince holds the principal id. A row without a numeric id is left as the
                 // markup renders it.
-                if (!Int32.TryParse(pname.Text, out princId))
+                if (!Int32.TryParse(lbl_prince.Text, out princId))
                     return;
                 string statm = "select stages_id  from Monitoring_stages_id  where princ_id=" + princId + " and user_id=" + user_id + "";
-                dt = new DataTable();
                 dt = dbconnect.getData(statm);
                 // When the principal has no stage rows, no icon visibility is changed here.
                 if (dt.Rows.Count > 0)
@@ -499,7 +497,7 @@ public partial class html_PrincipalMaster : System.Web.UI.Page
             if (!Int32.TryParse(id, out princeId))
                 return;
             DataTable dt = dbconnect.getData(("select Prince_id,Principal_Name,Princ_Address,Products,Payment_term,Delivery_period from principal_Master where user_id=" + user_id + " and prince_id=" + princeId + ""));
-            string pname = dt.Rows[0]["Prince_id"].ToString();
+            string prince_id = dt.Rows[0]["Prince_id"].ToString();
             string princ = dt.Rows[0]["Principal_Name"].ToString();
             string addr = dt.Rows[0]["Princ_Address"].ToString();
             string prder = dt.Rows[0]["Products"].ToString();
@@ -512,7 +510,7 @@ public partial class html_PrincipalMaster : System.Web.UI.Page
             txtproduct.Text = prder;
             txtpterms.Text = pterm;
 
-            DataTable dt1 = dbconnect.getData("select stages_id from Monitoring_stages_id where user_id=" + user_id + " and Princ_id ="+pname+"");
+            DataTable dt1 = dbconnect.getData("select stages_id from Monitoring_stages_id where user_id=" + user_id + " and Princ_id ="+prince_id+"");
             CheckBoxList1.ClearSelection();
             foreach (DataRow dr in dt1.Rows)
             {
@@ -544,12 +542,11 @@ public partial class html_PrincipalMaster : System.Web.UI.Page
         {
             LinkButton lnk = (LinkButton)sender;
             GridViewRow row = (GridViewRow)lnk.NamingContainer;
-            Label pname = (Label)row.FindControl("lblprince");
+            Label lbl_prince = (Label)row.FindControl("lblprince");
             int princId;
-            if (!Int32.TryParse(pname.Text, out princId))
+            if (!Int32.TryParse(lbl_prince.Text, out princId))
                 return;
-            DataTable dt = new DataTable();
-            dt = dbconnect.getData("select count (prince_id) from Add_Customer_PO_Details where prince_id=" + princId + "");
+            DataTable dt = dbconnect.getData("select count (prince_id) from Add_Customer_PO_Details where prince_id=" + princId + "");
             if (dt.Rows.Count > 0)
             {
                 string str = dt.Rows[0][0].ToString();
