@@ -88,7 +88,7 @@ public partial class html_currentwork : System.Web.UI.Page
         {
             GridViewRow row = gv_palnningdeatils.Rows[e.RowIndex];
             Label SubID = (Label)row.Cells[0].FindControl("lbl_subid");
-            string str = "delete from Project_sub_sub_stage where subsubstage_id='" + SubID.Text.ToString().Replace("'", "''") + "' and user_id=" + User_id + "";
+            string str = "delete from Project_sub_sub_stage where subsubstage_id='" + SubID.Text.Replace("'", "''") + "' and user_id=" + User_id + "";
             int i = dbconnect.ExecuteNonQuery(str);
             if (i > 0)
             {
@@ -138,7 +138,6 @@ public partial class html_currentwork : System.Web.UI.Page
             if (designation != "Director") { Bind_palning_dateils_employee(); return; }
             string sqlstr = "SELECT ROW_NUMBER()OVER(ORDER BY pss.substage_id DESC) AS Row, [sub_sub_stage_desc], CONVERT(CHAR(10),pss.start_date,105) AS startdate_DATE,pss.start_date,CONVERT(CHAR(10),pss.PDC_date,105) AS pdc1_DATE, pss.PDC_date, pss.total_days,pss.per_stage_cost as mainstage_cost ,pss.per_stage_cost, [subsubstage_percentages],subsubstage_id ,pms.Mainstage_name,ps.sub_stage_desc,pm.PName,e. EName FROM [Project_Sub_sub_stage] pss inner join ProjectMain_stages pms on pss.Mainstage_ID=pms.Mainstage_ID inner join Project_Sub_stages ps on pss.substage_id=ps.substage_id inner join Project_master pm on pm.PrID=pms.prid inner join EmployeeMaster e on pss.EMPid=e.eid where pss.start_date= convert(varchar, getdate(), 23)  and pss.user_id=" + User_id + " ";
 
-            dt = new DataTable();
             dt = dbconnect.getData(sqlstr);
             gv_palnningdeatils.DataSource = dt;
             gv_palnningdeatils.DataBind();
@@ -158,7 +157,6 @@ public partial class html_currentwork : System.Web.UI.Page
         {
             string sqlstr = "SELECT ROW_NUMBER()OVER(ORDER BY pss.substage_id DESC) AS Row, [sub_sub_stage_desc], CONVERT(CHAR(10),pss.start_date,105) AS startdate_DATE,pss.start_date,CONVERT(CHAR(10),pss.PDC_date,105) AS pdc1_DATE, pss.PDC_date, pss.total_days,pss.per_stage_cost as mainstage_cost ,pss.per_stage_cost, [subsubstage_percentages],subsubstage_id ,pms.Mainstage_name,ps.sub_stage_desc,pm.PName,e. EName FROM [Project_Sub_sub_stage] pss inner join ProjectMain_stages pms on pss.Mainstage_ID=pms.Mainstage_ID inner join Project_Sub_stages ps on pss.substage_id=ps.substage_id inner join Project_master pm on pm.PrID=pms.prid inner join EmployeeMaster e on pss.EMPid=e.eid where pss.start_date= convert(varchar, getdate(), 23)  and pss.user_id=" + User_id + " and pss.EMPid=" + EID + " ";
 
-            dt = new DataTable();
             dt = dbconnect.getData(sqlstr);
             gv_palnningdeatils.DataSource = dt;
             gv_palnningdeatils.DataBind();
