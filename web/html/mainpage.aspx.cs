@@ -42,14 +42,14 @@ public partial class Admin_mainpage : System.Web.UI.Page
             
             SqlDataAdapter emp_adt = new SqlDataAdapter("select * from EmployeeMaster where EID=@EID", dbconnect.getConnection());
             emp_adt.SelectCommand.Parameters.AddWithValue("@EID", Session["EID"].ToString());
-            DataTable reader = new DataTable();
-            emp_adt.Fill(reader);
+            DataTable emp_dt = new DataTable();
+            emp_adt.Fill(emp_dt);
 
-            if (reader.Rows.Count > 0)
+            if (emp_dt.Rows.Count > 0)
             {
-                EID = reader.Rows[0]["eid"].ToString();
-                EName = reader.Rows[0]["EName"].ToString();
-                type = reader.Rows[0]["Type"].ToString();
+                EID = emp_dt.Rows[0]["eid"].ToString();
+                EName = emp_dt.Rows[0]["EName"].ToString();
+                type = emp_dt.Rows[0]["Type"].ToString();
 
                 lblName.Text = "Welcome, " + EName;
             }
