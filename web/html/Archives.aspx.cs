@@ -81,7 +81,6 @@ public partial class html_Archives : System.Web.UI.Page
         try
         {
             string strget = "SELECT [PrID], [PName] FROM [Project_master] where user_id=" + User_id + " and project_status=0  ";
-            dt = new DataTable();
             dt = dbconnect.getData(strget);
             if (dt.Rows.Count > 0)
             {
@@ -107,7 +106,6 @@ public partial class html_Archives : System.Web.UI.Page
             progress_percentages.Clear();
             add_date.Clear();
             string str = "select progress_desc,progress_percentages,add_date from Work_progress where substage_id=" + substageid + " and Mainstage_ID=" + mainstageid + " and Prid=" + prid + " and user_id=" + User_id + "";
-            dt = new DataTable();
             dt = dbconnect.getData(str);
             workprogress_count = dt.Rows.Count;
             foreach (DataRow dataRow in dt.Rows)
@@ -137,7 +135,6 @@ public partial class html_Archives : System.Web.UI.Page
         try
         {
             string str = "select ROW_NUMBER()OVER(ORDER BY pms.Mainstage_ID) AS Row, pms.Mainstage_ID,pms.Mainstage_name,mpc.mainstage_percentage,mpc.mainstage_cost as mainstage_cost,per_days_percentages,mainstage_progress_percentages,mainstage_progress_percentages as main_progress_hundred, Extanded_days from ProjectMain_stages pms inner join mainstage_per_cost mpc on mpc.mainstage_id=pms.Mainstage_ID and pms.prid=mpc.prid where pms.prid=" + project_id + " and pms.user_id=" + User_id + " order by mainstage_id asc";
-            dt = new DataTable();
             dt = dbconnect.getData(str);
             int count = dt.Rows.Count;
             if (count > 0)
@@ -166,7 +163,6 @@ public partial class html_Archives : System.Web.UI.Page
         try
         {
             string str = "select SUM(mainstage_progress_percentages)/(COUNT(*)) as total  from ProjectMain_stages where prid=" + project_id + "";
-            dt = new DataTable();
             dt = dbconnect.getData(str);
             if (dt.Rows.Count > 0)
             {
@@ -221,7 +217,6 @@ public partial class html_Archives : System.Web.UI.Page
             // leaves whole amounts bare, so 1234567.00 becomes "1,234,567". Style 105 formats
             // dates as dd-mm-yyyy.
             string str = "select substage_id,sub_stage_desc,substage_percentages,replace(convert(varchar,convert(money,per_stage_cost),1),'.00','')as per_stage_cost,convert(char(10),start_date,105)as project_start_date ,CONVERT(char(10),PDC_date,105)as complition_date,total_days from Project_Sub_stages  where prid=" + project_id + " and Mainstage_ID=" + mainstage_id + " and user_id=" + User_id + "";
-            dt = new DataTable();
             dt = dbconnect.getData(str);
             substage_count = dt.Rows.Count;
             foreach (DataRow dataRow in dt.Rows)
@@ -230,7 +225,7 @@ public partial class html_Archives : System.Web.UI.Page
                 substage_percentages.Add((dataRow["substage_percentages"]).ToString());
                 per_stage_cost.Add((dataRow["per_stage_cost"]).ToString());
                 string pstdt = (dataRow["project_start_date"]).ToString();
-                start_date.Add(pstdt.ToString());
+                start_date.Add(pstdt);
                 string pdc = (dataRow["complition_date"]).ToString();
                 PDC_date.Add(pdc);
                 total_days.Add((dataRow["total_days"]).ToString());
@@ -254,7 +249,6 @@ public partial class html_Archives : System.Web.UI.Page
         try
         {
             string str = "select pms.Mainstage_ID,pms.Mainstage_name,mpc.mainstage_percentage,mpc.mainstage_cost,per_days_percentages,mainstage_progress_percentages from ProjectMain_stages pms inner join mainstage_per_cost mpc on mpc.mainstage_id=pms.Mainstage_ID and pms.prid=mpc.prid where pms.prid=" + pid + " and pms.user_id=" + User_id + "";
-            dt = new DataTable();
             dt = dbconnect.getData(str);
             if (dt.Rows.Count > 0)
             {
@@ -333,7 +327,7 @@ public partial class html_Archives : System.Web.UI.Page
             bind_mainstage.Visible = true;
             project_name = ddl_projectclientwise.SelectedItem.ToString();
             lbl_project_name.Text = HttpUtility.HtmlEncode(project_name);
-            int project_id = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
+            int project_id = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
             bind_total_percenatges_graph(project_id);
             pnl_showinfo.Visible = true;
             
@@ -342,26 +336,21 @@ public partial class html_Archives : System.Web.UI.Page
             bind_linegraph(project_id);
             //Bind employee_name
             string strge = "select EName from EmployeeMaster e inner join  Project_master p on p.projectmanager_id=e.EID  where PrID=" + project_id + "";
-            dt = new DataTable();
             dt = dbconnect.getData(strge);
             // The manager and client labels are set only when their lookup finds a row. Otherwise
             // the labels keep whatever text they already had.
             if (dt.Rows.Count > 0)
             {
-                string emp_name1;
-                emp_name1 = Convert.ToString(dt.Rows[0]["EName"].ToString());
-                emp_name = emp_name1;
+                emp_name = dt.Rows[0]["EName"].ToString();
                 lbl_employee_name.Text = HttpUtility.HtmlEncode(emp_name);
             }
             //Bind Client_name
             string strgeno = "select CName from ClientMaster e inner join  Project_master p on p.c_id=e.CID where PrID=" + project_id + "";
             // A separate table is used here, so the dt field keeps the manager lookup.
-            DataTable dt1 = new DataTable();
-            dt1 = dbconnect.getData(strgeno);
+            DataTable dt1 = dbconnect.getData(strgeno);
             if (dt1.Rows.Count > 0)
             {
-                string emp_noo = Convert.ToString(dt1.Rows[0]["CName"].ToString());
-                Client_name = emp_noo;
+                Client_name = dt1.Rows[0]["CName"].ToString();
                 lbl_select_client_name.Text = HttpUtility.HtmlEncode(Client_name);
             }
         }
@@ -381,7 +370,6 @@ public partial class html_Archives : System.Web.UI.Page
     {
         string str = "select pms.Mainstage_ID,pms.Mainstage_name,mpc.mainstage_percentage,mpc.mainstage_cost,per_days_percentages,mainstage_progress_percentages,convert(decimal(5,2),round((mainstage_progress_percentages*100)/NULLIF(per_days_percentages,0),2)) as per_hundred " +
                      " from ProjectMain_stages pms inner join mainstage_per_cost mpc on mpc.mainstage_id=pms.Mainstage_ID and pms.prid=mpc.prid where pms.prid=" + project_id + " and pms.user_id=" + User_id + " and pms.Mainstage_ID=" + mainstage_id + "";
-        dt = new DataTable();
         dt = dbconnect.getData(str);
         if (dt.Rows.Count > 0)
         {
@@ -404,7 +392,7 @@ public partial class html_Archives : System.Web.UI.Page
         {
             // The data key of the row being selected identifies the main stage.
             int mainstage_id = Convert.ToInt32(gv_bindmainstages.DataKeys[e.NewSelectedIndex].Value.ToString());
-            int project_id = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
+            int project_id = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
             // The grid and line graph are bound again because this postback does not rebuild the
             // chart series on its own.
             bindmain_stageinfo(project_id);
@@ -480,8 +468,8 @@ public partial class html_Archives : System.Web.UI.Page
             {                
                 int RowIndex = Convert.ToInt32(e.CommandArgument);
                 GridViewRow row = gv_bindmainstages.Rows[RowIndex];
-                LinkButton chkSelectAll = (LinkButton)gv_bindmainstages.Rows[RowIndex].FindControl("lnk_mainstage");
-                chkSelectAll.ForeColor = System.Drawing.Color.Black;
+                LinkButton lnk_mainstage = (LinkButton)gv_bindmainstages.Rows[RowIndex].FindControl("lnk_mainstage");
+                lnk_mainstage.ForeColor = System.Drawing.Color.Black;
             }
         }
         catch (Exception er)
