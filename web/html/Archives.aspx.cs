@@ -252,17 +252,17 @@ public partial class html_Archives : System.Web.UI.Page
             dt = dbconnect.getData(str);
             if (dt.Rows.Count > 0)
             {
-                ArrayList myArrayList = new ArrayList();
-                ArrayList myArrayList4 = new ArrayList();
-                ArrayList myArrayList2 = new ArrayList();
-                ArrayList myArrayList3 = new ArrayList();
-                ArrayList myArrayList5 = new ArrayList();
+                ArrayList stage_percentages = new ArrayList();
+                ArrayList stage_progress = new ArrayList();
+                ArrayList stage_names = new ArrayList();
+                ArrayList running_percentages = new ArrayList();
+                ArrayList running_progress = new ArrayList();
                 double per_num = 0;
                 double total_per_num = 0;
                 double per_num_progress = 0;
                 double total_per_num_progress = 0;
-                myArrayList5.Clear();
-                myArrayList3.Clear();
+                running_progress.Clear();
+                running_percentages.Clear();
                 foreach (DataRow dataRow in dt.Rows)
                 {
                     string pp = (dataRow["per_days_percentages"]).ToString();
@@ -272,39 +272,39 @@ public partial class html_Archives : System.Web.UI.Page
                     {
                         per_num = Convert.ToDouble(pp);
                         total_per_num = per_num + total_per_num;
-                        myArrayList.Add(pp);
-                        myArrayList3.Add(total_per_num);
+                        stage_percentages.Add(pp);
+                        running_percentages.Add(total_per_num);
                     }
                     else
                     {
-                        myArrayList.Add("0");
-                        myArrayList3.Add(total_per_num);
+                        stage_percentages.Add("0");
+                        running_percentages.Add(total_per_num);
                     }
-                    myArrayList2.Add((dataRow["Mainstage_name"]).ToString());
+                    stage_names.Add((dataRow["Mainstage_name"]).ToString());
                     string pp_progress = (dataRow["mainstage_progress_percentages"]).ToString();
                     if (pp_progress != "")
                     {
                         per_num_progress = Convert.ToDouble(pp_progress);
                         total_per_num_progress = per_num_progress + total_per_num_progress;
-                        myArrayList4.Add(pp_progress);
-                        myArrayList5.Add(total_per_num_progress);
+                        stage_progress.Add(pp_progress);
+                        running_progress.Add(total_per_num_progress);
                     }
                     else
                     {
                         per_num_progress = 0;
                         total_per_num_progress = per_num_progress + total_per_num_progress;
-                        myArrayList5.Add(total_per_num_progress);
-                        myArrayList4.Add("0");
+                        running_progress.Add(total_per_num_progress);
+                        stage_progress.Add("0");
                     }
                 }
                 // The series are added fresh on each call because the chart does not carry them
                 // over between requests.
-                target_achievement.Series.Add("Series1").Points.DataBindXY(myArrayList2, myArrayList3);
+                target_achievement.Series.Add("Series1").Points.DataBindXY(stage_names, running_percentages);
                 target_achievement.Series["Series1"].ChartType = System.Web.UI.DataVisualization.Charting.SeriesChartType.Line;
                 target_achievement.Series["Series1"].LegendText = "Assign Percentages";
                 target_achievement.Series.Add("Series2");
                 target_achievement.Series["Series2"].ChartType = System.Web.UI.DataVisualization.Charting.SeriesChartType.Line;
-                target_achievement.Series["Series2"].Points.DataBindXY(myArrayList2, myArrayList5);
+                target_achievement.Series["Series2"].Points.DataBindXY(stage_names, running_progress);
                 target_achievement.Series["Series2"].LegendText = "Work Progress percentages";
             }
 
