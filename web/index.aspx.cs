@@ -23,23 +23,22 @@ public partial class html_AdminLogin : System.Web.UI.Page
         try
         {
 
-            dt = new DataTable();
             dt = dbconnect.getData("SELECT distinct User_id,EName,EID FROM [EmployeeMaster] WHERE EUname= N'" + txtUser.Text.Replace("'", "''") + "' AND EPwd= N'" + txtPass.Text.Replace("'", "''") + "' and working_status=1");
             if (dt.Rows.Count > 0)
             {
-                string CompanyID;
+                string EID;
                 string User_Name;
                 User_id = dt.Rows[0]["User_id"].ToString();
                 hf_user_id.Value = User_id;
                 User_Name = dt.Rows[0]["EName"].ToString();
-                CompanyID = dt.Rows[0]["EID"].ToString();
-                Session["EID"] = CompanyID;
-                hf_eid.Value = CompanyID;
+                EID = dt.Rows[0]["EID"].ToString();
+                Session["EID"] = EID;
+                hf_eid.Value = EID;
                 Session["User_Name"] = User_Name;
                 Session["User_id"] = User_id;
-                Session["RowId"] = CompanyID;
+                Session["RowId"] = EID;
                 Session["Admin"] = txtUser.Text;
-                designation = dbconnect.ExecScal("select Designation from EmployeeMaster where EID=" + CompanyID);
+                designation = dbconnect.ExecScal("select Designation from EmployeeMaster where EID=" + EID);
                 if (designation == "Director")
                 {
                     Response.Redirect("html/Home.aspx", false);
@@ -72,8 +71,8 @@ public partial class html_AdminLogin : System.Web.UI.Page
     {
         if(hf_flag.Value == "1")
         {
-            string CompanyID = Convert.ToString(Session["EID"]);
-            designation = dbconnect.ExecScal("select Designation from EmployeeMaster where EID=N'" + CompanyID.Replace("'", "''") + "'");
+            string EID = Convert.ToString(Session["EID"]);
+            designation = dbconnect.ExecScal("select Designation from EmployeeMaster where EID=N'" + EID.Replace("'", "''") + "'");
             if (designation == "Director")
             {
                 Response.Redirect("html/Home.aspx", false);
