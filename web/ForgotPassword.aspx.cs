@@ -28,14 +28,14 @@ public partial class ForgotPassword : System.Web.UI.Page
             UserName = "";
             email = txtEmail.Text.Replace("'", "''");
 
-            SqlConnection Project_monitorConnectionString = new SqlConnection(ConfigurationManager.ConnectionStrings["Project_monitorConnectionString"].ConnectionString);
-            SmtpClient sender1 = new SmtpClient();
+            SqlConnection con = new SqlConnection(ConfigurationManager.ConnectionStrings["Project_monitorConnectionString"].ConnectionString);
+            SmtpClient smtpClient = new SmtpClient();
 
             try
             {
                 string usersql = "Select password,User_Name from tb_admin_user where Company_email_id='" + email + "'";
-                SqlCommand oSqlpass = new SqlCommand(usersql, Project_monitorConnectionString);
-                Project_monitorConnectionString.Open();
+                SqlCommand oSqlpass = new SqlCommand(usersql, con);
+                con.Open();
                 SqlDataReader drpass;
                 drpass = oSqlpass.ExecuteReader();
                 if (drpass.Read())
@@ -59,7 +59,7 @@ public partial class ForgotPassword : System.Web.UI.Page
             }
             finally
             {
-                Project_monitorConnectionString.Close();
+                con.Close();
             }
 
 
@@ -102,11 +102,11 @@ public partial class ForgotPassword : System.Web.UI.Page
                     oMessage.AlternateViews.Add(plainView);
                     oMessage.AlternateViews.Add(htmlView);
 
-                    sender1 = new SmtpClient();
+                    smtpClient = new SmtpClient();
                     NetworkCredential basicCredential = new NetworkCredential("noreply@monitorsoft.example", ConfigurationManager.AppSettings["noreply@monitorsoft.example"]);                    
-                    sender1.Credentials = basicCredential;
-                    sender1.EnableSsl = false;
-                    sender1.Send(oMessage);
+                    smtpClient.Credentials = basicCredential;
+                    smtpClient.EnableSsl = false;
+                    smtpClient.Send(oMessage);
                     Label1.Text = "Your password has been sent to your email id.";
 
                 }
