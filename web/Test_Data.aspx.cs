@@ -22,8 +22,7 @@ protected void Button2_Click(object sender, EventArgs e)
     {
         try
         {
-            DataTable dtproject = new DataTable();
-            dtproject = dbconnect.getData("select subsubstage_id from Project_sub_sub_stage");
+            DataTable dtproject = dbconnect.getData("select subsubstage_id from Project_sub_sub_stage");
             if (dtproject.Rows.Count > 0)
             {
                 string subsubid = "";
