@@ -64,7 +64,6 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
 
             int cid = Convert.ToInt32(ddl_client.SelectedValue.ToString());
             string query = "SELECT [PrID], [PName] FROM [Project_master] WHERE c_id=" + cid + " and user_id=" + User_id + " and projectmanager_id=" + empid + " and project_status=1  ";
-            dt = new DataTable();
             dt = dbconnect.getData(query);
 
             if (dt.Rows.Count > 0)
@@ -93,7 +92,6 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
             int prid = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
 
             string q = "select [sub_stage_desc],[start_date],[PDC_date],substage_id from [Project_Sub_stages] where [Mainstage_ID]=" + Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString()) + "  and user_id=" + User_id + " and Prid=" + prid + "";
-            dt = new DataTable();
             dt = dbconnect.getData(q);
             ddl_sub_stages_list.DataSource = dt;
             ddl_sub_stages_list.DataBind();
@@ -254,7 +252,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                 int Cid = Convert.ToInt32(ddl_client.SelectedValue.ToString());
                 int ssid = Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString());
                 string d = "select SUM(progress_percentages) as total  from Work_progress where  ([user_id]=" + User_id + ") and( prid=" + clientwise_pid + ")and Mainstage_ID=" + mainid + " and substage_id=" + ssid + "";
-                string total = ""; dt = new DataTable();
+                string total = "";
                 dt = dbconnect.getData(d);
                 if (dt.Rows.Count > 0)
                 {
@@ -278,7 +276,6 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                     lbl_message.Text = "";
                     lnk_request_for_percentages.Visible = false;
                     string q = "select [sub_stage_desc],convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,substage_percentages from [Project_Sub_stages] where substage_id=" + Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString()) + "  and user_id=" + User_id + "";
-                    dt = new DataTable();
                     dt = dbconnect.getData(q);
 
                     if (dt.Rows.Count > 0)
@@ -374,7 +371,6 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
         ddl_projectmain_stage.Items.Clear();
         ddl_projectmain_stage.Items.Insert(0, new ListItem("-Select-"));
         string q2 = "SELECT [Mainstage_ID],[Mainstage_name] FROM [Project_Monitor].[dbo].[ProjectMain_stages] where ([user_id] = " + User_id + ") and prid=" + prid + "  order by [Mainstage_ID]";
-        dt = new DataTable();
         dt = dbconnect.getData(q2);
         ddl_projectmain_stage.DataSource = dt;
         ddl_projectmain_stage.DataBind();
@@ -509,7 +505,6 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
         int ssid = Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString());
         
             string q = "select per_stage_cost from Project_Sub_stages where substage_id=" + ssid + " and user_id=" + User_id + "";
-            dt = new DataTable();
             dt = dbconnect.getData(q);
            
             int c = 0;
