@@ -62,7 +62,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
             ddl_projectclientwise.Items.Clear();
             ddl_projectclientwise.Items.Insert(0, new ListItem("-Select-"));
 
-            int cid = Convert.ToInt32(ddl_client.SelectedValue.ToString());
+            int cid = Convert.ToInt32(ddl_client.SelectedValue);
             string query = "SELECT [PrID], [PName] FROM [Project_master] WHERE c_id=" + cid + " and user_id=" + User_id + " and projectmanager_id=" + empid + " and project_status=1  ";
             dt = dbconnect.getData(query);
 
@@ -89,9 +89,9 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
     {
         try
         {
-            int prid = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
+            int prid = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
 
-            string q = "select [sub_stage_desc],[start_date],[PDC_date],substage_id from [Project_Sub_stages] where [Mainstage_ID]=" + Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString()) + "  and user_id=" + User_id + " and Prid=" + prid + "";
+            string q = "select [sub_stage_desc],[start_date],[PDC_date],substage_id from [Project_Sub_stages] where [Mainstage_ID]=" + Convert.ToInt32(ddl_projectmain_stage.SelectedValue) + "  and user_id=" + User_id + " and Prid=" + prid + "";
             dt = dbconnect.getData(q);
             ddl_sub_stages_list.DataSource = dt;
             ddl_sub_stages_list.DataBind();
@@ -112,9 +112,9 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
             DataSet ds = new DataSet();
             SqlParameter p = new SqlParameter();
 
-            string substageid_id = ddl_sub_stages_list.SelectedValue.ToString(); ;
+            string substageid_id = ddl_sub_stages_list.SelectedValue;
             
-            string Prid = ddl_projectclientwise.SelectedValue.ToString();
+            string Prid = ddl_projectclientwise.SelectedValue;
             
             p.ParameterName = "@result";
 
@@ -171,10 +171,10 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                 int per;
                 DateTime date1 = System.DateTime.Now;
                 curr_date = date1.ToString();
-                mainstageid = Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString());
-                pid = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
-                cid = Convert.ToInt32(ddl_client.SelectedValue.ToString());
-                ssid = Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString());
+                mainstageid = Convert.ToInt32(ddl_projectmain_stage.SelectedValue);
+                pid = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
+                cid = Convert.ToInt32(ddl_client.SelectedValue);
+                ssid = Convert.ToInt32(ddl_sub_stages_list.SelectedValue);
                 
                 dcost = Convert.ToInt32(txt_cost.Text);
                 expenses_disc = txt_sub_expenses.Text;
@@ -187,7 +187,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                     tcost = Convert.ToInt32(msg);
                 }
                 
-                per= Convert.ToInt32(percentages.ToString());
+                per= Convert.ToInt32(percentages);
                 if (per >= 100 && tcost >= 101)
                 {
                     lbl_message.Text = "You have entered percentages greater than 100%.";
@@ -247,10 +247,10 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
     {
         try
             {
-                int mainid = Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString());
-                int clientwise_pid = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
-                int Cid = Convert.ToInt32(ddl_client.SelectedValue.ToString());
-                int ssid = Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString());
+                int mainid = Convert.ToInt32(ddl_projectmain_stage.SelectedValue);
+                int clientwise_pid = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
+                int Cid = Convert.ToInt32(ddl_client.SelectedValue);
+                int ssid = Convert.ToInt32(ddl_sub_stages_list.SelectedValue);
                 string d = "select SUM(progress_percentages) as total  from Work_progress where  ([user_id]=" + User_id + ") and( prid=" + clientwise_pid + ")and Mainstage_ID=" + mainid + " and substage_id=" + ssid + "";
                 string total = "";
                 dt = dbconnect.getData(d);
@@ -275,7 +275,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                 {
                     lbl_message.Text = "";
                     lnk_request_for_percentages.Visible = false;
-                    string q = "select [sub_stage_desc],convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,substage_percentages from [Project_Sub_stages] where substage_id=" + Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString()) + "  and user_id=" + User_id + "";
+                    string q = "select [sub_stage_desc],convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,substage_percentages from [Project_Sub_stages] where substage_id=" + Convert.ToInt32(ddl_sub_stages_list.SelectedValue) + "  and user_id=" + User_id + "";
                     dt = dbconnect.getData(q);
 
                     if (dt.Rows.Count > 0)
@@ -291,7 +291,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                     int total1 = 0;
                     if (overlimit != "")
                     {
-                        total1 = Convert.ToInt32(overlimit.ToString());
+                        total1 = Convert.ToInt32(overlimit);
                     }
 
                     if (total1 >= 101)
@@ -313,8 +313,8 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                         {
                             pdc_date_value = pdc_date_project;
                         }
-                        string cc = Convert.ToString(DateTime.Now.ToString("dd/MM/yyyy"));
-                        string pdc_date_value_string = Convert.ToString(pdc_date_value.ToString("dd/MM/yyyy"));
+                        string cc = DateTime.Now.ToString("dd/MM/yyyy");
+                        string pdc_date_value_string = pdc_date_value.ToString("dd/MM/yyyy");
                         
                         if (DateTime.Now > pdc_date_value)
                         {
@@ -367,7 +367,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
     }
     protected void ddl_projectclientwise_SelectedIndexChanged(object sender, EventArgs e)
     {
-        int prid = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
+        int prid = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
         ddl_projectmain_stage.Items.Clear();
         ddl_projectmain_stage.Items.Insert(0, new ListItem("-Select-"));
         string q2 = "SELECT [Mainstage_ID],[Mainstage_name] FROM [Project_Monitor].[dbo].[ProjectMain_stages] where ([user_id] = " + User_id + ") and prid=" + prid + "  order by [Mainstage_ID]";
@@ -468,13 +468,13 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
 
     protected void txt_percentages_TextChanged(object sender, EventArgs e)
     {
-        int perce = Convert.ToInt32(txt_percentages.Text.ToString());
-        int substage = Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString());
+        int perce = Convert.ToInt32(txt_percentages.Text);
+        int substage = Convert.ToInt32(ddl_sub_stages_list.SelectedValue);
         string qu = "select sum(progress_percentages) from Work_progress where substage_id=" + substage + " and User_id=" + User_id + "";
         string msg; int total=0; msg = dbconnect.ExecScal(qu);
         if (msg != "")
         {
-            total = Convert.ToInt32(msg.ToString());
+            total = Convert.ToInt32(msg);
         }
         else
         { total = 0; }
@@ -502,7 +502,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
     }
     protected void txt_cost_TextChanged(object sender, EventArgs e)
     {
-        int ssid = Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString());
+        int ssid = Convert.ToInt32(ddl_sub_stages_list.SelectedValue);
         
             string q = "select per_stage_cost from Project_Sub_stages where substage_id=" + ssid + " and user_id=" + User_id + "";
             dt = dbconnect.getData(q);
@@ -528,8 +528,8 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
 
     protected void send_request_for_date_change_Click(object sender, EventArgs e)
     {
-        string msid = ddl_projectmain_stage.SelectedValue.ToString();
-        string submid = ddl_sub_stages_list.SelectedValue.ToString();
+        string msid = ddl_projectmain_stage.SelectedValue;
+        string submid = ddl_sub_stages_list.SelectedValue;
         
         Response.Redirect("~/Employee/Send_request.aspx?m_s="+msid+"&ss="+submid);
         
@@ -579,7 +579,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
 
     protected void lnk_request_for_percentages_Click(object sender, EventArgs e)
     {
-        string submid = ddl_sub_stages_list.SelectedValue.ToString();
+        string submid = ddl_sub_stages_list.SelectedValue;
         Response.Redirect("~/Employee/Send_request.aspx?sub=" + submid + "");
     }
 }
