@@ -133,8 +133,8 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
             adp.SelectCommand.Parameters.Add(new SqlParameter("@result", SqlDbType.BigInt)); adp.SelectCommand.Parameters["@result"].Direction = ParameterDirection.Output;
 
             adp.Fill(ds);
-            string c = ds.Tables[0].Rows.Count.ToString();
-            if (c == "0")
+            string row_count = ds.Tables[0].Rows.Count.ToString();
+            if (row_count == "0")
             {
                 ScriptManager.RegisterClientScriptBlock(this.Page, this.GetType(), "MyScript", "alert('No Data Found In this sub stage.!!');", true);
             }
@@ -165,7 +165,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                 int mainstageid; int pid;
                 int dcost;
 
-                string msg;int tcost;
+                string sum_text;int total_done;
 
 
                 int per;
@@ -179,16 +179,16 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                 dcost = Convert.ToInt32(txt_cost.Text);
                 expenses_disc = txt_sub_expenses.Text;
                   string qu = "select SUM(progress_percentages)  from Work_progress where  ([user_id]=" + User_id + ") and( prid=" + pid + ")and Mainstage_ID=" + mainstageid + " and substage_id=" + ssid + "";
-                  msg = dbconnect.ExecScal(qu);
+                  sum_text = dbconnect.ExecScal(qu);
 
-                tcost = 0;
-                if (msg != "")
+                total_done = 0;
+                if (sum_text != "")
                 {
-                    tcost = Convert.ToInt32(msg);
+                    total_done = Convert.ToInt32(sum_text);
                 }
                 
                 per= Convert.ToInt32(percentages);
-                if (per >= 100 && tcost >= 101)
+                if (per >= 100 && total_done >= 101)
                 {
                     lbl_message.Text = "You have entered percentages greater than 100%.";
                 }
@@ -196,7 +196,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                 {
                     lbl_message.Text = "";
 
-                    int total_per = per + tcost;
+                    int total_per = per + total_done;
                     if (total_per >= 101)
                     {
                         lbl_message.Text = "This stage 100 % completed.";
@@ -251,9 +251,9 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                 int clientwise_pid = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
                 int Cid = Convert.ToInt32(ddl_client.SelectedValue);
                 int ssid = Convert.ToInt32(ddl_sub_stages_list.SelectedValue);
-                string d = "select SUM(progress_percentages) as total  from Work_progress where  ([user_id]=" + User_id + ") and( prid=" + clientwise_pid + ")and Mainstage_ID=" + mainid + " and substage_id=" + ssid + "";
+                string total_query = "select SUM(progress_percentages) as total  from Work_progress where  ([user_id]=" + User_id + ") and( prid=" + clientwise_pid + ")and Mainstage_ID=" + mainid + " and substage_id=" + ssid + "";
                 string total = "";
-                dt = dbconnect.getData(d);
+                dt = dbconnect.getData(total_query);
                 if (dt.Rows.Count > 0)
                 {
                     total = dt.Rows[0]["total"].ToString();
@@ -313,7 +313,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                         {
                             pdc_date_value = pdc_date_project;
                         }
-                        string cc = DateTime.Now.ToString("dd/MM/yyyy");
+                        string today_string = DateTime.Now.ToString("dd/MM/yyyy");
                         string pdc_date_value_string = pdc_date_value.ToString("dd/MM/yyyy");
                         
                         if (DateTime.Now > pdc_date_value)
@@ -323,7 +323,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                                 txt_percentages.Enabled = false;
                                 lbl_message.Text = "Planned completion date over.";
                                 
-                                if (cc == pdc_date_value_string)
+                                if (today_string == pdc_date_value_string)
                                 {
                                     txt_sub_stages_progress.Enabled = true;
                                     txt_percentages.Enabled = true;
@@ -415,9 +415,9 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
             TextBox expenses_desc = (TextBox)row.FindControl("txt_expenses_desc");
             TextBox expenses_cost = (TextBox)row.FindControl("txt_expenses_cost");
             
-            string str1 = "update Work_progress set progress_desc=@progress_desc,progress_percentages=@progress_percentages,daily_expenses_cost=@daily_expenses_cost,daily_expenses_description=@daily_expenses_description where work_progress_id=@work_progress_id";
+            string update_query = "update Work_progress set progress_desc=@progress_desc,progress_percentages=@progress_percentages,daily_expenses_cost=@daily_expenses_cost,daily_expenses_description=@daily_expenses_description where work_progress_id=@work_progress_id";
             int k;
-            SqlCommand update_cmd = new SqlCommand(str1, con);
+            SqlCommand update_cmd = new SqlCommand(update_query, con);
             update_cmd.Parameters.AddWithValue("@progress_desc", prog.Text);
             update_cmd.Parameters.AddWithValue("@progress_percentages", prog_per.Text);
             update_cmd.Parameters.AddWithValue("@daily_expenses_cost", expenses_cost.Text);
@@ -471,10 +471,10 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
         int perce = Convert.ToInt32(txt_percentages.Text);
         int substage = Convert.ToInt32(ddl_sub_stages_list.SelectedValue);
         string qu = "select sum(progress_percentages) from Work_progress where substage_id=" + substage + " and User_id=" + User_id + "";
-        string msg; int total=0; msg = dbconnect.ExecScal(qu);
-        if (msg != "")
+        string sum_text; int total=0; sum_text = dbconnect.ExecScal(qu);
+        if (sum_text != "")
         {
-            total = Convert.ToInt32(msg);
+            total = Convert.ToInt32(sum_text);
         }
         else
         { total = 0; }
@@ -507,15 +507,15 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
             string q = "select per_stage_cost from Project_Sub_stages where substage_id=" + ssid + " and user_id=" + User_id + "";
             dt = dbconnect.getData(q);
            
-            int c = 0;
+            int stage_cost = 0;
             if (dt.Rows.Count > 0)
             {
-                c = Convert.ToInt32(dt.Rows[0]["per_stage_cost"].ToString());
+                stage_cost = Convert.ToInt32(dt.Rows[0]["per_stage_cost"].ToString());
             }
         
             int ecost = Convert.ToInt32(txt_cost.Text);
 
-            if (ecost > c)
+            if (ecost > stage_cost)
             {
                 lbl_show_cost_msg.Text = "You have entered Cost greater then assigned sub stage cost. ";
             }
@@ -550,11 +550,11 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
         {
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
-                string ss = ((Label)e.Row.FindControl("Label10")).Text;
-                DateTime dt = DateTime.ParseExact(ss, "dd-MM-yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                string add_date_text = ((Label)e.Row.FindControl("Label10")).Text;
+                DateTime add_date = DateTime.ParseExact(add_date_text, "dd-MM-yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 if (sender.ToString() != "Edit")
                 {
-                    if (dt < DateTime.Today)
+                    if (add_date < DateTime.Today)
                     {
                         ((LinkButton)e.Row.FindControl("lnkEdit")).Visible = false;
                         ((LinkButton)e.Row.FindControl("lnkDelete")).Visible = false;
