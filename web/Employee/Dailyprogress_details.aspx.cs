@@ -169,8 +169,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
 
 
                 int per;
-                DateTime date1 = System.DateTime.Now;
-                curr_date = date1.ToString();
+                curr_date = System.DateTime.Now.ToString();
                 mainstageid = Convert.ToInt32(ddl_projectmain_stage.SelectedValue);
                 pid = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
                 cid = Convert.ToInt32(ddl_client.SelectedValue);
@@ -286,8 +285,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                     }
                     txt_existpercentages.Text = dt.Rows[0]["substage_percentages"].ToString();
                     string q1 = "select SUM(progress_percentages)  from Work_progress where  ([user_id]=" + User_id + ") and( prid=" + clientwise_pid + ")and Mainstage_ID=" + mainid + " and substage_id=" + ssid + "";
-                    string overlimit = "";
-                    overlimit = dbconnect.ExecScal(q1);
+                    string overlimit = dbconnect.ExecScal(q1);
                     int total1 = 0;
                     if (overlimit != "")
                     {
