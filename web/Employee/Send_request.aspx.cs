@@ -30,13 +30,13 @@ public partial class html_Send_request : System.Web.UI.Page
         User_id = Int32.Parse(Session["User_id"].ToString());
         if (Request.QueryString["sub"] != null )
         {
-            sub_stage_id = Convert.ToInt32(Request.QueryString["sub"].ToString());
+            sub_stage_id = Convert.ToInt32(Request.QueryString["sub"]);
             pnl_request_for_percentages.Visible = true;
             return;
         }
         else if (Request.QueryString["m_s"] != null)
         {
-            main_stage_id = Convert.ToInt32(Request.QueryString["m_s"].ToString());
+            main_stage_id = Convert.ToInt32(Request.QueryString["m_s"]);
             pnl_date_request.Visible = true;
         }
         else
@@ -45,9 +45,8 @@ public partial class html_Send_request : System.Web.UI.Page
         }
         if (Request.QueryString["ss"] != null)
         {
-            sub_stage_id = Convert.ToInt32(Request.QueryString["ss"].ToString());
+            sub_stage_id = Convert.ToInt32(Request.QueryString["ss"]);
             string strSelect= "select [sub_stage_desc],convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,substage_percentages from [Project_Sub_stages] where substage_id=" + sub_stage_id +"  and user_id=" + User_id;
-            dt = new DataTable();
             dt = dbconnect.getData(strSelect);
             if (dt.Rows.Count > 0)
             {
@@ -70,7 +69,6 @@ public partial class html_Send_request : System.Web.UI.Page
             int sub_stage_emp_id=0;
 
             string selectquery_mainStage = "select mainstage_manager_id from ProjectMain_stages where Mainstage_ID=" + main_stage_id;
-            dt = new DataTable();
             dt = dbconnect.getData(selectquery_mainStage);
             if (dt.Rows.Count > 0)
             {
@@ -78,7 +76,6 @@ public partial class html_Send_request : System.Web.UI.Page
             }
 
             string selectquery_mainSubStage = "select EMPid from Project_Sub_stages where substage_id=" + sub_stage_id;
-            dt = new DataTable();
             dt = dbconnect.getData(selectquery_mainSubStage);
             if (dt.Rows.Count > 0)
             {
