@@ -120,14 +120,14 @@ public partial class html_Send_request : System.Web.UI.Page
         try
         {
             int _percentages = Convert.ToInt32(txt_percentages.Text);
-            string strSelect = "sp_insert_request_percenntages";
+            string strProcedure = "sp_insert_request_percenntages";
             cmd = new SqlCommand();
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.AddWithValue("@total_per", SqlDbType.Int).Value = _percentages;
             cmd.Parameters.AddWithValue("@sub_stage_id", SqlDbType.Int).Value = sub_stage_id;
             cmd.Parameters.AddWithValue("@status", SqlDbType.Bit).Value = 0;
             cmd.Parameters.AddWithValue("@reason_for_delay", SqlDbType.VarChar).Value = txt_reason_forpercentages.Text;
-            cmd.CommandText = strSelect;
+            cmd.CommandText = strProcedure;
             cmd.Connection = con;
             cmd.Connection.Open();
             int i = cmd.ExecuteNonQuery();
