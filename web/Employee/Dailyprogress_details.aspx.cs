@@ -62,9 +62,8 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
             ddl_projectclientwise.Items.Clear();
             ddl_projectclientwise.Items.Insert(0, new ListItem("-Select-"));
 
-            int cid = Convert.ToInt32(ddl_client.SelectedValue.ToString());
+            int cid = Convert.ToInt32(ddl_client.SelectedValue);
             string query = "SELECT [PrID], [PName] FROM [Project_master] WHERE c_id=" + cid + " and user_id=" + User_id + " and projectmanager_id=" + empid + " and project_status=1  ";
-            dt = new DataTable();
             dt = dbconnect.getData(query);
 
             if (dt.Rows.Count > 0)
@@ -90,10 +89,9 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
     {
         try
         {
-            int prid = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
+            int prid = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
 
-            string q = "select [sub_stage_desc],[start_date],[PDC_date],substage_id from [Project_Sub_stages] where [Mainstage_ID]=" + Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString()) + "  and user_id=" + User_id + " and Prid=" + prid + "";
-            dt = new DataTable();
+            string q = "select [sub_stage_desc],[start_date],[PDC_date],substage_id from [Project_Sub_stages] where [Mainstage_ID]=" + Convert.ToInt32(ddl_projectmain_stage.SelectedValue) + "  and user_id=" + User_id + " and Prid=" + prid + "";
             dt = dbconnect.getData(q);
             ddl_sub_stages_list.DataSource = dt;
             ddl_sub_stages_list.DataBind();
@@ -114,9 +112,9 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
             DataSet ds = new DataSet();
             SqlParameter p = new SqlParameter();
 
-            string substageid_id = ddl_sub_stages_list.SelectedValue.ToString(); ;
+            string substageid_id = ddl_sub_stages_list.SelectedValue;
             
-            string Prid = ddl_projectclientwise.SelectedValue.ToString();
+            string Prid = ddl_projectclientwise.SelectedValue;
             
             p.ParameterName = "@result";
 
@@ -135,8 +133,8 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
             adp.SelectCommand.Parameters.Add(new SqlParameter("@result", SqlDbType.BigInt)); adp.SelectCommand.Parameters["@result"].Direction = ParameterDirection.Output;
 
             adp.Fill(ds);
-            string c = ds.Tables[0].Rows.Count.ToString();
-            if (c == "0")
+            string row_count = ds.Tables[0].Rows.Count.ToString();
+            if (row_count == "0")
             {
                 ScriptManager.RegisterClientScriptBlock(this.Page, this.GetType(), "MyScript", "alert('No Data Found In this sub stage.!!');", true);
             }
@@ -167,30 +165,29 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                 int mainstageid; int pid;
                 int dcost;
 
-                string msg;int tcost;
+                string sum_text;int total_done;
 
 
                 int per;
-                DateTime date1 = System.DateTime.Now;
-                curr_date = date1.ToString();
-                mainstageid = Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString());
-                pid = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
-                cid = Convert.ToInt32(ddl_client.SelectedValue.ToString());
-                ssid = Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString());
+                curr_date = System.DateTime.Now.ToString();
+                mainstageid = Convert.ToInt32(ddl_projectmain_stage.SelectedValue);
+                pid = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
+                cid = Convert.ToInt32(ddl_client.SelectedValue);
+                ssid = Convert.ToInt32(ddl_sub_stages_list.SelectedValue);
                 
                 dcost = Convert.ToInt32(txt_cost.Text);
                 expenses_disc = txt_sub_expenses.Text;
                   string qu = "select SUM(progress_percentages)  from Work_progress where  ([user_id]=" + User_id + ") and( prid=" + pid + ")and Mainstage_ID=" + mainstageid + " and substage_id=" + ssid + "";
-                  msg = dbconnect.ExecScal(qu);
+                  sum_text = dbconnect.ExecScal(qu);
 
-                tcost = 0;
-                if (msg != "")
+                total_done = 0;
+                if (sum_text != "")
                 {
-                    tcost = Convert.ToInt32(msg);
+                    total_done = Convert.ToInt32(sum_text);
                 }
                 
-                per= Convert.ToInt32(percentages.ToString());
-                if (per >= 100 && tcost >= 101)
+                per= Convert.ToInt32(percentages);
+                if (per >= 100 && total_done >= 101)
                 {
                     lbl_message.Text = "You have entered percentages greater than 100%.";
                 }
@@ -198,7 +195,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                 {
                     lbl_message.Text = "";
 
-                    int total_per = per + tcost;
+                    int total_per = per + total_done;
                     if (total_per >= 101)
                     {
                         lbl_message.Text = "This stage 100 % completed.";
@@ -249,13 +246,13 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
     {
         try
             {
-                int mainid = Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString());
-                int clientwise_pid = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
-                int Cid = Convert.ToInt32(ddl_client.SelectedValue.ToString());
-                int ssid = Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString());
-                string d = "select SUM(progress_percentages) as total  from Work_progress where  ([user_id]=" + User_id + ") and( prid=" + clientwise_pid + ")and Mainstage_ID=" + mainid + " and substage_id=" + ssid + "";
-                string total = ""; dt = new DataTable();
-                dt = dbconnect.getData(d);
+                int mainid = Convert.ToInt32(ddl_projectmain_stage.SelectedValue);
+                int clientwise_pid = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
+                int Cid = Convert.ToInt32(ddl_client.SelectedValue);
+                int ssid = Convert.ToInt32(ddl_sub_stages_list.SelectedValue);
+                string total_query = "select SUM(progress_percentages) as total  from Work_progress where  ([user_id]=" + User_id + ") and( prid=" + clientwise_pid + ")and Mainstage_ID=" + mainid + " and substage_id=" + ssid + "";
+                string total = "";
+                dt = dbconnect.getData(total_query);
                 if (dt.Rows.Count > 0)
                 {
                     total = dt.Rows[0]["total"].ToString();
@@ -277,8 +274,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                 {
                     lbl_message.Text = "";
                     lnk_request_for_percentages.Visible = false;
-                    string q = "select [sub_stage_desc],convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,substage_percentages from [Project_Sub_stages] where substage_id=" + Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString()) + "  and user_id=" + User_id + "";
-                    dt = new DataTable();
+                    string q = "select [sub_stage_desc],convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,substage_percentages from [Project_Sub_stages] where substage_id=" + Convert.ToInt32(ddl_sub_stages_list.SelectedValue) + "  and user_id=" + User_id + "";
                     dt = dbconnect.getData(q);
 
                     if (dt.Rows.Count > 0)
@@ -289,12 +285,11 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                     }
                     txt_existpercentages.Text = dt.Rows[0]["substage_percentages"].ToString();
                     string q1 = "select SUM(progress_percentages)  from Work_progress where  ([user_id]=" + User_id + ") and( prid=" + clientwise_pid + ")and Mainstage_ID=" + mainid + " and substage_id=" + ssid + "";
-                    string overlimit = "";
-                    overlimit = dbconnect.ExecScal(q1);
+                    string overlimit = dbconnect.ExecScal(q1);
                     int total1 = 0;
                     if (overlimit != "")
                     {
-                        total1 = Convert.ToInt32(overlimit.ToString());
+                        total1 = Convert.ToInt32(overlimit);
                     }
 
                     if (total1 >= 101)
@@ -316,8 +311,8 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                         {
                             pdc_date_value = pdc_date_project;
                         }
-                        string cc = Convert.ToString(DateTime.Now.ToString("dd/MM/yyyy"));
-                        string pdc_date_value_string = Convert.ToString(pdc_date_value.ToString("dd/MM/yyyy"));
+                        string today_string = DateTime.Now.ToString("dd/MM/yyyy");
+                        string pdc_date_value_string = pdc_date_value.ToString("dd/MM/yyyy");
                         
                         if (DateTime.Now > pdc_date_value)
                         {
@@ -326,7 +321,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
                                 txt_percentages.Enabled = false;
                                 lbl_message.Text = "Planned completion date over.";
                                 
-                                if (cc == pdc_date_value_string)
+                                if (today_string == pdc_date_value_string)
                                 {
                                     txt_sub_stages_progress.Enabled = true;
                                     txt_percentages.Enabled = true;
@@ -370,11 +365,10 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
     }
     protected void ddl_projectclientwise_SelectedIndexChanged(object sender, EventArgs e)
     {
-        int prid = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
+        int prid = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
         ddl_projectmain_stage.Items.Clear();
         ddl_projectmain_stage.Items.Insert(0, new ListItem("-Select-"));
         string q2 = "SELECT [Mainstage_ID],[Mainstage_name] FROM [Project_Monitor].[dbo].[ProjectMain_stages] where ([user_id] = " + User_id + ") and prid=" + prid + "  order by [Mainstage_ID]";
-        dt = new DataTable();
         dt = dbconnect.getData(q2);
         ddl_projectmain_stage.DataSource = dt;
         ddl_projectmain_stage.DataBind();
@@ -419,9 +413,9 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
             TextBox expenses_desc = (TextBox)row.FindControl("txt_expenses_desc");
             TextBox expenses_cost = (TextBox)row.FindControl("txt_expenses_cost");
             
-            string str1 = "update Work_progress set progress_desc=@progress_desc,progress_percentages=@progress_percentages,daily_expenses_cost=@daily_expenses_cost,daily_expenses_description=@daily_expenses_description where work_progress_id=@work_progress_id";
+            string update_query = "update Work_progress set progress_desc=@progress_desc,progress_percentages=@progress_percentages,daily_expenses_cost=@daily_expenses_cost,daily_expenses_description=@daily_expenses_description where work_progress_id=@work_progress_id";
             int k;
-            SqlCommand update_cmd = new SqlCommand(str1, con);
+            SqlCommand update_cmd = new SqlCommand(update_query, con);
             update_cmd.Parameters.AddWithValue("@progress_desc", prog.Text);
             update_cmd.Parameters.AddWithValue("@progress_percentages", prog_per.Text);
             update_cmd.Parameters.AddWithValue("@daily_expenses_cost", expenses_cost.Text);
@@ -472,13 +466,13 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
 
     protected void txt_percentages_TextChanged(object sender, EventArgs e)
     {
-        int perce = Convert.ToInt32(txt_percentages.Text.ToString());
-        int substage = Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString());
+        int perce = Convert.ToInt32(txt_percentages.Text);
+        int substage = Convert.ToInt32(ddl_sub_stages_list.SelectedValue);
         string qu = "select sum(progress_percentages) from Work_progress where substage_id=" + substage + " and User_id=" + User_id + "";
-        string msg; int total=0; msg = dbconnect.ExecScal(qu);
-        if (msg != "")
+        string sum_text; int total=0; sum_text = dbconnect.ExecScal(qu);
+        if (sum_text != "")
         {
-            total = Convert.ToInt32(msg.ToString());
+            total = Convert.ToInt32(sum_text);
         }
         else
         { total = 0; }
@@ -506,21 +500,20 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
     }
     protected void txt_cost_TextChanged(object sender, EventArgs e)
     {
-        int ssid = Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString());
+        int ssid = Convert.ToInt32(ddl_sub_stages_list.SelectedValue);
         
             string q = "select per_stage_cost from Project_Sub_stages where substage_id=" + ssid + " and user_id=" + User_id + "";
-            dt = new DataTable();
             dt = dbconnect.getData(q);
            
-            int c = 0;
+            int stage_cost = 0;
             if (dt.Rows.Count > 0)
             {
-                c = Convert.ToInt32(dt.Rows[0]["per_stage_cost"].ToString());
+                stage_cost = Convert.ToInt32(dt.Rows[0]["per_stage_cost"].ToString());
             }
         
             int ecost = Convert.ToInt32(txt_cost.Text);
 
-            if (ecost > c)
+            if (ecost > stage_cost)
             {
                 lbl_show_cost_msg.Text = "You have entered Cost greater then assigned sub stage cost. ";
             }
@@ -533,8 +526,8 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
 
     protected void send_request_for_date_change_Click(object sender, EventArgs e)
     {
-        string msid = ddl_projectmain_stage.SelectedValue.ToString();
-        string submid = ddl_sub_stages_list.SelectedValue.ToString();
+        string msid = ddl_projectmain_stage.SelectedValue;
+        string submid = ddl_sub_stages_list.SelectedValue;
         
         Response.Redirect("~/Employee/Send_request.aspx?m_s="+msid+"&ss="+submid);
         
@@ -555,11 +548,11 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
         {
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
-                string ss = ((Label)e.Row.FindControl("Label10")).Text;
-                DateTime dt = DateTime.ParseExact(ss, "dd-MM-yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                string add_date_text = ((Label)e.Row.FindControl("Label10")).Text;
+                DateTime add_date = DateTime.ParseExact(add_date_text, "dd-MM-yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 if (sender.ToString() != "Edit")
                 {
-                    if (dt < DateTime.Today)
+                    if (add_date < DateTime.Today)
                     {
                         ((LinkButton)e.Row.FindControl("lnkEdit")).Visible = false;
                         ((LinkButton)e.Row.FindControl("lnkDelete")).Visible = false;
@@ -584,7 +577,7 @@ public partial class html_Dailyprogress_details : System.Web.UI.Page
 
     protected void lnk_request_for_percentages_Click(object sender, EventArgs e)
     {
-        string submid = ddl_sub_stages_list.SelectedValue.ToString();
+        string submid = ddl_sub_stages_list.SelectedValue;
         Response.Redirect("~/Employee/Send_request.aspx?sub=" + submid + "");
     }
 }
