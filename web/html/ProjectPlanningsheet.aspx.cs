@@ -84,7 +84,6 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
             // Style 101 gives mm/dd/yyyy. Bind_planing_sheet_report parses the start date back out
             // of txt_startdate, so this format and the server culture must agree.
             string sql = "select  e.EName,e.EID,c.CName,p.PName,p.PCode,p.End_user,p.pro_startdate, CONVERT(CHAR(10),p.pro_startdate,101)As pro_startdatenew ,p.End_Date,CONVERT(CHAR(10),p.End_Date,101)As End_Datenew,p.project_team from Project_master p inner join ClientMaster c on c_id=CID inner join EmployeeMaster e on e.EID=p.projectmanager_id  where p.user_id=" + User_id + " and PrID="+prid;
-            dt = new DataTable();
             dt = dbconnect.getData(sql);
             // Rows[0] throws when no project matches this user and PrID. The caller's catch then
             // stops the whole page build.
@@ -344,8 +343,8 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
                     {
                         // "0.##" trims trailing zeros, so 100.00 becomes "100". The green check
                         // below depends on that exact string.
-                        decimal _main_id = Convert.ToDecimal(mper._percenatges);
-                        string _main_per_dec = _main_id.ToString();
+                        decimal _main_per = mper._percenatges;
+                        string _main_per_dec = _main_per.ToString();
                         decimal reaultNumber;
                         if (decimal.TryParse(_main_per_dec, out reaultNumber))
                         {
@@ -409,7 +408,6 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
                 string finds_sub_stages = "select ROW_NUMBER()OVER(ORDER BY p.substage_id asc) AS Row, p.sub_stage_desc,p.start_date, CONVERT(CHAR(10),p.start_date,105) AS startdate_DATE,p.PDC_date,CONVERT(CHAR(10),p.PDC_date,105) AS pdc1_DATE,total_days,p.per_stage_cost " +
                                           " ,p.substage_percentages ,p.substage_id,e.EName,p.PDC_date  from Project_Sub_stages p  inner  join EmployeeMaster e  on e.EID=p.EMPid where " +
                                           " p.user_id=" + User_id + " and  p.prid=" + prid + " and p.MainStage_ID=" + find_main_stage_id + " order by substage_id asc";
-                find_sub_stages = new DataTable();
                 find_sub_stages = dbconnect.getData(finds_sub_stages);
 
 
@@ -464,10 +462,8 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
                     else
                     {
                         find_main_stage_percenatge = dbconnect.ExecScal(" select (SUM(progress_percentages))/(select count(subsubstage_id) from Project_sub_sub_stage where substage_id=" + find_sub_stage_id + " )  from Work_progress  where substage_id=" + find_sub_stage_id);
-                        string _per_temp = Convert.ToString(find_main_stage_percenatge);
-
                         decimal reaultNumber;
-                        if (decimal.TryParse(_per_temp, out reaultNumber))
+                        if (decimal.TryParse(find_main_stage_percenatge, out reaultNumber))
                         {
                             find_main_stage_percenatge = reaultNumber.ToString("0.##");                           
                         }
@@ -517,8 +513,7 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
                     string finds_sub_sub_stages = "select distinct p.sub_Sub_stage_desc,p.start_date, CONVERT(CHAR(10),p.start_date,105) AS startdate_DATE,p.PDC_date,CONVERT(CHAR(10),p.PDC_date,105) AS pdc1_DATE,total_days,p.per_stage_cost " +
                                   " ,p.subsubstage_percentages,p.substage_id,e.EName,p.PDC_date,p.Mainstage_ID,p.subsubstage_id  from Project_sub_sub_stage p  inner  join EmployeeMaster e  on e.EID=p.EMPid " +
                                   " where  p.user_id=" + User_id + " and  p.prid=" + prid + " and p.substage_id=" + find_sub_stage_id + " order by substage_id asc";
-                    DataTable find_sub_sub_stages = new DataTable();
-                    find_sub_sub_stages = dbconnect.getData(finds_sub_sub_stages);
+                    DataTable find_sub_sub_stages = dbconnect.getData(finds_sub_sub_stages);
 
                     string planning_sub_sub_stage_name = "";
                     string find_sub_subid = "";
