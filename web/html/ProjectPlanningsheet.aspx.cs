@@ -199,7 +199,7 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
             DateTime time_look_function = time_look;
             string month_look = "";
             string years_store = "";
-            Int32 months_length = 0;
+            Int32 month_number = 0;
             Int32 month_look_check = 0;
             int gap_between_months = 1;
             int month_length_add = 0;
@@ -209,23 +209,23 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
             // colspan 2, then "February" colspan 2.
             for (int no_of_days_find = 0; no_of_days_find < num_of_days; no_of_days_find++)
             {
-                if (months_length == 0)
+                if (month_number == 0)
                 {
                     date_looking = time_look.Day;
-                    months_length = time_look.Month;
+                    month_number = time_look.Month;
                     years_store = Convert.ToString(time_look.Year);
-                    month_look_check = months_length;
-                    month_look = find_month(Convert.ToString(months_length));
+                    month_look_check = month_number;
+                    month_look = find_month(Convert.ToString(month_number));
 
                 }
                 else
                 {
-                    if (months_length == time_look.Month)
+                    if (month_number == time_look.Month)
                     {
                         month_length_add = 0;
                         gap_between_months = gap_between_months + 1;
                         date_looking = time_look.Day;
-                        months_length = time_look.Month;
+                        month_number = time_look.Month;
                         years_store = Convert.ToString(time_look.Year);
 
 
@@ -238,10 +238,10 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
                         // month's number at this point.
                         month_length_add = 1;
                         date_looking = time_look.Day;
-                        months_length = time_look.Month;
+                        month_number = time_look.Month;
                         years_store = Convert.ToString(time_look.Year);
                         month_look = find_month(Convert.ToString(month_look_check));
-                        month_look_check = months_length;
+                        month_look_check = month_number;
                         Behadertext.Append("<td align='center' colspan='" + gap_between_months + "' style='background-color:#990000;Color:white;'><b>" + month_look + " " + years_store + "</b></td>");
                         gap_between_months = 1;
 
@@ -269,7 +269,7 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
             // comes from the day after the last day shown.
             if (month_length_add == 0)
             {
-                months_length = time_look.Month;
+                month_number = time_look.Month;
                 years_store = Convert.ToString(time_look.Year);
                 string find_month_name = find_month(Convert.ToString(month_look_check));
                 if (month_look == find_month_name)
@@ -371,14 +371,14 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
                 DateTime find_main_stage_date_end = Convert.ToDateTime(find_mainstage_end_date);
                 TimeSpan find_no_of_days_main_stage = find_main_stage_date_end - find_main_stage_date_start;
                 double count_no_of_days = find_no_of_days_main_stage.TotalDays;
-                int no_ofsub_stages = Convert.ToInt32(count_no_of_days);
+                int main_stage_no_of_days = Convert.ToInt32(count_no_of_days);
 
                 // Colours cells from the offset through offset + length inclusive, so length + 1
                 // cells. Example: chart starts on the 1st and the stage runs from the 3rd to the
                 // 5th, giving offset 2, length 2, and cells 2, 3 and 4 coloured.
                 for (sr_search_main = 0; sr_search_main < num_of_days; sr_search_main++)
                 {
-                    if (find_main_stage_number <= sr_search_main && no_ofsub_stages + find_main_stage_number >= sr_search_main)
+                    if (find_main_stage_number <= sr_search_main && main_stage_no_of_days + find_main_stage_number >= sr_search_main)
                     {
                         // Green only when the formatted text is exactly "100". Any other value,
                         // higher ones included, stays blue.
@@ -401,7 +401,7 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
 
                 }
                 planning_sheet.Append("</tr>");
-                string find_sub_stage = "";
+                string find_stage_end_date = "";
                 string find_planning_substage_name = "";
                 DataTable find_sub_stages = new DataTable();
 
@@ -415,7 +415,7 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
                 // Sub-stage letters start at 'A' and advance once per sub-stage, at the end of its
                 // loop pass.
                 char sr_search_sub_stage = Convert.ToChar(0x41);
-                string planning_find_main_stage = "";
+                string find_stage_start_date = "";
                 string find_sub_stage_id = "" ;
 
 
@@ -434,8 +434,8 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
                     find_time_days = row_sub["total_days"].ToString();
                     find_employeename = row_sub["EName"].ToString();
                     main_stage_cost = row_sub["per_stage_cost"].ToString();
-                    planning_find_main_stage = row_sub["start_date"].ToString();
-                    find_sub_stage = row_sub["PDC_date"].ToString();
+                    find_stage_start_date = row_sub["start_date"].ToString();
+                    find_stage_end_date = row_sub["PDC_date"].ToString();
                     find_sub_stage_id = row_sub["substage_id"].ToString();
 
                     // The row id is the parent main stage id, matching the anchor id on the
@@ -474,13 +474,13 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
                         planning_sheet.Append("<td align='center'>" + find_main_stage_percenatge + " </td>");
                         
                     }
-                    DateTime find_date_start = Convert.ToDateTime(planning_find_main_stage);
+                    DateTime find_date_start = Convert.ToDateTime(find_stage_start_date);
                     TimeSpan find_date_diff = find_date_start - time_look_function;
                     double count_number = find_date_diff.TotalDays;
                     int number = Convert.ToInt32(count_number);
 
 
-                    DateTime find_date_end = Convert.ToDateTime(find_sub_stage);
+                    DateTime find_date_end = Convert.ToDateTime(find_stage_end_date);
                     TimeSpan _find_no_of_days = find_date_end - find_date_start;
                     double _count_no_of_days = _find_no_of_days.TotalDays;
                     int _no_of_days = Convert.ToInt32(_count_no_of_days);
@@ -526,8 +526,8 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
                         find_time_days = row_sub_sub["total_days"].ToString();
                         find_employeename = row_sub_sub["EName"].ToString();
                         main_stage_cost = row_sub_sub["per_stage_cost"].ToString();
-                        planning_find_main_stage = row_sub_sub["start_date"].ToString();
-                        find_sub_stage = row_sub_sub["PDC_date"].ToString();
+                        find_stage_start_date = row_sub_sub["start_date"].ToString();
+                        find_stage_end_date = row_sub_sub["PDC_date"].ToString();
                         find_sub_subid = row_sub_sub["subsubstage_id"].ToString();
                         // The row id is the parent sub-stage id, matching that sub-stage's link
                         // id.
@@ -541,11 +541,11 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
                         // below compares exactly what the database returns.
                         find_sub_sub_percentage = dbconnect.ExecScal("select SUM(progress_percentages) from Work_progress where subsubstage_id=" + find_sub_subid + "");
                         planning_sheet.Append("<td align='center'>" + find_sub_sub_percentage + "</td>");
-                        DateTime find_date_start_in = System.Convert.ToDateTime(planning_find_main_stage);
+                        DateTime find_date_start_in = System.Convert.ToDateTime(find_stage_start_date);
                         TimeSpan find_date_diff_main = find_date_start_in - time_look_function;
                         double count_number_main = find_date_diff_main.TotalDays;
                         int number_main = Convert.ToInt32(count_number_main);
-                        DateTime find_date_end_in = Convert.ToDateTime(find_sub_stage);
+                        DateTime find_date_end_in = Convert.ToDateTime(find_stage_end_date);
                         TimeSpan _find_no_of_days_main = find_date_end_in - find_date_start_in;
                         double _count_no_of_days_main = _find_no_of_days_main.TotalDays;
                         int _no_of_days_main = Convert.ToInt32(_count_no_of_days_main);
@@ -586,9 +586,9 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
 
             show_html = planning_sheet.ToString();
             }
-            catch(Exception df)
+            catch(Exception ex)
             {
-                ErrorLog.write(df);
+                ErrorLog.write(ex);
             }
 
         }
@@ -668,9 +668,9 @@ public partial class html_ProjectPlanningsheet : System.Web.UI.Page
                 }
 
             }
-            catch (Exception df)
+            catch (Exception ex)
             {
-                ErrorLog.write(df);
+                ErrorLog.write(ex);
             }
             return _mper.ToArray();
         
