@@ -124,7 +124,6 @@ public class html_MasterPage : System.Web.UI.MasterPage
                 Li10.Visible = true;
                 
                 string lea_app = "select work_progress_id from Work_progress where back_reoprt_approve_status=0 and user_id=" + Convert.ToInt64(Session["User_id"]) + "";
-                dt = new DataTable();
                 dt = dbconnect.getData(lea_app);
                 if (dt.Rows.Count > 0)
                 {
@@ -138,8 +137,7 @@ public class html_MasterPage : System.Web.UI.MasterPage
                 }
 
                 string query = "SELECT a.RowId,e.EName from AvailLeaves a,EmployeeMaster e where a.ECode=e.EID and Approve='Pending' and e.user_id="+Convert.ToInt64(Session["User_id"])+"";
-                DataTable dt_leave = new DataTable();
-                dt_leave = dbconnect.getData(query);
+                DataTable dt_leave = dbconnect.getData(query);
                 if (dt_leave.Rows.Count > 0)
                 {
                     count_recodes_app = count_recodes_app + dt_leave.Rows.Count;
@@ -240,7 +238,6 @@ public class html_MasterPage : System.Web.UI.MasterPage
                 princmaster.Visible = true;
                 li_areamaster.Visible = true;
                 DataTable dt1;
-                dt1 = new DataTable();
                 // Date-change requests still open and not rejected.
                 dt1 = dbconnect.getData("select COUNT (req_id) as co from request_data_for_date where status=0 and not_approved_status!=1 and user_id=" + Convert.ToInt64(Session["User_id"]) + "");
 
@@ -398,8 +395,7 @@ public class html_MasterPage : System.Web.UI.MasterPage
             // Directors only: one row per employee with unapproved sent expenses, so two claims
             // from one person count as one.
             string query1 = "select distinct(e.EName),a.EmpID from EmployeeMaster e,AddExpenses a  where e.EID=a.EmpID and SentFlag=1 and ApproveExpenses=0 and e.user_id=" + Convert.ToInt64(Session["User_id"]) + "";
-            DataTable dt_expenses = new DataTable();
-            dt_expenses = dbconnect.getData(query1);
+            DataTable dt_expenses = dbconnect.getData(query1);
             if (designation == "Director" && dt_expenses.Rows.Count > 0)
             {
                 count_recodes_app = count_recodes_app + dt_expenses.Rows.Count;
@@ -418,8 +414,7 @@ public class html_MasterPage : System.Web.UI.MasterPage
                 sql3 = "select distinct p.PName,ss.sub_stage_desc,pt.sub_Sub_stage_desc,pt.start_date,pt.PDC_date,pt.total_days from EmployeeMaster e inner join " +
                        "Project_sub_Sub_stage pt  on pt.EMPid=e.EID inner join Project_master p on p.PrID=pt.Prid inner join Project_Sub_stages ss on ss.substage_id=pt.substage_id where " +
                        " pt.empid=" + Convert.ToInt64(Session["EID"]) + " and pt.user_id=" + Convert.ToInt64(Session["User_id"]) + " and pt.Task_approved=1";
-                DataTable dt3 = new DataTable();
-                dt3 = dbconnect.getData(sql3);
+                DataTable dt3 = dbconnect.getData(sql3);
                 if (dt3.Rows.Count > 0)
                 {
                     count_recodes_app = count_recodes_app + dt3.Rows.Count;
