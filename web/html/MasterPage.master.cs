@@ -123,8 +123,8 @@ public class html_MasterPage : System.Web.UI.MasterPage
                 Session["designation"] = "Director";
                 Li10.Visible = true;
                 
-                string lea_app = "select work_progress_id from Work_progress where back_reoprt_approve_status=0 and user_id=" + Convert.ToInt64(Session["User_id"]) + "";
-                dt = dbconnect.getData(lea_app);
+                string back_report_app = "select work_progress_id from Work_progress where back_reoprt_approve_status=0 and user_id=" + Convert.ToInt64(Session["User_id"]) + "";
+                dt = dbconnect.getData(back_report_app);
                 if (dt.Rows.Count > 0)
                 {
                     // Each pending back-dated report row adds one to the badge count.
