@@ -153,7 +153,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             + " , substring((Select  ', '+e.EName  AS [text()] From task_employee_info a,EmployeeMaster e Where P.subsubstage_id=a.Sub_stage_id and e.EID =a.emp_id ORDER BY a.emp_id  For XML PATH ('')), 2, 1000)as ename "
             + " FROM [Project_Sub_sub_stage] p where user_id=" + User_id + " and  prid=" + to_sql_number(project_id) + " and substage_id=" + to_sql_number(stage_id) + " and (status_delete=0 or  status_delete is null) ";
 
-            dt = new DataTable();
             dt = dbconnect.getData(str);
 
             gv_palnningdeatils.DataSource = dt;
@@ -169,7 +168,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
     {
         try
         {
-            this.dt = new DataTable();
             string qry = "SELECT EID,Ename from EmployeeMaster where  Designation='Project Manager' and  user_id=" + User_id + " and  working_status=1";
             this.dt = dbconnect.getData(qry);
         }
@@ -446,7 +444,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     a = 1;
                 }
 
-                dt = new DataTable();
                 dt = dbconnect.getData("select ID,Task_name,Task_time_m,task_date,task_end from Task_list_upload_temp");
 
                 int empid1;
@@ -614,7 +611,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 temp_qry_per = "SELECT distinct pm.PrID, pm.PName FROM Project_master pm inner join Sub_stage_employee_info ss on ss.prid=pm.PrID WHERE pm.c_id=" + cid + " and pm.user_id=" + User_id + " and ss.emp_id=" + empid + " and pm.project_status=1 and pm.P_plan_approval=1 ";
             }
 
-            dt = new DataTable();
             dt = dbconnect.getData(temp_qry_per);
 
             if (dt.Rows.Count > 0)
@@ -655,8 +651,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             this.txt_pdcdate.Text = System.Convert.ToString(enddate.ToString("dd/MM/yyyy"));
             countedSundays = Count_Sunday_Days(startdate3, enddate.ToString("MM/dd/yyyy"));
 
-            this.dt = new DataTable();
-
             this.dt = dbconnect.getData("select FromDate,ToDate,Type from HolidayMaster where user_id=" + User_id + " and FromDate between '" + sdatedd.ToShortDateString() + "' and '" + enddate.ToShortDateString() + "' ");
             string spdt = "";
             string epdt = "";
@@ -690,7 +684,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             try
             {
                 string x = "select  CONVERT(char(10),PDC_date,103)as PDC_date  from Project_Sub_stages where prid=" + prid + " and substage_id=" + to_sql_number(ddlsubstage.SelectedValue);
-                dt = new DataTable();
                 dt = dbconnect.getData(x);
                 if (dt.Rows.Count > 0)
                 {
@@ -746,7 +739,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         temp = sdate;
         string str_holiday = "select day from tb_holiday_setting where week_no='All Week' and user_id=" + User_id;
 
-        this.dt = new DataTable();
         this.dt = dbconnect.getData(str_holiday);
 
         if ((dt.Rows.Count > 0))
@@ -837,8 +829,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             CheckBoxList multi_checkbox = (CheckBoxList)gv_palnningdeatils.Rows[e.NewEditIndex].FindControl("chk_employee_list");
             Label lbl_Stage_id = (Label)gv_palnningdeatils.Rows[e.NewEditIndex].Cells[0].FindControl("lbl_subid1");
             bind_list_of_sub_stage_team_Members_list(lbl_Stage_id.Text, multi_checkbox);
-            dt = new DataTable();
-
             dt = dbconnect.getData("select emp_id from task_employee_info where Sub_stage_id='" + to_sql_number(lbl_Stage_id.Text) + "'");
             if (dt.Rows.Count > 0)
             {
@@ -978,7 +968,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             this.DropDownList2.Items.Insert(0, new ListItem("-Select-"));
             int cid = System.Convert.ToInt32(DropDownList1.SelectedValue.ToString());
             string str_p = "SELECT distinct [PrID], [PName] from Project_master pm inner join EmployeeMaster e on pm.user_id=e.user_id  where pm.c_id=" + cid + " and pm.user_id=" + User_id + " and (pm.projectmanager_id =" + empid + " or e.desig_id=1) and pm.project_status=1 order by pm.PName asc";
-            dt = new DataTable();
             dt = dbconnect.getData(str_p);
             if (dt.Rows.Count > 0)
             {
@@ -1002,7 +991,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         try
         {
             string th = "select project_Time,project_period from Project_master where PrID=" + to_sql_number(prid) + " ";
-            dt = new DataTable();
             dt = dbconnect.getData(th);
 
             if (dt.Rows.Count > 0)
@@ -1095,8 +1083,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             hf_prid.Value = prid;
 
             string str_p = "select e.EName,e.EID,p.End_user,p.End_Date,CONVERT(CHAR(10),p.End_Date,105) AS End_Datenew ,P.project_team,p.pro_startdate,CONVERT(CHAR (10),p.pro_startdate,105)AS pro_startdatenew,p.PCode  from EmployeeMaster e inner join  Project_master p on e.EID=p.projectmanager_id where p.PrID=" + to_sql_number(prid);
-            dt = new DataTable();
-
             dt = dbconnect.getData(str_p);
             this.lbl_project_head.Text = dt.Rows[0]["EName"].ToString();
             this.lbl_project_head_id.Text = dt.Rows[0]["EID"].ToString();
@@ -1161,7 +1147,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             if (!(emp_list == ""))
             {
                 string str = string.Join(",", emp_list.TrimEnd(',').Split(',').Select(id => to_sql_number(id)));
-                this.dt = new DataTable();
                 this.dt = dbconnect.getData("SELECT  [EID],[EName] FROM [Project_Monitor].[dbo].[EmployeeMaster] where ([user_id] = " + User_id + " and working_status=1  and EID in(" + str + ")) order by [EName]");
             }
         }
@@ -1185,7 +1170,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 qr = "select EID,EName from EmployeeMaster e inner join Sub_stage_employee_info se on e.EID=se.emp_id  where e.user_id=" + User_id + " and se.Sub_stage_id=" + to_sql_number(Sub_stage_id) + "  ";
             }
             
-            dt = new DataTable();
             dt = dbconnect.getData(qr);
             if (dt.Rows.Count > 0)
             {
@@ -1211,7 +1195,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             string c = to_sql_number(this.ddl_projectclientwise.SelectedValue.ToString());
 
             string str_currency = "select currency from Project_master where PrID=" + c;
-            dt = new DataTable();
             dt = dbconnect.getData(str_currency);
             if ((dt.Rows.Count > 0))
             {
@@ -1227,8 +1210,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             this.ddl_projectmain_stage.Items.Insert(0, new System.Web.UI.WebControls.ListItem("-Select-"));
 
             string qry = "SELECT [Mainstage_ID],[Mainstage_name] FROM [ProjectMain_stages] where ([user_id] = " + User_id + ") and prid=" + c + "  order by [Mainstage_ID]";
-
-            dt = new DataTable();
 
             dt = dbconnect.getData(qry);
 
@@ -1257,7 +1238,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
 
             string str_currency = "select currency from Project_master where PrID=" + c;
-            dt = new DataTable();
             dt = dbconnect.getData(str_currency);
             if ((dt.Rows.Count > 0))
             {
@@ -1269,8 +1249,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             this.ddlsubstage.Items.Insert(0, new System.Web.UI.WebControls.ListItem("-Select-"));
 
             string qry = "SELECT [substage_id],[sub_stage_desc] FROM [Project_Sub_stages] where ([user_id] = " + User_id + ") and Mainstage_ID=" + c + "  order by [Mainstage_ID]";
-
-            dt = new DataTable();
 
             dt = dbconnect.getData(qry);
 
@@ -1325,7 +1303,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             int main_stage_id = System.Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString());
 
             string qry = "select mainstage_cost from mainstage_per_cost where ([user_id]=" + User_id + ") and( prid=" + proid + ")and (mainstage_id=" + main_stage_id + ")";
-            dt = new DataTable();
             dt = dbconnect.getData(qry);
             if ((dt.Rows.Count > 0))
             {
@@ -1433,8 +1410,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     this.CalendarExtender2.StartDate = sdatenew;
                 }
 
-                dt = new DataTable();
-
                 dt = dbconnect.getData("select Mainstage_name,CONVERT(char(10),start_date,103) as  start_date,CONVERT(char(10),end_date,103) as end_date,mp.mainstage_cost,ps.mainstage_manager_id,mp.mainstage_percentage  from ProjectMain_stages ps inner join mainstage_per_cost mp on ps.Mainstage_ID=mp.mainstage_id where ps.Mainstage_ID=" + to_sql_number(Main_stage_id) + "");
 
                 if ((dt.Rows.Count > 0))
@@ -1539,7 +1514,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             string main_stage_id = to_sql_number(hf_mainstage_id_val.Value);
 
             string qry = "select mainstage_percentage from mainstage_per_cost where ([user_id]=" + User_id + ") and( prid=" + proid + ")and (mainstage_id=" + main_stage_id + ")";
-            dt = new DataTable();
             dt = dbconnect.getData(qry);
             if ((dt.Rows.Count > 0))
             {
@@ -1569,8 +1543,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                 DateTime dt1 = DateTime.Now;
                 int year = dt1.Year;
-
-                this.dt = new DataTable();
 
                 this.dt = dbconnect.getData("select FromDate,ToDate,Type from HolidayMaster where user_id=" + User_id + " and FromDate between '" + startdate1.ToShortDateString() + "' and '" + enddate.ToShortDateString() + "' and FromDate like '%" + year + "%' ");
                 string spdt = "";
@@ -1668,7 +1640,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             + "SUBSTRING((select ', '+ee.EName as [text()] from Sub_stage_employee_info ei, EmployeeMaster ee where  ee.EID=ei.emp_id and ei.Sub_stage_id=p.substage_id order by ei.emp_id for xml path ('')),"
             + "2,1000)as EName,p.MainStage_ID  from Project_Sub_stages p  inner  join EmployeeMaster e  on e.EID=p.EMPid where  p.user_id=" + User_id + " and  p.prid=" + to_sql_number(project_id) + " and p.MainStage_ID=" + to_sql_number(main) + "  order by substage_id asc";
 
-            dt = new DataTable();
             dt = dbconnect.getData(str);
 
             grid.DataSource = dt;
@@ -1783,7 +1754,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             DropDownList3.Items.Clear();
             this.DropDownList3.Items.Insert(0, new System.Web.UI.WebControls.ListItem("-Select-"));
             string str_curr = "select  PrID, PName from  Project_master where user_id=" + User_id + " and project_status=1 and P_plan_approval=1  order by PName asc";
-            dt = new DataTable();
             dt = dbconnect.getData(str_curr);
             this.DropDownList3.DataTextField = "PName";
             this.DropDownList3.DataValueField = "PrID";
@@ -1821,9 +1791,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             string new_main_stage_id = "";
             string copy_from_prid = to_sql_number(DropDownList3.SelectedValue);
 
-            DataTable dt = new DataTable();
-
-            dt = dbconnect.getData("select Mainstage_ID from ProjectMain_stages where user_id=" + User_id + " and PrID=" + copy_from_prid + " ");
+            DataTable dt = dbconnect.getData("select Mainstage_ID from ProjectMain_stages where user_id=" + User_id + " and PrID=" + copy_from_prid + " ");
 
 
             if (!(dt.Rows.Count == 0))
@@ -1838,8 +1806,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                     dbconnect.ExecuteNonQuery(query);
 
-                    dt = new DataTable();
-
                     dt = dbconnect.getData("select top 1 Mainstage_ID from ProjectMain_stages where prid=" + prid + " and user_id=" + User_id + "  order by Mainstage_ID desc");
                     new_main_stage_id = dt.Rows[0]["Mainstage_ID"].ToString();
 
@@ -1852,7 +1818,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
 
 
-                    dt = new DataTable();
                     dt = dbconnect.getData("select substage_id from Project_Sub_stages where  user_id=" + User_id + " and  prid=" + copy_from_prid + " and MainStage_ID=" + main_stage_id + "");
 
                     if (!(dt.Rows.Count == 0))
@@ -1909,7 +1874,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 this.txt_substagedetails.Enabled = true;
 
 
-                dt = new DataTable();
                 dt = dbconnect.getData("select CONVERT(char(10), pdc_date,103)as start_datenew  from Project_sub_sub_stage where ([user_id]=" + User_id + ") and( prid=" + prid + ")and substage_id=" + to_sql_number(ddlsubstage.SelectedValue));
                 if (dt.Rows.Count > 0)
                 {
@@ -2007,8 +1971,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                 DateTime dt1 = DateTime.Now;
                 int year = dt1.Year;
-
-                this.dt = new DataTable();
 
                 this.dt = dbconnect.getData("select FromDate,ToDate,Type from HolidayMaster where user_id=" + User_id + " and FromDate between '" + startdate.ToShortDateString() + "' and '" + enddate.ToShortDateString() + "' and FromDate like '%" + year + "%' ");
                 string spdt = "";
@@ -2608,9 +2570,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 int aa = 0;
 
                 string holiday_cal = "select day,week_no from tb_holiday_setting where  user_id=" + to_sql_number(User_id);
-                DataTable dt = new DataTable();
-
-                dt = dbconnect.getData(holiday_cal);
+                DataTable dt = dbconnect.getData(holiday_cal);
 
                 if (dt.Rows.Count > 0)
                 {
@@ -2775,8 +2735,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 DateTime dt1 = DateTime.Now;
                 int year = dt1.Year;
 
-                dt = new DataTable();
-
                 dt = dbconnect.getData("select FromDate,ToDate,Type from HolidayMaster where user_id=" + to_sql_number(User_id) + " and FromDate between '" + cur_date1.ToShortDateString() + "' and '" + end_date.ToShortDateString() + "' and FromDate like '%" + year + "%' ");
 
                 string type = "";
@@ -2799,7 +2757,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                             DateTime sdate1 = System.Convert.ToDateTime(h_Start_Date);
                             string str_holiday = "select day from tb_holiday_setting where week_no='All Week' and user_id=" + to_sql_number(User_id);
 
-                            dt = new DataTable();
                             dt = dbconnect.getData(str_holiday);
 
                             if ((dt.Rows.Count > 0))
@@ -2945,9 +2902,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
 
                 string holiday_cal = "select day,week_no from tb_holiday_setting where  user_id=" + to_sql_number(user_id);
-                DataTable dt = new DataTable();
-
-                dt = dbconnect.getData(holiday_cal);
+                DataTable dt = dbconnect.getData(holiday_cal);
 
                 if (dt.Rows.Count > 0)
                 {
@@ -3106,8 +3061,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 DateTime dt1 = DateTime.Now;
                 int year = dt1.Year;
 
-                dt = new DataTable();
-
                 dt = dbconnect.getData("select FromDate,ToDate,Type from HolidayMaster where user_id=" + to_sql_number(user_id) + " and FromDate between '" + cur_date1.ToShortDateString() + "' and '" + end_date.ToShortDateString() + "' and FromDate like '%" + year + "%' ");
                 string type = "";
                 if (dt.Rows.Count > 0)
@@ -3128,7 +3081,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                             DateTime sdate1 = System.Convert.ToDateTime(h_Start_Date);
                             string str_holiday = "select day from tb_holiday_setting where week_no='All Week' and user_id=" + to_sql_number(user_id);
 
-                            dt = new DataTable();
                             dt = dbconnect.getData(str_holiday);
 
                             if ((dt.Rows.Count > 0))
