@@ -236,14 +236,14 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                     int project_manager_id = 0;
                     decimal pstage_cost = 0;
-                    int total_days = System.Convert.ToInt32(txt_total_days.Text.ToString());
+                    int total_days = System.Convert.ToInt32(txt_total_days.Text);
                     if ((this.txt_per_stageCost.Text == ""))
                     {
                         pstage_cost = 0;
                     }
                     else
                     {
-                        pstage_cost = System.Convert.ToDecimal(this.txt_per_stageCost.Text.ToString());
+                        pstage_cost = System.Convert.ToDecimal(this.txt_per_stageCost.Text);
                     }
                     if (!(this.ddl_employee.SelectedValue == ""))
                     {
@@ -461,7 +461,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                             timem = "0";
                         }
                         int totalm = Convert.ToInt32(timem);
-                        add_task_details(taskname, sdate, endate.ToString(), a, totalm.ToString(), empid1);
+                        add_task_details(taskname, sdate, endate, a, totalm.ToString(), empid1);
                         ++count;
                     }
 
@@ -648,7 +648,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             startdate3 = d.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
             sdatedd = System.Convert.ToDateTime(startdate3);
             enddate = sdatedd.AddDays(System.Convert.ToDouble(this.txt_total_days.Text) - 1);
-            this.txt_pdcdate.Text = System.Convert.ToString(enddate.ToString("dd/MM/yyyy"));
+            this.txt_pdcdate.Text = enddate.ToString("dd/MM/yyyy");
             countedSundays = Count_Sunday_Days(startdate3, enddate.ToString("MM/dd/yyyy"));
 
             this.dt = dbconnect.getData("select FromDate,ToDate,Type from HolidayMaster where user_id=" + User_id + " and FromDate between '" + sdatedd.ToShortDateString() + "' and '" + enddate.ToShortDateString() + "' ");
@@ -699,7 +699,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             if (enddate <= pdcdat)
             {
                 this.btninsert_stages.Enabled = true;
-                this.txt_pdcdate.Text = System.Convert.ToString(enddate.ToString("dd/MM/yyyy"));
+                this.txt_pdcdate.Text = enddate.ToString("dd/MM/yyyy");
                 lbl_total_days_msg.Text = "";
             }
             else
@@ -722,7 +722,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
         for (DateTime iterateDate = System.Convert.ToDateTime(fromDate); DateTime.Compare(iterateDate, System.Convert.ToDateTime(toDate)) <= 0; iterateDate = iterateDate.AddDays(1))
         {
-            if ((int)iterateDate.DayOfWeek == (int)DayOfWeek.Sunday)
+            if (iterateDate.DayOfWeek == DayOfWeek.Sunday)
             {
                 countedSundays++;
             }
@@ -755,7 +755,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                     if (day == "Sunday")
                     {
-                        if ((int)sdate.DayOfWeek != (int)DayOfWeek.Sunday)
+                        if (sdate.DayOfWeek != DayOfWeek.Sunday)
                         {
                             countedSundays++;
                         }
@@ -882,7 +882,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     DateTime ndt;
                     dt1 = System.Convert.ToDateTime(txt_stdate.Text);
                     ndt = dt1.AddDays(ntask_tme - 1);
-                    txt_enddate.Text = System.Convert.ToString(ndt).ToString();
+                    txt_enddate.Text = System.Convert.ToString(ndt);
                     cmd.Connection.Close();
 
                 }
@@ -1278,7 +1278,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             GridViewRow row = this.gv_palnningdeatils.Rows[e.RowIndex];
 
             Label lbl_stageid = (Label)row.Cells[0].FindControl("lbl_subid");
-            string strdelete = "update Project_sub_sub_stage set status_delete=1 where subsubstage_id=" + to_sql_number(lbl_stageid.Text.ToString()) + "";
+            string strdelete = "update Project_sub_sub_stage set status_delete=1 where subsubstage_id=" + to_sql_number(lbl_stageid.Text) + "";
             int Success = dbconnect.ExecuteNonQuery(strdelete);
 
             if (Success > 0)
@@ -1385,7 +1385,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         {
             clearAll();
             LinkButton EditButton = sender as LinkButton;
-            string Main_stage_id = EditButton.CommandArgument.ToString();
+            string Main_stage_id = EditButton.CommandArgument;
             hf_mainstage_id_val.Value = Main_stage_id;
             ListViewDataItem currentListViewDataItem = ((sender as Control).NamingContainer as ListViewDataItem);
             Label main_stg_name = (Label)currentListViewDataItem.FindControl("lbl_main_stage_name");
@@ -1452,7 +1452,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             lbl_substage.Text = "";
             lbl_Project_name_val.Text = this.DropDownList2.SelectedItem.Text;
             LinkButton EditButton = sender as LinkButton;
-            string Main_stage_id = EditButton.CommandArgument.ToString();
+            string Main_stage_id = EditButton.CommandArgument;
             hf_mainstage_id_val.Value = Main_stage_id;
             ListViewDataItem currentListViewDataItem = ((sender as Control).NamingContainer as ListViewDataItem);
             Label main_stg_name = (Label)currentListViewDataItem.FindControl("lbl_main_stage_name");
@@ -1534,7 +1534,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     enddate = startdate1.AddDays(System.Convert.ToDouble(Dayscount.Text) - 1);
                 }
 
-                this.txt_pdcdate.Text = System.Convert.ToString(enddate.ToString("MM/dd/yyyy"));
+                this.txt_pdcdate.Text = enddate.ToString("MM/dd/yyyy");
 
                 string startdate3;
                 startdate3 = startdate1.ToShortDateString();
@@ -1578,7 +1578,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     enddate = enddate.AddDays(1);
                 }
 
-                txtDate11.Text = System.Convert.ToString(enddate.ToString("dd/MM/yyyy"));
+                txtDate11.Text = enddate.ToString("dd/MM/yyyy");
 
 
                 decimal per_remain;
@@ -1598,7 +1598,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 if ((Dayscount.Text == "0"))
                 {
                     enddate = startdate1.AddDays(System.Convert.ToDouble(Dayscount.Text));
-                    this.txt_pdcdate.Text = System.Convert.ToString(enddate.ToString("MM/dd/yyyy"));
+                    this.txt_pdcdate.Text = enddate.ToString("MM/dd/yyyy");
                     lbl_total_days_msgnew.Text = "";
                 }
                 else
@@ -2082,7 +2082,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     DateTime ndt;
                     dt = System.Convert.ToDateTime(txt_stdate.Text);
                     ndt = dt.AddDays(ntask_tme - 1);
-                    txt_enddate.Text = System.Convert.ToString(ndt).ToString();
+                    txt_enddate.Text = System.Convert.ToString(ndt);
                     cmd.Connection.Close();
 
                 }
@@ -2132,7 +2132,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             GridViewRow row = grid.Rows[e.RowIndex];
 
             Label lbl_stageid = (Label)row.Cells[0].FindControl("lbl_subid");
-            string strdelete = "delete from Project_Sub_stages where substage_id='" + to_sql_number(lbl_stageid.Text.ToString()) + "'";
+            string strdelete = "delete from Project_Sub_stages where substage_id='" + to_sql_number(lbl_stageid.Text) + "'";
             int Success = dbconnect.ExecuteNonQuery(strdelete);
 
             if (Success > 0)
@@ -2312,7 +2312,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
         DateTime dt = DateTime.ParseExact(dt2, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
         string cur_date1 = dt.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
-        DateTime dt3 = System.Convert.ToDateTime(cur_date1.ToString());
+        DateTime dt3 = System.Convert.ToDateTime(cur_date1);
         start_datenew = dt3.Date;
 
         string dt4 = end_date; DateTime end_datenew;
@@ -2323,7 +2323,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         }
         DateTime dt5 = DateTime.ParseExact(dt4, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
         string cur_date = dt5.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
-        DateTime dt1 = System.Convert.ToDateTime(cur_date.ToString());
+        DateTime dt1 = System.Convert.ToDateTime(cur_date);
         end_datenew = dt1.Date;
 
         if (end_datenew >= start_datenew)
@@ -2390,7 +2390,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                 DateTime dss = System.Convert.ToDateTime(sdate);
 
-                DateTime endform = System.Convert.ToDateTime(dss);
+                DateTime endform = dss;
 
                 DateTime enddss = System.Convert.ToDateTime(_project_end_date);
 
@@ -2565,7 +2565,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 int h = 0;
 
                 DateTime sdate = System.Convert.ToDateTime(cur_date);
-                DateTime edate = System.Convert.ToDateTime(end_date);
+                DateTime edate = end_date;
 
                 int aa = 0;
 
@@ -2587,7 +2587,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                             {
                                 if (r == "Sunday")
                                 {
-                                    if ((int)sdate.DayOfWeek == (int)DayOfWeek.Sunday)
+                                    if (sdate.DayOfWeek == DayOfWeek.Sunday)
                                     {
                                         aa++;
                                         edate = edate.AddDays(1);
@@ -2661,7 +2661,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 {
                                     if (r == "Sunday")
                                     {
-                                        if ((int)sdate.DayOfWeek == (int)DayOfWeek.Sunday)
+                                        if (sdate.DayOfWeek == DayOfWeek.Sunday)
                                         {
                                             aa++;
                                             edate = edate.AddDays(1);
@@ -2774,7 +2774,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                                         if (day == "Sunday")
                                         {
-                                            if ((int)sdate.DayOfWeek != (int)DayOfWeek.Sunday)
+                                            if (sdate.DayOfWeek != DayOfWeek.Sunday)
                                             {
                                                 aa++;
                                             }
@@ -2895,7 +2895,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                 int h = 0;
                 DateTime sdate = System.Convert.ToDateTime(cur_date1.ToString("MM/dd/yyyy"));
-                DateTime edate = System.Convert.ToDateTime(end_date);
+                DateTime edate = end_date;
 
                 int aa = 0;
 
@@ -2909,7 +2909,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                     foreach (DataRow dr in dt.Rows)
                     {
-                        sdate = System.Convert.ToDateTime(cur_date1);
+                        sdate = cur_date1;
 
                         string r = dr["day"].ToString();
                         string w = dr["week_no"].ToString();
@@ -2919,7 +2919,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                             {
                                 if (r == "Sunday")
                                 {
-                                    if ((int)sdate.DayOfWeek == (int)DayOfWeek.Sunday)
+                                    if (sdate.DayOfWeek == DayOfWeek.Sunday)
                                     {
                                         aa++;
                                         edate = edate.AddDays(1);
@@ -2990,7 +2990,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 {
                                     if (r == "Sunday")
                                     {
-                                        if ((int)sdate.DayOfWeek == (int)DayOfWeek.Sunday)
+                                        if (sdate.DayOfWeek == DayOfWeek.Sunday)
                                         {
                                             aa++;
                                             edate = edate.AddDays(1);
@@ -3098,7 +3098,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                                         if (day == "Sunday")
                                         {
-                                            if ((int)sdate.DayOfWeek != (int)DayOfWeek.Sunday)
+                                            if (sdate.DayOfWeek != DayOfWeek.Sunday)
                                             {
                                                 aa++;
                                             }
