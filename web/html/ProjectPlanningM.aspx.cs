@@ -224,7 +224,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     int main_stage_id = System.Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString());
                     System.Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString());
                     System.Convert.ToInt32(ddlsubstage.SelectedValue.ToString());
-                    this.txt_substagedetails.Text.Trim();
                     string sdate;
                     string endate;
 
@@ -445,9 +444,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 }
 
                 dt = dbconnect.getData("select ID,Task_name,Task_time_m,task_date,task_end from Task_list_upload_temp");
-
-                int empid1;
-                empid1 = empid;
                 if ((dt.Rows.Count > 0))
                 {
                     foreach (DataRow dr in dt.Rows)
@@ -461,7 +457,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                             timem = "0";
                         }
                         int totalm = Convert.ToInt32(timem);
-                        add_task_details(taskname, sdate, endate, a, totalm.ToString(), empid1);
+                        add_task_details(taskname, sdate, endate, a, totalm.ToString(), empid);
                         ++count;
                     }
 
@@ -1520,9 +1516,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 mstage_percentage = System.Convert.ToInt32(dt.Rows[0]["mainstage_percentage"].ToString());
             }
 
-            int id = mstage_percentage;
-
-            if (id >= System.Convert.ToInt32(Dayscount.Text.Trim()))
+            if (mstage_percentage >= System.Convert.ToInt32(Dayscount.Text.Trim()))
             {
                 DateTime startdate1 = System.DateTime.ParseExact(txtstartdate11.Text, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 if ((Dayscount.Text == "0"))
@@ -1541,8 +1535,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 int countedSundays;
                 countedSundays = Count_Sunday_Days(startdate3, this.txt_pdcdate.Text);
 
-                DateTime dt1 = DateTime.Now;
-                int year = dt1.Year;
+                int year = DateTime.Now.Year;
 
                 this.dt = dbconnect.getData("select FromDate,ToDate,Type from HolidayMaster where user_id=" + User_id + " and FromDate between '" + startdate1.ToShortDateString() + "' and '" + enddate.ToShortDateString() + "' and FromDate like '%" + year + "%' ");
                 string spdt = "";
@@ -1584,7 +1577,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 decimal per_remain;
                 decimal mint_percent;
                 decimal t_days = System.Convert.ToDecimal(Dayscount.Text.Trim());
-                decimal per_day_total = System.Convert.ToDecimal(id);
+                decimal per_day_total = System.Convert.ToDecimal(mstage_percentage);
                 per_remain = t_days / per_day_total;
 
                 mint_percent = System.Convert.ToInt32(per_remain * 100);
@@ -1969,8 +1962,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 int countedSundays;
                 countedSundays = Count_Sunday_Days(startdate3, enddate.ToString());
 
-                DateTime dt1 = DateTime.Now;
-                int year = dt1.Year;
+                int year = DateTime.Now.Year;
 
                 this.dt = dbconnect.getData("select FromDate,ToDate,Type from HolidayMaster where user_id=" + User_id + " and FromDate between '" + startdate.ToShortDateString() + "' and '" + enddate.ToShortDateString() + "' and FromDate like '%" + year + "%' ");
                 string spdt = "";
@@ -2283,8 +2275,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
             string str_get_Comment = " select mainstage_manager_id from ProjectMain_stages  where mainstage_id=" + to_sql_number(mainstage_id) + " and user_id=" + to_sql_number(Convert.ToString(HttpContext.Current.Session["User_id"])) + " ";
 
-            string manager_idnew = dbconnect.ExecScal(str_get_Comment);
-            datashow = manager_idnew;
+            datashow = dbconnect.ExecScal(str_get_Comment);
 
 
             return datashow;
@@ -2560,8 +2551,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     end_date = cur_date1.AddDays(System.Convert.ToDouble(days) - 1);
                 }
 
-                cur_date1.ToShortDateString();
-
                 int h = 0;
 
                 DateTime sdate = System.Convert.ToDateTime(cur_date);
@@ -2655,8 +2644,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                         {
                             for (; DateTime.Compare(sdate, edate) <= 0; sdate = sdate.AddDays(1))
                             {
-                                DateTime ccc = sdate;
-                                int week = ((ccc.Day - 1) / 7) + 1;
+                                int week = ((sdate.Day - 1) / 7) + 1;
                                 if (w.Contains(week.ToString()))
                                 {
                                     if (r == "Sunday")
@@ -2732,8 +2720,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                 h = h + aa;
 
-                DateTime dt1 = DateTime.Now;
-                int year = dt1.Year;
+                int year = DateTime.Now.Year;
 
                 dt = dbconnect.getData("select FromDate,ToDate,Type from HolidayMaster where user_id=" + to_sql_number(User_id) + " and FromDate between '" + cur_date1.ToShortDateString() + "' and '" + end_date.ToShortDateString() + "' and FromDate like '%" + year + "%' ");
 
@@ -2840,8 +2827,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 result_date = end_date.ToShortDateString();
                 try
                 {
-                    string str1 = DateTime.ParseExact(result_date, "MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
-                    result_date = str1;
+                    result_date = DateTime.ParseExact(result_date, "MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
                 }
                 catch (Exception ex)
                 {
@@ -2890,8 +2876,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 {
                     end_date = cur_date1.AddDays(System.Convert.ToDouble(days) - 1);
                 }
-
-                cur_date1.ToShortDateString();
 
                 int h = 0;
                 DateTime sdate = System.Convert.ToDateTime(cur_date1.ToString("MM/dd/yyyy"));
@@ -2984,8 +2968,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                         {
                             for (; DateTime.Compare(sdate, edate) <= 0; sdate = sdate.AddDays(1))
                             {
-                                DateTime ccc = sdate;
-                                int week = ((ccc.Day - 1) / 7) + 1;
+                                int week = ((sdate.Day - 1) / 7) + 1;
                                 if (w.Contains(week.ToString()))
                                 {
                                     if (r == "Sunday")
@@ -3058,8 +3041,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                 h = h + aa;
 
-                DateTime dt1 = DateTime.Now;
-                int year = dt1.Year;
+                int year = DateTime.Now.Year;
 
                 dt = dbconnect.getData("select FromDate,ToDate,Type from HolidayMaster where user_id=" + to_sql_number(user_id) + " and FromDate between '" + cur_date1.ToShortDateString() + "' and '" + end_date.ToShortDateString() + "' and FromDate like '%" + year + "%' ");
                 string type = "";
