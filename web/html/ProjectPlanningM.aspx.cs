@@ -2551,12 +2551,12 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     end_date = cur_date1.AddDays(System.Convert.ToDouble(days) - 1);
                 }
 
-                int h = 0;
+                int holiday_days = 0;
 
                 DateTime sdate = System.Convert.ToDateTime(cur_date);
                 DateTime edate = end_date;
 
-                int aa = 0;
+                int off_days = 0;
 
                 string holiday_cal = "select day,week_no from tb_holiday_setting where  user_id=" + to_sql_number(User_id);
                 DataTable dt = dbconnect.getData(holiday_cal);
@@ -2569,8 +2569,8 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                         sdate = System.Convert.ToDateTime(cur_date);
 
                         string r = dr["day"].ToString();
-                        string w = dr["week_no"].ToString();
-                        if (w == "All Week")
+                        string off_weeks = dr["week_no"].ToString();
+                        if (off_weeks == "All Week")
                         {
                             for (; DateTime.Compare(sdate, edate) <= 0; sdate = sdate.AddDays(1))
                             {
@@ -2578,7 +2578,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Sunday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
                                 }
@@ -2586,7 +2586,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Monday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
                                 }
@@ -2594,7 +2594,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Tuesday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
@@ -2603,7 +2603,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Wednesday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
@@ -2613,7 +2613,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Thursday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
@@ -2623,7 +2623,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Friday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
@@ -2633,7 +2633,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Saturday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
@@ -2645,13 +2645,13 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                             for (; DateTime.Compare(sdate, edate) <= 0; sdate = sdate.AddDays(1))
                             {
                                 int week = ((sdate.Day - 1) / 7) + 1;
-                                if (w.Contains(week.ToString()))
+                                if (off_weeks.Contains(week.ToString()))
                                 {
                                     if (r == "Sunday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Sunday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
                                     }
@@ -2659,7 +2659,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Monday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
                                     }
@@ -2667,7 +2667,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Tuesday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
@@ -2676,7 +2676,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Wednesday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
@@ -2686,7 +2686,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Thursday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
@@ -2696,7 +2696,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Friday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
@@ -2706,7 +2706,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Saturday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
@@ -2718,7 +2718,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     }
                 }
 
-                h = h + aa;
+                holiday_days = holiday_days + off_days;
 
                 int year = DateTime.Now.Year;
 
@@ -2737,7 +2737,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                         if (type == "Single")
                         {
-                            h++;
+                            holiday_days++;
                         }
                         else if (type == "Multiple")
                         {
@@ -2752,7 +2752,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 foreach (DataRow dr1 in dt.Rows)
                                 {
                                     sdate = sdate1;
-                                    aa = 0;
+                                    off_days = 0;
 
                                     string day = dr1[0].ToString();
 
@@ -2763,66 +2763,66 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Sunday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Monday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Monday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Tuesday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Tuesday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Wednesday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Wednesday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Thursday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Thursday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Friday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Friday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Saturday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Saturday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
 
                                     }
 
-                                    h = h + aa;
+                                    holiday_days = holiday_days + off_days;
                                 }
                             }
                             // each weekly-off day above counted the holiday's days not on it; less all but one holiday length, that leaves the days on none of them
-                            h = h - (dt.Rows.Count - 1) * ((System.Convert.ToDateTime(h_End_Date) - sdate1).Days + 1);
+                            holiday_days = holiday_days - (dt.Rows.Count - 1) * ((System.Convert.ToDateTime(h_End_Date) - sdate1).Days + 1);
                         }
 
                     }
 
                 }
 
-                end_date = end_date.AddDays(h);
+                end_date = end_date.AddDays(holiday_days);
 
                 result_date = end_date.ToShortDateString();
                 try
@@ -2877,11 +2877,11 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     end_date = cur_date1.AddDays(System.Convert.ToDouble(days) - 1);
                 }
 
-                int h = 0;
+                int holiday_days = 0;
                 DateTime sdate = System.Convert.ToDateTime(cur_date1.ToString("MM/dd/yyyy"));
                 DateTime edate = end_date;
 
-                int aa = 0;
+                int off_days = 0;
 
 
 
@@ -2896,8 +2896,8 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                         sdate = cur_date1;
 
                         string r = dr["day"].ToString();
-                        string w = dr["week_no"].ToString();
-                        if (w == "All Week")
+                        string off_weeks = dr["week_no"].ToString();
+                        if (off_weeks == "All Week")
                         {
                             for (; DateTime.Compare(sdate, edate) <= 0; sdate = sdate.AddDays(1))
                             {
@@ -2905,7 +2905,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Sunday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
                                 }
@@ -2913,7 +2913,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Monday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
                                 }
@@ -2921,7 +2921,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Tuesday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
                                 }
@@ -2929,7 +2929,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Wednesday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
@@ -2938,7 +2938,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Thursday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
@@ -2947,7 +2947,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Friday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
@@ -2957,7 +2957,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Saturday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
@@ -2969,13 +2969,13 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                             for (; DateTime.Compare(sdate, edate) <= 0; sdate = sdate.AddDays(1))
                             {
                                 int week = ((sdate.Day - 1) / 7) + 1;
-                                if (w.Contains(week.ToString()))
+                                if (off_weeks.Contains(week.ToString()))
                                 {
                                     if (r == "Sunday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Sunday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
                                     }
@@ -2983,7 +2983,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Monday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
                                     }
@@ -2991,7 +2991,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Tuesday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
                                     }
@@ -2999,7 +2999,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Wednesday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
@@ -3008,7 +3008,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Thursday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
@@ -3017,7 +3017,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Friday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
@@ -3027,7 +3027,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Saturday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
@@ -3039,7 +3039,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     }
                 }
 
-                h = h + aa;
+                holiday_days = holiday_days + off_days;
 
                 int year = DateTime.Now.Year;
 
@@ -3056,7 +3056,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                         string h_End_Date = dr["ToDate"].ToString();
                         if (type == "Single")
                         {
-                            h++;
+                            holiday_days++;
                         }
                         else if (type == "Multiple")
                         {
@@ -3071,7 +3071,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 foreach (DataRow dr1 in dt.Rows)
                                 {
                                     sdate = sdate1;
-                                    aa = 0;
+                                    off_days = 0;
 
                                     string day = dr1[0].ToString();
 
@@ -3082,65 +3082,65 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Sunday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Monday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Monday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Tuesday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Tuesday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Wednesday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Wednesday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Thursday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Thursday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Friday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Friday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Saturday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Saturday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
 
                                     }
-                                    h = h + aa;
+                                    holiday_days = holiday_days + off_days;
                                 }
                             }
                             // each weekly-off day above counted the holiday's days not on it; less all but one holiday length, that leaves the days on none of them
-                            h = h - (dt.Rows.Count - 1) * ((System.Convert.ToDateTime(h_End_Date) - sdate1).Days + 1);
+                            holiday_days = holiday_days - (dt.Rows.Count - 1) * ((System.Convert.ToDateTime(h_End_Date) - sdate1).Days + 1);
                         }
 
                     }
 
                 }
 
-                end_date = end_date.AddDays(h);
+                end_date = end_date.AddDays(holiday_days);
 
                 result_date = end_date.ToString("dd/MM/yyyy");
 
