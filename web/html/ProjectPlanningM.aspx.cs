@@ -32,7 +32,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
     public int empid;
     private string sdate;
     private string endate;
-    private string s;
+    private string query_prid;
     private DateTime sdatedd;
     private DateTime enddate;
     private SqlConnection cn = new SqlConnection();
@@ -98,9 +98,9 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                 bind_client_name_drop_down();
 
-                CommonClass obj = new CommonClass();
+                CommonClass common = new CommonClass();
 
-                DataTable dtt = obj.client_info_datalis(Session["EID"].ToString(), Session["User_id"].ToString());
+                DataTable dtt = common.client_info_datalis(Session["EID"].ToString(), Session["User_id"].ToString());
 
                 if ((dtt.Rows.Count > 0))
                 {
@@ -116,7 +116,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
             designation = dbconnect.ExecScal("select Designation from EmployeeMaster where EID=" + Session["EID"].ToString());
 
-            s = Request.QueryString["PrID"];
+            query_prid = Request.QueryString["PrID"];
 
             if (!(hf_prid.Value == ""))
             {
@@ -433,14 +433,14 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                 string qry = "select P_plan_approval from Project_master where prid=" + prid;
                 string stat = dbconnect.ExecScal(qry);
-                int a = 0;
+                int status = 0;
                 if (stat == "0")
                 {
-                    a = 0;
+                    status = 0;
                 }
                 else
                 {
-                    a = 1;
+                    status = 1;
                 }
 
                 dt = dbconnect.getData("select ID,Task_name,Task_time_m,task_date,task_end from Task_list_upload_temp");
@@ -457,7 +457,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                             timem = "0";
                         }
                         int totalm = Convert.ToInt32(timem);
-                        add_task_details(taskname, sdate, endate, a, totalm.ToString(), empid);
+                        add_task_details(taskname, sdate, endate, status, totalm.ToString(), empid);
                         ++count;
                     }
 
@@ -679,8 +679,8 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
             try
             {
-                string x = "select  CONVERT(char(10),PDC_date,103)as PDC_date  from Project_Sub_stages where prid=" + prid + " and substage_id=" + to_sql_number(ddlsubstage.SelectedValue);
-                dt = dbconnect.getData(x);
+                string qry = "select  CONVERT(char(10),PDC_date,103)as PDC_date  from Project_Sub_stages where prid=" + prid + " and substage_id=" + to_sql_number(ddlsubstage.SelectedValue);
+                dt = dbconnect.getData(qry);
                 if (dt.Rows.Count > 0)
                 {
                     string pd = dt.Rows[0]["PDC_date"].ToString();
@@ -731,8 +731,8 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         DateTime sdate = Convert.ToDateTime(fromDate);
         DateTime edate = Convert.ToDateTime(toDate);
 
-        DateTime temp;
-        temp = sdate;
+        DateTime first_day;
+        first_day = sdate;
         string str_holiday = "select day from tb_holiday_setting where week_no='All Week' and user_id=" + User_id;
 
         this.dt = dbconnect.getData(str_holiday);
@@ -742,7 +742,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
             foreach (DataRow dr in dt.Rows)
             {
-                sdate = temp;
+                sdate = first_day;
 
                 string day = dr[0].ToString();
 
@@ -803,7 +803,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             }
         }
         // each weekly-off day above counted the holiday's days not on it; less all but one holiday length, that leaves the days on none of them
-        countedSundays -= (dt.Rows.Count - 1) * ((edate - temp).Days + 1);
+        countedSundays -= (dt.Rows.Count - 1) * ((edate - first_day).Days + 1);
 
         return countedSundays;
     }
@@ -1188,9 +1188,9 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             prid = ddl_projectclientwise.SelectedValue;
             hf_prid.Value = prid;
             this.lbl_total_days_msg.Text = "";
-            string c = to_sql_number(this.ddl_projectclientwise.SelectedValue.ToString());
+            string project_id = to_sql_number(this.ddl_projectclientwise.SelectedValue.ToString());
 
-            string str_currency = "select currency from Project_master where PrID=" + c;
+            string str_currency = "select currency from Project_master where PrID=" + project_id;
             dt = dbconnect.getData(str_currency);
             if ((dt.Rows.Count > 0))
             {
@@ -1205,7 +1205,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             this.ddl_projectmain_stage.Items.Clear();
             this.ddl_projectmain_stage.Items.Insert(0, new System.Web.UI.WebControls.ListItem("-Select-"));
 
-            string qry = "SELECT [Mainstage_ID],[Mainstage_name] FROM [ProjectMain_stages] where ([user_id] = " + User_id + ") and prid=" + c + "  order by [Mainstage_ID]";
+            string qry = "SELECT [Mainstage_ID],[Mainstage_name] FROM [ProjectMain_stages] where ([user_id] = " + User_id + ") and prid=" + project_id + "  order by [Mainstage_ID]";
 
             dt = dbconnect.getData(qry);
 
@@ -1230,10 +1230,10 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             prid = ddl_projectclientwise.SelectedValue;
             hf_prid.Value = prid;
             this.lbl_total_days_msg.Text = "";
-            string c = to_sql_number(this.ddl_projectmain_stage.SelectedValue.ToString());
+            string main_stage_id = to_sql_number(this.ddl_projectmain_stage.SelectedValue.ToString());
 
 
-            string str_currency = "select currency from Project_master where PrID=" + c;
+            string str_currency = "select currency from Project_master where PrID=" + main_stage_id;
             dt = dbconnect.getData(str_currency);
             if ((dt.Rows.Count > 0))
             {
@@ -1244,7 +1244,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             this.ddlsubstage.Items.Clear();
             this.ddlsubstage.Items.Insert(0, new System.Web.UI.WebControls.ListItem("-Select-"));
 
-            string qry = "SELECT [substage_id],[sub_stage_desc] FROM [Project_Sub_stages] where ([user_id] = " + User_id + ") and Mainstage_ID=" + c + "  order by [Mainstage_ID]";
+            string qry = "SELECT [substage_id],[sub_stage_desc] FROM [Project_Sub_stages] where ([user_id] = " + User_id + ") and Mainstage_ID=" + main_stage_id + "  order by [Mainstage_ID]";
 
             dt = dbconnect.getData(qry);
 
@@ -1340,8 +1340,8 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 if (e.Row.RowType == DataControlRowType.DataRow)
                 {
 
-                    Label lbl_REWARD_wallet = (Label)e.Row.FindControl("lbl_percost");
-                    lbl_REWARD_wallet.Text = Add_Thousand.add_thousand(lbl_REWARD_wallet.Text);
+                    Label lbl_percost = (Label)e.Row.FindControl("lbl_percost");
+                    lbl_percost.Text = Add_Thousand.add_thousand(lbl_percost.Text);
 
                 }
             }
@@ -2159,8 +2159,8 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 if (e.Row.RowType == DataControlRowType.DataRow)
                 {
 
-                    Label lbl_REWARD_wallet = (Label)e.Row.FindControl("lbl_percost11");
-                    lbl_REWARD_wallet.Text = Add_Thousand.add_thousand(lbl_REWARD_wallet.Text);
+                    Label lbl_percost = (Label)e.Row.FindControl("lbl_percost11");
+                    lbl_percost.Text = Add_Thousand.add_thousand(lbl_percost.Text);
 
                 }
             }
@@ -2273,9 +2273,9 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         try
         {
 
-            string str_get_Comment = " select mainstage_manager_id from ProjectMain_stages  where mainstage_id=" + to_sql_number(mainstage_id) + " and user_id=" + to_sql_number(Convert.ToString(HttpContext.Current.Session["User_id"])) + " ";
+            string str_get_manager = " select mainstage_manager_id from ProjectMain_stages  where mainstage_id=" + to_sql_number(mainstage_id) + " and user_id=" + to_sql_number(Convert.ToString(HttpContext.Current.Session["User_id"])) + " ";
 
-            datashow = dbconnect.ExecScal(str_get_Comment);
+            datashow = dbconnect.ExecScal(str_get_manager);
 
 
             return datashow;
