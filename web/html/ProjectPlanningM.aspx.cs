@@ -2568,13 +2568,13 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     {
                         sdate = System.Convert.ToDateTime(cur_date);
 
-                        string r = dr["day"].ToString();
+                        string off_day = dr["day"].ToString();
                         string off_weeks = dr["week_no"].ToString();
                         if (off_weeks == "All Week")
                         {
                             for (; DateTime.Compare(sdate, edate) <= 0; sdate = sdate.AddDays(1))
                             {
-                                if (r == "Sunday")
+                                if (off_day == "Sunday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Sunday)
                                     {
@@ -2582,7 +2582,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                         edate = edate.AddDays(1);
                                     }
                                 }
-                                else if (r == "Monday")
+                                else if (off_day == "Monday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Monday)
                                     {
@@ -2590,7 +2590,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                         edate = edate.AddDays(1);
                                     }
                                 }
-                                else if (r == "Tuesday")
+                                else if (off_day == "Tuesday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Tuesday)
                                     {
@@ -2599,7 +2599,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                     }
 
                                 }
-                                else if (r == "Wednesday")
+                                else if (off_day == "Wednesday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Wednesday)
                                     {
@@ -2609,7 +2609,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
 
                                 }
-                                else if (r == "Thursday")
+                                else if (off_day == "Thursday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Thursday)
                                     {
@@ -2619,7 +2619,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
 
                                 }
-                                else if (r == "Friday")
+                                else if (off_day == "Friday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Friday)
                                     {
@@ -2629,7 +2629,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
 
                                 }
-                                else if (r == "Saturday")
+                                else if (off_day == "Saturday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Saturday)
                                     {
@@ -2647,7 +2647,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 int week = ((sdate.Day - 1) / 7) + 1;
                                 if (off_weeks.Contains(week.ToString()))
                                 {
-                                    if (r == "Sunday")
+                                    if (off_day == "Sunday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Sunday)
                                         {
@@ -2655,7 +2655,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                             edate = edate.AddDays(1);
                                         }
                                     }
-                                    else if (r == "Monday")
+                                    else if (off_day == "Monday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Monday)
                                         {
@@ -2663,7 +2663,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                             edate = edate.AddDays(1);
                                         }
                                     }
-                                    else if (r == "Tuesday")
+                                    else if (off_day == "Tuesday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Tuesday)
                                         {
@@ -2672,7 +2672,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                         }
 
                                     }
-                                    else if (r == "Wednesday")
+                                    else if (off_day == "Wednesday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Wednesday)
                                         {
@@ -2682,7 +2682,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
 
                                     }
-                                    else if (r == "Thursday")
+                                    else if (off_day == "Thursday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Thursday)
                                         {
@@ -2692,7 +2692,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
 
                                     }
-                                    else if (r == "Friday")
+                                    else if (off_day == "Friday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Friday)
                                         {
@@ -2702,7 +2702,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
 
                                     }
-                                    else if (r == "Saturday")
+                                    else if (off_day == "Saturday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Saturday)
                                         {
@@ -2895,13 +2895,13 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     {
                         sdate = cur_date1;
 
-                        string r = dr["day"].ToString();
+                        string off_day = dr["day"].ToString();
                         string off_weeks = dr["week_no"].ToString();
                         if (off_weeks == "All Week")
                         {
                             for (; DateTime.Compare(sdate, edate) <= 0; sdate = sdate.AddDays(1))
                             {
-                                if (r == "Sunday")
+                                if (off_day == "Sunday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Sunday)
                                     {
@@ -2909,7 +2909,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                         edate = edate.AddDays(1);
                                     }
                                 }
-                                else if (r == "Monday")
+                                else if (off_day == "Monday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Monday)
                                     {
@@ -2917,7 +2917,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                         edate = edate.AddDays(1);
                                     }
                                 }
-                                else if (r == "Tuesday")
+                                else if (off_day == "Tuesday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Tuesday)
                                     {
@@ -2925,7 +2925,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                         edate = edate.AddDays(1);
                                     }
                                 }
-                                else if (r == "Wednesday")
+                                else if (off_day == "Wednesday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Wednesday)
                                     {
@@ -2934,7 +2934,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                     }
 
                                 }
-                                else if (r == "Thursday")
+                                else if (off_day == "Thursday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Thursday)
                                     {
@@ -2943,7 +2943,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                     }
 
                                 }
-                                else if (r == "Friday")
+                                else if (off_day == "Friday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Friday)
                                     {
@@ -2953,7 +2953,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
 
                                 }
-                                else if (r == "Saturday")
+                                else if (off_day == "Saturday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Saturday)
                                     {
@@ -2971,7 +2971,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 int week = ((sdate.Day - 1) / 7) + 1;
                                 if (off_weeks.Contains(week.ToString()))
                                 {
-                                    if (r == "Sunday")
+                                    if (off_day == "Sunday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Sunday)
                                         {
@@ -2979,7 +2979,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                             edate = edate.AddDays(1);
                                         }
                                     }
-                                    else if (r == "Monday")
+                                    else if (off_day == "Monday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Monday)
                                         {
@@ -2987,7 +2987,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                             edate = edate.AddDays(1);
                                         }
                                     }
-                                    else if (r == "Tuesday")
+                                    else if (off_day == "Tuesday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Tuesday)
                                         {
@@ -2995,7 +2995,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                             edate = edate.AddDays(1);
                                         }
                                     }
-                                    else if (r == "Wednesday")
+                                    else if (off_day == "Wednesday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Wednesday)
                                         {
@@ -3004,7 +3004,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                         }
 
                                     }
-                                    else if (r == "Thursday")
+                                    else if (off_day == "Thursday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Thursday)
                                         {
@@ -3013,7 +3013,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                         }
 
                                     }
-                                    else if (r == "Friday")
+                                    else if (off_day == "Friday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Friday)
                                         {
@@ -3023,7 +3023,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
 
                                     }
-                                    else if (r == "Saturday")
+                                    else if (off_day == "Saturday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Saturday)
                                         {
