@@ -32,7 +32,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
     public int empid;
     private string sdate;
     private string endate;
-    private string s;
+    private string query_prid;
     private DateTime sdatedd;
     private DateTime enddate;
     private SqlConnection cn = new SqlConnection();
@@ -98,9 +98,9 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                 bind_client_name_drop_down();
 
-                CommonClass obj = new CommonClass();
+                CommonClass common = new CommonClass();
 
-                DataTable dtt = obj.client_info_datalis(Session["EID"].ToString(), Session["User_id"].ToString());
+                DataTable dtt = common.client_info_datalis(Session["EID"].ToString(), Session["User_id"].ToString());
 
                 if ((dtt.Rows.Count > 0))
                 {
@@ -116,7 +116,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
             designation = dbconnect.ExecScal("select Designation from EmployeeMaster where EID=" + Session["EID"].ToString());
 
-            s = Request.QueryString["PrID"];
+            query_prid = Request.QueryString["PrID"];
 
             if (!(hf_prid.Value == ""))
             {
@@ -153,7 +153,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             + " , substring((Select  ', '+e.EName  AS [text()] From task_employee_info a,EmployeeMaster e Where P.subsubstage_id=a.Sub_stage_id and e.EID =a.emp_id ORDER BY a.emp_id  For XML PATH ('')), 2, 1000)as ename "
             + " FROM [Project_Sub_sub_stage] p where user_id=" + User_id + " and  prid=" + to_sql_number(project_id) + " and substage_id=" + to_sql_number(stage_id) + " and (status_delete=0 or  status_delete is null) ";
 
-            dt = new DataTable();
             dt = dbconnect.getData(str);
 
             gv_palnningdeatils.DataSource = dt;
@@ -169,7 +168,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
     {
         try
         {
-            this.dt = new DataTable();
             string qry = "SELECT EID,Ename from EmployeeMaster where  Designation='Project Manager' and  user_id=" + User_id + " and  working_status=1";
             this.dt = dbconnect.getData(qry);
         }
@@ -226,7 +224,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     int main_stage_id = System.Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString());
                     System.Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString());
                     System.Convert.ToInt32(ddlsubstage.SelectedValue.ToString());
-                    this.txt_substagedetails.Text.Trim();
                     string sdate;
                     string endate;
 
@@ -238,14 +235,14 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                     int project_manager_id = 0;
                     decimal pstage_cost = 0;
-                    int total_days = System.Convert.ToInt32(txt_total_days.Text.ToString());
+                    int total_days = System.Convert.ToInt32(txt_total_days.Text);
                     if ((this.txt_per_stageCost.Text == ""))
                     {
                         pstage_cost = 0;
                     }
                     else
                     {
-                        pstage_cost = System.Convert.ToDecimal(this.txt_per_stageCost.Text.ToString());
+                        pstage_cost = System.Convert.ToDecimal(this.txt_per_stageCost.Text);
                     }
                     if (!(this.ddl_employee.SelectedValue == ""))
                     {
@@ -436,21 +433,17 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                 string qry = "select P_plan_approval from Project_master where prid=" + prid;
                 string stat = dbconnect.ExecScal(qry);
-                int a = 0;
+                int status = 0;
                 if (stat == "0")
                 {
-                    a = 0;
+                    status = 0;
                 }
                 else
                 {
-                    a = 1;
+                    status = 1;
                 }
 
-                dt = new DataTable();
                 dt = dbconnect.getData("select ID,Task_name,Task_time_m,task_date,task_end from Task_list_upload_temp");
-
-                int empid1;
-                empid1 = empid;
                 if ((dt.Rows.Count > 0))
                 {
                     foreach (DataRow dr in dt.Rows)
@@ -464,7 +457,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                             timem = "0";
                         }
                         int totalm = Convert.ToInt32(timem);
-                        add_task_details(taskname, sdate, endate.ToString(), a, totalm.ToString(), empid1);
+                        add_task_details(taskname, sdate, endate, status, totalm.ToString(), empid);
                         ++count;
                     }
 
@@ -614,7 +607,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 temp_qry_per = "SELECT distinct pm.PrID, pm.PName FROM Project_master pm inner join Sub_stage_employee_info ss on ss.prid=pm.PrID WHERE pm.c_id=" + cid + " and pm.user_id=" + User_id + " and ss.emp_id=" + empid + " and pm.project_status=1 and pm.P_plan_approval=1 ";
             }
 
-            dt = new DataTable();
             dt = dbconnect.getData(temp_qry_per);
 
             if (dt.Rows.Count > 0)
@@ -652,10 +644,8 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             startdate3 = d.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
             sdatedd = System.Convert.ToDateTime(startdate3);
             enddate = sdatedd.AddDays(System.Convert.ToDouble(this.txt_total_days.Text) - 1);
-            this.txt_pdcdate.Text = System.Convert.ToString(enddate.ToString("dd/MM/yyyy"));
+            this.txt_pdcdate.Text = enddate.ToString("dd/MM/yyyy");
             countedSundays = Count_Sunday_Days(startdate3, enddate.ToString("MM/dd/yyyy"));
-
-            this.dt = new DataTable();
 
             this.dt = dbconnect.getData("select FromDate,ToDate,Type from HolidayMaster where user_id=" + User_id + " and FromDate between '" + sdatedd.ToShortDateString() + "' and '" + enddate.ToShortDateString() + "' ");
             string spdt = "";
@@ -689,9 +679,8 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
             try
             {
-                string x = "select  CONVERT(char(10),PDC_date,103)as PDC_date  from Project_Sub_stages where prid=" + prid + " and substage_id=" + to_sql_number(ddlsubstage.SelectedValue);
-                dt = new DataTable();
-                dt = dbconnect.getData(x);
+                string qry = "select  CONVERT(char(10),PDC_date,103)as PDC_date  from Project_Sub_stages where prid=" + prid + " and substage_id=" + to_sql_number(ddlsubstage.SelectedValue);
+                dt = dbconnect.getData(qry);
                 if (dt.Rows.Count > 0)
                 {
                     string pd = dt.Rows[0]["PDC_date"].ToString();
@@ -706,7 +695,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             if (enddate <= pdcdat)
             {
                 this.btninsert_stages.Enabled = true;
-                this.txt_pdcdate.Text = System.Convert.ToString(enddate.ToString("dd/MM/yyyy"));
+                this.txt_pdcdate.Text = enddate.ToString("dd/MM/yyyy");
                 lbl_total_days_msg.Text = "";
             }
             else
@@ -729,7 +718,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
         for (DateTime iterateDate = System.Convert.ToDateTime(fromDate); DateTime.Compare(iterateDate, System.Convert.ToDateTime(toDate)) <= 0; iterateDate = iterateDate.AddDays(1))
         {
-            if ((int)iterateDate.DayOfWeek == (int)DayOfWeek.Sunday)
+            if (iterateDate.DayOfWeek == DayOfWeek.Sunday)
             {
                 countedSundays++;
             }
@@ -742,11 +731,10 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         DateTime sdate = Convert.ToDateTime(fromDate);
         DateTime edate = Convert.ToDateTime(toDate);
 
-        DateTime temp;
-        temp = sdate;
+        DateTime first_day;
+        first_day = sdate;
         string str_holiday = "select day from tb_holiday_setting where week_no='All Week' and user_id=" + User_id;
 
-        this.dt = new DataTable();
         this.dt = dbconnect.getData(str_holiday);
 
         if ((dt.Rows.Count > 0))
@@ -754,7 +742,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
             foreach (DataRow dr in dt.Rows)
             {
-                sdate = temp;
+                sdate = first_day;
 
                 string day = dr[0].ToString();
 
@@ -763,7 +751,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                     if (day == "Sunday")
                     {
-                        if ((int)sdate.DayOfWeek != (int)DayOfWeek.Sunday)
+                        if (sdate.DayOfWeek != DayOfWeek.Sunday)
                         {
                             countedSundays++;
                         }
@@ -815,7 +803,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             }
         }
         // each weekly-off day above counted the holiday's days not on it; less all but one holiday length, that leaves the days on none of them
-        countedSundays -= (dt.Rows.Count - 1) * ((edate - temp).Days + 1);
+        countedSundays -= (dt.Rows.Count - 1) * ((edate - first_day).Days + 1);
 
         return countedSundays;
     }
@@ -837,8 +825,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             CheckBoxList multi_checkbox = (CheckBoxList)gv_palnningdeatils.Rows[e.NewEditIndex].FindControl("chk_employee_list");
             Label lbl_Stage_id = (Label)gv_palnningdeatils.Rows[e.NewEditIndex].Cells[0].FindControl("lbl_subid1");
             bind_list_of_sub_stage_team_Members_list(lbl_Stage_id.Text, multi_checkbox);
-            dt = new DataTable();
-
             dt = dbconnect.getData("select emp_id from task_employee_info where Sub_stage_id='" + to_sql_number(lbl_Stage_id.Text) + "'");
             if (dt.Rows.Count > 0)
             {
@@ -892,7 +878,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     DateTime ndt;
                     dt1 = System.Convert.ToDateTime(txt_stdate.Text);
                     ndt = dt1.AddDays(ntask_tme - 1);
-                    txt_enddate.Text = System.Convert.ToString(ndt).ToString();
+                    txt_enddate.Text = System.Convert.ToString(ndt);
                     cmd.Connection.Close();
 
                 }
@@ -978,7 +964,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             this.DropDownList2.Items.Insert(0, new ListItem("-Select-"));
             int cid = System.Convert.ToInt32(DropDownList1.SelectedValue.ToString());
             string str_p = "SELECT distinct [PrID], [PName] from Project_master pm inner join EmployeeMaster e on pm.user_id=e.user_id  where pm.c_id=" + cid + " and pm.user_id=" + User_id + " and (pm.projectmanager_id =" + empid + " or e.desig_id=1) and pm.project_status=1 order by pm.PName asc";
-            dt = new DataTable();
             dt = dbconnect.getData(str_p);
             if (dt.Rows.Count > 0)
             {
@@ -1002,7 +987,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         try
         {
             string th = "select project_Time,project_period from Project_master where PrID=" + to_sql_number(prid) + " ";
-            dt = new DataTable();
             dt = dbconnect.getData(th);
 
             if (dt.Rows.Count > 0)
@@ -1095,8 +1079,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             hf_prid.Value = prid;
 
             string str_p = "select e.EName,e.EID,p.End_user,p.End_Date,CONVERT(CHAR(10),p.End_Date,105) AS End_Datenew ,P.project_team,p.pro_startdate,CONVERT(CHAR (10),p.pro_startdate,105)AS pro_startdatenew,p.PCode  from EmployeeMaster e inner join  Project_master p on e.EID=p.projectmanager_id where p.PrID=" + to_sql_number(prid);
-            dt = new DataTable();
-
             dt = dbconnect.getData(str_p);
             this.lbl_project_head.Text = dt.Rows[0]["EName"].ToString();
             this.lbl_project_head_id.Text = dt.Rows[0]["EID"].ToString();
@@ -1161,7 +1143,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             if (!(emp_list == ""))
             {
                 string str = string.Join(",", emp_list.TrimEnd(',').Split(',').Select(id => to_sql_number(id)));
-                this.dt = new DataTable();
                 this.dt = dbconnect.getData("SELECT  [EID],[EName] FROM [Project_Monitor].[dbo].[EmployeeMaster] where ([user_id] = " + User_id + " and working_status=1  and EID in(" + str + ")) order by [EName]");
             }
         }
@@ -1185,7 +1166,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 qr = "select EID,EName from EmployeeMaster e inner join Sub_stage_employee_info se on e.EID=se.emp_id  where e.user_id=" + User_id + " and se.Sub_stage_id=" + to_sql_number(Sub_stage_id) + "  ";
             }
             
-            dt = new DataTable();
             dt = dbconnect.getData(qr);
             if (dt.Rows.Count > 0)
             {
@@ -1208,10 +1188,9 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             prid = ddl_projectclientwise.SelectedValue;
             hf_prid.Value = prid;
             this.lbl_total_days_msg.Text = "";
-            string c = to_sql_number(this.ddl_projectclientwise.SelectedValue.ToString());
+            string project_id = to_sql_number(this.ddl_projectclientwise.SelectedValue.ToString());
 
-            string str_currency = "select currency from Project_master where PrID=" + c;
-            dt = new DataTable();
+            string str_currency = "select currency from Project_master where PrID=" + project_id;
             dt = dbconnect.getData(str_currency);
             if ((dt.Rows.Count > 0))
             {
@@ -1226,9 +1205,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             this.ddl_projectmain_stage.Items.Clear();
             this.ddl_projectmain_stage.Items.Insert(0, new System.Web.UI.WebControls.ListItem("-Select-"));
 
-            string qry = "SELECT [Mainstage_ID],[Mainstage_name] FROM [ProjectMain_stages] where ([user_id] = " + User_id + ") and prid=" + c + "  order by [Mainstage_ID]";
-
-            dt = new DataTable();
+            string qry = "SELECT [Mainstage_ID],[Mainstage_name] FROM [ProjectMain_stages] where ([user_id] = " + User_id + ") and prid=" + project_id + "  order by [Mainstage_ID]";
 
             dt = dbconnect.getData(qry);
 
@@ -1253,11 +1230,10 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             prid = ddl_projectclientwise.SelectedValue;
             hf_prid.Value = prid;
             this.lbl_total_days_msg.Text = "";
-            string c = to_sql_number(this.ddl_projectmain_stage.SelectedValue.ToString());
+            string main_stage_id = to_sql_number(this.ddl_projectmain_stage.SelectedValue.ToString());
 
 
-            string str_currency = "select currency from Project_master where PrID=" + c;
-            dt = new DataTable();
+            string str_currency = "select currency from Project_master where PrID=" + main_stage_id;
             dt = dbconnect.getData(str_currency);
             if ((dt.Rows.Count > 0))
             {
@@ -1268,9 +1244,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             this.ddlsubstage.Items.Clear();
             this.ddlsubstage.Items.Insert(0, new System.Web.UI.WebControls.ListItem("-Select-"));
 
-            string qry = "SELECT [substage_id],[sub_stage_desc] FROM [Project_Sub_stages] where ([user_id] = " + User_id + ") and Mainstage_ID=" + c + "  order by [Mainstage_ID]";
-
-            dt = new DataTable();
+            string qry = "SELECT [substage_id],[sub_stage_desc] FROM [Project_Sub_stages] where ([user_id] = " + User_id + ") and Mainstage_ID=" + main_stage_id + "  order by [Mainstage_ID]";
 
             dt = dbconnect.getData(qry);
 
@@ -1300,7 +1274,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             GridViewRow row = this.gv_palnningdeatils.Rows[e.RowIndex];
 
             Label lbl_stageid = (Label)row.Cells[0].FindControl("lbl_subid");
-            string strdelete = "update Project_sub_sub_stage set status_delete=1 where subsubstage_id=" + to_sql_number(lbl_stageid.Text.ToString()) + "";
+            string strdelete = "update Project_sub_sub_stage set status_delete=1 where subsubstage_id=" + to_sql_number(lbl_stageid.Text) + "";
             int Success = dbconnect.ExecuteNonQuery(strdelete);
 
             if (Success > 0)
@@ -1325,7 +1299,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             int main_stage_id = System.Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString());
 
             string qry = "select mainstage_cost from mainstage_per_cost where ([user_id]=" + User_id + ") and( prid=" + proid + ")and (mainstage_id=" + main_stage_id + ")";
-            dt = new DataTable();
             dt = dbconnect.getData(qry);
             if ((dt.Rows.Count > 0))
             {
@@ -1367,8 +1340,8 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 if (e.Row.RowType == DataControlRowType.DataRow)
                 {
 
-                    Label lbl_REWARD_wallet = (Label)e.Row.FindControl("lbl_percost");
-                    lbl_REWARD_wallet.Text = Add_Thousand.add_thousand(lbl_REWARD_wallet.Text);
+                    Label lbl_percost = (Label)e.Row.FindControl("lbl_percost");
+                    lbl_percost.Text = Add_Thousand.add_thousand(lbl_percost.Text);
 
                 }
             }
@@ -1408,7 +1381,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         {
             clearAll();
             LinkButton EditButton = sender as LinkButton;
-            string Main_stage_id = EditButton.CommandArgument.ToString();
+            string Main_stage_id = EditButton.CommandArgument;
             hf_mainstage_id_val.Value = Main_stage_id;
             ListViewDataItem currentListViewDataItem = ((sender as Control).NamingContainer as ListViewDataItem);
             Label main_stg_name = (Label)currentListViewDataItem.FindControl("lbl_main_stage_name");
@@ -1432,8 +1405,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     sdatenew = System.Convert.ToDateTime(sdatenw);
                     this.CalendarExtender2.StartDate = sdatenew;
                 }
-
-                dt = new DataTable();
 
                 dt = dbconnect.getData("select Mainstage_name,CONVERT(char(10),start_date,103) as  start_date,CONVERT(char(10),end_date,103) as end_date,mp.mainstage_cost,ps.mainstage_manager_id,mp.mainstage_percentage  from ProjectMain_stages ps inner join mainstage_per_cost mp on ps.Mainstage_ID=mp.mainstage_id where ps.Mainstage_ID=" + to_sql_number(Main_stage_id) + "");
 
@@ -1477,7 +1448,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             lbl_substage.Text = "";
             lbl_Project_name_val.Text = this.DropDownList2.SelectedItem.Text;
             LinkButton EditButton = sender as LinkButton;
-            string Main_stage_id = EditButton.CommandArgument.ToString();
+            string Main_stage_id = EditButton.CommandArgument;
             hf_mainstage_id_val.Value = Main_stage_id;
             ListViewDataItem currentListViewDataItem = ((sender as Control).NamingContainer as ListViewDataItem);
             Label main_stg_name = (Label)currentListViewDataItem.FindControl("lbl_main_stage_name");
@@ -1539,16 +1510,13 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             string main_stage_id = to_sql_number(hf_mainstage_id_val.Value);
 
             string qry = "select mainstage_percentage from mainstage_per_cost where ([user_id]=" + User_id + ") and( prid=" + proid + ")and (mainstage_id=" + main_stage_id + ")";
-            dt = new DataTable();
             dt = dbconnect.getData(qry);
             if ((dt.Rows.Count > 0))
             {
                 mstage_percentage = System.Convert.ToInt32(dt.Rows[0]["mainstage_percentage"].ToString());
             }
 
-            int id = mstage_percentage;
-
-            if (id >= System.Convert.ToInt32(Dayscount.Text.Trim()))
+            if (mstage_percentage >= System.Convert.ToInt32(Dayscount.Text.Trim()))
             {
                 DateTime startdate1 = System.DateTime.ParseExact(txtstartdate11.Text, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 if ((Dayscount.Text == "0"))
@@ -1560,17 +1528,14 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     enddate = startdate1.AddDays(System.Convert.ToDouble(Dayscount.Text) - 1);
                 }
 
-                this.txt_pdcdate.Text = System.Convert.ToString(enddate.ToString("MM/dd/yyyy"));
+                this.txt_pdcdate.Text = enddate.ToString("MM/dd/yyyy");
 
                 string startdate3;
                 startdate3 = startdate1.ToShortDateString();
                 int countedSundays;
                 countedSundays = Count_Sunday_Days(startdate3, this.txt_pdcdate.Text);
 
-                DateTime dt1 = DateTime.Now;
-                int year = dt1.Year;
-
-                this.dt = new DataTable();
+                int year = DateTime.Now.Year;
 
                 this.dt = dbconnect.getData("select FromDate,ToDate,Type from HolidayMaster where user_id=" + User_id + " and FromDate between '" + startdate1.ToShortDateString() + "' and '" + enddate.ToShortDateString() + "' and FromDate like '%" + year + "%' ");
                 string spdt = "";
@@ -1606,13 +1571,13 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     enddate = enddate.AddDays(1);
                 }
 
-                txtDate11.Text = System.Convert.ToString(enddate.ToString("dd/MM/yyyy"));
+                txtDate11.Text = enddate.ToString("dd/MM/yyyy");
 
 
                 decimal per_remain;
                 decimal mint_percent;
                 decimal t_days = System.Convert.ToDecimal(Dayscount.Text.Trim());
-                decimal per_day_total = System.Convert.ToDecimal(id);
+                decimal per_day_total = System.Convert.ToDecimal(mstage_percentage);
                 per_remain = t_days / per_day_total;
 
                 mint_percent = System.Convert.ToInt32(per_remain * 100);
@@ -1626,7 +1591,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 if ((Dayscount.Text == "0"))
                 {
                     enddate = startdate1.AddDays(System.Convert.ToDouble(Dayscount.Text));
-                    this.txt_pdcdate.Text = System.Convert.ToString(enddate.ToString("MM/dd/yyyy"));
+                    this.txt_pdcdate.Text = enddate.ToString("MM/dd/yyyy");
                     lbl_total_days_msgnew.Text = "";
                 }
                 else
@@ -1668,7 +1633,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             + "SUBSTRING((select ', '+ee.EName as [text()] from Sub_stage_employee_info ei, EmployeeMaster ee where  ee.EID=ei.emp_id and ei.Sub_stage_id=p.substage_id order by ei.emp_id for xml path ('')),"
             + "2,1000)as EName,p.MainStage_ID  from Project_Sub_stages p  inner  join EmployeeMaster e  on e.EID=p.EMPid where  p.user_id=" + User_id + " and  p.prid=" + to_sql_number(project_id) + " and p.MainStage_ID=" + to_sql_number(main) + "  order by substage_id asc";
 
-            dt = new DataTable();
             dt = dbconnect.getData(str);
 
             grid.DataSource = dt;
@@ -1783,7 +1747,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             DropDownList3.Items.Clear();
             this.DropDownList3.Items.Insert(0, new System.Web.UI.WebControls.ListItem("-Select-"));
             string str_curr = "select  PrID, PName from  Project_master where user_id=" + User_id + " and project_status=1 and P_plan_approval=1  order by PName asc";
-            dt = new DataTable();
             dt = dbconnect.getData(str_curr);
             this.DropDownList3.DataTextField = "PName";
             this.DropDownList3.DataValueField = "PrID";
@@ -1821,9 +1784,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             string new_main_stage_id = "";
             string copy_from_prid = to_sql_number(DropDownList3.SelectedValue);
 
-            DataTable dt = new DataTable();
-
-            dt = dbconnect.getData("select Mainstage_ID from ProjectMain_stages where user_id=" + User_id + " and PrID=" + copy_from_prid + " ");
+            DataTable dt = dbconnect.getData("select Mainstage_ID from ProjectMain_stages where user_id=" + User_id + " and PrID=" + copy_from_prid + " ");
 
 
             if (!(dt.Rows.Count == 0))
@@ -1838,8 +1799,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                     dbconnect.ExecuteNonQuery(query);
 
-                    dt = new DataTable();
-
                     dt = dbconnect.getData("select top 1 Mainstage_ID from ProjectMain_stages where prid=" + prid + " and user_id=" + User_id + "  order by Mainstage_ID desc");
                     new_main_stage_id = dt.Rows[0]["Mainstage_ID"].ToString();
 
@@ -1852,7 +1811,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
 
 
-                    dt = new DataTable();
                     dt = dbconnect.getData("select substage_id from Project_Sub_stages where  user_id=" + User_id + " and  prid=" + copy_from_prid + " and MainStage_ID=" + main_stage_id + "");
 
                     if (!(dt.Rows.Count == 0))
@@ -1909,7 +1867,6 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 this.txt_substagedetails.Enabled = true;
 
 
-                dt = new DataTable();
                 dt = dbconnect.getData("select CONVERT(char(10), pdc_date,103)as start_datenew  from Project_sub_sub_stage where ([user_id]=" + User_id + ") and( prid=" + prid + ")and substage_id=" + to_sql_number(ddlsubstage.SelectedValue));
                 if (dt.Rows.Count > 0)
                 {
@@ -2005,10 +1962,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 int countedSundays;
                 countedSundays = Count_Sunday_Days(startdate3, enddate.ToString());
 
-                DateTime dt1 = DateTime.Now;
-                int year = dt1.Year;
-
-                this.dt = new DataTable();
+                int year = DateTime.Now.Year;
 
                 this.dt = dbconnect.getData("select FromDate,ToDate,Type from HolidayMaster where user_id=" + User_id + " and FromDate between '" + startdate.ToShortDateString() + "' and '" + enddate.ToShortDateString() + "' and FromDate like '%" + year + "%' ");
                 string spdt = "";
@@ -2120,7 +2074,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     DateTime ndt;
                     dt = System.Convert.ToDateTime(txt_stdate.Text);
                     ndt = dt.AddDays(ntask_tme - 1);
-                    txt_enddate.Text = System.Convert.ToString(ndt).ToString();
+                    txt_enddate.Text = System.Convert.ToString(ndt);
                     cmd.Connection.Close();
 
                 }
@@ -2170,7 +2124,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
             GridViewRow row = grid.Rows[e.RowIndex];
 
             Label lbl_stageid = (Label)row.Cells[0].FindControl("lbl_subid");
-            string strdelete = "delete from Project_Sub_stages where substage_id='" + to_sql_number(lbl_stageid.Text.ToString()) + "'";
+            string strdelete = "delete from Project_Sub_stages where substage_id='" + to_sql_number(lbl_stageid.Text) + "'";
             int Success = dbconnect.ExecuteNonQuery(strdelete);
 
             if (Success > 0)
@@ -2205,8 +2159,8 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                 if (e.Row.RowType == DataControlRowType.DataRow)
                 {
 
-                    Label lbl_REWARD_wallet = (Label)e.Row.FindControl("lbl_percost11");
-                    lbl_REWARD_wallet.Text = Add_Thousand.add_thousand(lbl_REWARD_wallet.Text);
+                    Label lbl_percost = (Label)e.Row.FindControl("lbl_percost11");
+                    lbl_percost.Text = Add_Thousand.add_thousand(lbl_percost.Text);
 
                 }
             }
@@ -2319,10 +2273,9 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         try
         {
 
-            string str_get_Comment = " select mainstage_manager_id from ProjectMain_stages  where mainstage_id=" + to_sql_number(mainstage_id) + " and user_id=" + to_sql_number(Convert.ToString(HttpContext.Current.Session["User_id"])) + " ";
+            string str_get_manager = " select mainstage_manager_id from ProjectMain_stages  where mainstage_id=" + to_sql_number(mainstage_id) + " and user_id=" + to_sql_number(Convert.ToString(HttpContext.Current.Session["User_id"])) + " ";
 
-            string manager_idnew = dbconnect.ExecScal(str_get_Comment);
-            datashow = manager_idnew;
+            datashow = dbconnect.ExecScal(str_get_manager);
 
 
             return datashow;
@@ -2350,7 +2303,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
         DateTime dt = DateTime.ParseExact(dt2, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
         string cur_date1 = dt.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
-        DateTime dt3 = System.Convert.ToDateTime(cur_date1.ToString());
+        DateTime dt3 = System.Convert.ToDateTime(cur_date1);
         start_datenew = dt3.Date;
 
         string dt4 = end_date; DateTime end_datenew;
@@ -2361,7 +2314,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
         }
         DateTime dt5 = DateTime.ParseExact(dt4, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
         string cur_date = dt5.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
-        DateTime dt1 = System.Convert.ToDateTime(cur_date.ToString());
+        DateTime dt1 = System.Convert.ToDateTime(cur_date);
         end_datenew = dt1.Date;
 
         if (end_datenew >= start_datenew)
@@ -2428,7 +2381,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                 DateTime dss = System.Convert.ToDateTime(sdate);
 
-                DateTime endform = System.Convert.ToDateTime(dss);
+                DateTime endform = dss;
 
                 DateTime enddss = System.Convert.ToDateTime(_project_end_date);
 
@@ -2598,19 +2551,15 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     end_date = cur_date1.AddDays(System.Convert.ToDouble(days) - 1);
                 }
 
-                cur_date1.ToShortDateString();
-
-                int h = 0;
+                int holiday_days = 0;
 
                 DateTime sdate = System.Convert.ToDateTime(cur_date);
-                DateTime edate = System.Convert.ToDateTime(end_date);
+                DateTime edate = end_date;
 
-                int aa = 0;
+                int off_days = 0;
 
                 string holiday_cal = "select day,week_no from tb_holiday_setting where  user_id=" + to_sql_number(User_id);
-                DataTable dt = new DataTable();
-
-                dt = dbconnect.getData(holiday_cal);
+                DataTable dt = dbconnect.getData(holiday_cal);
 
                 if (dt.Rows.Count > 0)
                 {
@@ -2619,72 +2568,72 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     {
                         sdate = System.Convert.ToDateTime(cur_date);
 
-                        string r = dr["day"].ToString();
-                        string w = dr["week_no"].ToString();
-                        if (w == "All Week")
+                        string off_day = dr["day"].ToString();
+                        string off_weeks = dr["week_no"].ToString();
+                        if (off_weeks == "All Week")
                         {
                             for (; DateTime.Compare(sdate, edate) <= 0; sdate = sdate.AddDays(1))
                             {
-                                if (r == "Sunday")
+                                if (off_day == "Sunday")
                                 {
-                                    if ((int)sdate.DayOfWeek == (int)DayOfWeek.Sunday)
+                                    if (sdate.DayOfWeek == DayOfWeek.Sunday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
                                 }
-                                else if (r == "Monday")
+                                else if (off_day == "Monday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Monday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
                                 }
-                                else if (r == "Tuesday")
+                                else if (off_day == "Tuesday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Tuesday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
                                 }
-                                else if (r == "Wednesday")
+                                else if (off_day == "Wednesday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Wednesday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
 
                                 }
-                                else if (r == "Thursday")
+                                else if (off_day == "Thursday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Thursday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
 
                                 }
-                                else if (r == "Friday")
+                                else if (off_day == "Friday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Friday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
 
                                 }
-                                else if (r == "Saturday")
+                                else if (off_day == "Saturday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Saturday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
@@ -2695,70 +2644,69 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                         {
                             for (; DateTime.Compare(sdate, edate) <= 0; sdate = sdate.AddDays(1))
                             {
-                                DateTime ccc = sdate;
-                                int week = ((ccc.Day - 1) / 7) + 1;
-                                if (w.Contains(week.ToString()))
+                                int week = ((sdate.Day - 1) / 7) + 1;
+                                if (off_weeks.Contains(week.ToString()))
                                 {
-                                    if (r == "Sunday")
+                                    if (off_day == "Sunday")
                                     {
-                                        if ((int)sdate.DayOfWeek == (int)DayOfWeek.Sunday)
+                                        if (sdate.DayOfWeek == DayOfWeek.Sunday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
                                     }
-                                    else if (r == "Monday")
+                                    else if (off_day == "Monday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Monday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
                                     }
-                                    else if (r == "Tuesday")
+                                    else if (off_day == "Tuesday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Tuesday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
                                     }
-                                    else if (r == "Wednesday")
+                                    else if (off_day == "Wednesday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Wednesday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
 
                                     }
-                                    else if (r == "Thursday")
+                                    else if (off_day == "Thursday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Thursday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
 
                                     }
-                                    else if (r == "Friday")
+                                    else if (off_day == "Friday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Friday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
 
                                     }
-                                    else if (r == "Saturday")
+                                    else if (off_day == "Saturday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Saturday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
@@ -2770,12 +2718,9 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     }
                 }
 
-                h = h + aa;
+                holiday_days = holiday_days + off_days;
 
-                DateTime dt1 = DateTime.Now;
-                int year = dt1.Year;
-
-                dt = new DataTable();
+                int year = DateTime.Now.Year;
 
                 dt = dbconnect.getData("select FromDate,ToDate,Type from HolidayMaster where user_id=" + to_sql_number(User_id) + " and FromDate between '" + cur_date1.ToShortDateString() + "' and '" + end_date.ToShortDateString() + "' and FromDate like '%" + year + "%' ");
 
@@ -2792,14 +2737,13 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                         if (type == "Single")
                         {
-                            h++;
+                            holiday_days++;
                         }
                         else if (type == "Multiple")
                         {
                             DateTime sdate1 = System.Convert.ToDateTime(h_Start_Date);
                             string str_holiday = "select day from tb_holiday_setting where week_no='All Week' and user_id=" + to_sql_number(User_id);
 
-                            dt = new DataTable();
                             dt = dbconnect.getData(str_holiday);
 
                             if ((dt.Rows.Count > 0))
@@ -2808,7 +2752,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 foreach (DataRow dr1 in dt.Rows)
                                 {
                                     sdate = sdate1;
-                                    aa = 0;
+                                    off_days = 0;
 
                                     string day = dr1[0].ToString();
 
@@ -2817,74 +2761,73 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                                         if (day == "Sunday")
                                         {
-                                            if ((int)sdate.DayOfWeek != (int)DayOfWeek.Sunday)
+                                            if (sdate.DayOfWeek != DayOfWeek.Sunday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Monday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Monday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Tuesday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Tuesday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Wednesday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Wednesday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Thursday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Thursday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Friday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Friday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Saturday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Saturday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
 
                                     }
 
-                                    h = h + aa;
+                                    holiday_days = holiday_days + off_days;
                                 }
                             }
                             // each weekly-off day above counted the holiday's days not on it; less all but one holiday length, that leaves the days on none of them
-                            h = h - (dt.Rows.Count - 1) * ((System.Convert.ToDateTime(h_End_Date) - sdate1).Days + 1);
+                            holiday_days = holiday_days - (dt.Rows.Count - 1) * ((System.Convert.ToDateTime(h_End_Date) - sdate1).Days + 1);
                         }
 
                     }
 
                 }
 
-                end_date = end_date.AddDays(h);
+                end_date = end_date.AddDays(holiday_days);
 
                 result_date = end_date.ToShortDateString();
                 try
                 {
-                    string str1 = DateTime.ParseExact(result_date, "MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
-                    result_date = str1;
+                    result_date = DateTime.ParseExact(result_date, "MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
                 }
                 catch (Exception ex)
                 {
@@ -2934,91 +2877,87 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     end_date = cur_date1.AddDays(System.Convert.ToDouble(days) - 1);
                 }
 
-                cur_date1.ToShortDateString();
-
-                int h = 0;
+                int holiday_days = 0;
                 DateTime sdate = System.Convert.ToDateTime(cur_date1.ToString("MM/dd/yyyy"));
-                DateTime edate = System.Convert.ToDateTime(end_date);
+                DateTime edate = end_date;
 
-                int aa = 0;
+                int off_days = 0;
 
 
 
                 string holiday_cal = "select day,week_no from tb_holiday_setting where  user_id=" + to_sql_number(user_id);
-                DataTable dt = new DataTable();
-
-                dt = dbconnect.getData(holiday_cal);
+                DataTable dt = dbconnect.getData(holiday_cal);
 
                 if (dt.Rows.Count > 0)
                 {
 
                     foreach (DataRow dr in dt.Rows)
                     {
-                        sdate = System.Convert.ToDateTime(cur_date1);
+                        sdate = cur_date1;
 
-                        string r = dr["day"].ToString();
-                        string w = dr["week_no"].ToString();
-                        if (w == "All Week")
+                        string off_day = dr["day"].ToString();
+                        string off_weeks = dr["week_no"].ToString();
+                        if (off_weeks == "All Week")
                         {
                             for (; DateTime.Compare(sdate, edate) <= 0; sdate = sdate.AddDays(1))
                             {
-                                if (r == "Sunday")
+                                if (off_day == "Sunday")
                                 {
-                                    if ((int)sdate.DayOfWeek == (int)DayOfWeek.Sunday)
+                                    if (sdate.DayOfWeek == DayOfWeek.Sunday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
                                 }
-                                else if (r == "Monday")
+                                else if (off_day == "Monday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Monday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
                                 }
-                                else if (r == "Tuesday")
+                                else if (off_day == "Tuesday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Tuesday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
                                 }
-                                else if (r == "Wednesday")
+                                else if (off_day == "Wednesday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Wednesday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
                                 }
-                                else if (r == "Thursday")
+                                else if (off_day == "Thursday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Thursday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
                                 }
-                                else if (r == "Friday")
+                                else if (off_day == "Friday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Friday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
 
                                 }
-                                else if (r == "Saturday")
+                                else if (off_day == "Saturday")
                                 {
                                     if (sdate.DayOfWeek == DayOfWeek.Saturday)
                                     {
-                                        aa++;
+                                        off_days++;
                                         edate = edate.AddDays(1);
                                     }
 
@@ -3029,67 +2968,66 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                         {
                             for (; DateTime.Compare(sdate, edate) <= 0; sdate = sdate.AddDays(1))
                             {
-                                DateTime ccc = sdate;
-                                int week = ((ccc.Day - 1) / 7) + 1;
-                                if (w.Contains(week.ToString()))
+                                int week = ((sdate.Day - 1) / 7) + 1;
+                                if (off_weeks.Contains(week.ToString()))
                                 {
-                                    if (r == "Sunday")
+                                    if (off_day == "Sunday")
                                     {
-                                        if ((int)sdate.DayOfWeek == (int)DayOfWeek.Sunday)
+                                        if (sdate.DayOfWeek == DayOfWeek.Sunday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
                                     }
-                                    else if (r == "Monday")
+                                    else if (off_day == "Monday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Monday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
                                     }
-                                    else if (r == "Tuesday")
+                                    else if (off_day == "Tuesday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Tuesday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
                                     }
-                                    else if (r == "Wednesday")
+                                    else if (off_day == "Wednesday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Wednesday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
                                     }
-                                    else if (r == "Thursday")
+                                    else if (off_day == "Thursday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Thursday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
                                     }
-                                    else if (r == "Friday")
+                                    else if (off_day == "Friday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Friday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
 
                                     }
-                                    else if (r == "Saturday")
+                                    else if (off_day == "Saturday")
                                     {
                                         if (sdate.DayOfWeek == DayOfWeek.Saturday)
                                         {
-                                            aa++;
+                                            off_days++;
                                             edate = edate.AddDays(1);
                                         }
 
@@ -3101,12 +3039,9 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                     }
                 }
 
-                h = h + aa;
+                holiday_days = holiday_days + off_days;
 
-                DateTime dt1 = DateTime.Now;
-                int year = dt1.Year;
-
-                dt = new DataTable();
+                int year = DateTime.Now.Year;
 
                 dt = dbconnect.getData("select FromDate,ToDate,Type from HolidayMaster where user_id=" + to_sql_number(user_id) + " and FromDate between '" + cur_date1.ToShortDateString() + "' and '" + end_date.ToShortDateString() + "' and FromDate like '%" + year + "%' ");
                 string type = "";
@@ -3121,14 +3056,13 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                         string h_End_Date = dr["ToDate"].ToString();
                         if (type == "Single")
                         {
-                            h++;
+                            holiday_days++;
                         }
                         else if (type == "Multiple")
                         {
                             DateTime sdate1 = System.Convert.ToDateTime(h_Start_Date);
                             string str_holiday = "select day from tb_holiday_setting where week_no='All Week' and user_id=" + to_sql_number(user_id);
 
-                            dt = new DataTable();
                             dt = dbconnect.getData(str_holiday);
 
                             if ((dt.Rows.Count > 0))
@@ -3137,7 +3071,7 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
                                 foreach (DataRow dr1 in dt.Rows)
                                 {
                                     sdate = sdate1;
-                                    aa = 0;
+                                    off_days = 0;
 
                                     string day = dr1[0].ToString();
 
@@ -3146,67 +3080,67 @@ public partial class html_ProjectPlanningM : System.Web.UI.Page, System.Web.Sess
 
                                         if (day == "Sunday")
                                         {
-                                            if ((int)sdate.DayOfWeek != (int)DayOfWeek.Sunday)
+                                            if (sdate.DayOfWeek != DayOfWeek.Sunday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Monday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Monday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Tuesday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Tuesday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Wednesday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Wednesday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Thursday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Thursday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Friday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Friday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
                                         else if (day == "Saturday")
                                         {
                                             if (sdate.DayOfWeek != DayOfWeek.Saturday)
                                             {
-                                                aa++;
+                                                off_days++;
                                             }
                                         }
 
                                     }
-                                    h = h + aa;
+                                    holiday_days = holiday_days + off_days;
                                 }
                             }
                             // each weekly-off day above counted the holiday's days not on it; less all but one holiday length, that leaves the days on none of them
-                            h = h - (dt.Rows.Count - 1) * ((System.Convert.ToDateTime(h_End_Date) - sdate1).Days + 1);
+                            holiday_days = holiday_days - (dt.Rows.Count - 1) * ((System.Convert.ToDateTime(h_End_Date) - sdate1).Days + 1);
                         }
 
                     }
 
                 }
 
-                end_date = end_date.AddDays(h);
+                end_date = end_date.AddDays(holiday_days);
 
                 result_date = end_date.ToString("dd/MM/yyyy");
 
