@@ -474,7 +474,6 @@ public class ShowComplaintsReport : global::System.Web.UI.Page, System.Web.Sessi
     {
         try
         {
-            dt = new DataTable();
             dt = dbconnect.getData(" select  distinct Ltrim(RTRIM(companynm)),companynm  from complaintform where user_id=" + user_id);
             if (dt.Rows.Count > 0)
             {
@@ -502,7 +501,6 @@ public class ShowComplaintsReport : global::System.Web.UI.Page, System.Web.Sessi
     {
         try
         {
-            dt = new DataTable();
             dt = dbconnect.getData(" select distinct failure from failurelist where user_id=" + user_id);
             if (dt.Rows.Count > 0)
             {
@@ -1057,8 +1055,8 @@ public class ShowComplaintsReport : global::System.Web.UI.Page, System.Web.Sessi
             year = Convert.ToString(DateTime.Now.Year);
             year_text = year;
             start_date = "1/" + month + "/" + year;
-            hf_year_no.Value = year.ToString();
-            hf_month_no.Value = month.ToString();
+            hf_year_no.Value = year;
+            hf_month_no.Value = month;
             hf_from_date.Value = start_date;
             hf_todate.Value = to_date;
             month_name = find_month(month);
