@@ -20,7 +20,7 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
     SqlDataAdapter adt;
     DataTable dt;
 
-    ArrayList arr = new ArrayList();
+    ArrayList employee_ids = new ArrayList();
     protected void Page_Load(object sender, EventArgs e)
     {
         try
@@ -31,18 +31,18 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                 {
                     Response.Redirect("~/index.aspx");
                 }
-                string type = "";
-                string XcalenderYear = "";
+                string month = "";
+                string year = "";
                 user_id = int.Parse(Session["User_id"].ToString());
                 TestMonthly = "TestMonthly" + int.Parse(Session["EID"].ToString());
                 SqlDataSource1.SelectCommand = "select * from " + TestMonthly;
                 if (Session["Month1"] != null && Session["Year1"] != null)
                 {
-                    type = Session["Month1"].ToString();
-                    Month1 = type;
-                    XcalenderYear = Session["Year1"].ToString();
+                    month = Session["Month1"].ToString();
+                    Month1 = month;
+                    year = Session["Year1"].ToString();
                 }
-                bind_attendance_report(type, XcalenderYear);
+                bind_attendance_report(month, year);
             }
             user_id = int.Parse(Session["User_id"].ToString());
 
@@ -68,15 +68,15 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
             {
                 while (reader_eid.Read())
                 {
-                    arr.Add(reader_eid.GetSqlValue(0));
+                    employee_ids.Add(reader_eid.GetSqlValue(0));
 
                 }
                 reader_eid.Close();
-                foreach (var value in arr)
+                foreach (var value in employee_ids)
                 {
                     start_leave = 0;
-                    int i = Convert.ToInt32(Month1);
-                    string tem_month = i.ToString("00");
+                    int month_no = Convert.ToInt32(Month1);
+                    string tem_month = month_no.ToString("00");
                     string new_date_get = "01" + "/" + tem_month + "/" + Year1;
                     DateTime tem_day = DateTime.ParseExact(new_date_get, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     int days = DateTime.DaysInMonth(tem_day.Year, tem_day.Month);
@@ -93,7 +93,7 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                                     break;
                             }
                         }
-                        if (arr.IndexOf(value) == 0)
+                        if (employee_ids.IndexOf(value) == 0)
                         {
                             dbconnect.ExecuteNonQuery("alter table " + TestMonthly + " add [" + month_day.ToString("00") + "] varchar(100)");
                         }
@@ -136,15 +136,15 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                                 {
                                     DateTime start = Convert.ToDateTime(dt.Rows[0]["fromdate"].ToString());
                                     DateTime end = Convert.ToDateTime(dt.Rows[0]["todate"].ToString());
-                                    int days123 = ((end - start).Days);
-                                    for (int diff_day = 0; diff_day < days123; diff_day++)
+                                    int holiday_days = ((end - start).Days);
+                                    for (int diff_day = 0; diff_day < holiday_days; diff_day++)
                                     {
                                         type = "H";
                                         dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + month_day.ToString("00") + "]='" + type + "' where EID='" + value.ToString() + "'");
                                         type = "";
                                         tem_day = tem_day.AddDays(1);
                                         month_day = month_day + 1;
-                                        if (arr.IndexOf(value) == 0)
+                                        if (employee_ids.IndexOf(value) == 0)
                                         {
                                             dbconnect.ExecuteNonQuery("alter table " + TestMonthly + " add [" + month_day.ToString("00") + "] varchar(100)");
                                         }
@@ -178,13 +178,13 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
                                         DateTime start = Convert.ToDateTime(dt.Rows[0]["fromdate"].ToString());
                                         DateTime end = Convert.ToDateTime(dt.Rows[0]["todate"].ToString());
                                         string strSql1 = "SELECT DATEDIFF(day, '" + tem_day.ToString("yyyyMMdd") + "', '" + end.ToString("yyyyMMdd") + "') as day";
-                                        string days123 = dbconnect.ExecScal(strSql1);
-                                        int mdays = Convert.ToInt32(days123) + 1;
+                                        string days_to_end = dbconnect.ExecScal(strSql1);
+                                        int mdays = Convert.ToInt32(days_to_end) + 1;
                                         for (int diff_day = 0; diff_day < mdays; diff_day++)
                                         {
                                             if (month_day > days)
                                                 break;
-                                            if (arr.IndexOf(value) == 0 && diff_day > 0)
+                                            if (employee_ids.IndexOf(value) == 0 && diff_day > 0)
                                                 dbconnect.ExecuteNonQuery("alter table " + TestMonthly + " add [" + month_day.ToString("00") + "] varchar(100)");
                                             type = "L";
                                             dbconnect.ExecuteNonQuery("update " + TestMonthly + " set [" + month_day.ToString("00") + "]='" + type + "' where EID='" + value.ToString() + "'");
@@ -236,11 +236,11 @@ public partial class Admin_AttendanceMaster : System.Web.UI.Page
         try
         {
             Month1 = month1;
-            int i = Convert.ToInt32(Month1);
-            string tem_month = i.ToString("00");
+            int month_no = Convert.ToInt32(Month1);
+            string tem_month = month_no.ToString("00");
             string dmonth = Year1 + "-" + tem_month + "-01";
-            DateTime dt = Convert.ToDateTime(dmonth);
-            int days = DateTime.DaysInMonth(dt.Year, dt.Month);
+            DateTime first_day = Convert.ToDateTime(dmonth);
+            int days = DateTime.DaysInMonth(first_day.Year, first_day.Month);
             if (days == 28)
             {
                 lblMsg1.Text = month1;
