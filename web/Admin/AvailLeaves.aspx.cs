@@ -72,9 +72,9 @@ public partial class Admin_AvailLeaves : System.Web.UI.Page
     }
     public void bind_employee_drop_down()
     {
-        employee_list obj;
-        obj = new employee_list();
-        obj.show_employee_list(ddlEName, Convert.ToString(user_id));
+        employee_list employees;
+        employees = new employee_list();
+        employees.show_employee_list(ddlEName, Convert.ToString(user_id));
 
         ddlEName.Items.Insert(0, "- Select Employee -");
     }
@@ -146,7 +146,7 @@ public partial class Admin_AvailLeaves : System.Web.UI.Page
             cmd.Parameters.Add("@Type", SqlDbType.VarChar).Value = Type;
             cmd.Parameters.Add("@user_id", SqlDbType.Int).Value = user_id;
 
-            cmd.Parameters.Add("@am_pm", SqlDbType.VarChar).Value = ddl_amPM_list.SelectedValue.ToString();
+            cmd.Parameters.Add("@am_pm", SqlDbType.VarChar).Value = ddl_amPM_list.SelectedValue;
             try
             {
                 cn.Open();
