@@ -18,7 +18,7 @@ public partial class html_Home : System.Web.UI.Page
     private string cattention;
     private string cadmin;
     private string strSelect;
-    int var;
+    int client_no;
     int User_id;
 
     protected void Page_Load(object sender, EventArgs e)
@@ -67,8 +67,8 @@ public partial class html_Home : System.Web.UI.Page
                 {
                     int len = id.Length;
                     string no = id.Substring(1, len - 1);
-                    var = Convert.ToInt32(no) + 1;
-                    ccode = "C" + var.ToString("00");
+                    client_no = Convert.ToInt32(no) + 1;
+                    ccode = "C" + client_no.ToString("00");
                     txtCCode.Text = ccode;
                     Session["ccode"] = ccode;
                     cn.Close();
