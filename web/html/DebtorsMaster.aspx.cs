@@ -263,11 +263,11 @@ public partial class html_DebtorsMaster : System.Web.UI.Page
 [WebMethod(EnableSession = true)]
     public static string Bind_custdata_list(string user_id, string CID)
     {
-        System.Data.SqlClient.SqlDataAdapter da = new System.Data.SqlClient.SqlDataAdapter();
+        System.Data.SqlClient.SqlDataAdapter da;
         DataTable dt = new System.Data.DataTable();
-        string temp = "";
+        string client_details = "";
         // Only the signed-in user's own clients are looked up.
-        if (Convert.ToString(HttpContext.Current.Session["User_id"]) != user_id) return temp;
+        if (Convert.ToString(HttpContext.Current.Session["User_id"]) != user_id) return client_details;
         da = new SqlDataAdapter("sp_select_client_wise_datalist", dbconnect.getConnection());
         da.SelectCommand.CommandType = CommandType.StoredProcedure;
 
@@ -275,15 +275,14 @@ public partial class html_DebtorsMaster : System.Web.UI.Page
         da.SelectCommand.Parameters.Add("@cid", SqlDbType.BigInt).Value = CID;
 
 
-        dt = new System.Data.DataTable();
         da.Fill(dt);
         if (dt.Rows.Count > 0)
         {
-            temp = dt.Rows[0]["citypincode"].ToString() + "," + dt.Rows[0]["CAttention"].ToString() + "," + dt.Rows[0]["Emailid"].ToString();
+            client_details = dt.Rows[0]["citypincode"].ToString() + "," + dt.Rows[0]["CAttention"].ToString() + "," + dt.Rows[0]["Emailid"].ToString();
 
         }
 
 
-        return temp;
+        return client_details;
     }
 }
