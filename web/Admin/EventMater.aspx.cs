@@ -58,8 +58,8 @@ public partial class Admin_EventMater : System.Web.UI.Page
     {
         try
         {           
-            int k = dbconnect.ExecuteNonQuery("insert into ExpenseHead(ExpenseHead,user_id) values('" + EscapeSql(txtHead.Text) + "','" + user_id + "')");
-            if (k == 1)
+            int inserted = dbconnect.ExecuteNonQuery("insert into ExpenseHead(ExpenseHead,user_id) values('" + EscapeSql(txtHead.Text) + "','" + user_id + "')");
+            if (inserted == 1)
             {
                 lblInsert.Text = "Expense Head inserted successfully";
                 txtHead.Text = "";  
@@ -74,14 +74,14 @@ public partial class Admin_EventMater : System.Web.UI.Page
     {
         lblInsert.Text = "";
         SqlDataReader dr;
-        int i = 0;
+        int count = 0;
         dr = dbconnect.ExecuteReader("select count(*) from ExpenseHead where ExpenseHead='"
                                      + EscapeSql(txtHead.Text) + "' and user_id=" + user_id + "");
 
         if (dr.Read())
         {
-            i = Convert.ToInt32(dr.GetValue(0));
-            if (i > 0)
+            count = Convert.ToInt32(dr.GetValue(0));
+            if (count > 0)
             {
                 lblHead.Visible = true;             
                 lblHead.Text = "This Expense Head is already exists.<br> Please enter another name.";
@@ -159,14 +159,14 @@ public partial class Admin_EventMater : System.Web.UI.Page
     protected void txtGrade_TextChanged(object sender, EventArgs e)
     {
         SqlDataReader dr;
-        int i = 0;
+        int count = 0;
         dr = dbconnect.ExecuteReader("select count(*) from Grade_Designation where Grade='"
                                      + EscapeSql(txtGrade.Text) + "' and user_id=" + user_id + "");
 
         if (dr.Read())
         {
-            i = Convert.ToInt32(dr.GetValue(0));
-            if (i > 0)
+            count = Convert.ToInt32(dr.GetValue(0));
+            if (count > 0)
             {
                 Label4.Visible = true;
                 Label4.Text = "This Grade is already exist.<br> Please enter another name.";
@@ -230,14 +230,14 @@ public partial class Admin_EventMater : System.Web.UI.Page
     protected void txtAreaType_TextChanged(object sender, EventArgs e)
     {
         SqlDataReader dr;
-        int i = 0;
+        int count = 0;
         dr = dbconnect.ExecuteReader("select count(*) from AreaType_Cities where AreaType='"
                                      + EscapeSql(txtAreaType.Text) + "' and user_id=" + user_id + "");
 
         if (dr.Read())
         {
-            i = Convert.ToInt32(dr.GetValue(0));
-            if (i > 0)
+            count = Convert.ToInt32(dr.GetValue(0));
+            if (count > 0)
             {
                 Label9.Visible = true;
                 Label9.Text = "This Grade is already exist.<br> Please enter another name.";
@@ -258,8 +258,8 @@ public partial class Admin_EventMater : System.Web.UI.Page
     {
         try
         {           
-            int k = dbconnect.ExecuteNonQuery("insert into AreaType_Cities(AreaType,Cities,user_id) values('" + EscapeSql(txtAreaType.Text) + "','" + EscapeSql(txtCities.Text.Trim()) + "'," + user_id + ")");
-            if (k > 0)
+            int inserted = dbconnect.ExecuteNonQuery("insert into AreaType_Cities(AreaType,Cities,user_id) values('" + EscapeSql(txtAreaType.Text) + "','" + EscapeSql(txtCities.Text.Trim()) + "'," + user_id + ")");
+            if (inserted > 0)
             {
                 txtAreaType.Text = "";
                 txtCities.Text = "";
