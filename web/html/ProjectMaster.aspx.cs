@@ -16,7 +16,7 @@ public partial class html_ProjectMaster : System.Web.UI.Page
     public SqlConnection con = new SqlConnection(ConfigurationManager.ConnectionStrings["Project_monitorConnectionString"].ConnectionString);
     SqlDataAdapter adt;
     DataSet ds;
-    string ccode,pname, pcode, padmin, billingamt, workfrom, workto, narration, billingentry, psr_rp, psr_kp, psr_ad, psr_dd, psr_bs, cname, Pteam, End_user, end_date;
+    string new_pcode,pname, pcode, padmin, billingamt, workfrom, workto, narration, billingentry, psr_rp, psr_kp, psr_ad, psr_dd, psr_bs, cname, Pteam, End_user, end_date;
     string strSelect;
     public DataTable dt;
     SqlDataReader dr;
@@ -56,7 +56,6 @@ public partial class html_ProjectMaster : System.Web.UI.Page
         {
 
             strSelect = "select isnull(max(cast(substring(PCode,2,10) as int)),0) from Project_master where user_id=" + User_id + "";
-            dt = new DataTable();
             dt = dbconnect.getData(strSelect);
             if (dt.Rows.Count > 0)
             {
@@ -71,20 +70,20 @@ public partial class html_ProjectMaster : System.Web.UI.Page
                 codevalue = codevalue + 1;
                 if (codevalue == 1 || codevalue == 2 || codevalue == 3 || codevalue == 4 || codevalue == 5 || codevalue == 6 || codevalue == 7 || codevalue == 8 || codevalue == 9)
                 {
-                    ccode = "P0" + codevalue;
+                    new_pcode = "P0" + codevalue;
                 }
                 else
                 {
-                    ccode = "P" + codevalue;
+                    new_pcode = "P" + codevalue;
                 }
-                txtPCode.Text = ccode;
-                Session["Pcode"] = ccode;
+                txtPCode.Text = new_pcode;
+                Session["Pcode"] = new_pcode;
             }
             else
             {
-                ccode = "P01";
-                txtPCode.Text = ccode;
-                Session["Pcode"] = ccode;
+                new_pcode = "P01";
+                txtPCode.Text = new_pcode;
+                Session["Pcode"] = new_pcode;
             }
         }
         catch (Exception ex)
@@ -143,9 +142,9 @@ public partial class html_ProjectMaster : System.Web.UI.Page
             SqlCommand command = new SqlCommand(strSelect, cn);
             command.Parameters.AddWithValue("@PName", pname ?? "");
             cn.Open();
-            object k = command.ExecuteScalar();
+            object code_value = command.ExecuteScalar();
             cn.Close();
-            pcode = Convert.ToString(k);
+            pcode = Convert.ToString(code_value);
             txtPCode.Text = pcode;
         }
         catch (Exception ex)
@@ -170,25 +169,25 @@ public partial class html_ProjectMaster : System.Web.UI.Page
     {
         try
         {   
-            string ss = "", ss2 = "";
+            string team_names = "", team_ids = "";
 
             pname = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(txtPName.Text.Trim());
             foreach (ListItem item in ddl_employee11.Items)
             {
                 if (item.Selected)
                 {
-                    ss = ss + item.Text.ToString() + ",";
+                    team_names = team_names + item.Text + ",";
                 }               
             }
             foreach (ListItem item in ddl_employee11.Items)
             {
                 if (item.Selected)
                 {
-                    ss2 = ss2 + item.Value + ",";
+                    team_ids = team_ids + item.Value + ",";
                 }              
             }
 
-            if (ss2 == "")
+            if (team_ids == "")
             {
                 lblInsert.Text = "Please Select Team members.";
             }
@@ -201,11 +200,11 @@ public partial class html_ProjectMaster : System.Web.UI.Page
                 string _project_cost = txt_projectcost.Text.Trim();
                  string pdays = txt_completion_time.Text;
                 
-                int cid = Convert.ToInt32(ddlCName.SelectedValue.ToString());
+                int cid = Convert.ToInt32(ddlCName.SelectedValue);
                 string ptime = txt_time.Text;
                 end_date = EndDate.Text;
                 End_user = txtenduser.Text;
-                int projectmanager_id = Convert.ToInt32(ddl_selectProjectManager.SelectedValue.ToString());
+                int projectmanager_id = Convert.ToInt32(ddl_selectProjectManager.SelectedValue);
                 string currency="";
                 foreach (ListItem item in rb_currency.Items)
                 {
@@ -223,7 +222,7 @@ public partial class html_ProjectMaster : System.Web.UI.Page
                 SqlCommand cmd = new SqlCommand("Sp_NewProject_insert", cn);
                 cmd.CommandType = CommandType.StoredProcedure;                   
                 cmd.Parameters.Add("@PName", SqlDbType.VarChar).Value = pname;
-                cmd.Parameters.Add("@Project_team", SqlDbType.VarChar).Value = ss;
+                cmd.Parameters.Add("@Project_team", SqlDbType.VarChar).Value = team_names;
                 cmd.Parameters.Add("@End_user", SqlDbType.VarChar).Value = End_user;
                 cmd.Parameters.Add("@PCode", SqlDbType.VarChar).Value = pcode;
                 cmd.Parameters.Add("@project_desc", SqlDbType.VarChar).Value = pdesc;
@@ -231,7 +230,7 @@ public partial class html_ProjectMaster : System.Web.UI.Page
                 cmd.Parameters.Add("@supply_cost", SqlDbType.VarChar).Value = suppcost;
                 cmd.Parameters.Add("@project_Time", SqlDbType.VarChar).Value = pdays;
                 cmd.Parameters.Add("@C_id", SqlDbType.Int).Value = cid;
-                cmd.Parameters.Add("@Project_team_id", SqlDbType.NVarChar).Value = ss2;
+                cmd.Parameters.Add("@Project_team_id", SqlDbType.NVarChar).Value = team_ids;
                 cmd.Parameters.Add("@pro_startdate", SqlDbType.DateTime).Value = ptime;
                 cmd.Parameters.Add("@End_Date", SqlDbType.DateTime).Value = end_date;
                 cmd.Parameters.Add("@project_period", SqlDbType.VarChar, 20).Value = "Days";
@@ -382,7 +381,7 @@ public partial class html_ProjectMaster : System.Web.UI.Page
             GridViewRow gr = (GridViewRow)gv_Project_details.Rows[e.RowIndex];
             Label lid = (Label)gr.Cells[0].FindControl("lbl_prid");
              string sql = "delete from Project_master where PrID=@PrID";
-             int result=ExecuteForProject(sql, lid.Text.ToString());
+             int result=ExecuteForProject(sql, lid.Text);
              if (result > 0)
              {
                  bind_projectdetils_grid();
@@ -402,13 +401,13 @@ public partial class html_ProjectMaster : System.Web.UI.Page
             GridViewRow gr = (GridViewRow)gv_Project_details.Rows[e.RowIndex];
             Label lblid = (Label)gr.Cells[0].FindControl("lbl_prid");
 
-            string pname = ((TextBox)gr.Cells[0].FindControl("txt_pname")).Text.ToString();
+            string pname = ((TextBox)gr.Cells[0].FindControl("txt_pname")).Text;
             
             CheckBoxList chklist = (CheckBoxList)gr.Cells[2].FindControl("chkprojectteam");
-            string enduser = ((TextBox)gr.Cells[0].FindControl("txt_enduser")).Text.ToString();
-            string projdesc = ((TextBox)gr.Cells[0].FindControl("txt_project_desc")).Text.ToString();
-            string projcost = ((TextBox)gr.Cells[0].FindControl("txt_project_cost")).Text.ToString();
-            string time = ((TextBox)gr.Cells[0].FindControl("txt_time")).Text.ToString();
+            string enduser = ((TextBox)gr.Cells[0].FindControl("txt_enduser")).Text;
+            string projdesc = ((TextBox)gr.Cells[0].FindControl("txt_project_desc")).Text;
+            string projcost = ((TextBox)gr.Cells[0].FindControl("txt_project_cost")).Text;
+            string time = ((TextBox)gr.Cells[0].FindControl("txt_time")).Text;
 
             string P_team = "";
             string Project_team = "";
@@ -436,20 +435,20 @@ public partial class html_ProjectMaster : System.Web.UI.Page
                     }
                 }
             }
-            string sdate = ((TextBox)gr.Cells[0].FindControl("txt_pro_start_date")).Text.ToString();
-            DateTime s = Convert.ToDateTime(sdate.ToString());
-            DateTime ss = s.Date;
-            string s1 = Convert.ToString(ss.ToString("MM/dd/yyyy"));
-            string endate = ((TextBox)gr.Cells[0].FindControl("txt_pro_end_date")).Text.ToString();
-            DateTime e1 = Convert.ToDateTime(endate.ToString());
-            DateTime e2 = e1.Date;
-            string e3 = Convert.ToString(e2.ToString("MM/dd/yyyy"));
-            if (e2 >= ss)
+            string sdate = ((TextBox)gr.Cells[0].FindControl("txt_pro_start_date")).Text;
+            DateTime start = Convert.ToDateTime(sdate);
+            DateTime start_day = start.Date;
+            string start_text = start_day.ToString("MM/dd/yyyy");
+            string endate = ((TextBox)gr.Cells[0].FindControl("txt_pro_end_date")).Text;
+            DateTime end = Convert.ToDateTime(endate);
+            DateTime end_day = end.Date;
+            string end_text = end_day.ToString("MM/dd/yyyy");
+            if (end_day >= start_day)
             {
                 try
                 {
                     TimeSpan result = new TimeSpan(0, 0, 0);
-                    result = result + e2.Subtract(ss);
+                    result = result + end_day.Subtract(start_day);
                     int days = result.Days;
                     days++;
                     time = days.ToString();
@@ -467,9 +466,9 @@ public partial class html_ProjectMaster : System.Web.UI.Page
             update.Parameters.AddWithValue("@End_user", enduser);
             update.Parameters.AddWithValue("@project_desc", projdesc);
             update.Parameters.AddWithValue("@project_cost", projcost);
-            update.Parameters.AddWithValue("@pro_startdate", s1);
+            update.Parameters.AddWithValue("@pro_startdate", start_text);
             update.Parameters.AddWithValue("@project_Time", time);
-            update.Parameters.AddWithValue("@End_Date", e3);
+            update.Parameters.AddWithValue("@End_Date", end_text);
             update.Parameters.AddWithValue("@PrID", lblid.Text);
         
             int result1;
