@@ -76,8 +76,7 @@ public partial class html_ShowPending : System.Web.UI.Page
                     bindgridview3();
                     try
                     {
-                        System.Data.DataTable dt = new System.Data.DataTable();
-                        dt = dbconnect.getData("SELECT amount from DebtorsMaster d inner join Payment p on d.Rowid=p.Rowid and d.Amount=p.Received_Paymen");
+                        System.Data.DataTable dt = dbconnect.getData("SELECT amount from DebtorsMaster d inner join Payment p on d.Rowid=p.Rowid and d.Amount=p.Received_Paymen");
                         if (dt.Rows.Count > 0)
                         {
                             dbconnect.ExecuteNonQuery("update Add_Multiple_ECode_Debtors1 set sendflag = 0 where User_id = " + User_id + " and EID = " + empid + " ");
@@ -115,8 +114,7 @@ public partial class html_ShowPending : System.Web.UI.Page
     {
         try
         {
-            System.Data.DataTable dt = new System.Data.DataTable();
-            dt = dbconnect.getData("select d.Rowid, Invoice_No, (SELECT[dbo].[ufsFormat](invoice_date_var, 'dd Mmm yyyy')) as invoice_date_var, CrName, person, pono, Crstate, Amount, Remarkbyadmin, cid, payment_terms, pdf_url, Amount as Balance, d.EmpName, Invoice_Advance_Received, 0 as followup_count " +
+            System.Data.DataTable dt = dbconnect.getData("select d.Rowid, Invoice_No, (SELECT[dbo].[ufsFormat](invoice_date_var, 'dd Mmm yyyy')) as invoice_date_var, CrName, person, pono, Crstate, Amount, Remarkbyadmin, cid, payment_terms, pdf_url, Amount as Balance, d.EmpName, Invoice_Advance_Received, 0 as followup_count " +
                 " from DebtorsMaster d " +
                 " inner join Add_Multiple_ECode_Debtors1 ad on d.Rowid = ad.InvoiceRowid " +
                 "where d.user_id = " + User_id + " and ad.sendflag = 1 and d.DeleStatus is null order by invoice_date_var desc");
@@ -150,8 +148,7 @@ public partial class html_ShowPending : System.Web.UI.Page
         try
         {
 
-            System.Data.DataTable dt = new System.Data.DataTable();
-            dt = dbconnect.getData("select d.Rowid, Invoice_No, (SELECT[dbo].[ufsFormat](invoice_date_var, 'dd Mmm yyyy')) as invoice_date_var, CrName, person, pono, Crstate," +
+            System.Data.DataTable dt = dbconnect.getData("select d.Rowid, Invoice_No, (SELECT[dbo].[ufsFormat](invoice_date_var, 'dd Mmm yyyy')) as invoice_date_var, CrName, person, pono, Crstate," +
                 "Amount, Remarkbyadmin, cid, payment_terms, pdf_url, Amount as Balance, d.EmpName, Invoice_Advance_Received, (SELECT count(followup_id) from Payment_follow_up where user_id = d.user_id and payment_Rowid = d.Rowid) as followup_count  from DebtorsMaster d where user_id = " + User_id + " " +
                 "  and d.DeleStatus is null order by invoice_date_var desc");
             if (dt.Rows.Count > 0)
@@ -184,7 +181,7 @@ public partial class html_ShowPending : System.Web.UI.Page
         {
             bind_enquiry_end_status();
             LinkButton lnk_enquiry_active = (LinkButton)sender;
-            report_id = lnk_enquiry_active.CommandArgument.ToString();
+            report_id = lnk_enquiry_active.CommandArgument;
             HiddenField_close.Value = report_id;
             ModalPopupExtender_delete_close.Show();
         }
@@ -402,7 +399,6 @@ public partial class html_ShowPending : System.Web.UI.Page
             txtamount01.Text = enqamtNew01;
             if (ddlstate != null)
             {
-                dt = new System.Data.DataTable();
                 dt = dbconnect.getData("select distinct s.StateName,s.StateId from States s " +
 "inner join DomesticState ds on ds.StateId=s.StateId inner join  DomesticDistrict dd on dd.SID=ds.StateId" +
 " inner join Cities c on c.DistrictId=dd.DistrictId  where   ds.User_Id=" + User_id + "");
@@ -452,8 +448,8 @@ public partial class html_ShowPending : System.Web.UI.Page
                 {
                     foreach (DataRow dr in empcd.Rows)
                     {
-                        string a = dr["ECode"].ToString();
-                        Ecode = Ecode + a.TrimEnd(',');
+                        string code = dr["ECode"].ToString();
+                        Ecode = Ecode + code.TrimEnd(',');
                     }
                 }
                 for (int i = 0; i < ddl_enquiry_employee_update.Items.Count; i++)
@@ -495,14 +491,14 @@ public partial class html_ShowPending : System.Web.UI.Page
                 custid = "0";
 
             }
-            string Excode = "";
+            string employee_name = "";
             string Ename = "";
             foreach (ListItem li in ddl_enquiry_employee_update.Items)
             {
                 if (li.Selected == true)
                 {
-                    Excode = li.Text;
-                    Ename = Ename + Excode + ',' + ' ';
+                    employee_name = li.Text;
+                    Ename = Ename + employee_name + ',' + ' ';
                 }
             }
             Ename = Ename.TrimEnd(' ');
@@ -526,8 +522,8 @@ public partial class html_ShowPending : System.Web.UI.Page
             {
                 foreach (DataRow dr in empcd.Rows)
                 {
-                    string a = dr["ecode"].ToString();
-                    EmpCode = EmpCode + a.TrimEnd(',');
+                    string code = dr["ecode"].ToString();
+                    EmpCode = EmpCode + code.TrimEnd(',');
                 }
             }
 
@@ -570,11 +566,11 @@ public partial class html_ShowPending : System.Web.UI.Page
                         string query1 = "delete from Add_Multiple_ECode_Debtors1 where InvoiceRowid=@InvoiceRowid and ECode=@ECode";
                         cn.ConnectionString = ConfigurationManager.ConnectionStrings["garrevex_membConnectionString"].ConnectionString;
                         cn.Open();
-                        SqlCommand qw = new SqlCommand(query1, cn);
-                        qw.Parameters.AddWithValue("@InvoiceRowid", rowid);
-                        qw.Parameters.AddWithValue("@ECode", uservalue);
-                        SqlDataAdapter sda = new SqlDataAdapter(qw);
-                        qw.ExecuteNonQuery();
+                        SqlCommand delete_cmd = new SqlCommand(query1, cn);
+                        delete_cmd.Parameters.AddWithValue("@InvoiceRowid", rowid);
+                        delete_cmd.Parameters.AddWithValue("@ECode", uservalue);
+                        SqlDataAdapter sda = new SqlDataAdapter(delete_cmd);
+                        delete_cmd.ExecuteNonQuery();
                         cn.Close();
                     }
                 }
