@@ -67,7 +67,7 @@ public partial class html_TaskUpdate_Delete_approval : System.Web.UI.Page
 
             string query = "delete from Project_sub_sub_stage where subsubstage_id=@subsubstage_id";
 
-            int retVal = ExecuteForSubStage(query, lbl_id.Text.ToString());
+            int retVal = ExecuteForSubStage(query, lbl_id.Text);
 
             if (retVal > 0)
             {
@@ -90,7 +90,7 @@ public partial class html_TaskUpdate_Delete_approval : System.Web.UI.Page
             Label lbl_id = (Label)row.Cells[0].FindControl("lbl_subid");
 
             string query = "update Project_sub_sub_stage set status_delete=0 where subsubstage_id=@subsubstage_id";
-            int retVal = ExecuteForSubStage(query, lbl_id.Text.ToString());
+            int retVal = ExecuteForSubStage(query, lbl_id.Text);
 
             if (retVal > 0)
             {
@@ -138,7 +138,6 @@ public partial class html_TaskUpdate_Delete_approval : System.Web.UI.Page
                                 + " CONVERT(CHAR(10),pss.start_date,105) AS startdate_DATE,pss.start_date,"
                                 + "CONVERT(CHAR(10),pss.PDC_date,105) AS pdc1_DATE, pss.PDC_date, pss.total_days,pss.per_stage_cost as mainstage_cost ,pss.per_stage_cost, [subsubstage_percentages],subsubstage_id ,pms.Mainstage_name,ps.sub_stage_desc,pm.PName FROM [Project_Sub_sub_stage] pss inner join ProjectMain_stages pms on pss.Mainstage_ID=pms.Mainstage_ID inner join Project_Sub_stages ps on pss.substage_id=ps.substage_id inner join Project_master pm on pm.PrID=pms.prid where pss.user_id=" + User_id + " and (status_delete=1)";
           
-            dt = new System.Data.DataTable();
             dt = dbconnect.getData(sql);
             gv_palnningdeatils.DataSource = dt;
             gv_palnningdeatils.DataBind();
