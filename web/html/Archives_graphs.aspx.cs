@@ -57,7 +57,6 @@ public partial class html_Archives_graphs : System.Web.UI.Page
         try
         {
             string qry2 = "SELECT [PrID], [PName] FROM [Project_master] where user_id=" + User_id + " and project_status=0 ";
-            dt = new DataTable();
             dt = dbconnect.getData(qry2);
             if (dt.Rows.Count > 0)
             {
@@ -75,27 +74,21 @@ public partial class html_Archives_graphs : System.Web.UI.Page
         try
         {
             project_name = ddl_projectclientwise.SelectedItem.ToString();            
-            int pri_id = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
+            int pri_id = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
             string graph_type = ddl_graph_type.SelectedItem.ToString();            
             pnl_showinfo.Visible = true;
           
             string qrt1 = "select EName from EmployeeMaster e inner join  Project_master p on p.projectmanager_id=e.EID  where PrID=" + pri_id + "";            
-            dt = new DataTable();
             dt = dbconnect.getData(qrt1);
-            string temp1;
             if (dt.Rows.Count > 0)
             {
-                temp1 = Convert.ToString(dt.Rows[0]["EName"].ToString());
-                emp_name = temp1;
+                emp_name = dt.Rows[0]["EName"].ToString();
             }
             string qrt2 = "select CName from ClientMaster e inner join  Project_master p on p.c_id=e.CID where PrID=" + pri_id + "";
-            DataTable dt1 = new DataTable();
-            dt1 = dbconnect.getData(qrt2);
-            string temp;
+            DataTable dt1 = dbconnect.getData(qrt2);
             if (dt1.Rows.Count > 0)
             {
-                temp = Convert.ToString(dt1.Rows[0]["CName"].ToString());
-                Client_name = temp;
+                Client_name = dt1.Rows[0]["CName"].ToString();
             }
             Bind_chart_data(pri_id, graph_type);
             // The bar chart is filled too, as on a change of graph type, so it is not empty when
@@ -108,7 +101,6 @@ public partial class html_Archives_graphs : System.Web.UI.Page
             // Stages are ordered by Mainstage_ID so the dropdown shows them in the order they were
             // created.
             string query = "SELECT [Mainstage_ID],[Mainstage_name] FROM [Project_Monitor].[dbo].[ProjectMain_stages] where ([user_id] = " + User_id + ") and prid=" + pri_id + "  order by [Mainstage_ID]";
-            dt = new DataTable();
             dt = dbconnect.getData(query);
             ddl_projectmain_stage.DataSource = dt;
             ddl_projectmain_stage.DataBind();
@@ -127,44 +119,41 @@ public partial class html_Archives_graphs : System.Web.UI.Page
             // 30 against planned 60 gives 50.00. If either column is NULL or the planned
             // percentage is zero the result is NULL, which shows up below as an empty string.
             string qry = "select Mainstage_name,(convert(decimal(10,2),((100 * mainstage_progress_percentages)/NULLIF(per_days_percentages,0)))) as t_percenates,per_days_percentages from ProjectMain_stages where prid=" + pri_id + "";
-            dt = new DataTable();
             dt = dbconnect.getData(qry);
             // The graph type is matched by its exact display text, so these strings must match the
             // items in ddl_graph_type.
             if (type == "Pie chart")
             {
-                string[] x = new string[dt.Rows.Count];               // for main stage                     
-                int[] y = new int[dt.Rows.Count];
-                int[] z = new int[dt.Rows.Count];
+                string[] stage_names = new string[dt.Rows.Count];               // for main stage                     
+                int[] actual_per = new int[dt.Rows.Count];
+                int[] planned_per = new int[dt.Rows.Count];
                 
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    x[i] = dt.Rows[i][0].ToString();                    // main stage name store in array
+                    stage_names[i] = dt.Rows[i][0].ToString();                    // main stage name store in array
 
                     string txt = dt.Rows[i][1].ToString();
                     // An empty string here means a NULL column, so it is counted as 0 instead of
                     // failing to convert.
                     if (txt == "")
                     {
-                        int nottest = 0;
-                        y[i] = nottest;
+                        actual_per[i] = 0;
                     }
                     else
                     {
                         // Convert.ToInt32 on a decimal rounds to the nearest whole number, with
                         // halves going to the even one, so 50.50 becomes 50 and 51.50 becomes 52.
-                        y[i] = Convert.ToInt32(dt.Rows[i][1]);
+                        actual_per[i] = Convert.ToInt32(dt.Rows[i][1]);
                     }
 
                     string txt2 = dt.Rows[i][2].ToString();
                     if (txt2 == "")
                     {
-                        int nottest = 0;
-                        z[i] = nottest;
+                        planned_per[i] = 0;
                     }
                     else
                     {
-                        z[i] = Convert.ToInt32(dt.Rows[i][2]);
+                        planned_per[i] = Convert.ToInt32(dt.Rows[i][2]);
                     }
                 }
                 Chart_actual.DataSource = dt;
@@ -223,10 +212,9 @@ public partial class html_Archives_graphs : System.Web.UI.Page
             StringBuilder Assignment_per_dates = new StringBuilder();           
             // The sub-stage id is the chosen one of the main stage selected in the dropdown, so
             // the batch below returns the one result set that is loaded.
-            int ddl_mainstage_id = Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString());               
+            int ddl_mainstage_id = Convert.ToInt32(ddl_projectmain_stage.SelectedValue);               
             string qrt = "select substage_id from Project_Sub_stages where Mainstage_ID=" + ddl_mainstage_id + " and substage_id=" + sub_stage_id + "";
-            DataTable dt_sub_stages_id = new DataTable();
-            dt_sub_stages_id = dbconnect.getData(qrt);
+            DataTable dt_sub_stages_id = dbconnect.getData(qrt);
             int sub_stags_id;
             // Each sub-stage adds its own block of T-SQL to one batch. Every variable name ends
             // with the sub-stage id so the declarations in one batch never collide.
@@ -255,7 +243,6 @@ public partial class html_Archives_graphs : System.Web.UI.Page
                 // line are strings, not dates.
                 Assignment_per_dates.Append("  SELECT convert(char(10),DateValue,105) as DateValue,percenatges FROM @TableOfDates" + sub_stags_id + " ");
             }
-            dt = new DataTable();
             dt = dbconnect.getData(Assignment_per_dates.ToString());
             
             {
@@ -271,7 +258,7 @@ public partial class html_Archives_graphs : System.Web.UI.Page
                         Assign_per = values["percenatges"].ToString();
                         // The planned line is cumulative: daily values of 10, 10, 10 are plotted
                         // as 10, 20, 30.
-                        sum = Convert.ToDouble(Assign_per.ToString()) + sum;
+                        sum = Convert.ToDouble(Assign_per) + sum;
                         Mainstageassign_dates.Add(mdates);
                         Mainstageassign_per_target.Add(sum);
                         
@@ -281,7 +268,6 @@ public partial class html_Archives_graphs : System.Web.UI.Page
         {
             #region Assigned  start dates and completed date and percentages in a project.................
             string qrt_main_stage = "select progress_percentages,add_date from Work_progress where substage_id=" + sub_stage_id + "";
-            dt = new DataTable();
             dt = dbconnect.getData(qrt_main_stage);
              {
                     { 
@@ -311,16 +297,14 @@ public partial class html_Archives_graphs : System.Web.UI.Page
 
                          target_achievement.Series.Add("Series2");
                          target_achievement.Series["Series2"].ChartType = System.Web.UI.DataVisualization.Charting.SeriesChartType.Line;
-                         System.Web.UI.DataVisualization.Charting.DataPointCollection option1;
-                         option1 = target_achievement.Series["Series2"].Points;
+                         System.Web.UI.DataVisualization.Charting.DataPointCollection progress_points;
+                         progress_points = target_achievement.Series["Series2"].Points;
                          
-                        ArrayList del2;
-                         del2 = sub_stage_progress_date;
                         {
 
                             // The work progress series gets its own X values from add_date, so its
                             // points need not line up with the planned dates.
-                            option1.DataBindXY(del2, new System.Collections.IEnumerable[] { sub_stage_progress_percentages });
+                            progress_points.DataBindXY(sub_stage_progress_date, new System.Collections.IEnumerable[] { sub_stage_progress_percentages });
                             
                             target_achievement.Series["Series2"].LegendText = "Work Progress percentages";
         }
@@ -346,7 +330,6 @@ public partial class html_Archives_graphs : System.Web.UI.Page
             // The join matches on both the stage id and prid, so cost rows from another project
             // with the same stage id are left out.
             string qry = "select pms.Mainstage_ID,pms.Mainstage_name,mpc.mainstage_percentage,mpc.mainstage_cost,per_days_percentages,mainstage_progress_percentages from ProjectMain_stages pms inner join mainstage_per_cost mpc on mpc.mainstage_id=pms.Mainstage_ID and pms.prid=mpc.prid where pms.prid=" + pid + " and pms.user_id=" + User_id + "";
-            dt = new DataTable();
             dt = dbconnect.getData(qry);
             if (dt.Rows.Count > 0)
             {
@@ -357,7 +340,7 @@ public partial class html_Archives_graphs : System.Web.UI.Page
 
                 ArrayList dates_per_working_progress = new ArrayList();
 
-                double sum = 0, temp1, sum1 = 0, temp2;
+                double sum = 0, planned_value, sum1 = 0, progress_value;
 
                 dates_per_working_progress.Clear();
                 dates_per.Clear();
@@ -373,14 +356,14 @@ public partial class html_Archives_graphs : System.Web.UI.Page
                     dt1.Rows.Add();
                     // An empty per_days_percentages is written to the bar chart table as 0. The
                     // planned running total only grows when a value is present.
-                    string temp = values["per_days_percentages"].ToString();
-                    if (temp != "")
+                    string planned_text = values["per_days_percentages"].ToString();
+                    if (planned_text != "")
                     {
-                        temp1 = Convert.ToDouble(temp);
-                        sum = temp1 + sum;
-                        agreid_per.Add(temp);
+                        planned_value = Convert.ToDouble(planned_text);
+                        sum = planned_value + sum;
+                        agreid_per.Add(planned_text);
                         dates_per.Add(sum);
-                        dt1.Rows[i]["per_days_percentages"] = temp;
+                        dt1.Rows[i]["per_days_percentages"] = planned_text;
                     }
                     else
                     {
@@ -389,21 +372,21 @@ public partial class html_Archives_graphs : System.Web.UI.Page
                     }  
                     stage_name.Add(values["Mainstage_name"].ToString());
                     dt1.Rows[i]["Mainstage_name"] = values["Mainstage_name"].ToString();
-                    string temp3 = values["mainstage_progress_percentages"].ToString();
+                    string progress_text = values["mainstage_progress_percentages"].ToString();
                     // The actual running total advances on every row, adding 0 when the progress
                     // value is empty, so there is one entry per stage.
-                    if (temp3 != "")
+                    if (progress_text != "")
                     {
-                        temp2 = Convert.ToDouble(temp3);
-                        sum1 = temp2 + sum1;
-                        progress_per.Add(temp3);
+                        progress_value = Convert.ToDouble(progress_text);
+                        sum1 = progress_value + sum1;
+                        progress_per.Add(progress_text);
                         dates_per_working_progress.Add(sum1);
-                        dt1.Rows[i]["mainstage_progress_percentages"] = temp3;
+                        dt1.Rows[i]["mainstage_progress_percentages"] = progress_text;
                     }
                     else
                     {
-                        temp2 = 0;
-                        sum1 = temp2 + sum1; 
+                        progress_value = 0;
+                        sum1 = progress_value + sum1; 
                         dates_per_working_progress.Add(sum1);
                         progress_per.Add("0");
                         dt1.Rows[i]["mainstage_progress_percentages"] = 0;
@@ -427,7 +410,7 @@ public partial class html_Archives_graphs : System.Web.UI.Page
     {
         try
         {
-            int pri_id = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
+            int pri_id = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
             string graph_type = ddl_graph_type.SelectedItem.ToString();
           
             Bind_chart_data(pri_id, graph_type);
@@ -448,7 +431,7 @@ public partial class html_Archives_graphs : System.Web.UI.Page
             // The panel is made visible before the chart is filled, so the chart appears on this
             // postback.
             pnl_line_graph.Visible = true;
-            int substage_id = Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString());
+            int substage_id = Convert.ToInt32(ddl_sub_stages_list.SelectedValue);
             line_graph_dattes(substage_id);  //chart function calling...
         }
         catch (Exception Ex)
@@ -460,12 +443,11 @@ public partial class html_Archives_graphs : System.Web.UI.Page
     {
         try
         {
-            int project_id = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
+            int project_id = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
             // Choosing a new main stage hides the old line graph until a sub-stage from the new
             // list is chosen.
             pnl_line_graph.Visible = false;
-            string qrr = "select [sub_stage_desc],[start_date],[PDC_date],substage_id from [Project_Sub_stages] where [Mainstage_ID]=" + Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString()) + "  and user_id=" + User_id + " and Prid=" + project_id + "";
-            dt = new DataTable();
+            string qrr = "select [sub_stage_desc],[start_date],[PDC_date],substage_id from [Project_Sub_stages] where [Mainstage_ID]=" + Convert.ToInt32(ddl_projectmain_stage.SelectedValue) + "  and user_id=" + User_id + " and Prid=" + project_id + "";
             dt = dbconnect.getData(qrr);
             ddl_sub_stages_list.DataSource = dt;
             ddl_sub_stages_list.DataBind();
