@@ -150,15 +150,15 @@ public partial class html_DebtorsMaster : System.Web.UI.Page
                     EName = li.Text;
                     EmpName += EName + ", ";
                     string ECode = li.Value;
-                    SqlDataAdapter daCust = new SqlDataAdapter("select EEmailid from employeemaster where ECode=@ECode and user_id=@user_id and EID !=@EID", dbconnect.getConnection());
-                    daCust.SelectCommand.Parameters.Add("@ECode", SqlDbType.VarChar).Value = ECode;
-                    daCust.SelectCommand.Parameters.Add("@user_id", SqlDbType.Int).Value = User_id;
-                    daCust.SelectCommand.Parameters.Add("@EID", SqlDbType.Int).Value = empid;
-                    DataTable dtcust = new DataTable();
-                    daCust.Fill(dtcust);
-                    if (dtcust.Rows.Count > 0)
+                    SqlDataAdapter daEmail = new SqlDataAdapter("select EEmailid from employeemaster where ECode=@ECode and user_id=@user_id and EID !=@EID", dbconnect.getConnection());
+                    daEmail.SelectCommand.Parameters.Add("@ECode", SqlDbType.VarChar).Value = ECode;
+                    daEmail.SelectCommand.Parameters.Add("@user_id", SqlDbType.Int).Value = User_id;
+                    daEmail.SelectCommand.Parameters.Add("@EID", SqlDbType.Int).Value = empid;
+                    DataTable dtEmail = new DataTable();
+                    daEmail.Fill(dtEmail);
+                    if (dtEmail.Rows.Count > 0)
                     {
-                        EmailId = dtcust.Rows[0]["EEmailid"].ToString();
+                        EmailId = dtEmail.Rows[0]["EEmailid"].ToString();
                         EmpEmailID = EmpEmailID + EmailId + ",";
                     }
 
