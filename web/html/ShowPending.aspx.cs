@@ -475,10 +475,10 @@ public partial class html_ShowPending : System.Web.UI.Page
             DropDownList ddlstate = (DropDownList)GridView3.Rows[e.RowIndex].FindControl("ddlstate");
             string txtamount12 = ((TextBox)GridView3.Rows[e.RowIndex].FindControl("txtamount12")).Text;
             string txtremark11 = ((TextBox)GridView3.Rows[e.RowIndex].FindControl("txtremark11")).Text;
-            string hdid = ((Label)GridView3.Rows[e.RowIndex].FindControl("lblcid")).Text;
+            string client_id = ((Label)GridView3.Rows[e.RowIndex].FindControl("lblcid")).Text;
             string rowid = ((Label)GridView3.Rows[e.RowIndex].FindControl("lblRowid01")).Text;
             CheckBoxList ddl_enquiry_employee_update = (CheckBoxList)GridView3.Rows[e.RowIndex].FindControl("ddl_enquiry_employee_update");
-            if (hdid != "0")
+            if (client_id != "0")
             {
                 DropDownList ddlcname1 = (DropDownList)GridView3.Rows[e.RowIndex].FindControl("ddlcname");
                 dropcustnm = ddlcname1.SelectedItem.Text;
