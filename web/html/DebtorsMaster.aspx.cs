@@ -150,15 +150,15 @@ public partial class html_DebtorsMaster : System.Web.UI.Page
                     EName = li.Text;
                     EmpName += EName + ", ";
                     string ECode = li.Value;
-                    SqlDataAdapter daCust = new SqlDataAdapter("select EEmailid from employeemaster where ECode=@ECode and user_id=@user_id and EID !=@EID", dbconnect.getConnection());
-                    daCust.SelectCommand.Parameters.Add("@ECode", SqlDbType.VarChar).Value = ECode;
-                    daCust.SelectCommand.Parameters.Add("@user_id", SqlDbType.Int).Value = User_id;
-                    daCust.SelectCommand.Parameters.Add("@EID", SqlDbType.Int).Value = empid;
-                    DataTable dtcust = new DataTable();
-                    daCust.Fill(dtcust);
-                    if (dtcust.Rows.Count > 0)
+                    SqlDataAdapter daEmail = new SqlDataAdapter("select EEmailid from employeemaster where ECode=@ECode and user_id=@user_id and EID !=@EID", dbconnect.getConnection());
+                    daEmail.SelectCommand.Parameters.Add("@ECode", SqlDbType.VarChar).Value = ECode;
+                    daEmail.SelectCommand.Parameters.Add("@user_id", SqlDbType.Int).Value = User_id;
+                    daEmail.SelectCommand.Parameters.Add("@EID", SqlDbType.Int).Value = empid;
+                    DataTable dtEmail = new DataTable();
+                    daEmail.Fill(dtEmail);
+                    if (dtEmail.Rows.Count > 0)
                     {
-                        EmailId = dtcust.Rows[0]["EEmailid"].ToString();
+                        EmailId = dtEmail.Rows[0]["EEmailid"].ToString();
                         EmpEmailID = EmpEmailID + EmailId + ",";
                     }
 
@@ -263,11 +263,11 @@ public partial class html_DebtorsMaster : System.Web.UI.Page
 [WebMethod(EnableSession = true)]
     public static string Bind_custdata_list(string user_id, string CID)
     {
-        System.Data.SqlClient.SqlDataAdapter da = new System.Data.SqlClient.SqlDataAdapter();
+        System.Data.SqlClient.SqlDataAdapter da;
         DataTable dt = new System.Data.DataTable();
-        string temp = "";
+        string client_details = "";
         // Only the signed-in user's own clients are looked up.
-        if (Convert.ToString(HttpContext.Current.Session["User_id"]) != user_id) return temp;
+        if (Convert.ToString(HttpContext.Current.Session["User_id"]) != user_id) return client_details;
         da = new SqlDataAdapter("sp_select_client_wise_datalist", dbconnect.getConnection());
         da.SelectCommand.CommandType = CommandType.StoredProcedure;
 
@@ -275,15 +275,14 @@ public partial class html_DebtorsMaster : System.Web.UI.Page
         da.SelectCommand.Parameters.Add("@cid", SqlDbType.BigInt).Value = CID;
 
 
-        dt = new System.Data.DataTable();
         da.Fill(dt);
         if (dt.Rows.Count > 0)
         {
-            temp = dt.Rows[0]["citypincode"].ToString() + "," + dt.Rows[0]["CAttention"].ToString() + "," + dt.Rows[0]["Emailid"].ToString();
+            client_details = dt.Rows[0]["citypincode"].ToString() + "," + dt.Rows[0]["CAttention"].ToString() + "," + dt.Rows[0]["Emailid"].ToString();
 
         }
 
 
-        return temp;
+        return client_details;
     }
 }
