@@ -28,7 +28,7 @@ public class Common_mail_messages
     public static string Message_admin_to_members1(int userid,string Sender,string Subject,string Customer,string content,string date,string reason = "",string v = "",string projectid = "")
     {
         string senderName = "";
-        string SenderDesignation = "";
+        string SenderSalutation = "";
         string senderFullName = "";
         string new_customer = Customer.TrimEnd(',');
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
@@ -36,8 +36,8 @@ public class Common_mail_messages
         if (dt.Rows.Count > 0)
         {
             senderName = dt.Rows[0]["EName"].ToString();
-            SenderDesignation = dt.Rows[0]["Salutation"].ToString();
-            senderFullName = SenderDesignation + " " +senderName;
+            SenderSalutation = dt.Rows[0]["Salutation"].ToString();
+            senderFullName = SenderSalutation + " " +senderName;
         }
         string msg = "<html><head> <title></title></head><body><table width='600' bordercolor='#999999' align='center' cellpadding='0' cellspacing='0' style='border-collapse:collapse; border:1px solid #333; font-family: Verdana, Geneva, sans-serif;font-size: 13px; line-height:18px; text-decoration:none;color: #000;'>";
         msg += "<tr><td style='padding:0px 20px; '><br />";
@@ -71,7 +71,7 @@ public class Common_mail_messages
                                                              string Quotationno, string Quotationdate,string employeename,string date)
     {
         string senderName = "";
-        string SenderDesignation = "";
+        string SenderSalutation = "";
         string senderFullName = "";
         string new_customer = Customer.TrimEnd(',');
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
@@ -79,8 +79,8 @@ public class Common_mail_messages
         if (dt.Rows.Count > 0)
         {
             senderName = dt.Rows[0]["EName"].ToString();
-            SenderDesignation = dt.Rows[0]["Salutation"].ToString();
-            senderFullName = SenderDesignation + " " + senderName;
+            SenderSalutation = dt.Rows[0]["Salutation"].ToString();
+            senderFullName = SenderSalutation + " " + senderName;
         }
         string msg = "<html><head> <title></title></head><body><table width='600' bordercolor='#999999' align='center' cellpadding='0' cellspacing='0' style='border-collapse:collapse; border:1px solid #333; font-family: Verdana, Geneva, sans-serif;font-size: 13px; line-height:18px; text-decoration:none;color: #000;'>";
         msg += "<tr><td style='padding:0px 20px; '><br />";
@@ -140,15 +140,15 @@ public class Common_mail_messages
     {
         ArrayList arrList = new ArrayList();
         string senderName = "";
-        string SenderDesignation = "";
+        string SenderSalutation = "";
         string senderFullName = "";
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
         DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", (object)_senderEID ?? ""));
         if (dt.Rows.Count > 0)
         {
             senderName = dt.Rows[0]["EName"].ToString();
-            SenderDesignation = dt.Rows[0]["Salutation"].ToString();
-            senderFullName = SenderDesignation + " " + senderName;
+            SenderSalutation = dt.Rows[0]["Salutation"].ToString();
+            senderFullName = SenderSalutation + " " + senderName;
         }
         string Oldtpid = "";
         string emplyoName = "";
@@ -179,7 +179,6 @@ public class Common_mail_messages
         {
             tpidNames = "NULL";
         }
-         dt = new DataTable();
          dt = GetParameterizedData("select oe.TPID,oe.EID,ISNULL(em.Salutation,'')+' '+em.EName as EName,tp.TP_CName,tp.emp_comment,(SELECT [dbo].[ufsFormat] (TP_Date, 'dd Mmm yyyy')) as TP_Date,em.EEmail from other_emp_for_visit oe inner join TourPlanMaster tp on oe.TPID=tp.TPID inner join EmployeeMaster em on em.EID=oe.EID  where oe.TPID in(" + tpidNames + ")", tpidParameters.ToArray());
          if (dt.Rows.Count > 0)
          {
@@ -232,7 +231,7 @@ public class Common_mail_messages
     public static string Message_admin_to_members1_url(int userid, string Sender, string Subject, string Customer, string content, string date)
     {
         string senderName = "";
-        string SenderDesignation = "";
+        string SenderSalutation = "";
         string senderFullName = "";
         string new_customer = Customer.TrimEnd(',');
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
@@ -240,8 +239,8 @@ public class Common_mail_messages
         if (dt.Rows.Count > 0)
         {
             senderName = dt.Rows[0]["EName"].ToString();
-            SenderDesignation = dt.Rows[0]["Salutation"].ToString();
-            senderFullName = SenderDesignation + " " + senderName;
+            SenderSalutation = dt.Rows[0]["Salutation"].ToString();
+            senderFullName = SenderSalutation + " " + senderName;
         }
         string msg = "<html><head> <title></title></head><body><table width='600' bordercolor='#999999' align='center' cellpadding='0' cellspacing='0' style='border-collapse:collapse; border:1px solid #333; font-family: Verdana, Geneva, sans-serif;font-size: 13px; line-height:18px; text-decoration:none;color: #000;'>";
         msg += "<tr><td style='padding:0px 20px; '><br />";
@@ -288,7 +287,7 @@ public class Common_mail_messages
             companymobile = dt.Rows[0]["company_mobile"].ToString();
         }
         string senderName = "";
-        string SenderDesignation = "";
+        string SenderSalutation = "";
         string SenderMail = "";
         string SenderMobile = "";
         string SenderDesig = "";
@@ -298,11 +297,11 @@ public class Common_mail_messages
         if (dt1.Rows.Count > 0)
         {
             senderName = dt1.Rows[0]["EName"].ToString();
-            SenderDesignation = dt1.Rows[0]["Salutation"].ToString();
+            SenderSalutation = dt1.Rows[0]["Salutation"].ToString();
             SenderDesig = dt1.Rows[0]["EDesignation"].ToString();
             SenderMobile = dt1.Rows[0]["mobile"].ToString();
             SenderMail = dt1.Rows[0]["EEmail"].ToString();
-            SenderFullname = SenderDesignation + " " + senderName;
+            SenderFullname = SenderSalutation + " " + senderName;
    
         }
         string msg = "<html><head> <title></title></head><body><table width='650' bordercolor='#999999' align='center' cellpadding='0' cellspacing='0' style='border-collapse:collapse; border:1px solid #333; font-family: Calibri, Geneva, sans-serif;font-size: 13px; line-height:18px; text-decoration:none;color: #000;'>";
@@ -365,15 +364,15 @@ public class Common_mail_messages
     {
         string Sender_Name = "";
         string Sender_Fullname = "";
-        string Sender_Designation = "";
+        string Sender_Salutation = "";
         string new_customer = Customer.TrimEnd(',');
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
         DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", (object)Sender_EID ?? ""));
         if (dt.Rows.Count > 0)
         {
             Sender_Name = dt.Rows[0]["EName"].ToString();
-            Sender_Designation = dt.Rows[0]["Salutation"].ToString();
-            Sender_Fullname = Sender_Designation + " " + Sender_Name;
+            Sender_Salutation = dt.Rows[0]["Salutation"].ToString();
+            Sender_Fullname = Sender_Salutation + " " + Sender_Name;
         }
         string msg = "<html><head> <title></title></head><body><table width='600' bordercolor='#999999' align='center' cellpadding='0' cellspacing='0' style='border-collapse:collapse; border:1px solid #333; font-family: Verdana, Geneva, sans-serif;font-size: 13px; line-height:18px; text-decoration:none;color: #000;'>";
         msg += "<tr><td style='padding:0px 20px; '><br />";
@@ -416,7 +415,7 @@ public class Common_mail_messages
     public static string Message_admin_to_employee_freeservice(int userid, string Sender, string Subject, string Customer, string content, string date, string ID)
     {
         string senderName = "";
-        string SenderDesignation = "";
+        string SenderSalutation = "";
         string senderFullName = "";
         string new_customer = Customer.TrimEnd(',');
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
@@ -424,8 +423,8 @@ public class Common_mail_messages
         if (dt.Rows.Count > 0)
         {
             senderName = dt.Rows[0]["EName"].ToString();
-            SenderDesignation = dt.Rows[0]["Salutation"].ToString();
-            senderFullName = SenderDesignation + " " + senderName;
+            SenderSalutation = dt.Rows[0]["Salutation"].ToString();
+            senderFullName = SenderSalutation + " " + senderName;
         }
         string productname = "";
         string modelname = "";
