@@ -78,20 +78,17 @@ public class NotificationMail
                     fromadd = dt2.Rows[0]["MailID"].ToString();
                     pwd = dt2.Rows[0]["Pwd"].ToString();
 
-                    MailMessage mail = new MailMessage();
-                    // The new MailMessage is discarded at once, so every change below goes onto
-                    // the caller's object.
-                    mail = _mail;
+                    // Every change below goes onto the caller's object.
+                    MailMessage mail = _mail;
                     mail.From = new MailAddress(fromadd);
-                    string emailTo1 = emailTo;
 
                     // Empty entries from doubled or trailing commas are skipped. For example,
                     // "a@x,,b@x," adds two recipients.
-                    foreach (var toss in emailTo1.Split(','))
+                    foreach (var address in emailTo.Split(','))
                     {
-                        if (toss != null && toss != "")
+                        if (address != null && address != "")
                         {
-                            mail.To.Add(toss.ToString());
+                            mail.To.Add(address);
                         }
                     }
                     // With no CC, the monitoring address goes to CC only for account 53 when no To
@@ -115,14 +112,14 @@ public class NotificationMail
                     }
                     mail.IsBodyHtml = true;
                     mail.Subject = emailSubject;
-                    mail.Body = emailMessage.ToString();
+                    mail.Body = emailMessage;
                     mail.BodyEncoding = Encoding.GetEncoding("utf-8");
 
                     //Creating text mail version
-                    AlternateView txt = AlternateView.CreateAlternateViewFromString(Regex.Replace(emailMessage.ToString(), @"<(.|\n)*?>", string.Empty), null, "text/plain");
+                    AlternateView txt = AlternateView.CreateAlternateViewFromString(Regex.Replace(emailMessage, @"<(.|\n)*?>", string.Empty), null, "text/plain");
 
                     //Creating html mail version
-                    AlternateView html = AlternateView.CreateAlternateViewFromString(emailMessage.ToString(), null, "text/html");
+                    AlternateView html = AlternateView.CreateAlternateViewFromString(emailMessage, null, "text/html");
 
                     //Adding alternate view into the message
                     mail.AlternateViews.Add(txt);
@@ -168,18 +165,16 @@ public class NotificationMail
     {
         try
         {
-            MailMessage mail = new MailMessage();
-            mail = _mail;
+            MailMessage mail = _mail;
             mail.From = new MailAddress("sender@mailhost.example");
-            string emailTo1 = emailTo;
 
 
             mail.IsBodyHtml = true;
             mail.Subject = emailSubject;
-            mail.Body = emailMessage.ToString();
+            mail.Body = emailMessage;
             mail.BodyEncoding = Encoding.GetEncoding("utf-8");
-            AlternateView txt = AlternateView.CreateAlternateViewFromString(Regex.Replace(emailMessage.ToString(), @"<(.|\n)*?>", string.Empty), null, "text/plain");
-            AlternateView html = AlternateView.CreateAlternateViewFromString(emailMessage.ToString(), null, "text/html");
+            AlternateView txt = AlternateView.CreateAlternateViewFromString(Regex.Replace(emailMessage, @"<(.|\n)*?>", string.Empty), null, "text/plain");
+            AlternateView html = AlternateView.CreateAlternateViewFromString(emailMessage, null, "text/html");
 
             mail.AlternateViews.Add(txt);
             mail.AlternateViews.Add(html);
@@ -206,15 +201,15 @@ public class NotificationMail
             // earlier call left behind.
             totalcnt += mail.CC.Count();
             totalcnt += mail.Bcc.Count();
-            foreach (var toss in emailTo1.Split(','))
+            foreach (var address in emailTo.Split(','))
             {
-                if (toss != null && toss != "")
+                if (address != null && address != "")
                 {
                     // Each added address increases totalcnt by one. For example, starting at 1,
                     // three recipients give 2, 3 and then 4.
                     if (totalcnt <= 20)
                     {
-                        mail.To.Add(toss.ToString());
+                        mail.To.Add(address);
                     }
                     totalcnt++;
                 }
