@@ -57,8 +57,7 @@ public class Assignedadmin
                 }
             }
         }
-        string A_emailid1 = A_emailid.TrimEnd(',');
-        return A_emailid1;
+        return A_emailid.TrimEnd(',');
     }
 
     public string checkreportedadmin(string user_id, string EID)
@@ -94,16 +93,16 @@ public class Assignedadmin
         }
         else
         {
-            string ADMINEmailDt = "";
+            string employeeType = "";
             DataTable EmailDt = getData("select distinct EEmail, Type from employeemaster where user_id=@user_id  and EID = @EID   ", param("@user_id", user_id), param("@EID", EID));
             if (EmailDt.Rows.Count > 0)
             {
-                ADMINEmailDt = EmailDt.Rows[0]["Type"].ToString();
+                employeeType = EmailDt.Rows[0]["Type"].ToString();
             }
             // When the employee has no reporting line and is not an admin, every admin e-mail of
             // the account is notified. An unknown EID also lands here, because the Type stays
             // empty.
-            if (ADMINEmailDt != "A")
+            if (employeeType != "A")
             {
                 // Unlike checkalledadmin, this query does not require an AdminSignin row.
                 DataTable coming_requests_all_admin = getData("select distinct EEmail from employeemaster where user_id=@user_id  and Type = 'A'  ", param("@user_id", user_id));
@@ -119,8 +118,7 @@ public class Assignedadmin
                 }
             }
         }
-        string A_emailid1 = A_emailid.TrimEnd(',');
-        return A_emailid1;
+        return A_emailid.TrimEnd(',');
     }
 
 
@@ -278,16 +276,15 @@ public class Assignedadmin
         }
         else
         {
-            DataTable emp_id = getData("select EID from employeemaster where user_id=@user_id  and Type = 'A'  ", param("@user_id", user_id));
-            if (emp_id.Rows.Count > 0)
+            DataTable admin_ids = getData("select EID from employeemaster where user_id=@user_id  and Type = 'A'  ", param("@user_id", user_id));
+            if (admin_ids.Rows.Count > 0)
             {
-                foreach (DataRow rva in emp_id.Rows)
+                foreach (DataRow rva in admin_ids.Rows)
                 {
                     reports_ids = reports_ids + rva["EID"].ToString() + ",";
                 }
             }
         }
-        string reported_ids = reports_ids.TrimEnd(',');
-        return reported_ids;
+        return reports_ids.TrimEnd(',');
     }
 }
