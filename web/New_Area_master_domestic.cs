@@ -179,11 +179,11 @@ public class New_Area_master_domestic
                 int j = 0;
                 foreach (DataRow dr in dt.Rows)
                 {
-                    string str1 = dr["CityId"].ToString();
-                    string str2 = dr["CityName"].ToString();
-                    if (str2.Contains(","))
+                    string city_id = dr["CityId"].ToString();
+                    string city_names = dr["CityName"].ToString();
+                    if (city_names.Contains(","))
                     {
-                        string[] strarray = str2.Split(',');
+                        string[] strarray = city_names.Split(',');
                         for (int i = 0; i < strarray.Length; i++)
                         {
                             // Surrounding spaces are removed so "A, B" gives "A" and "B"; an empty
@@ -191,15 +191,15 @@ public class New_Area_master_domestic
                             strarray[i] = strarray[i].Trim();
                             dtable.Rows.Add();
                             dtable.Rows[j]["CityName"] = strarray[i];
-                            dtable.Rows[j]["CityId"] = str1;
+                            dtable.Rows[j]["CityId"] = city_id;
                             j++;
                         }
                     }
                     else
                     {
                         dtable.Rows.Add();
-                        dtable.Rows[j]["CityName"] = str2;
-                        dtable.Rows[j]["CityId"] = str1;
+                        dtable.Rows[j]["CityName"] = city_names;
+                        dtable.Rows[j]["CityId"] = city_id;
                         j++;
                     }
                 }
