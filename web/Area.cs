@@ -83,7 +83,7 @@ public class Area
     /// </summary>
     public string Areawise(string EID, int Userid, string Type)
     {
-        string @DistrictName1 = "";
+        string quotedName = "";
         string ls_districtid="";
         string smSSID = "";
         string smSID = "";
@@ -118,20 +118,20 @@ public class Area
                 // district list, then a state list; the less specific ids are ignored.
                 if (cityid != "")
                 {
-                    DataTable dtDistID = GetDataByLists("select CityName from Cities where CityId in({0})", null, cityid);
+                    DataTable dtCity = GetDataByLists("select CityName from Cities where CityId in({0})", null, cityid);
                     StringBuilder _city = new StringBuilder();
-                    foreach (DataRow dtr in dtDistID.Rows)
+                    foreach (DataRow dtr in dtCity.Rows)
                     {
                         string city = dtr["CityName"].ToString();
                         // A stored city name may itself hold several names separated by commas.
                         // Each part is quoted on its own, so "A, B" becomes 'A','B'.
                         if (city.Contains(','))
                         {
-                            string[] AR = city.Split(',');
-                            for (int i = 0; i < AR.Length; i++)
+                            string[] cityParts = city.Split(',');
+                            for (int i = 0; i < cityParts.Length; i++)
                             {
 
-                                _city.Append("'" + AR[i].Trim() + "',");
+                                _city.Append("'" + cityParts[i].Trim() + "',");
                             }
                         }
                         else
@@ -150,8 +150,8 @@ public class Area
                     _DistrictName = new StringBuilder();
                     foreach (DataRow dtr in dtDistID.Rows)
                     {
-                        @DistrictName1 = "'" + dtr["DistrictName"].ToString() + "',";
-                        _DistrictName.Append(@DistrictName1);
+                        quotedName = "'" + dtr["DistrictName"].ToString() + "',";
+                        _DistrictName.Append(quotedName);
                     }
                     ls_districtid = _DistrictName.ToString();
                     ls_districtid = ls_districtid.TrimEnd(',');
@@ -162,8 +162,8 @@ public class Area
                     _state_name = new StringBuilder();
                     foreach (DataRow dtr in dtstate.Rows)
                     {
-                        @DistrictName1 = "'" + dtr["StateName"].ToString() + "',";
-                        _state_name.Append(@DistrictName1);
+                        quotedName = "'" + dtr["StateName"].ToString() + "',";
+                        _state_name.Append(quotedName);
                     }
                     ls_districtid = _state_name.ToString();
                     ls_districtid = ls_districtid.TrimEnd(',');
@@ -479,7 +479,7 @@ public class Area
 
     public string Emarea(string EID, int Userid, string Type)
     {
-        string AreaList = ""; string areaname2 = "";
+        string AreaList = ""; string areanames = "";
         if (Type == "E" || Type == "VA")
         {
             // For "E" and "VA" the areas are limited to the given employee, and no distinct is
@@ -492,7 +492,7 @@ public class Area
                     AreaList = AreaList + dtr["AreaName"].ToString() + ',';
                 }
             }
-            areaname2 = AreaList.TrimEnd(',');
+            areanames = AreaList.TrimEnd(',');
         }
         else
         {
@@ -505,8 +505,8 @@ public class Area
                     AreaList = AreaList + dtr["AreaName"].ToString() + ',';
                 }
             }
-            areaname2 = AreaList.TrimEnd(',');
+            areanames = AreaList.TrimEnd(',');
         }
-        return areaname2;
+        return areanames;
     }
 }
