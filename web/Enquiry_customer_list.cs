@@ -615,45 +615,45 @@ public class Enquiry_customer_list
             adt.SelectCommand.Parameters.Add("@eid", SqlDbType.BigInt).Value = empid;
             dt = new DataTable();
             adt.Fill(dt);
-            string get_datas = "";
+            string state_id_list = "";
             if (dt.Rows.Count > 0)
             {
                 foreach (DataRow dr in dt.Rows)
                 {
-                    get_datas = get_datas + dr[0].ToString() + ",";
+                    state_id_list = state_id_list + dr[0].ToString() + ",";
                 }
             }
-            string splitdata1 = get_datas.TrimEnd(',');
-            string[] spliteddata2 = splitdata1.Split(',');
+            string state_ids = state_id_list.TrimEnd(',');
+            string[] state_id_items = state_ids.Split(',');
             adt = new SqlDataAdapter("", dbconnect.getConnection());
-            string name1 = "";
-            for (int j = 0; j < spliteddata2.Length; j++)
+            string parameter_names = "";
+            for (int j = 0; j < state_id_items.Length; j++)
             {
-                name1 = name1 + "@id" + j + ",";
-                adt.SelectCommand.Parameters.Add("@id" + j, SqlDbType.VarChar).Value = spliteddata2[j].ToString();
+                parameter_names = parameter_names + "@id" + j + ",";
+                adt.SelectCommand.Parameters.Add("@id" + j, SqlDbType.VarChar).Value = state_id_items[j];
             }
-            string final_id = name1.TrimEnd(',');
-            adt.SelectCommand.CommandText = "select StateName from States where StateId in (" + final_id + ")";
+            string id_parameters = parameter_names.TrimEnd(',');
+            adt.SelectCommand.CommandText = "select StateName from States where StateId in (" + id_parameters + ")";
             dt = new DataTable();
             adt.Fill(dt);
-            string get_data1 = "", get_data3 = "";
+            string state_name_list = "", state_name = "";
             if (dt.Rows.Count > 0)
             {
                 foreach (DataRow dr in dt.Rows)
                 {
-                    get_data3 = dr[0].ToString();
-                    get_data3 = get_data3.TrimEnd(',');
-                    get_data1 = get_data1 + get_data3 + ",";
+                    state_name = dr[0].ToString();
+                    state_name = state_name.TrimEnd(',');
+                    state_name_list = state_name_list + state_name + ",";
                 }
             }
-            if (get_data1 != "")
+            if (state_name_list != "")
             {
-                string splitdata11 = get_data1.TrimEnd(',');
-                string[] spliteddata12 = splitdata11.Split(',');
+                string state_names = state_name_list.TrimEnd(',');
+                string[] state_name_items = state_names.Split(',');
 
-                for (int j = 0; j < spliteddata12.Length; j++)
+                for (int j = 0; j < state_name_items.Length; j++)
                 {
-                    ddl_Emp_state_name_list.Items.Insert(j, spliteddata12[j].TrimEnd(' ').TrimStart(' ').Replace("'",""));
+                    ddl_Emp_state_name_list.Items.Insert(j, state_name_items[j].TrimEnd(' ').TrimStart(' ').Replace("'",""));
                 }
 
                 //Here start of sorting algorithm
@@ -724,13 +724,13 @@ public class Enquiry_customer_list
             }
             else
             {
-                string get_id_emp = "";
+                string area_names = "";
                 Area ar = new Area();
-                get_id_emp = ar.Areawise(empid,Convert.ToInt32(user_id), "E");
+                area_names = ar.Areawise(empid,Convert.ToInt32(user_id), "E");
                 ddl_customer_city_name.Items.Clear();
                 ddl_customer_city_name.Items.Insert(0, "-Select-");
-                adt = new SqlDataAdapter("SELECT distinct(CrCity) as CrCity from CustomerMaster  where user_id=@user_id and CrName not like 'Leave' and CrName not like 'Holiday' and (CrCity in(" + get_id_emp + ") or CrState in(" + get_id_emp + "))" +
-                "  union  select distinct district as CrCity from EnquiryMaster where user_id=@user_id  and district!='' and (district in(" + get_id_emp + ") or CrState in(" + get_id_emp + "))" +
+                adt = new SqlDataAdapter("SELECT distinct(CrCity) as CrCity from CustomerMaster  where user_id=@user_id and CrName not like 'Leave' and CrName not like 'Holiday' and (CrCity in(" + area_names + ") or CrState in(" + area_names + "))" +
+                "  union  select distinct district as CrCity from EnquiryMaster where user_id=@user_id  and district!='' and (district in(" + area_names + ") or CrState in(" + area_names + "))" +
                 "   order by CrCity", dbconnect.getConnection());
                 adt.SelectCommand.Parameters.Add("@user_id", SqlDbType.BigInt).Value = user_id;
                 dt = new DataTable();
@@ -1152,7 +1152,7 @@ public class Enquiry_customer_list
             cn.ConnectionString = ConfigurationManager.ConnectionStrings["garrevex_membConnectionString"].ConnectionString;
             string EID = dbconnect.ExecScal("select EID from EmployeeMaster where user_id=" + user_id + " and ECode='" + (ecode ?? "").Replace("'", "''") + "'");
             string objective = "Enquiry / Quotation"; DateTime myDate = Convert.ToDateTime(date);
-            string dt = myDate.ToString("MM/dd/yyyy");
+            string editdate = myDate.ToString("MM/dd/yyyy");
             int tp_flag = 2;
             SqlCommand cmd = new SqlCommand("SpTourPlanMaster", cn);
             cmd.CommandType = CommandType.StoredProcedure;
@@ -1166,7 +1166,7 @@ public class Enquiry_customer_list
             cmd.Parameters.Add("@flag", SqlDbType.Int).Value = tp_flag;
             cmd.Parameters.Add("@EID", SqlDbType.Int).Value = EID;
             cmd.Parameters.Add("@CID", SqlDbType.Int).Value = cust_id;
-            cmd.Parameters.Add("@editdate", SqlDbType.VarChar).Value = dt;
+            cmd.Parameters.Add("@editdate", SqlDbType.VarChar).Value = editdate;
             cmd.Parameters.Add("@status", SqlDbType.VarChar).Value = "Working";
             cmd.Parameters.Add("@reference", SqlDbType.VarChar).Value = enq_quotationno;
             if (enq_quotationno == "Enquiry")
