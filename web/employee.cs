@@ -243,7 +243,7 @@ public class employee
     /// </summary>
     public string find_admin_list_eid(string user_id )
     {
-        string name = "";
+        string eid_list = "";
         string eid = "";
         try
         {
@@ -265,12 +265,12 @@ public class employee
 
                 foreach (DataRow item in dt.Rows)
                 {
-                    name += item[0].ToString() + ",";
+                    eid_list += item[0].ToString() + ",";
                 }
             }
 
             // Only trailing commas are trimmed, so "4,9," becomes "4,9".
-            eid = name.TrimEnd(',');
+            eid = eid_list.TrimEnd(',');
         }
         catch (Exception ex)
         {
@@ -288,7 +288,7 @@ public class employee
     /// </summary>
     public string find_Assigned_Employee_list_eid(string user_id,string rowid, string subject)
     {
-        string name = "";
+        string eid_list = "";
         string eid = "";
         try
         {
@@ -356,12 +356,12 @@ public class employee
 
                 foreach (DataRow item in dt.Rows)
                 {
-                    name += item[0].ToString() + ",";
+                    eid_list += item[0].ToString() + ",";
                 }
             }
 
 
-            eid = name.TrimEnd(',');
+            eid = eid_list.TrimEnd(',');
         }
         catch (Exception ex)
         {
@@ -379,8 +379,8 @@ public class employee
     /// </summary>
     public string find_Assigned_Employee_list_emails(string user_id, string rowid,string subject)
     {
-        string name = "";
-        string eid = "";
+        string email_list = "";
+        string emails = "";
         try
         {
 
@@ -444,19 +444,19 @@ public class employee
 
                 foreach (DataRow item in dt.Rows)
                 {
-                    name += item[0].ToString() + ",";
+                    email_list += item[0].ToString() + ",";
                 }
             }
 
 
-            eid = name.TrimEnd(',');
+            emails = email_list.TrimEnd(',');
         }
         catch (Exception ex)
         {
             ErrorLog.write(ex);
         }
 
-        return eid;
+        return emails;
     }
 
 
@@ -470,9 +470,9 @@ public class employee
     /// Fills a department drop-down with a "-Select-" entry first, and returns the same control.
     /// This method has no try block, so database errors reach the caller.
     /// </summary>
-    public DropDownList Fill_DepartmentNames(DropDownList cmbCustomer, int user_id)
+    public DropDownList Fill_DepartmentNames(DropDownList cmbDepartment, int user_id)
     {
-        cmbCustomer.Items.Clear();
+        cmbDepartment.Items.Clear();
         adt = new SqlDataAdapter("Sp_select_DepartmentName", dbconnect.getConnection());
 
         adt.SelectCommand.CommandType = CommandType.StoredProcedure;
@@ -489,14 +489,14 @@ public class employee
             dr["DeptName"] = "-Select-";
             dt.Rows.InsertAt(dr, 0);
 
-            cmbCustomer.DataSource = dt;
-            cmbCustomer.DataTextField = "DeptName";
-            cmbCustomer.DataValueField = "DeptId";
-            cmbCustomer.DataBind();
+            cmbDepartment.DataSource = dt;
+            cmbDepartment.DataTextField = "DeptName";
+            cmbDepartment.DataValueField = "DeptId";
+            cmbDepartment.DataBind();
 
             
         }
-        return cmbCustomer;
+        return cmbDepartment;
     }
 
 
