@@ -32,7 +32,7 @@ public class Common_mail_messages
         string senderFullName = "";
         string new_customer = Customer.TrimEnd(',');
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
-        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", (object)Sender ?? ""));
+        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", Sender ?? ""));
         if (dt.Rows.Count > 0)
         {
             senderName = dt.Rows[0]["EName"].ToString();
@@ -75,7 +75,7 @@ public class Common_mail_messages
         string senderFullName = "";
         string new_customer = Customer.TrimEnd(',');
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
-        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", (object)Sender ?? ""));
+        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", Sender ?? ""));
         if (dt.Rows.Count > 0)
         {
             senderName = dt.Rows[0]["EName"].ToString();
@@ -143,7 +143,7 @@ public class Common_mail_messages
         string SenderSalutation = "";
         string senderFullName = "";
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
-        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", (object)_senderEID ?? ""));
+        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", _senderEID ?? ""));
         if (dt.Rows.Count > 0)
         {
             senderName = dt.Rows[0]["EName"].ToString();
@@ -235,7 +235,7 @@ public class Common_mail_messages
         string senderFullName = "";
         string new_customer = Customer.TrimEnd(',');
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
-        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", (object)Sender ?? ""));
+        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", Sender ?? ""));
         if (dt.Rows.Count > 0)
         {
             senderName = dt.Rows[0]["EName"].ToString();
@@ -278,7 +278,7 @@ public class Common_mail_messages
         string companywebsite = "";
         string companymobile = "";
         string query = "select Company_name,company_address,companyweb_site,company_mobile from tb_admin_user where user_id=@user_id ";
-        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", (object)user_id ?? ""));
+        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", user_id ?? ""));
         if (dt.Rows.Count > 0)
         {
             companyname = dt.Rows[0]["Company_name"].ToString();
@@ -293,7 +293,7 @@ public class Common_mail_messages
         string SenderDesig = "";
         string SenderFullname = "";
         string query1 = "select EName,Salutation,EDesignation,mobile,EEmail from employeemaster where user_id=@user_id and EID=@EID";
-        DataTable dt1 = GetParameterizedData(query1, new SqlParameter("@user_id", userid), new SqlParameter("@EID", (object)Sender ?? ""));
+        DataTable dt1 = GetParameterizedData(query1, new SqlParameter("@user_id", userid), new SqlParameter("@EID", Sender ?? ""));
         if (dt1.Rows.Count > 0)
         {
             senderName = dt1.Rows[0]["EName"].ToString();
@@ -367,7 +367,7 @@ public class Common_mail_messages
         string Sender_Salutation = "";
         string new_customer = Customer.TrimEnd(',');
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
-        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", (object)Sender_EID ?? ""));
+        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", Sender_EID ?? ""));
         if (dt.Rows.Count > 0)
         {
             Sender_Name = dt.Rows[0]["EName"].ToString();
@@ -419,7 +419,7 @@ public class Common_mail_messages
         string senderFullName = "";
         string new_customer = Customer.TrimEnd(',');
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
-        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", (object)Sender ?? ""));
+        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", Sender ?? ""));
         if (dt.Rows.Count > 0)
         {
             senderName = dt.Rows[0]["EName"].ToString();
@@ -454,7 +454,7 @@ public class Common_mail_messages
         msg += "<tr><td style='padding:0px 20px; '><br />";
         msg += "<table align='left' cellspacing=2 cellpadding=2 border=1 style='background - color:White;font-family: Verdana, Geneva, sans-serif;font-size: 13px; line-height:18px; text-decoration:none;' width='98%'> <tr> <td> <b>Product Name</b> </td> <td> <b>Model Name</b> </td> </tr>";
         string query1 = "select pm.Product_Name, pm.[Model Name] as model from invoice_mul_items im inner join ProductMaster pm on im.PID = pm.PID where im.invoice_id = @invoice_id";
-        DataTable dt1 = GetParameterizedData(query1, new SqlParameter("@invoice_id", (object)ID ?? ""));
+        DataTable dt1 = GetParameterizedData(query1, new SqlParameter("@invoice_id", ID ?? ""));
         if (dt1.Rows.Count > 0)
         {
             foreach (DataRow dr in dt1.Rows)
