@@ -171,8 +171,8 @@ public class CustomerList
                 DataTable dtCode = GetParameterizedData("select Ccode from complaintform where comid=@comid and user_id=@user_id", new SqlParameter("@comid", Macode), BigIntParameter("@user_id", user_id));
                 Custcode = dtCode.Rows.Count > 0 ? dtCode.Rows[0][0].ToString() : "";
                 int counSTR = Custcode.Length;
-                string stu = Custcode.Substring(1, counSTR - 1);
-                int no = Convert.ToInt32(stu) + 1;
+                string digits = Custcode.Substring(1, counSTR - 1);
+                int no = Convert.ToInt32(digits) + 1;
                 Custcode = "C"+ no.ToString("00");
                 txtcid.Text = Custcode;
             }
