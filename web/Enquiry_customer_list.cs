@@ -20,13 +20,13 @@ public class Enquiry_customer_list
         adt.SelectCommand.Parameters.Add("@eid", SqlDbType.BigInt).Value = eid;
         dt = new DataTable();
         adt.Fill(dt);
-        string select = "";
+        string product_names = "";
         string res = "";
         foreach (DataRow dr in dt.Rows)
         {
-            select = select + "'" + dr["Product_Name"].ToString() + "',";
+            product_names = product_names + "'" + dr["Product_Name"].ToString() + "',";
         }
-        res = select.TrimEnd(',');
+        res = product_names.TrimEnd(',');
         return res;
     }
     public void bind_customerMaster_name_list(DropDownList ddlcust_name_cid_list, string user_id)
