@@ -28,16 +28,16 @@ public class Common_mail_messages
     public static string Message_admin_to_members1(int userid,string Sender,string Subject,string Customer,string content,string date,string reason = "",string v = "",string projectid = "")
     {
         string senderName = "";
-        string SenderDesignation = "";
+        string SenderSalutation = "";
         string senderFullName = "";
         string new_customer = Customer.TrimEnd(',');
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
-        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", (object)Sender ?? ""));
+        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", Sender ?? ""));
         if (dt.Rows.Count > 0)
         {
             senderName = dt.Rows[0]["EName"].ToString();
-            SenderDesignation = dt.Rows[0]["Salutation"].ToString();
-            senderFullName = SenderDesignation + " " +senderName;
+            SenderSalutation = dt.Rows[0]["Salutation"].ToString();
+            senderFullName = SenderSalutation + " " +senderName;
         }
         string msg = "<html><head> <title></title></head><body><table width='600' bordercolor='#999999' align='center' cellpadding='0' cellspacing='0' style='border-collapse:collapse; border:1px solid #333; font-family: Verdana, Geneva, sans-serif;font-size: 13px; line-height:18px; text-decoration:none;color: #000;'>";
         msg += "<tr><td style='padding:0px 20px; '><br />";
@@ -71,16 +71,16 @@ public class Common_mail_messages
                                                              string Quotationno, string Quotationdate,string employeename,string date)
     {
         string senderName = "";
-        string SenderDesignation = "";
+        string SenderSalutation = "";
         string senderFullName = "";
         string new_customer = Customer.TrimEnd(',');
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
-        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", (object)Sender ?? ""));
+        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", Sender ?? ""));
         if (dt.Rows.Count > 0)
         {
             senderName = dt.Rows[0]["EName"].ToString();
-            SenderDesignation = dt.Rows[0]["Salutation"].ToString();
-            senderFullName = SenderDesignation + " " + senderName;
+            SenderSalutation = dt.Rows[0]["Salutation"].ToString();
+            senderFullName = SenderSalutation + " " + senderName;
         }
         string msg = "<html><head> <title></title></head><body><table width='600' bordercolor='#999999' align='center' cellpadding='0' cellspacing='0' style='border-collapse:collapse; border:1px solid #333; font-family: Verdana, Geneva, sans-serif;font-size: 13px; line-height:18px; text-decoration:none;color: #000;'>";
         msg += "<tr><td style='padding:0px 20px; '><br />";
@@ -140,15 +140,15 @@ public class Common_mail_messages
     {
         ArrayList arrList = new ArrayList();
         string senderName = "";
-        string SenderDesignation = "";
+        string SenderSalutation = "";
         string senderFullName = "";
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
-        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", (object)_senderEID ?? ""));
+        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", _senderEID ?? ""));
         if (dt.Rows.Count > 0)
         {
             senderName = dt.Rows[0]["EName"].ToString();
-            SenderDesignation = dt.Rows[0]["Salutation"].ToString();
-            senderFullName = SenderDesignation + " " + senderName;
+            SenderSalutation = dt.Rows[0]["Salutation"].ToString();
+            senderFullName = SenderSalutation + " " + senderName;
         }
         string Oldtpid = "";
         string emplyoName = "";
@@ -179,7 +179,6 @@ public class Common_mail_messages
         {
             tpidNames = "NULL";
         }
-         dt = new DataTable();
          dt = GetParameterizedData("select oe.TPID,oe.EID,ISNULL(em.Salutation,'')+' '+em.EName as EName,tp.TP_CName,tp.emp_comment,(SELECT [dbo].[ufsFormat] (TP_Date, 'dd Mmm yyyy')) as TP_Date,em.EEmail from other_emp_for_visit oe inner join TourPlanMaster tp on oe.TPID=tp.TPID inner join EmployeeMaster em on em.EID=oe.EID  where oe.TPID in(" + tpidNames + ")", tpidParameters.ToArray());
          if (dt.Rows.Count > 0)
          {
@@ -232,16 +231,16 @@ public class Common_mail_messages
     public static string Message_admin_to_members1_url(int userid, string Sender, string Subject, string Customer, string content, string date)
     {
         string senderName = "";
-        string SenderDesignation = "";
+        string SenderSalutation = "";
         string senderFullName = "";
         string new_customer = Customer.TrimEnd(',');
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
-        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", (object)Sender ?? ""));
+        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", Sender ?? ""));
         if (dt.Rows.Count > 0)
         {
             senderName = dt.Rows[0]["EName"].ToString();
-            SenderDesignation = dt.Rows[0]["Salutation"].ToString();
-            senderFullName = SenderDesignation + " " + senderName;
+            SenderSalutation = dt.Rows[0]["Salutation"].ToString();
+            senderFullName = SenderSalutation + " " + senderName;
         }
         string msg = "<html><head> <title></title></head><body><table width='600' bordercolor='#999999' align='center' cellpadding='0' cellspacing='0' style='border-collapse:collapse; border:1px solid #333; font-family: Verdana, Geneva, sans-serif;font-size: 13px; line-height:18px; text-decoration:none;color: #000;'>";
         msg += "<tr><td style='padding:0px 20px; '><br />";
@@ -279,7 +278,7 @@ public class Common_mail_messages
         string companywebsite = "";
         string companymobile = "";
         string query = "select Company_name,company_address,companyweb_site,company_mobile from tb_admin_user where user_id=@user_id ";
-        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", (object)user_id ?? ""));
+        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", user_id ?? ""));
         if (dt.Rows.Count > 0)
         {
             companyname = dt.Rows[0]["Company_name"].ToString();
@@ -288,21 +287,21 @@ public class Common_mail_messages
             companymobile = dt.Rows[0]["company_mobile"].ToString();
         }
         string senderName = "";
-        string SenderDesignation = "";
+        string SenderSalutation = "";
         string SenderMail = "";
         string SenderMobile = "";
         string SenderDesig = "";
         string SenderFullname = "";
         string query1 = "select EName,Salutation,EDesignation,mobile,EEmail from employeemaster where user_id=@user_id and EID=@EID";
-        DataTable dt1 = GetParameterizedData(query1, new SqlParameter("@user_id", userid), new SqlParameter("@EID", (object)Sender ?? ""));
+        DataTable dt1 = GetParameterizedData(query1, new SqlParameter("@user_id", userid), new SqlParameter("@EID", Sender ?? ""));
         if (dt1.Rows.Count > 0)
         {
             senderName = dt1.Rows[0]["EName"].ToString();
-            SenderDesignation = dt1.Rows[0]["Salutation"].ToString();
+            SenderSalutation = dt1.Rows[0]["Salutation"].ToString();
             SenderDesig = dt1.Rows[0]["EDesignation"].ToString();
             SenderMobile = dt1.Rows[0]["mobile"].ToString();
             SenderMail = dt1.Rows[0]["EEmail"].ToString();
-            SenderFullname = SenderDesignation + " " + senderName;
+            SenderFullname = SenderSalutation + " " + senderName;
    
         }
         string msg = "<html><head> <title></title></head><body><table width='650' bordercolor='#999999' align='center' cellpadding='0' cellspacing='0' style='border-collapse:collapse; border:1px solid #333; font-family: Calibri, Geneva, sans-serif;font-size: 13px; line-height:18px; text-decoration:none;color: #000;'>";
@@ -365,15 +364,15 @@ public class Common_mail_messages
     {
         string Sender_Name = "";
         string Sender_Fullname = "";
-        string Sender_Designation = "";
+        string Sender_Salutation = "";
         string new_customer = Customer.TrimEnd(',');
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
-        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", (object)Sender_EID ?? ""));
+        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", Sender_EID ?? ""));
         if (dt.Rows.Count > 0)
         {
             Sender_Name = dt.Rows[0]["EName"].ToString();
-            Sender_Designation = dt.Rows[0]["Salutation"].ToString();
-            Sender_Fullname = Sender_Designation + " " + Sender_Name;
+            Sender_Salutation = dt.Rows[0]["Salutation"].ToString();
+            Sender_Fullname = Sender_Salutation + " " + Sender_Name;
         }
         string msg = "<html><head> <title></title></head><body><table width='600' bordercolor='#999999' align='center' cellpadding='0' cellspacing='0' style='border-collapse:collapse; border:1px solid #333; font-family: Verdana, Geneva, sans-serif;font-size: 13px; line-height:18px; text-decoration:none;color: #000;'>";
         msg += "<tr><td style='padding:0px 20px; '><br />";
@@ -416,16 +415,16 @@ public class Common_mail_messages
     public static string Message_admin_to_employee_freeservice(int userid, string Sender, string Subject, string Customer, string content, string date, string ID)
     {
         string senderName = "";
-        string SenderDesignation = "";
+        string SenderSalutation = "";
         string senderFullName = "";
         string new_customer = Customer.TrimEnd(',');
         string query = "select EName,Salutation from employeemaster where user_id=@user_id and EID=@EID";
-        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", (object)Sender ?? ""));
+        DataTable dt = GetParameterizedData(query, new SqlParameter("@user_id", userid), new SqlParameter("@EID", Sender ?? ""));
         if (dt.Rows.Count > 0)
         {
             senderName = dt.Rows[0]["EName"].ToString();
-            SenderDesignation = dt.Rows[0]["Salutation"].ToString();
-            senderFullName = SenderDesignation + " " + senderName;
+            SenderSalutation = dt.Rows[0]["Salutation"].ToString();
+            senderFullName = SenderSalutation + " " + senderName;
         }
         string productname = "";
         string modelname = "";
@@ -455,7 +454,7 @@ public class Common_mail_messages
         msg += "<tr><td style='padding:0px 20px; '><br />";
         msg += "<table align='left' cellspacing=2 cellpadding=2 border=1 style='background - color:White;font-family: Verdana, Geneva, sans-serif;font-size: 13px; line-height:18px; text-decoration:none;' width='98%'> <tr> <td> <b>Product Name</b> </td> <td> <b>Model Name</b> </td> </tr>";
         string query1 = "select pm.Product_Name, pm.[Model Name] as model from invoice_mul_items im inner join ProductMaster pm on im.PID = pm.PID where im.invoice_id = @invoice_id";
-        DataTable dt1 = GetParameterizedData(query1, new SqlParameter("@invoice_id", (object)ID ?? ""));
+        DataTable dt1 = GetParameterizedData(query1, new SqlParameter("@invoice_id", ID ?? ""));
         if (dt1.Rows.Count > 0)
         {
             foreach (DataRow dr in dt1.Rows)
