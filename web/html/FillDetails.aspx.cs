@@ -280,12 +280,6 @@ public partial class html_FillDetails : System.Web.UI.Page
         {
             DataSet ds = new DataSet();
 
-            SqlParameter p1 = new SqlParameter();
-            string ss = ddl_sub_stages_list.SelectedValue.ToString();
-            string pd = ddl_projectclientwise.SelectedValue.ToString();
-
-            p1.ParameterName = "@result";
-
             SqlDataAdapter cmd1 = new SqlDataAdapter("sp_select_progress", dbconnect.getConnection());
             cmd1.SelectCommand.CommandType = CommandType.StoredProcedure;
             cmd1.SelectCommand.Parameters.Add(new SqlParameter("@substage_id", SqlDbType.Int, 1));
@@ -424,7 +418,7 @@ public partial class html_FillDetails : System.Web.UI.Page
     {
         try
         {
-            GridViewRow row = (GridViewRow)gv_dailytimesheet.Rows[e.RowIndex];
+            GridViewRow row = gv_dailytimesheet.Rows[e.RowIndex];
 
             TextBox txtProgress_desc = (TextBox)row.FindControl("txt_Work_progress");
             TextBox txt_progress_percentages = (TextBox)row.FindControl("txt_progress_time");
@@ -462,13 +456,12 @@ public partial class html_FillDetails : System.Web.UI.Page
     {
         try
         {
-            GridViewRow row = (GridViewRow)gv_dailytimesheet.Rows[e.RowIndex];
+            GridViewRow row = gv_dailytimesheet.Rows[e.RowIndex];
 
             Label lbl_workprogress_id = (Label)row.FindControl("lbl_workprogress_id");
 
             string subsubstage_id = "";
 
-            dt = new DataTable();
             dt = dbconnect.getData("select subsubstage_id from Work_progress where work_progress_id=" + ToSqlId(lbl_workprogress_id.Text));
             if (dt.Rows.Count > 0)
             {
@@ -501,9 +494,8 @@ public partial class html_FillDetails : System.Web.UI.Page
     {
         try
         {
-            string ss = ddl_sub_stages_list.SelectedValue.ToString();
+            string ss = ddl_sub_stages_list.SelectedValue;
             string query = "select per_stage_cost from Project_Sub_stages where substage_id=" + ToSqlId(ss) + " and user_id=" + User_id;
-            dt = new DataTable();
             dt = dbconnect.getData(query);
 
             int stage_cost = 0;
@@ -621,7 +613,6 @@ public partial class html_FillDetails : System.Web.UI.Page
             ddl_itemlist.Items.Clear();
             ddl_itemlist.Items.Insert(0, new ListItem("- Select -"));
 
-            dt = new DataTable();
             string itemlist = "select item_id,item_name from stock_master where item_balance!=0 and user_id=" + User_id;
             dt = dbconnect.getData(itemlist);
             ddl_itemlist.DataSource = dt;
@@ -638,14 +629,13 @@ public partial class html_FillDetails : System.Web.UI.Page
         {
             Bind_item_list();
 
-            int _project_main_stage_id = Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString());
-            int _project_client_wise_id = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
-            int _client_id = Convert.ToInt32(ddl_client.SelectedValue.ToString());
-            int _project_sub_stage_id = Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString());
+            int _project_main_stage_id = Convert.ToInt32(ddl_projectmain_stage.SelectedValue);
+            int _project_client_wise_id = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
+            int _client_id = Convert.ToInt32(ddl_client.SelectedValue);
+            int _project_sub_stage_id = Convert.ToInt32(ddl_sub_stages_list.SelectedValue);
 
             string query1 = "select SUM(progress_percentages) as total  from Work_progress where  ([user_id]=" + User_id + ") and( prid=" + _project_client_wise_id + ")and Mainstage_ID=" + _project_main_stage_id + " and substage_id=" + _project_sub_stage_id;
             string style_total_per = "";
-            dt = new DataTable();
             dt = dbconnect.getData(query1);
             if (dt.Rows.Count > 0)
             {
@@ -691,8 +681,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                     popup_for_date_approval.Show();
                 }
                 lbl_message.Text = "";
-                string startend_date = "select [sub_stage_desc],convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,substage_percentages from [Project_Sub_stages] where substage_id=" + Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString()) + "  and user_id=" + User_id;
-                dt = new DataTable();
+                string startend_date = "select [sub_stage_desc],convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,substage_percentages from [Project_Sub_stages] where substage_id=" + Convert.ToInt32(ddl_sub_stages_list.SelectedValue) + "  and user_id=" + User_id;
                 dt = dbconnect.getData(startend_date);
                 if (dt.Rows.Count > 0)
                 {
@@ -713,7 +702,7 @@ public partial class html_FillDetails : System.Web.UI.Page
 
                 if (sub_stage_per != "")
                 {
-                    total_sub_stage_wise_pers = Convert.ToInt32(sub_stage_per.ToString());
+                    total_sub_stage_wise_pers = Convert.ToInt32(sub_stage_per);
 
                 }
 
@@ -727,9 +716,6 @@ public partial class html_FillDetails : System.Web.UI.Page
                     DateTime dt;
                     dt = new DateTime();
 
-                    DateTime dt2;
-                    dt2 = new DateTime();
-
                     DateTime sss;
                     sss = new DateTime();
 
@@ -739,8 +725,8 @@ public partial class html_FillDetails : System.Web.UI.Page
 
                     }
 
-                    string curentdate = System.Convert.ToString(System.DateTime.Now.ToString("dd/MM/yyyy"));
-                    string curpdcdate = System.Convert.ToString(dt.ToString("dd/MM/yyyy"));
+                    string curentdate = System.DateTime.Now.ToString("dd/MM/yyyy");
+                    string curpdcdate = dt.ToString("dd/MM/yyyy");
                     sss = System.DateTime.Now;
                     DateTime ss5 = sss.AddDays(5);
 
@@ -879,7 +865,6 @@ public partial class html_FillDetails : System.Web.UI.Page
         adp.SelectCommand.Parameters.Add("@user_id", SqlDbType.BigInt).Value = user_id;
         adp.SelectCommand.Parameters.Add("@cid", SqlDbType.BigInt).Value = CID;
         adp.SelectCommand.Parameters.Add("@eid", SqlDbType.BigInt).Value = EID;
-        dt = new DataTable();
         adp.Fill(dt);
 
         if (dt.Rows.Count > 0)
@@ -1100,7 +1085,6 @@ public partial class html_FillDetails : System.Web.UI.Page
         try
         {
             string startend_date = "select [sub_stage_desc],convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,substage_percentages from [Project_Sub_stages] where substage_id=" + ToSqlId(substage_id) + "  and user_id=" + ToSqlId(user_id);
-            dt = new DataTable();
             dt = dbconnect.getData(startend_date);
             if (dt.Rows.Count > 0)
             {
@@ -1127,7 +1111,6 @@ public partial class html_FillDetails : System.Web.UI.Page
         try
         {
             string startend_date = "select [sub_stage_desc],convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,substage_percentages from [Project_Sub_stages] where substage_id=" + ToSqlId(substage_id) + "  and user_id=" + ToSqlId(user_id);
-            dt = new DataTable();
             dt = dbconnect.getData(startend_date);
             if (dt.Rows.Count > 0)
             {
@@ -1144,7 +1127,7 @@ public partial class html_FillDetails : System.Web.UI.Page
 
             if (sub_stage_total_per != "")
             {
-                total_sub_stage_wise_pers = Convert.ToInt32(sub_stage_total_per.ToString());
+                total_sub_stage_wise_pers = Convert.ToInt32(sub_stage_total_per);
 
             }
 
@@ -1165,8 +1148,8 @@ public partial class html_FillDetails : System.Web.UI.Page
 
                 dt2 = pdc_date;
 
-                string curent_date = System.Convert.ToString(System.DateTime.Now.ToString("dd/MM/yyyy"));
-                string curentpdc_date = System.Convert.ToString(dt2.ToString("dd/MM/yyyy"));
+                string curent_date = System.DateTime.Now.ToString("dd/MM/yyyy");
+                string curentpdc_date = dt2.ToString("dd/MM/yyyy");
 
                 if (curent_date == curentpdc_date)
                 {
@@ -1264,7 +1247,6 @@ public partial class html_FillDetails : System.Web.UI.Page
     {
         if (!IsSessions("User_id", user_id)) return "";
         string message = "";
-        DataTable dt = new DataTable();
         try
         {
             string percentages_total = dbconnect.ExecScal("select sum(progress_percentages) from Work_progress where substage_id=" + ToSqlId(substage_id) + " and subsubstage_id=" + ToSqlId(subsubstage_id) + " and User_id=" + ToSqlId(user_id));
@@ -1318,7 +1300,6 @@ public partial class html_FillDetails : System.Web.UI.Page
     {
         if (!IsSessions("User_id", user_id)) return "";
         string message = "";
-        DataTable dt = new DataTable();
         try
         {
             string percentages_total = dbconnect.ExecScal("select sum(progress_percentages) from Work_progress where substage_id=" + ToSqlId(substage_id) +  " and User_id=" + ToSqlId(user_id));
@@ -1427,7 +1408,6 @@ public partial class html_FillDetails : System.Web.UI.Page
         try
         {
             string startend_date = "select sub_Sub_stage_desc,convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,subsubstage_percentages from Project_sub_sub_stage where substage_id=" + ToSqlId(substage_id) + " and subsubstage_id=" + ToSqlId(subsubstage_id) + "  and user_id=" + ToSqlId(user_id);
-            dt = new DataTable();
             dt = dbconnect.getData(startend_date);
             if (dt.Rows.Count > 0)
             {
@@ -1455,7 +1435,6 @@ public partial class html_FillDetails : System.Web.UI.Page
 
             string startend_date = "select sub_Sub_stage_desc,convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,subsubstage_percentages from Project_sub_sub_stage where substage_id=" + ToSqlId(substage_id) + " and subsubstage_id=" + ToSqlId(subsubstage_id) + "  and user_id=" + ToSqlId(user_id);
 
-            dt = new DataTable();
             dt = dbconnect.getData(startend_date);
             if (dt.Rows.Count > 0)
             {
@@ -1472,7 +1451,7 @@ public partial class html_FillDetails : System.Web.UI.Page
 
             if (sub_stage_total_per != "")
             {
-                total_sub_stage_wise_pers = Convert.ToInt32(sub_stage_total_per.ToString());
+                total_sub_stage_wise_pers = Convert.ToInt32(sub_stage_total_per);
 
             }
 
@@ -1928,10 +1907,10 @@ public partial class html_FillDetails : System.Web.UI.Page
             string progress_desc = txt_sub_stages_progress.Text;
             string percentages = "0";
             string timetoday = System.DateTime.Now.ToString();
-            int Mainstage_ID_project = Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString());
-            int Prid = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
-            int cid = Convert.ToInt32(ddl_client.SelectedValue.ToString());
-            int substage_id = Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString());
+            int Mainstage_ID_project = Convert.ToInt32(ddl_projectmain_stage.SelectedValue);
+            int Prid = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
+            int cid = Convert.ToInt32(ddl_client.SelectedValue);
+            int substage_id = Convert.ToInt32(ddl_sub_stages_list.SelectedValue);
 
             int Cost = 0;
 
@@ -1953,7 +1932,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                 W_total_persentages = Convert.ToInt32(total_w_percentages);
             }
 
-            int progress_percentages = Convert.ToInt32(percentages.ToString());
+            int progress_percentages = Convert.ToInt32(percentages);
 
 
             if ((progress_percentages >= 100) && (W_total_persentages >= 101))
@@ -2112,7 +2091,6 @@ public partial class html_FillDetails : System.Web.UI.Page
         adp.SelectCommand.Parameters.Add("@user_id", SqlDbType.BigInt).Value = user_id;
         adp.SelectCommand.Parameters.Add("@cid", SqlDbType.BigInt).Value = CID;
 
-        dt = new DataTable();
         adp.Fill(dt);
 
         if (dt.Rows.Count > 0)
