@@ -146,7 +146,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                     dbconnect.ExecuteNonQuery(query);
                 }
 
-                DayOfWeek Sunday = DayOfWeek.Sunday;
+                DayOfWeek weekly_off = DayOfWeek.Sunday;
 
                 adt = new SqlDataAdapter("sp_select_holiday_setting_list", dbconnect.getConnection());
                 adt.SelectCommand.CommandType = CommandType.StoredProcedure;
@@ -157,7 +157,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                 {
                     
 
-                    Sunday = DayOfWeek.Sunday;
+                    weekly_off = DayOfWeek.Sunday;
 
                     foreach (DataRow dr in dt.Rows)
                     {
@@ -165,31 +165,31 @@ public partial class html_FillDetails : System.Web.UI.Page
 
                         if (days == "Sunday")
                         {
-                            Sunday = DayOfWeek.Sunday;
+                            weekly_off = DayOfWeek.Sunday;
                         }
                         else if (days == "Saturday")
                         {
-                            Sunday = DayOfWeek.Saturday;
+                            weekly_off = DayOfWeek.Saturday;
                         }
                         else if (days == "Monday")
                         {
-                            Sunday = DayOfWeek.Monday;
+                            weekly_off = DayOfWeek.Monday;
                         }
                         else if (days == "Tuesday")
                         {
-                            Sunday = DayOfWeek.Tuesday;
+                            weekly_off = DayOfWeek.Tuesday;
                         }
                         else if (days == "Wednesday")
                         {
-                            Sunday = DayOfWeek.Wednesday;
+                            weekly_off = DayOfWeek.Wednesday;
                         }
                         else if (days == "Thursday")
                         {
-                            Sunday = DayOfWeek.Thursday;
+                            weekly_off = DayOfWeek.Thursday;
                         }
                         else if (days == "Friday")
                         {
-                            Sunday = DayOfWeek.Friday;
+                            weekly_off = DayOfWeek.Friday;
                         }
 
 
@@ -200,12 +200,12 @@ public partial class html_FillDetails : System.Web.UI.Page
                         int year = start.Year;
                         int month = start.Month;
 
-                        string Days_value = GetDatesOfSundays(year, month, Sunday);
+                        string Days_value = GetDatesOfSundays(year, month, weekly_off);
                         Days_value = Days_value.TrimEnd(',');
 
-                        string[] Sundays = Days_value.Split(',');
+                        string[] weekly_off_days = Days_value.Split(',');
 
-                        foreach (string da in Sundays)
+                        foreach (string da in weekly_off_days)
                         {
                             Attendence_update att = new Attendence_update();
                             att.Attendence_update1(currentMonth, empid, currentYear, status, da, User_id.ToString());
@@ -231,10 +231,10 @@ public partial class html_FillDetails : System.Web.UI.Page
 
                     string Days_value = GetDatesOfSundays(year, month, DayOfWeek.Saturday);
 
-                    string[] Mondays = Days_value.Split(',');
+                    string[] Saturdays = Days_value.Split(',');
 
                     int i = 1;
-                    foreach (string da in Mondays)
+                    foreach (string da in Saturdays)
                     {
                         if (i == 2 || i == 4)
                         {
@@ -551,11 +551,11 @@ public partial class html_FillDetails : System.Web.UI.Page
         {
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
-                string ss = ((Label)e.Row.FindControl("Label10")).Text;
+                string add_date = ((Label)e.Row.FindControl("Label10")).Text;
 
 
 
-                DateTime date = DateTime.ParseExact(ss, "dd-MM-yyyy", CultureInfo.InvariantCulture);
+                DateTime date = DateTime.ParseExact(add_date, "dd-MM-yyyy", CultureInfo.InvariantCulture);
 
                 string compare = sender.ToString();
 
@@ -645,9 +645,9 @@ public partial class html_FillDetails : System.Web.UI.Page
                     style_total_per = "0";
                 }
 
-                int sss = 100 - Convert.ToInt32(style_total_per);
+                int remaining_per = 100 - Convert.ToInt32(style_total_per);
 
-                lbl_Remaining_percentages.Text = "[ Remaining = " + sss + "% ]";
+                lbl_Remaining_percentages.Text = "[ Remaining = " + remaining_per + "% ]";
             }
             else
             {
@@ -713,24 +713,24 @@ public partial class html_FillDetails : System.Web.UI.Page
                 else
                 {
                     lbl_message.Text = "";
-                    DateTime dt;
-                    dt = new DateTime();
+                    DateTime pdc_date;
+                    pdc_date = new DateTime();
 
                     DateTime sss;
                     sss = new DateTime();
 
                     if (txt_pdcdate.Text != "")
                     {
-                        dt = pdc_date_project;
+                        pdc_date = pdc_date_project;
 
                     }
 
                     string curentdate = System.DateTime.Now.ToString("dd/MM/yyyy");
-                    string curpdcdate = dt.ToString("dd/MM/yyyy");
+                    string curpdcdate = pdc_date.ToString("dd/MM/yyyy");
                     sss = System.DateTime.Now;
                     DateTime ss5 = sss.AddDays(5);
 
-                    if (dt <= ss5)
+                    if (pdc_date <= ss5)
                     {
                         lbl_date_completion_msg.Visible = true;
                         lbl_date_completion_msg.Text = "5 days remaining for completion date. If you have required more days please send request for date Extend.";
@@ -747,7 +747,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                         ss5 = sss.AddDays(4);
                     }
 
-                    if (dt <= ss5)
+                    if (pdc_date <= ss5)
                     {
                         lbl_date_completion_msg.Text = "4 days remaining for completion date. If you have required more days please send request for date Extend.";
                         lbl_date_completion_msg.Visible = true;
@@ -765,7 +765,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                     }
 
 
-                    if (dt <= ss5)
+                    if (pdc_date <= ss5)
                     {
                         lbl_date_completion_msg.Text = "3 days remaining for completion date. If you have required more days please send request for date Extend.";
                         lbl_date_completion_msg.Visible = true;
@@ -782,7 +782,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                         ss5 = sss.AddDays(2);
                     }
 
-                    if (dt <= ss5)
+                    if (pdc_date <= ss5)
                     {
                         lbl_date_completion_msg.Text = "2 days remaining for completion date. If you have required more days please send request for date Extend.";
                         lbl_date_completion_msg.Visible = true;
@@ -801,7 +801,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                     }
 
 
-                    if (dt <= ss5)
+                    if (pdc_date <= ss5)
                     {
                         lbl_date_completion_msg.Text = "1 days remaining for completion date. If you have required more days please send request for date Extend.";
                         lbl_date_completion_msg.Visible = true;
@@ -811,7 +811,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                         popup_for_date_approval.Show();
                     }
 
-                    if (DateTime.Now > dt)
+                    if (DateTime.Now > pdc_date)
                     {
                         lbl_message.Text = "Planned completion date over.";
                         lbl_date_completion_msg.Text = "Planned completion date over.";
@@ -1563,8 +1563,8 @@ public partial class html_FillDetails : System.Web.UI.Page
     [WebMethod]
     public static string find_endtimepicker(string start_time, string Minutes)
     {
-        DateTime now;
-        now = new DateTime();
+        DateTime end_time;
+        end_time = new DateTime();
 
         string tomeandmins = "";
         try
@@ -1574,9 +1574,9 @@ public partial class html_FillDetails : System.Web.UI.Page
             if (time.ToString("tt") == "AM") am_or_pm = TimeSelector.AmPmSpec.AM;
             else am_or_pm = TimeSelector.AmPmSpec.PM;
 
-            now = time.AddMinutes(Convert.ToDouble(Minutes));
+            end_time = time.AddMinutes(Convert.ToDouble(Minutes));
 
-            tomeandmins = now.ToString("HH:mm");
+            tomeandmins = end_time.ToString("HH:mm");
         }
         catch (Exception ex)
         {
@@ -1841,21 +1841,21 @@ public partial class html_FillDetails : System.Web.UI.Page
 
 
                 string Totalpercentages = "0";
-                StringBuilder Sasss = new StringBuilder();
-                Sasss.Append(" declare @sub_stage_found int ;");
-                Sasss.Append(" set @sub_stage_found=(select COUNT(subsubstage_id) from Project_sub_sub_stage where substage_id=" + substage_id2 + ") ");
-                Sasss.Append(" if(@sub_stage_found =0) ");
-                Sasss.Append(" begin ");
-                Sasss.Append(" select SUM(progress_percentages) from Work_progress where substage_id=" + substage_id2 + " ");
-                Sasss.Append(" end");
-                Sasss.Append(" else ");
-                Sasss.Append(" begin ");
-                Sasss.Append(" select (SUM(progress_percentages))/(select count(subsubstage_id) from Project_sub_sub_stage where substage_id=" + substage_id2 + " )  from Work_progress  where substage_id=" + substage_id2 );
-                Sasss.Append(" end ");
+                StringBuilder percentages_query = new StringBuilder();
+                percentages_query.Append(" declare @sub_stage_found int ;");
+                percentages_query.Append(" set @sub_stage_found=(select COUNT(subsubstage_id) from Project_sub_sub_stage where substage_id=" + substage_id2 + ") ");
+                percentages_query.Append(" if(@sub_stage_found =0) ");
+                percentages_query.Append(" begin ");
+                percentages_query.Append(" select SUM(progress_percentages) from Work_progress where substage_id=" + substage_id2 + " ");
+                percentages_query.Append(" end");
+                percentages_query.Append(" else ");
+                percentages_query.Append(" begin ");
+                percentages_query.Append(" select (SUM(progress_percentages))/(select count(subsubstage_id) from Project_sub_sub_stage where substage_id=" + substage_id2 + " )  from Work_progress  where substage_id=" + substage_id2 );
+                percentages_query.Append(" end ");
 
-                Totalpercentages = dbconnect.ExecScal(Sasss.ToString());
+                Totalpercentages = dbconnect.ExecScal(percentages_query.ToString());
 
-                StringBuilder sdss =new StringBuilder();
+                StringBuilder alert_query =new StringBuilder();
 
 
                 if (Totalpercentages == "")
@@ -1870,13 +1870,13 @@ public partial class html_FillDetails : System.Web.UI.Page
 
                     if (Totalpercentages == "25" || Totalpercentages == "50" || Totalpercentages == "75" || Totalpercentages == "80" || Totalpercentages == "90" || Totalpercentages == "100")
                     {
-                        sdss.Append("declare @tcout int ");
-                        sdss.Append(" set @tcout=(select COUNT(Rowid) from Alert_Percentages where sub_stage_id=" + substage_id2 + " )");
-                        sdss.Append(" if(@tcout=1) ");
-                        sdss.Append(" update Alert_Percentages set per_centages=" + Totalpercentages + " where sub_stage_id=" + ToSqlId(substage_id) + "  ");
-                        sdss.Append("else ");
-                        sdss.Append(" insert into Alert_Percentages (Prid,Mainstage_id,sub_stage_id,per_centages,view_status,user_id)values(" + Prid + "," + Mainstage_ID_project + "," + substage_id2 + ",'" + Totalpercentages + "','0'," + ToSqlId(user_id) + " )");
-                        dbconnect.ExecuteNonQuery(sdss.ToString());
+                        alert_query.Append("declare @tcout int ");
+                        alert_query.Append(" set @tcout=(select COUNT(Rowid) from Alert_Percentages where sub_stage_id=" + substage_id2 + " )");
+                        alert_query.Append(" if(@tcout=1) ");
+                        alert_query.Append(" update Alert_Percentages set per_centages=" + Totalpercentages + " where sub_stage_id=" + ToSqlId(substage_id) + "  ");
+                        alert_query.Append("else ");
+                        alert_query.Append(" insert into Alert_Percentages (Prid,Mainstage_id,sub_stage_id,per_centages,view_status,user_id)values(" + Prid + "," + Mainstage_ID_project + "," + substage_id2 + ",'" + Totalpercentages + "','0'," + ToSqlId(user_id) + " )");
+                        dbconnect.ExecuteNonQuery(alert_query.ToString());
                     }
                 }
 
