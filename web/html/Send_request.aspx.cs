@@ -31,7 +31,7 @@ public partial class html_Send_requset : System.Web.UI.Page
 
         if (Request.QueryString["sub"] != null)
         {
-            sub_stage_id = Convert.ToInt32(Request.QueryString["sub"].ToString());
+            sub_stage_id = Convert.ToInt32(Request.QueryString["sub"]);
             div_date_channge.Visible = false;
             div_percentages.Visible = true;
             lbl_heading.Text = "Request for change percentages";
@@ -39,7 +39,7 @@ public partial class html_Send_requset : System.Web.UI.Page
         }
         else if (Request.QueryString["m_s"] != null)
         {            
-            main_stage_id = Convert.ToInt32(Request.QueryString["m_s"].ToString());
+            main_stage_id = Convert.ToInt32(Request.QueryString["m_s"]);
             div_date_channge.Visible = true;
             div_percentages.Visible = false;
             lbl_heading.Text = "Request for change completion date";
@@ -53,10 +53,9 @@ public partial class html_Send_requset : System.Web.UI.Page
         {
             if (Request.QueryString["sss"] == null)
             {
-                sub_stage_id = Convert.ToInt32(Request.QueryString["ss"].ToString()); 
+                sub_stage_id = Convert.ToInt32(Request.QueryString["ss"]); 
 
                 string sub_stage_details = "select [sub_stage_desc],convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,substage_percentages from [Project_Sub_stages] where substage_id=" + sub_stage_id + "  and user_id=" + User_id;
-                dt = new DataTable();
                 dt = dbconnect.getData(sub_stage_details);
                 if (dt.Rows.Count > 0)
                 {
@@ -65,11 +64,10 @@ public partial class html_Send_requset : System.Web.UI.Page
             }
             else
             {
-                sub_stage_id = Convert.ToInt32(Request.QueryString["ss"].ToString());
-                sub_sub_stage_id = Convert.ToInt32(Request.QueryString["sss"].ToString());
+                sub_stage_id = Convert.ToInt32(Request.QueryString["ss"]);
+                sub_sub_stage_id = Convert.ToInt32(Request.QueryString["sss"]);
 
                 string sub_stage_details = "select sub_Sub_stage_desc,convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,subsubstage_percentages from Project_sub_sub_stage where subsubstage_id=" + sub_sub_stage_id + "  and user_id=" + User_id;
-                dt = new DataTable();
                 dt = dbconnect.getData(sub_stage_details);
                 if (dt.Rows.Count > 0)
                 {
@@ -93,16 +91,14 @@ public partial class html_Send_requset : System.Web.UI.Page
 
                 int manager_id = 0;
                 int sub_stage_emp_id = 0;
-                string required_comp_date = "select mainstage_manager_id from ProjectMain_stages where Mainstage_ID=" + main_stage_id;
-                dt = new DataTable();
-                dt = dbconnect.getData(required_comp_date);
+                string required_manager_id = "select mainstage_manager_id from ProjectMain_stages where Mainstage_ID=" + main_stage_id;
+                dt = dbconnect.getData(required_manager_id);
                 if (dt.Rows.Count > 0)
                 {
                     manager_id = Convert.ToInt32(dt.Rows[0]["mainstage_manager_id"].ToString());
                 }
 
                 string required_empid = "select EMPid from Project_Sub_stages where substage_id=" + sub_stage_id;
-                dt = new DataTable();
                 dt = dbconnect.getData(required_empid);
                 if (dt.Rows.Count > 0)
                 {
@@ -138,16 +134,14 @@ public partial class html_Send_requset : System.Web.UI.Page
 
                 int manager_id = 0;
                 int sub_stage_emp_id = 0;
-                string required_comp_date = "select mainstage_manager_id from ProjectMain_stages where Mainstage_ID=" + main_stage_id;
-                dt = new DataTable();
-                dt = dbconnect.getData(required_comp_date);
+                string required_manager_id = "select mainstage_manager_id from ProjectMain_stages where Mainstage_ID=" + main_stage_id;
+                dt = dbconnect.getData(required_manager_id);
                 if (dt.Rows.Count > 0)
                 {
                     manager_id = Convert.ToInt32(dt.Rows[0]["mainstage_manager_id"].ToString());
                 }
 
                 string required_empid = "select EMPid from Project_sub_sub_stage where subsubstage_id=" + sub_sub_stage_id;
-                dt = new DataTable();
                 dt = dbconnect.getData(required_empid);
                 if (dt.Rows.Count > 0)
                 {
@@ -196,17 +190,17 @@ public partial class html_Send_requset : System.Web.UI.Page
             int task_id = 0;
             if (Request.QueryString["Task"] != null)
             {
-                task_id = Convert.ToInt32(Request.QueryString["Task"].ToString());
+                task_id = Convert.ToInt32(Request.QueryString["Task"]);
             }
             
-            int total_per = Convert.ToInt32(txt_percentages.Text.ToString());
+            int total_per = Convert.ToInt32(txt_percentages.Text);
 
             cmd = new SqlCommand("sp_insert_request_percenntages", con);
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.AddWithValue("@total_per", SqlDbType.Int).Value = total_per;
             cmd.Parameters.AddWithValue("@sub_stage_id", SqlDbType.Int).Value = sub_stage_id;
             cmd.Parameters.AddWithValue("@status", SqlDbType.Bit).Value = 0;
-            cmd.Parameters.AddWithValue("@reason_for_delay", SqlDbType.VarChar).Value = txt_reason_forpercentages.Text.ToString();
+            cmd.Parameters.AddWithValue("@reason_for_delay", SqlDbType.VarChar).Value = txt_reason_forpercentages.Text;
             cmd.Parameters.AddWithValue("@user_id", SqlDbType.BigInt).Value = User_id;
             cmd.Parameters.Add("@request_date", SqlDbType.VarChar).Value = DateTime.Now.ToString("dd-MM-yyyy");
             cmd.Parameters.Add("@task_id", SqlDbType.BigInt).Value = task_id;
