@@ -32,7 +32,7 @@ public partial class html_CreateAdmin : System.Web.UI.Page
             ddlcountry.Items.Insert(0, new ListItem("-Select Country-"));
             if (Request.QueryString["ID"] != null && Request.QueryString["ID"] == Convert.ToString(Session["User_id"]))
             {
-                user_id = Request.QueryString["ID"].ToString();
+                user_id = Request.QueryString["ID"];
                 DataTable dt = new DataTable();
                 SqlDataAdapter da = new SqlDataAdapter("select_newuser_data", con);
                 da.SelectCommand.CommandType = CommandType.StoredProcedure;
@@ -57,7 +57,7 @@ public partial class html_CreateAdmin : System.Web.UI.Page
         }
         if (Request.QueryString["ID"] != null && Request.QueryString["ID"] == Convert.ToString(Session["User_id"]))
         {
-            user_id = Request.QueryString["ID"].ToString();
+            user_id = Request.QueryString["ID"];
         }
     }
 
@@ -67,12 +67,12 @@ public partial class html_CreateAdmin : System.Web.UI.Page
         {
             if (btn_sunmit_user.Text == "Update")
             {
-                string User_Name = txt_company_email.Text.ToString();
-                string Company_name = txt_comp_name.Text.ToString();
-                string Company_email_id = txt_company_email.Text.ToString();
-                string company_address = txt_comp_add.Text.ToString();
-                string companyweb_site = txt_company_website.Text.ToString();
-                string company_mobile = txt_mobile_no.Text.ToString();
+                string User_Name = txt_company_email.Text;
+                string Company_name = txt_comp_name.Text;
+                string Company_email_id = txt_company_email.Text;
+                string company_address = txt_comp_add.Text;
+                string companyweb_site = txt_company_website.Text;
+                string company_mobile = txt_mobile_no.Text;
                 string your_name = txt_your_name.Text;
                 string your_postion = txt_your_postion.Text;
                 int no_emp = Convert.ToInt32(txt_noof_emp.Text);
@@ -116,12 +116,12 @@ public partial class html_CreateAdmin : System.Web.UI.Page
             {
                 try
                 {
-                    string User_Name = txt_company_email.Text.ToString();
-                    string Company_name = txt_comp_name.Text.ToString();
-                    string Company_email_id = txt_company_email.Text.ToString();
-                    string company_address = txt_comp_add.Text.ToString();
-                    string companyweb_site = txt_company_website.Text.ToString();
-                    string company_mobile = txt_mobile_no.Text.ToString();
+                    string User_Name = txt_company_email.Text;
+                    string Company_name = txt_comp_name.Text;
+                    string Company_email_id = txt_company_email.Text;
+                    string company_address = txt_comp_add.Text;
+                    string companyweb_site = txt_company_website.Text;
+                    string company_mobile = txt_mobile_no.Text;
                     string your_name = txt_your_name.Text;
                     string your_postion = txt_your_postion.Text;
                     int no_emp = Convert.ToInt32(txt_noof_emp.Text);
