@@ -146,7 +146,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                     dbconnect.ExecuteNonQuery(query);
                 }
 
-                DayOfWeek Sunday = DayOfWeek.Sunday;
+                DayOfWeek weekly_off = DayOfWeek.Sunday;
 
                 adt = new SqlDataAdapter("sp_select_holiday_setting_list", dbconnect.getConnection());
                 adt.SelectCommand.CommandType = CommandType.StoredProcedure;
@@ -157,7 +157,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                 {
                     
 
-                    Sunday = DayOfWeek.Sunday;
+                    weekly_off = DayOfWeek.Sunday;
 
                     foreach (DataRow dr in dt.Rows)
                     {
@@ -165,31 +165,31 @@ public partial class html_FillDetails : System.Web.UI.Page
 
                         if (days == "Sunday")
                         {
-                            Sunday = DayOfWeek.Sunday;
+                            weekly_off = DayOfWeek.Sunday;
                         }
                         else if (days == "Saturday")
                         {
-                            Sunday = DayOfWeek.Saturday;
+                            weekly_off = DayOfWeek.Saturday;
                         }
                         else if (days == "Monday")
                         {
-                            Sunday = DayOfWeek.Monday;
+                            weekly_off = DayOfWeek.Monday;
                         }
                         else if (days == "Tuesday")
                         {
-                            Sunday = DayOfWeek.Tuesday;
+                            weekly_off = DayOfWeek.Tuesday;
                         }
                         else if (days == "Wednesday")
                         {
-                            Sunday = DayOfWeek.Wednesday;
+                            weekly_off = DayOfWeek.Wednesday;
                         }
                         else if (days == "Thursday")
                         {
-                            Sunday = DayOfWeek.Thursday;
+                            weekly_off = DayOfWeek.Thursday;
                         }
                         else if (days == "Friday")
                         {
-                            Sunday = DayOfWeek.Friday;
+                            weekly_off = DayOfWeek.Friday;
                         }
 
 
@@ -200,12 +200,12 @@ public partial class html_FillDetails : System.Web.UI.Page
                         int year = start.Year;
                         int month = start.Month;
 
-                        string Days_value = GetDatesOfSundays(year, month, Sunday);
+                        string Days_value = GetDatesOfSundays(year, month, weekly_off);
                         Days_value = Days_value.TrimEnd(',');
 
-                        string[] Sundays = Days_value.Split(',');
+                        string[] weekly_off_days = Days_value.Split(',');
 
-                        foreach (string da in Sundays)
+                        foreach (string da in weekly_off_days)
                         {
                             Attendence_update att = new Attendence_update();
                             att.Attendence_update1(currentMonth, empid, currentYear, status, da, User_id.ToString());
@@ -231,10 +231,10 @@ public partial class html_FillDetails : System.Web.UI.Page
 
                     string Days_value = GetDatesOfSundays(year, month, DayOfWeek.Saturday);
 
-                    string[] Mondays = Days_value.Split(',');
+                    string[] Saturdays = Days_value.Split(',');
 
                     int i = 1;
-                    foreach (string da in Mondays)
+                    foreach (string da in Saturdays)
                     {
                         if (i == 2 || i == 4)
                         {
@@ -279,12 +279,6 @@ public partial class html_FillDetails : System.Web.UI.Page
         try
         {
             DataSet ds = new DataSet();
-
-            SqlParameter p1 = new SqlParameter();
-            string ss = ddl_sub_stages_list.SelectedValue.ToString();
-            string pd = ddl_projectclientwise.SelectedValue.ToString();
-
-            p1.ParameterName = "@result";
 
             SqlDataAdapter cmd1 = new SqlDataAdapter("sp_select_progress", dbconnect.getConnection());
             cmd1.SelectCommand.CommandType = CommandType.StoredProcedure;
@@ -424,7 +418,7 @@ public partial class html_FillDetails : System.Web.UI.Page
     {
         try
         {
-            GridViewRow row = (GridViewRow)gv_dailytimesheet.Rows[e.RowIndex];
+            GridViewRow row = gv_dailytimesheet.Rows[e.RowIndex];
 
             TextBox txtProgress_desc = (TextBox)row.FindControl("txt_Work_progress");
             TextBox txt_progress_percentages = (TextBox)row.FindControl("txt_progress_time");
@@ -462,13 +456,12 @@ public partial class html_FillDetails : System.Web.UI.Page
     {
         try
         {
-            GridViewRow row = (GridViewRow)gv_dailytimesheet.Rows[e.RowIndex];
+            GridViewRow row = gv_dailytimesheet.Rows[e.RowIndex];
 
             Label lbl_workprogress_id = (Label)row.FindControl("lbl_workprogress_id");
 
             string subsubstage_id = "";
 
-            dt = new DataTable();
             dt = dbconnect.getData("select subsubstage_id from Work_progress where work_progress_id=" + ToSqlId(lbl_workprogress_id.Text));
             if (dt.Rows.Count > 0)
             {
@@ -501,9 +494,8 @@ public partial class html_FillDetails : System.Web.UI.Page
     {
         try
         {
-            string ss = ddl_sub_stages_list.SelectedValue.ToString();
+            string ss = ddl_sub_stages_list.SelectedValue;
             string query = "select per_stage_cost from Project_Sub_stages where substage_id=" + ToSqlId(ss) + " and user_id=" + User_id;
-            dt = new DataTable();
             dt = dbconnect.getData(query);
 
             int stage_cost = 0;
@@ -559,11 +551,11 @@ public partial class html_FillDetails : System.Web.UI.Page
         {
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
-                string ss = ((Label)e.Row.FindControl("Label10")).Text;
+                string add_date = ((Label)e.Row.FindControl("Label10")).Text;
 
 
 
-                DateTime date = DateTime.ParseExact(ss, "dd-MM-yyyy", CultureInfo.InvariantCulture);
+                DateTime date = DateTime.ParseExact(add_date, "dd-MM-yyyy", CultureInfo.InvariantCulture);
 
                 string compare = sender.ToString();
 
@@ -621,7 +613,6 @@ public partial class html_FillDetails : System.Web.UI.Page
             ddl_itemlist.Items.Clear();
             ddl_itemlist.Items.Insert(0, new ListItem("- Select -"));
 
-            dt = new DataTable();
             string itemlist = "select item_id,item_name from stock_master where item_balance!=0 and user_id=" + User_id;
             dt = dbconnect.getData(itemlist);
             ddl_itemlist.DataSource = dt;
@@ -638,14 +629,13 @@ public partial class html_FillDetails : System.Web.UI.Page
         {
             Bind_item_list();
 
-            int _project_main_stage_id = Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString());
-            int _project_client_wise_id = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
-            int _client_id = Convert.ToInt32(ddl_client.SelectedValue.ToString());
-            int _project_sub_stage_id = Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString());
+            int _project_main_stage_id = Convert.ToInt32(ddl_projectmain_stage.SelectedValue);
+            int _project_client_wise_id = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
+            int _client_id = Convert.ToInt32(ddl_client.SelectedValue);
+            int _project_sub_stage_id = Convert.ToInt32(ddl_sub_stages_list.SelectedValue);
 
             string query1 = "select SUM(progress_percentages) as total  from Work_progress where  ([user_id]=" + User_id + ") and( prid=" + _project_client_wise_id + ")and Mainstage_ID=" + _project_main_stage_id + " and substage_id=" + _project_sub_stage_id;
             string style_total_per = "";
-            dt = new DataTable();
             dt = dbconnect.getData(query1);
             if (dt.Rows.Count > 0)
             {
@@ -655,9 +645,9 @@ public partial class html_FillDetails : System.Web.UI.Page
                     style_total_per = "0";
                 }
 
-                int sss = 100 - Convert.ToInt32(style_total_per);
+                int remaining_per = 100 - Convert.ToInt32(style_total_per);
 
-                lbl_Remaining_percentages.Text = "[ Remaining = " + sss + "% ]";
+                lbl_Remaining_percentages.Text = "[ Remaining = " + remaining_per + "% ]";
             }
             else
             {
@@ -691,8 +681,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                     popup_for_date_approval.Show();
                 }
                 lbl_message.Text = "";
-                string startend_date = "select [sub_stage_desc],convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,substage_percentages from [Project_Sub_stages] where substage_id=" + Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString()) + "  and user_id=" + User_id;
-                dt = new DataTable();
+                string startend_date = "select [sub_stage_desc],convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,substage_percentages from [Project_Sub_stages] where substage_id=" + Convert.ToInt32(ddl_sub_stages_list.SelectedValue) + "  and user_id=" + User_id;
                 dt = dbconnect.getData(startend_date);
                 if (dt.Rows.Count > 0)
                 {
@@ -713,7 +702,7 @@ public partial class html_FillDetails : System.Web.UI.Page
 
                 if (sub_stage_per != "")
                 {
-                    total_sub_stage_wise_pers = Convert.ToInt32(sub_stage_per.ToString());
+                    total_sub_stage_wise_pers = Convert.ToInt32(sub_stage_per);
 
                 }
 
@@ -724,27 +713,24 @@ public partial class html_FillDetails : System.Web.UI.Page
                 else
                 {
                     lbl_message.Text = "";
-                    DateTime dt;
-                    dt = new DateTime();
-
-                    DateTime dt2;
-                    dt2 = new DateTime();
+                    DateTime pdc_date;
+                    pdc_date = new DateTime();
 
                     DateTime sss;
                     sss = new DateTime();
 
                     if (txt_pdcdate.Text != "")
                     {
-                        dt = pdc_date_project;
+                        pdc_date = pdc_date_project;
 
                     }
 
-                    string curentdate = System.Convert.ToString(System.DateTime.Now.ToString("dd/MM/yyyy"));
-                    string curpdcdate = System.Convert.ToString(dt.ToString("dd/MM/yyyy"));
+                    string curentdate = System.DateTime.Now.ToString("dd/MM/yyyy");
+                    string curpdcdate = pdc_date.ToString("dd/MM/yyyy");
                     sss = System.DateTime.Now;
                     DateTime ss5 = sss.AddDays(5);
 
-                    if (dt <= ss5)
+                    if (pdc_date <= ss5)
                     {
                         lbl_date_completion_msg.Visible = true;
                         lbl_date_completion_msg.Text = "5 days remaining for completion date. If you have required more days please send request for date Extend.";
@@ -761,7 +747,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                         ss5 = sss.AddDays(4);
                     }
 
-                    if (dt <= ss5)
+                    if (pdc_date <= ss5)
                     {
                         lbl_date_completion_msg.Text = "4 days remaining for completion date. If you have required more days please send request for date Extend.";
                         lbl_date_completion_msg.Visible = true;
@@ -779,7 +765,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                     }
 
 
-                    if (dt <= ss5)
+                    if (pdc_date <= ss5)
                     {
                         lbl_date_completion_msg.Text = "3 days remaining for completion date. If you have required more days please send request for date Extend.";
                         lbl_date_completion_msg.Visible = true;
@@ -796,7 +782,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                         ss5 = sss.AddDays(2);
                     }
 
-                    if (dt <= ss5)
+                    if (pdc_date <= ss5)
                     {
                         lbl_date_completion_msg.Text = "2 days remaining for completion date. If you have required more days please send request for date Extend.";
                         lbl_date_completion_msg.Visible = true;
@@ -815,7 +801,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                     }
 
 
-                    if (dt <= ss5)
+                    if (pdc_date <= ss5)
                     {
                         lbl_date_completion_msg.Text = "1 days remaining for completion date. If you have required more days please send request for date Extend.";
                         lbl_date_completion_msg.Visible = true;
@@ -825,7 +811,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                         popup_for_date_approval.Show();
                     }
 
-                    if (DateTime.Now > dt)
+                    if (DateTime.Now > pdc_date)
                     {
                         lbl_message.Text = "Planned completion date over.";
                         lbl_date_completion_msg.Text = "Planned completion date over.";
@@ -879,7 +865,6 @@ public partial class html_FillDetails : System.Web.UI.Page
         adp.SelectCommand.Parameters.Add("@user_id", SqlDbType.BigInt).Value = user_id;
         adp.SelectCommand.Parameters.Add("@cid", SqlDbType.BigInt).Value = CID;
         adp.SelectCommand.Parameters.Add("@eid", SqlDbType.BigInt).Value = EID;
-        dt = new DataTable();
         adp.Fill(dt);
 
         if (dt.Rows.Count > 0)
@@ -1100,7 +1085,6 @@ public partial class html_FillDetails : System.Web.UI.Page
         try
         {
             string startend_date = "select [sub_stage_desc],convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,substage_percentages from [Project_Sub_stages] where substage_id=" + ToSqlId(substage_id) + "  and user_id=" + ToSqlId(user_id);
-            dt = new DataTable();
             dt = dbconnect.getData(startend_date);
             if (dt.Rows.Count > 0)
             {
@@ -1127,7 +1111,6 @@ public partial class html_FillDetails : System.Web.UI.Page
         try
         {
             string startend_date = "select [sub_stage_desc],convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,substage_percentages from [Project_Sub_stages] where substage_id=" + ToSqlId(substage_id) + "  and user_id=" + ToSqlId(user_id);
-            dt = new DataTable();
             dt = dbconnect.getData(startend_date);
             if (dt.Rows.Count > 0)
             {
@@ -1144,7 +1127,7 @@ public partial class html_FillDetails : System.Web.UI.Page
 
             if (sub_stage_total_per != "")
             {
-                total_sub_stage_wise_pers = Convert.ToInt32(sub_stage_total_per.ToString());
+                total_sub_stage_wise_pers = Convert.ToInt32(sub_stage_total_per);
 
             }
 
@@ -1165,8 +1148,8 @@ public partial class html_FillDetails : System.Web.UI.Page
 
                 dt2 = pdc_date;
 
-                string curent_date = System.Convert.ToString(System.DateTime.Now.ToString("dd/MM/yyyy"));
-                string curentpdc_date = System.Convert.ToString(dt2.ToString("dd/MM/yyyy"));
+                string curent_date = System.DateTime.Now.ToString("dd/MM/yyyy");
+                string curentpdc_date = dt2.ToString("dd/MM/yyyy");
 
                 if (curent_date == curentpdc_date)
                 {
@@ -1264,7 +1247,6 @@ public partial class html_FillDetails : System.Web.UI.Page
     {
         if (!IsSessions("User_id", user_id)) return "";
         string message = "";
-        DataTable dt = new DataTable();
         try
         {
             string percentages_total = dbconnect.ExecScal("select sum(progress_percentages) from Work_progress where substage_id=" + ToSqlId(substage_id) + " and subsubstage_id=" + ToSqlId(subsubstage_id) + " and User_id=" + ToSqlId(user_id));
@@ -1318,7 +1300,6 @@ public partial class html_FillDetails : System.Web.UI.Page
     {
         if (!IsSessions("User_id", user_id)) return "";
         string message = "";
-        DataTable dt = new DataTable();
         try
         {
             string percentages_total = dbconnect.ExecScal("select sum(progress_percentages) from Work_progress where substage_id=" + ToSqlId(substage_id) +  " and User_id=" + ToSqlId(user_id));
@@ -1427,7 +1408,6 @@ public partial class html_FillDetails : System.Web.UI.Page
         try
         {
             string startend_date = "select sub_Sub_stage_desc,convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,subsubstage_percentages from Project_sub_sub_stage where substage_id=" + ToSqlId(substage_id) + " and subsubstage_id=" + ToSqlId(subsubstage_id) + "  and user_id=" + ToSqlId(user_id);
-            dt = new DataTable();
             dt = dbconnect.getData(startend_date);
             if (dt.Rows.Count > 0)
             {
@@ -1455,7 +1435,6 @@ public partial class html_FillDetails : System.Web.UI.Page
 
             string startend_date = "select sub_Sub_stage_desc,convert(char(10),start_date,105)as start_date,CONVERT(char (10),PDC_date,105)as pd_date, PDC_date,substage_id,subsubstage_percentages from Project_sub_sub_stage where substage_id=" + ToSqlId(substage_id) + " and subsubstage_id=" + ToSqlId(subsubstage_id) + "  and user_id=" + ToSqlId(user_id);
 
-            dt = new DataTable();
             dt = dbconnect.getData(startend_date);
             if (dt.Rows.Count > 0)
             {
@@ -1472,7 +1451,7 @@ public partial class html_FillDetails : System.Web.UI.Page
 
             if (sub_stage_total_per != "")
             {
-                total_sub_stage_wise_pers = Convert.ToInt32(sub_stage_total_per.ToString());
+                total_sub_stage_wise_pers = Convert.ToInt32(sub_stage_total_per);
 
             }
 
@@ -1584,8 +1563,8 @@ public partial class html_FillDetails : System.Web.UI.Page
     [WebMethod]
     public static string find_endtimepicker(string start_time, string Minutes)
     {
-        DateTime now;
-        now = new DateTime();
+        DateTime end_time;
+        end_time = new DateTime();
 
         string tomeandmins = "";
         try
@@ -1595,9 +1574,9 @@ public partial class html_FillDetails : System.Web.UI.Page
             if (time.ToString("tt") == "AM") am_or_pm = TimeSelector.AmPmSpec.AM;
             else am_or_pm = TimeSelector.AmPmSpec.PM;
 
-            now = time.AddMinutes(Convert.ToDouble(Minutes));
+            end_time = time.AddMinutes(Convert.ToDouble(Minutes));
 
-            tomeandmins = now.ToString("HH:mm");
+            tomeandmins = end_time.ToString("HH:mm");
         }
         catch (Exception ex)
         {
@@ -1862,21 +1841,21 @@ public partial class html_FillDetails : System.Web.UI.Page
 
 
                 string Totalpercentages = "0";
-                StringBuilder Sasss = new StringBuilder();
-                Sasss.Append(" declare @sub_stage_found int ;");
-                Sasss.Append(" set @sub_stage_found=(select COUNT(subsubstage_id) from Project_sub_sub_stage where substage_id=" + substage_id2 + ") ");
-                Sasss.Append(" if(@sub_stage_found =0) ");
-                Sasss.Append(" begin ");
-                Sasss.Append(" select SUM(progress_percentages) from Work_progress where substage_id=" + substage_id2 + " ");
-                Sasss.Append(" end");
-                Sasss.Append(" else ");
-                Sasss.Append(" begin ");
-                Sasss.Append(" select (SUM(progress_percentages))/(select count(subsubstage_id) from Project_sub_sub_stage where substage_id=" + substage_id2 + " )  from Work_progress  where substage_id=" + substage_id2 );
-                Sasss.Append(" end ");
+                StringBuilder percentages_query = new StringBuilder();
+                percentages_query.Append(" declare @sub_stage_found int ;");
+                percentages_query.Append(" set @sub_stage_found=(select COUNT(subsubstage_id) from Project_sub_sub_stage where substage_id=" + substage_id2 + ") ");
+                percentages_query.Append(" if(@sub_stage_found =0) ");
+                percentages_query.Append(" begin ");
+                percentages_query.Append(" select SUM(progress_percentages) from Work_progress where substage_id=" + substage_id2 + " ");
+                percentages_query.Append(" end");
+                percentages_query.Append(" else ");
+                percentages_query.Append(" begin ");
+                percentages_query.Append(" select (SUM(progress_percentages))/(select count(subsubstage_id) from Project_sub_sub_stage where substage_id=" + substage_id2 + " )  from Work_progress  where substage_id=" + substage_id2 );
+                percentages_query.Append(" end ");
 
-                Totalpercentages = dbconnect.ExecScal(Sasss.ToString());
+                Totalpercentages = dbconnect.ExecScal(percentages_query.ToString());
 
-                StringBuilder sdss =new StringBuilder();
+                StringBuilder alert_query =new StringBuilder();
 
 
                 if (Totalpercentages == "")
@@ -1891,13 +1870,13 @@ public partial class html_FillDetails : System.Web.UI.Page
 
                     if (Totalpercentages == "25" || Totalpercentages == "50" || Totalpercentages == "75" || Totalpercentages == "80" || Totalpercentages == "90" || Totalpercentages == "100")
                     {
-                        sdss.Append("declare @tcout int ");
-                        sdss.Append(" set @tcout=(select COUNT(Rowid) from Alert_Percentages where sub_stage_id=" + substage_id2 + " )");
-                        sdss.Append(" if(@tcout=1) ");
-                        sdss.Append(" update Alert_Percentages set per_centages=" + Totalpercentages + " where sub_stage_id=" + ToSqlId(substage_id) + "  ");
-                        sdss.Append("else ");
-                        sdss.Append(" insert into Alert_Percentages (Prid,Mainstage_id,sub_stage_id,per_centages,view_status,user_id)values(" + Prid + "," + Mainstage_ID_project + "," + substage_id2 + ",'" + Totalpercentages + "','0'," + ToSqlId(user_id) + " )");
-                        dbconnect.ExecuteNonQuery(sdss.ToString());
+                        alert_query.Append("declare @tcout int ");
+                        alert_query.Append(" set @tcout=(select COUNT(Rowid) from Alert_Percentages where sub_stage_id=" + substage_id2 + " )");
+                        alert_query.Append(" if(@tcout=1) ");
+                        alert_query.Append(" update Alert_Percentages set per_centages=" + Totalpercentages + " where sub_stage_id=" + ToSqlId(substage_id) + "  ");
+                        alert_query.Append("else ");
+                        alert_query.Append(" insert into Alert_Percentages (Prid,Mainstage_id,sub_stage_id,per_centages,view_status,user_id)values(" + Prid + "," + Mainstage_ID_project + "," + substage_id2 + ",'" + Totalpercentages + "','0'," + ToSqlId(user_id) + " )");
+                        dbconnect.ExecuteNonQuery(alert_query.ToString());
                     }
                 }
 
@@ -1928,10 +1907,10 @@ public partial class html_FillDetails : System.Web.UI.Page
             string progress_desc = txt_sub_stages_progress.Text;
             string percentages = "0";
             string timetoday = System.DateTime.Now.ToString();
-            int Mainstage_ID_project = Convert.ToInt32(ddl_projectmain_stage.SelectedValue.ToString());
-            int Prid = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
-            int cid = Convert.ToInt32(ddl_client.SelectedValue.ToString());
-            int substage_id = Convert.ToInt32(ddl_sub_stages_list.SelectedValue.ToString());
+            int Mainstage_ID_project = Convert.ToInt32(ddl_projectmain_stage.SelectedValue);
+            int Prid = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
+            int cid = Convert.ToInt32(ddl_client.SelectedValue);
+            int substage_id = Convert.ToInt32(ddl_sub_stages_list.SelectedValue);
 
             int Cost = 0;
 
@@ -1953,7 +1932,7 @@ public partial class html_FillDetails : System.Web.UI.Page
                 W_total_persentages = Convert.ToInt32(total_w_percentages);
             }
 
-            int progress_percentages = Convert.ToInt32(percentages.ToString());
+            int progress_percentages = Convert.ToInt32(percentages);
 
 
             if ((progress_percentages >= 100) && (W_total_persentages >= 101))
@@ -2112,7 +2091,6 @@ public partial class html_FillDetails : System.Web.UI.Page
         adp.SelectCommand.Parameters.Add("@user_id", SqlDbType.BigInt).Value = user_id;
         adp.SelectCommand.Parameters.Add("@cid", SqlDbType.BigInt).Value = CID;
 
-        dt = new DataTable();
         adp.Fill(dt);
 
         if (dt.Rows.Count > 0)
