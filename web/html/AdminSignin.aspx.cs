@@ -17,25 +17,25 @@ public partial class html_AdminSignin : System.Web.UI.Page
     }
     protected void btnSubmit_Click(object sender, EventArgs e)
     {
-        string i = txtUser.Text.Replace("'", "''");
-        string j = dbconnect.ExecScal("SELECT COUNT(*) FROM [AdminSignin] WHERE Username= N'" + i + "'");
-        if (j == "1")
+        string userName = txtUser.Text.Replace("'", "''");
+        string adminCount = dbconnect.ExecScal("SELECT COUNT(*) FROM [AdminSignin] WHERE Username= N'" + userName + "'");
+        if (adminCount == "1")
         {
             flagAdmin = 1;
         }
 
-        string k = dbconnect.ExecScal("SELECT COUNT(*) FROM [EmployeeMaster] WHERE EUname= N'" + i + "'");
-        if (k == "1")
+        string employeeCount = dbconnect.ExecScal("SELECT COUNT(*) FROM [EmployeeMaster] WHERE EUname= N'" + userName + "'");
+        if (employeeCount == "1")
         {
             flagEmp = 1;
         }
 
         if (flagAdmin == 1)
         {
-            string a = txtPass.Text.Replace("'", "''");
-            string n = "SELECT COUNT(*) FROM [AdminSignin] WHERE Username= N'" + i + "' AND Password= N'" + a + "'";
-            string m = dbconnect.ExecScal(n);
-            if (m == "1")
+            string password = txtPass.Text.Replace("'", "''");
+            string query = "SELECT COUNT(*) FROM [AdminSignin] WHERE Username= N'" + userName + "' AND Password= N'" + password + "'";
+            string matchCount = dbconnect.ExecScal(query);
+            if (matchCount == "1")
             {
                 Session["Admin"] = txtUser.Text;
                 Response.Redirect("Home.aspx");
@@ -48,10 +48,10 @@ public partial class html_AdminSignin : System.Web.UI.Page
 
         else if (flagAdmin == 0 && flagEmp == 1)
         {
-            string a = txtPass.Text.Replace("'", "''");
-            string n = "SELECT COUNT(*) FROM [EmployeeMaster] WHERE EUname= N'" + i + "' AND EPwd= N'" + a + "'";
-            string m = dbconnect.ExecScal(n);
-            if (m == "1")
+            string password = txtPass.Text.Replace("'", "''");
+            string query = "SELECT COUNT(*) FROM [EmployeeMaster] WHERE EUname= N'" + userName + "' AND EPwd= N'" + password + "'";
+            string matchCount = dbconnect.ExecScal(query);
+            if (matchCount == "1")
             {
                 Session["EmpName"] = txtUser.Text;
                 Response.Redirect("Employee/FillTimesheetDaily.aspx");
