@@ -108,7 +108,7 @@ public partial class fillreport1 : System.Web.UI.Page
                     CheckBox2.Checked = true;
                     bindchecklist();
                     CheckBox2.Checked = true;
-                    string invoiceno = Request.QueryString["Freeservice"].ToString();
+                    string invoiceno = Request.QueryString["Freeservice"];
                     bindcommisiningcustomer(invoiceno);
                     bindinvoiceno_list(invoiceno);
                     CheckBox1.Enabled = false;
@@ -768,7 +768,7 @@ public partial class fillreport1 : System.Web.UI.Page
                             this.hf_subject_emp.Value = "- Complaint Report Added - By " + this.hf_employeename.Value;
                             string sbody = "Complaint No : " + compid + ", Product Name :" + producenm + ",  Nature Of Complaint :" + debtors_nature + ", Solutions Provided :" + solution;
                             String s_body1 = Common_mail_messages.Message_admin_to_members1(user_id, EID, "Complaint Report Added.", "", sbody, this.todaydate);
-                            int u_id = (Convert.ToInt32(user_id));
+                            int u_id = user_id;
                             th1 = new System.Threading.Thread(() => amcfreeserviceemails(s_body1, u_id, customeremailkk));
                             th1.Start();
                             if (customeremailkk == "")
@@ -2592,7 +2592,7 @@ public partial class fillreport1 : System.Web.UI.Page
                 string invoiceno = "";
                 if (Request.QueryString["Freeservice"] != null)
                 {
-                    invoiceno = Request.QueryString["Freeservice"].ToString();
+                    invoiceno = Request.QueryString["Freeservice"];
                 }
                 else
                 {
@@ -2727,7 +2727,7 @@ public partial class fillreport1 : System.Web.UI.Page
     {
         try
         {
-            int rowindex = Convert.ToInt32(e.RowIndex);
+            int rowindex = e.RowIndex;
             DataTable dt = ViewState["CurrentTable"] as DataTable;
             dt.Rows[rowindex + 1].Delete();
             ViewState["CurrentTable"] = dt;
