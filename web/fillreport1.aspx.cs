@@ -585,7 +585,6 @@ public partial class fillreport1 : System.Web.UI.Page
                             }
 
                             string visittype = string.Empty;
-                            visittype = "";
                             if (CheckBox1.Checked == true)
                             {
                                 visittype = "Breakdown";
@@ -1134,8 +1133,7 @@ public partial class fillreport1 : System.Web.UI.Page
                         }
                         if (rdb_insbridemexn_no.Checked)
                         {
-                            string reson = "";
-                            reson = txt_remark.Text;
+                            string reson = txt_remark.Text;
                             string delestatus = "update DebtorsMaster set DeleStatus = 1, reason = @reason where user_id = " + user_id + "  and Rowid = @rowid ";
                             ExecuteNonQueryParam(delestatus, param("@reason", reson), param("@rowid", ddl_customers_Invoiceno_list.SelectedItem.Value));
                         }
@@ -1257,8 +1255,7 @@ public partial class fillreport1 : System.Web.UI.Page
 
                             subject = Common_mail_messages.Message_admin_to_members1(user_id, EID, "Warranty Service Report Added.", "", "", todaydate);
                         }
-                        int u_id2 = Convert.ToInt32(user_id);
-                        amcfreeserviceemails(subject, u_id2, customeremailkk);
+                        amcfreeserviceemails(subject, user_id, customeremailkk);
                         if (customeremailkk == "")
                         {
                             lblmsg.Text = "Report sent successfully";
@@ -1555,8 +1552,7 @@ public partial class fillreport1 : System.Web.UI.Page
             }
             if (rdb_insbridemexn_yes.Checked)
             {
-                string reson = "";
-                reson = txt_remark.Text;
+                string reson = txt_remark.Text;
                 string delestatus = "update DebtorsMaster set DeleStatus = 1, reason = @reason where user_id = " + user_id + "  and Rowid = @rowid ";
                 ExecuteNonQueryParam(delestatus, param("@reason", reson), param("@rowid", ddl_customers_Invoiceno_list.SelectedItem.Value));
             }
@@ -1676,8 +1672,7 @@ public partial class fillreport1 : System.Web.UI.Page
 
                 subject = Common_mail_messages.Message_admin_to_members1(user_id, EID, "Warranty Service Report Added.", "", "", todaydate);
             }
-            int u_id2 = Convert.ToInt32(user_id);
-            amcfreeserviceemails(subject, u_id2, customeremailkk);
+            amcfreeserviceemails(subject, user_id, customeremailkk);
             if (customeremailkk == "")
             {
                 lblmsg.Text = "Report sent successfully";
@@ -2143,8 +2138,7 @@ public partial class fillreport1 : System.Web.UI.Page
     {
         try
         {
-            string strFileName = "";
-            strFileName = this.FileUpload2.FileName;
+            string strFileName = this.FileUpload2.FileName;
             if (FileUpload2.HasFile)
             {
                 if (FileUpload2.PostedFile != null && FileUpload2.PostedFile.FileName != "" && letterfile(FileUpload2.PostedFile.FileName))
