@@ -669,7 +669,7 @@ public partial class fillreport1 : System.Web.UI.Page
                                 ErrorLog.write(ex);
                             }
                             string compid = ddlccode.SelectedItem.Value;
-                            string custnm = ddlccode.SelectedItem.Text;
+                            string complaintcode = ddlccode.SelectedItem.Text;
                             string producenm = txtpname.Text;
                             string model_is = txtmname.Text;
                             string commodity = "";
@@ -691,14 +691,14 @@ public partial class fillreport1 : System.Web.UI.Page
                                 String empid = emp.find_Assigned_Employee_list_eid(Convert.ToString(user_id), compid, "Complaint");
                                 antf.notificationadd(Convert.ToInt32(compid), user_id, 1, empid, "", 2, "Complaint");
                                 this.hf_subject_emp.Value = "- Complaint Closed - By " + this.hf_employeename.Value;
-                                string sbody_c1 = "Complaint No : " + custnm + ", Product Name :" + producenm + ",  Nature Of Complaint :" + debtors_nature + ", Solutions Provided :" + solution;
+                                string sbody_c1 = "Complaint No : " + complaintcode + ", Product Name :" + producenm + ",  Nature Of Complaint :" + debtors_nature + ", Solutions Provided :" + solution;
 
                                 String s_body = Common_mail_messages.Message_admin_to_members1(user_id, EID, "Complaint Closed.", "", sbody_c1, this.todaydate);
 
-                                string admin_emailID = emp.find_Assigned_Employee_list_emails(Convert.ToString(user_id), compid, "Complaint");
+                                string assigned_emails = emp.find_Assigned_Employee_list_emails(Convert.ToString(user_id), compid, "Complaint");
 
 
-                                th1 = new System.Threading.Thread(() => Proc1(admin_emailID, s_body));
+                                th1 = new System.Threading.Thread(() => sendemailtoassigned(assigned_emails, s_body));
                                 th1.Start();
                             }
                             DataTable dsss = getDataParam("select p.Product_Name,m.pid as id from ProductMaster p inner join MTBF m on p.pid = m.pid where p.Product_Name = @pname and m.user_id = '" + user_id + "'", param("@pname", txtpname.Text));
@@ -778,7 +778,7 @@ public partial class fillreport1 : System.Web.UI.Page
                             {
                                 string emailidto = customeremailkk.TrimEnd(',');
                                 string email_subject = "Servicing Complaint Attended";
-                                sendemailtocustomer(emailidto, EID, email_subject, custnm, complaintdate, producenm, model_is, commodity, debtors_nature, solution, NextDate, debtors_done);
+                                sendemailtocustomer(emailidto, EID, email_subject, complaintcode, complaintdate, producenm, model_is, commodity, debtors_nature, solution, NextDate, debtors_done);
                                 lblmsg.Text = "Report sent successfully";
                             }
 
@@ -1829,7 +1829,7 @@ public partial class fillreport1 : System.Web.UI.Page
             ErrorLog.write(ex);
         }
     }
-    private void Proc1(string admin_emailID, string sbody)
+    private void sendemailtoassigned(string assigned_emails, string sbody)
     {
 
         try
@@ -1837,7 +1837,7 @@ public partial class fillreport1 : System.Web.UI.Page
             Assignedadmin a = new Assignedadmin();
             string emails = a.checkalledadmin(Convert.ToString(user_id));
             System.Net.Mail.MailMessage mymail = new System.Net.Mail.MailMessage();
-            NotificationMail n = new NotificationMail(admin_emailID, "Alert/Notification" + hf_subject_emp.Value, sbody, emails, EID, mymail, user_id.ToString());
+            NotificationMail n = new NotificationMail(assigned_emails, "Alert/Notification" + hf_subject_emp.Value, sbody, emails, EID, mymail, user_id.ToString());
             n.Notification_Mail();
         }
         catch (Exception ex)
