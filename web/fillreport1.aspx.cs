@@ -175,11 +175,11 @@ public partial class fillreport1 : System.Web.UI.Page
             {
                 Type = dd.Rows[0]["Type"].ToString();
                 EID = dd.Rows[0]["eid"].ToString();
-                string ss = dd.Rows[0]["Salutation"].ToString();
+                string salutation = dd.Rows[0]["Salutation"].ToString();
                 mobile = dd.Rows[0]["mobile"].ToString();
                 designation = dd.Rows[0]["EDesignation"].ToString();
                 email = dd.Rows[0]["EEmail"].ToString();
-                this.hf_employeename.Value = ss + " " + dd.Rows[0]["EName"].ToString();
+                this.hf_employeename.Value = salutation + " " + dd.Rows[0]["EName"].ToString();
                 service_Access = ""; 
                 show_EmpCode = dd.Rows[0]["ECode"].ToString();
             }
@@ -432,8 +432,8 @@ public partial class fillreport1 : System.Web.UI.Page
                 DataTable dt = getDataParam("select todate from AMC_duration where CID = @cid and user_id = '" + user_id + "'", param("@cid", CID));
                 if (dt.Rows.Count > 0)
                 {
-                    String todate22 = dt.Rows[0]["todate"].ToString();
-                    DateTime date_to = Convert.ToDateTime(todate22);
+                    String todate = dt.Rows[0]["todate"].ToString();
+                    DateTime date_to = Convert.ToDateTime(todate);
                     DateTime todaydate = DateTime.Now.Date;
 
                     TimeSpan ts = date_to.Subtract(todaydate);
@@ -658,10 +658,10 @@ public partial class fillreport1 : System.Web.UI.Page
                             cn.Close();
                             cn.Dispose();
                             String strEventID = cmd.Parameters["@result"].Value.ToString();
-                            String ss = emp.find_admin_list_eid(Convert.ToString(user_id));
+                            String admin_eids = emp.find_admin_list_eid(Convert.ToString(user_id));
                             try
                             {
-                                antf.notificationadd(Convert.ToInt32(strEventID), user_id, 1, ss, "", 1, activitylogtype);
+                                antf.notificationadd(Convert.ToInt32(strEventID), user_id, 1, admin_eids, "", 1, activitylogtype);
 
                             }
                             catch (Exception ex)
@@ -687,7 +687,7 @@ public partial class fillreport1 : System.Web.UI.Page
                             {
                                 string foollower = "update complaintform set adminstatus = 'Completed' where comid = @comid ";
                                 ExecuteNonQueryParam(foollower, param("@comid", ddlccode.SelectedItem.Value));
-                                antf.notificationadd(Convert.ToInt32(compid), user_id, 1, ss, "", 2, "Complaint");
+                                antf.notificationadd(Convert.ToInt32(compid), user_id, 1, admin_eids, "", 2, "Complaint");
                                 String empid = emp.find_Assigned_Employee_list_eid(Convert.ToString(user_id), compid, "Complaint");
                                 antf.notificationadd(Convert.ToInt32(compid), user_id, 1, empid, "", 2, "Complaint");
                                 this.hf_subject_emp.Value = "- Complaint Closed - By " + this.hf_employeename.Value;
@@ -1001,21 +1001,21 @@ public partial class fillreport1 : System.Web.UI.Page
                         try
                         {
                             strEventID = cmd.Parameters["@result"].Value.ToString();
-                            String ss = emp.find_admin_list_eid(Convert.ToString(user_id));
-                            antf.notificationadd(Convert.ToInt32(strEventID), user_id, 1, ss, "", 1, activitylogtype);
+                            String admin_eids = emp.find_admin_list_eid(Convert.ToString(user_id));
+                            antf.notificationadd(Convert.ToInt32(strEventID), user_id, 1, admin_eids, "", 1, activitylogtype);
                         }
                         catch (Exception ex)
                         {
                             ErrorLog.write(ex);
                         }
-                        string id1 = strEventID;
-                        if (id1 == "")
+                        string fill_id = strEventID;
+                        if (fill_id == "")
                         {
 
                             DataTable dt4 = DB.dbconnect.getData("select MAX(fillid) as fill_id from fillcompalintreport where user_id = " + user_id + "");
                             if (dt4.Rows.Count > 0)
                             {
-                                id1 = dt4.Rows[0]["fill_id"].ToString();
+                                fill_id = dt4.Rows[0]["fill_id"].ToString();
                             }
                         }
 
@@ -1058,7 +1058,7 @@ public partial class fillreport1 : System.Web.UI.Page
                                         }
                                         rowIndex++;
                                     }
-                                    savemachines(sc, id1);
+                                    savemachines(sc, fill_id);
                                 }
                                 else
                                 {
@@ -1115,7 +1115,7 @@ public partial class fillreport1 : System.Web.UI.Page
                                     s_body += "<tr><td  colspan='6'  style='padding:0px 20px; '><br />";
                                     s_body = s_body + "<b>Warm Regards<br/>" + hf_employeename.Value + "<br/>" + designation + " <br/>Mob:- " + mobile + " <br/> </b> Email:-" + email + "<br/>   <br/></p>";
                                     s_body += "</td></tr></table>";
-                                    savemachines(sc, id1);
+                                    savemachines(sc, fill_id);
                                 }
                             }
                         }
@@ -1528,8 +1528,8 @@ public partial class fillreport1 : System.Web.UI.Page
             try
             {
                 strEventID = cmd.Parameters["@result"].Value.ToString();
-                String ss = emp.find_admin_list_eid(Convert.ToString(user_id));
-                antf.notificationadd(Convert.ToInt32(strEventID), user_id, 1, ss, "", 1, activitylogtype);
+                String admin_eids = emp.find_admin_list_eid(Convert.ToString(user_id));
+                antf.notificationadd(Convert.ToInt32(strEventID), user_id, 1, admin_eids, "", 1, activitylogtype);
 
             }
             catch (Exception ex)
