@@ -108,7 +108,7 @@ public partial class fillreport1 : System.Web.UI.Page
                     CheckBox2.Checked = true;
                     bindchecklist();
                     CheckBox2.Checked = true;
-                    string invoiceno = Request.QueryString["Freeservice"].ToString();
+                    string invoiceno = Request.QueryString["Freeservice"];
                     bindcommisiningcustomer(invoiceno);
                     bindinvoiceno_list(invoiceno);
                     CheckBox1.Enabled = false;
@@ -175,11 +175,11 @@ public partial class fillreport1 : System.Web.UI.Page
             {
                 Type = dd.Rows[0]["Type"].ToString();
                 EID = dd.Rows[0]["eid"].ToString();
-                string ss = dd.Rows[0]["Salutation"].ToString();
+                string salutation = dd.Rows[0]["Salutation"].ToString();
                 mobile = dd.Rows[0]["mobile"].ToString();
                 designation = dd.Rows[0]["EDesignation"].ToString();
                 email = dd.Rows[0]["EEmail"].ToString();
-                this.hf_employeename.Value = ss + " " + dd.Rows[0]["EName"].ToString();
+                this.hf_employeename.Value = salutation + " " + dd.Rows[0]["EName"].ToString();
                 service_Access = ""; 
                 show_EmpCode = dd.Rows[0]["ECode"].ToString();
             }
@@ -432,8 +432,8 @@ public partial class fillreport1 : System.Web.UI.Page
                 DataTable dt = getDataParam("select todate from AMC_duration where CID = @cid and user_id = '" + user_id + "'", param("@cid", CID));
                 if (dt.Rows.Count > 0)
                 {
-                    String todate22 = dt.Rows[0]["todate"].ToString();
-                    DateTime date_to = Convert.ToDateTime(todate22);
+                    String todate = dt.Rows[0]["todate"].ToString();
+                    DateTime date_to = Convert.ToDateTime(todate);
                     DateTime todaydate = DateTime.Now.Date;
 
                     TimeSpan ts = date_to.Subtract(todaydate);
@@ -585,7 +585,6 @@ public partial class fillreport1 : System.Web.UI.Page
                             }
 
                             string visittype = string.Empty;
-                            visittype = "";
                             if (CheckBox1.Checked == true)
                             {
                                 visittype = "Breakdown";
@@ -659,10 +658,10 @@ public partial class fillreport1 : System.Web.UI.Page
                             cn.Close();
                             cn.Dispose();
                             String strEventID = cmd.Parameters["@result"].Value.ToString();
-                            String ss = emp.find_admin_list_eid(Convert.ToString(user_id));
+                            String admin_eids = emp.find_admin_list_eid(Convert.ToString(user_id));
                             try
                             {
-                                antf.notificationadd(Convert.ToInt32(strEventID), user_id, 1, ss, "", 1, activitylogtype);
+                                antf.notificationadd(Convert.ToInt32(strEventID), user_id, 1, admin_eids, "", 1, activitylogtype);
 
                             }
                             catch (Exception ex)
@@ -670,7 +669,7 @@ public partial class fillreport1 : System.Web.UI.Page
                                 ErrorLog.write(ex);
                             }
                             string compid = ddlccode.SelectedItem.Value;
-                            string custnm = ddlccode.SelectedItem.Text;
+                            string complaintcode = ddlccode.SelectedItem.Text;
                             string producenm = txtpname.Text;
                             string model_is = txtmname.Text;
                             string commodity = "";
@@ -688,18 +687,18 @@ public partial class fillreport1 : System.Web.UI.Page
                             {
                                 string foollower = "update complaintform set adminstatus = 'Completed' where comid = @comid ";
                                 ExecuteNonQueryParam(foollower, param("@comid", ddlccode.SelectedItem.Value));
-                                antf.notificationadd(Convert.ToInt32(compid), user_id, 1, ss, "", 2, "Complaint");
+                                antf.notificationadd(Convert.ToInt32(compid), user_id, 1, admin_eids, "", 2, "Complaint");
                                 String empid = emp.find_Assigned_Employee_list_eid(Convert.ToString(user_id), compid, "Complaint");
                                 antf.notificationadd(Convert.ToInt32(compid), user_id, 1, empid, "", 2, "Complaint");
                                 this.hf_subject_emp.Value = "- Complaint Closed - By " + this.hf_employeename.Value;
-                                string sbody_c1 = "Complaint No : " + custnm + ", Product Name :" + producenm + ",  Nature Of Complaint :" + debtors_nature + ", Solutions Provided :" + solution;
+                                string sbody_c1 = "Complaint No : " + complaintcode + ", Product Name :" + producenm + ",  Nature Of Complaint :" + debtors_nature + ", Solutions Provided :" + solution;
 
                                 String s_body = Common_mail_messages.Message_admin_to_members1(user_id, EID, "Complaint Closed.", "", sbody_c1, this.todaydate);
 
-                                string admin_emailID = emp.find_Assigned_Employee_list_emails(Convert.ToString(user_id), compid, "Complaint");
+                                string assigned_emails = emp.find_Assigned_Employee_list_emails(Convert.ToString(user_id), compid, "Complaint");
 
 
-                                th1 = new System.Threading.Thread(() => Proc1(admin_emailID, s_body));
+                                th1 = new System.Threading.Thread(() => sendemailtoassigned(assigned_emails, s_body));
                                 th1.Start();
                             }
                             DataTable dsss = getDataParam("select p.Product_Name,m.pid as id from ProductMaster p inner join MTBF m on p.pid = m.pid where p.Product_Name = @pname and m.user_id = '" + user_id + "'", param("@pname", txtpname.Text));
@@ -768,7 +767,7 @@ public partial class fillreport1 : System.Web.UI.Page
                             this.hf_subject_emp.Value = "- Complaint Report Added - By " + this.hf_employeename.Value;
                             string sbody = "Complaint No : " + compid + ", Product Name :" + producenm + ",  Nature Of Complaint :" + debtors_nature + ", Solutions Provided :" + solution;
                             String s_body1 = Common_mail_messages.Message_admin_to_members1(user_id, EID, "Complaint Report Added.", "", sbody, this.todaydate);
-                            int u_id = (Convert.ToInt32(user_id));
+                            int u_id = user_id;
                             th1 = new System.Threading.Thread(() => amcfreeserviceemails(s_body1, u_id, customeremailkk));
                             th1.Start();
                             if (customeremailkk == "")
@@ -779,7 +778,7 @@ public partial class fillreport1 : System.Web.UI.Page
                             {
                                 string emailidto = customeremailkk.TrimEnd(',');
                                 string email_subject = "Servicing Complaint Attended";
-                                sendemailtocustomer(emailidto, EID, email_subject, custnm, complaintdate, producenm, model_is, commodity, debtors_nature, solution, NextDate, debtors_done);
+                                sendemailtocustomer(emailidto, EID, email_subject, complaintcode, complaintdate, producenm, model_is, commodity, debtors_nature, solution, NextDate, debtors_done);
                                 lblmsg.Text = "Report sent successfully";
                             }
 
@@ -1002,21 +1001,21 @@ public partial class fillreport1 : System.Web.UI.Page
                         try
                         {
                             strEventID = cmd.Parameters["@result"].Value.ToString();
-                            String ss = emp.find_admin_list_eid(Convert.ToString(user_id));
-                            antf.notificationadd(Convert.ToInt32(strEventID), user_id, 1, ss, "", 1, activitylogtype);
+                            String admin_eids = emp.find_admin_list_eid(Convert.ToString(user_id));
+                            antf.notificationadd(Convert.ToInt32(strEventID), user_id, 1, admin_eids, "", 1, activitylogtype);
                         }
                         catch (Exception ex)
                         {
                             ErrorLog.write(ex);
                         }
-                        string id1 = strEventID;
-                        if (id1 == "")
+                        string fill_id = strEventID;
+                        if (fill_id == "")
                         {
 
                             DataTable dt4 = DB.dbconnect.getData("select MAX(fillid) as fill_id from fillcompalintreport where user_id = " + user_id + "");
                             if (dt4.Rows.Count > 0)
                             {
-                                id1 = dt4.Rows[0]["fill_id"].ToString();
+                                fill_id = dt4.Rows[0]["fill_id"].ToString();
                             }
                         }
 
@@ -1059,7 +1058,7 @@ public partial class fillreport1 : System.Web.UI.Page
                                         }
                                         rowIndex++;
                                     }
-                                    savemachines(sc, id1);
+                                    savemachines(sc, fill_id);
                                 }
                                 else
                                 {
@@ -1116,7 +1115,7 @@ public partial class fillreport1 : System.Web.UI.Page
                                     s_body += "<tr><td  colspan='6'  style='padding:0px 20px; '><br />";
                                     s_body = s_body + "<b>Warm Regards<br/>" + hf_employeename.Value + "<br/>" + designation + " <br/>Mob:- " + mobile + " <br/> </b> Email:-" + email + "<br/>   <br/></p>";
                                     s_body += "</td></tr></table>";
-                                    savemachines(sc, id1);
+                                    savemachines(sc, fill_id);
                                 }
                             }
                         }
@@ -1134,8 +1133,7 @@ public partial class fillreport1 : System.Web.UI.Page
                         }
                         if (rdb_insbridemexn_no.Checked)
                         {
-                            string reson = "";
-                            reson = txt_remark.Text;
+                            string reson = txt_remark.Text;
                             string delestatus = "update DebtorsMaster set DeleStatus = 1, reason = @reason where user_id = " + user_id + "  and Rowid = @rowid ";
                             ExecuteNonQueryParam(delestatus, param("@reason", reson), param("@rowid", ddl_customers_Invoiceno_list.SelectedItem.Value));
                         }
@@ -1257,8 +1255,7 @@ public partial class fillreport1 : System.Web.UI.Page
 
                             subject = Common_mail_messages.Message_admin_to_members1(user_id, EID, "Warranty Service Report Added.", "", "", todaydate);
                         }
-                        int u_id2 = Convert.ToInt32(user_id);
-                        amcfreeserviceemails(subject, u_id2, customeremailkk);
+                        amcfreeserviceemails(subject, user_id, customeremailkk);
                         if (customeremailkk == "")
                         {
                             lblmsg.Text = "Report sent successfully";
@@ -1531,8 +1528,8 @@ public partial class fillreport1 : System.Web.UI.Page
             try
             {
                 strEventID = cmd.Parameters["@result"].Value.ToString();
-                String ss = emp.find_admin_list_eid(Convert.ToString(user_id));
-                antf.notificationadd(Convert.ToInt32(strEventID), user_id, 1, ss, "", 1, activitylogtype);
+                String admin_eids = emp.find_admin_list_eid(Convert.ToString(user_id));
+                antf.notificationadd(Convert.ToInt32(strEventID), user_id, 1, admin_eids, "", 1, activitylogtype);
 
             }
             catch (Exception ex)
@@ -1555,8 +1552,7 @@ public partial class fillreport1 : System.Web.UI.Page
             }
             if (rdb_insbridemexn_yes.Checked)
             {
-                string reson = "";
-                reson = txt_remark.Text;
+                string reson = txt_remark.Text;
                 string delestatus = "update DebtorsMaster set DeleStatus = 1, reason = @reason where user_id = " + user_id + "  and Rowid = @rowid ";
                 ExecuteNonQueryParam(delestatus, param("@reason", reson), param("@rowid", ddl_customers_Invoiceno_list.SelectedItem.Value));
             }
@@ -1676,8 +1672,7 @@ public partial class fillreport1 : System.Web.UI.Page
 
                 subject = Common_mail_messages.Message_admin_to_members1(user_id, EID, "Warranty Service Report Added.", "", "", todaydate);
             }
-            int u_id2 = Convert.ToInt32(user_id);
-            amcfreeserviceemails(subject, u_id2, customeremailkk);
+            amcfreeserviceemails(subject, user_id, customeremailkk);
             if (customeremailkk == "")
             {
                 lblmsg.Text = "Report sent successfully";
@@ -1834,7 +1829,7 @@ public partial class fillreport1 : System.Web.UI.Page
             ErrorLog.write(ex);
         }
     }
-    private void Proc1(string admin_emailID, string sbody)
+    private void sendemailtoassigned(string assigned_emails, string sbody)
     {
 
         try
@@ -1842,7 +1837,7 @@ public partial class fillreport1 : System.Web.UI.Page
             Assignedadmin a = new Assignedadmin();
             string emails = a.checkalledadmin(Convert.ToString(user_id));
             System.Net.Mail.MailMessage mymail = new System.Net.Mail.MailMessage();
-            NotificationMail n = new NotificationMail(admin_emailID, "Alert/Notification" + hf_subject_emp.Value, sbody, emails, EID, mymail, user_id.ToString());
+            NotificationMail n = new NotificationMail(assigned_emails, "Alert/Notification" + hf_subject_emp.Value, sbody, emails, EID, mymail, user_id.ToString());
             n.Notification_Mail();
         }
         catch (Exception ex)
@@ -2143,8 +2138,7 @@ public partial class fillreport1 : System.Web.UI.Page
     {
         try
         {
-            string strFileName = "";
-            strFileName = this.FileUpload2.FileName;
+            string strFileName = this.FileUpload2.FileName;
             if (FileUpload2.HasFile)
             {
                 if (FileUpload2.PostedFile != null && FileUpload2.PostedFile.FileName != "" && letterfile(FileUpload2.PostedFile.FileName))
@@ -2592,7 +2586,7 @@ public partial class fillreport1 : System.Web.UI.Page
                 string invoiceno = "";
                 if (Request.QueryString["Freeservice"] != null)
                 {
-                    invoiceno = Request.QueryString["Freeservice"].ToString();
+                    invoiceno = Request.QueryString["Freeservice"];
                 }
                 else
                 {
@@ -2727,7 +2721,7 @@ public partial class fillreport1 : System.Web.UI.Page
     {
         try
         {
-            int rowindex = Convert.ToInt32(e.RowIndex);
+            int rowindex = e.RowIndex;
             DataTable dt = ViewState["CurrentTable"] as DataTable;
             dt.Rows[rowindex + 1].Delete();
             ViewState["CurrentTable"] = dt;
