@@ -175,14 +175,14 @@ public partial class html_Asign_task : System.Web.UI.Page
                    SUBSUBSTAGEID = dtdr.Rows[0]["subsubstageid"].ToString();
 
 
-                    string a;
+                    string insert_sql;
                     // send_for_approval and approved_sub_sub_stage are always written as '1' here.
                     // User_id is the approving manager from session, while EMPid is the employee
                     // who submitted the task.
-                    a = "insert into Project_sub_sub_stage (cid,Prid,Mainstage_ID,substage_id,sub_sub_stage_desc,start_date,PDC_date,total_days,EMPid, User_id, send_for_approval,manager_id,days_hrs,approved_sub_sub_stage)  values(@cid,@prid,@mainstage_id,@substage_id,@sub_sub_stage_desc,@start_date,@pdc_date,@total_days,@empid,@user_id,'1',@manager_id,@days_hrs,'1')";
+                    insert_sql = "insert into Project_sub_sub_stage (cid,Prid,Mainstage_ID,substage_id,sub_sub_stage_desc,start_date,PDC_date,total_days,EMPid, User_id, send_for_approval,manager_id,days_hrs,approved_sub_sub_stage)  values(@cid,@prid,@mainstage_id,@substage_id,@sub_sub_stage_desc,@start_date,@pdc_date,@total_days,@empid,@user_id,'1',@manager_id,@days_hrs,'1')";
                     using (SqlConnection cn = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["Project_monitorConnectionString"].ConnectionString))
                     {
-                        cmd = new SqlCommand(a, cn);
+                        cmd = new SqlCommand(insert_sql, cn);
                         cmd.Parameters.AddWithValue("@cid", CIDD);
                         cmd.Parameters.AddWithValue("@prid", PRIDD);
                         cmd.Parameters.AddWithValue("@mainstage_id", MAINSTAGEID);
@@ -205,7 +205,6 @@ public partial class html_Asign_task : System.Web.UI.Page
                     cn1.Open();
                     SqlCommand cmd1 = new SqlCommand(sql1, cn1);
                     cmd1.Parameters.AddWithValue("@subsubstage_id", SUBSUBSTAGEID);
-                    SqlDataAdapter adt1 = new SqlDataAdapter(cmd1);
                     cmd1.ExecuteNonQuery();
                     cn1.Close();
                     // Rebinding replaces the grid rows while the loop is still walking them.
