@@ -40,7 +40,7 @@ public partial class Admin_AssignAdvance : System.Web.UI.Page
         {
             int EmpID;
             double AssignAdvance;
-            DateTime AssignedDate = new DateTime();
+            DateTime AssignedDate;
             double prevbal;
             string prev;
             DataTable dtbalance;
@@ -53,7 +53,6 @@ public partial class Admin_AssignAdvance : System.Web.UI.Page
 
            
             //Finding Previous Balance in lastest record.
-            dtbalance = new DataTable();
             // The balance comes from the row with the latest AssignedDate; if several rows share
             // that date, only the first one returned is used.
             dtbalance = dbconnect.getData("select Balance from AssignAdvance where EmpID='" + EmpID + "' and user_id="+user_id+" and AssignedDate=(select max(AssignedDate) from AssignAdvance where EmpID='" + EmpID + "' and user_id=" + user_id + ")");
