@@ -135,28 +135,28 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
         dt = new DataTable();
         dt = dbconnect.getData("select * from " + TestMonthly);
 
-        int c = 0, d = 0,f=0;
+        int half_days = 0, leave_days = 0,row_id=0;
 
         foreach (DataRow row in dt.Rows)
         {
-            c = 0; d = 0;
+            half_days = 0; leave_days = 0;
             for (int i = 0; i <= month_count; i++)
             {
-                f = int.Parse(row["RowID"].ToString());
+                row_id = int.Parse(row["RowID"].ToString());
 
                 if (row[i].ToString() == "HF")
                 {
-                    c++;
+                    half_days++;
                 }
 
                 if (row[i].ToString() == "L")
                 {
-                    d++;
+                    leave_days++;
                 }
             }
 
-            string s1 = f + "," + c + "," + d;
-            list_count_HL_L.Add(s1);
+            string row_counts = row_id + "," + half_days + "," + leave_days;
+            list_count_HL_L.Add(row_counts);
         }
 
         gr_show.DataSource = dt;
@@ -170,45 +170,45 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
         {
             return;
         }
-        int count11 = 0, count11_lebel = 0;
+        int half_day_count = 0, count11_lebel = 0;
         string check="";
 
 
         if (e.Row.RowType == DataControlRowType.DataRow)
         {
-            string[] l_10;
-            Label lebel_31 = (Label)e.Row.FindControl("llb_row_id31");
+            string[] entry_parts;
+            Label row_id_label = (Label)e.Row.FindControl("llb_row_id31");
             foreach (string entry in list_count_HL_L)
             {
                 check = entry;
                 
-                l_10 = entry.Split(',');
+                entry_parts = entry.Split(',');
 
-                string cou11 = "";
-                foreach (string c11 in l_10)
+                string entry_row_id = "";
+                foreach (string part in entry_parts)
                 {
-                    cou11 = c11;
+                    entry_row_id = part;
                     break;
                 }
-                if (cou11 == lebel_31.Text)
+                if (entry_row_id == row_id_label.Text)
                 {
                     break;
                 }
                 
             }
 
-            string count2_lebel = "";
+            string row_id_part = "";
 
-            string[] count1 = check.Split(',');
-            foreach (string c in count1)
+            string[] counts = check.Split(',');
+            foreach (string c in counts)
             {
-                if (count2_lebel == "")
+                if (row_id_part == "")
                 {
-                    count2_lebel = c;
+                    row_id_part = c;
                 }
-                else if (count11 == 0)
+                else if (half_day_count == 0)
                 {
-                    count11 = Convert.ToInt32(c.ToString());
+                    half_day_count = Convert.ToInt32(c.ToString());
                 }
                 else
                 {
@@ -1090,8 +1090,8 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                 foreach (var item in arr)
                 {
                     int mtn = Convert.ToInt32(this.Month1);
-                    string pieces11 = mtn.ToString("00");
-                    string from_date = "01/" + pieces11 + "/" + Year1;
+                    string month_text = mtn.ToString("00");
+                    string from_date = "01/" + month_text + "/" + Year1;
                     week_count = 0;
                     
                     DateTime startDate = DateTime.ParseExact(from_date, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
@@ -1284,8 +1284,8 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                         {
                             foreach (DataRow dr1 in dt.Rows)
                             {
-                                string strr1 = dr1[0].ToString();
-                                if (strr1 == day)
+                                string week_off_day = dr1[0].ToString();
+                                if (week_off_day == day)
                                 {
                                     X = "S";
                                     type = "22";
@@ -1296,7 +1296,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                     startDate = startDate.AddDays(1);
 
                                 }
-                                else if (strr1 == day)
+                                else if (week_off_day == day)
                                 {
                                     type = "22";
                                     X = "S";
@@ -1305,7 +1305,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                     X = "";
                                     startDate = startDate.AddDays(1);
                                 }
-                                else if (strr1 == day)
+                                else if (week_off_day == day)
                                 {
                                     type = "22";
                                     X = "S";
@@ -1315,7 +1315,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                     X = "";
                                     startDate = startDate.AddDays(1);
                                 }
-                                else if (strr1 == day)
+                                else if (week_off_day == day)
                                 {
                                     type = "22";
                                     X = "S";
@@ -1325,7 +1325,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                     X = "";
                                     startDate = startDate.AddDays(1);
                                 }
-                                else if (strr1 == day)
+                                else if (week_off_day == day)
                                 {
                                     type = "22";
                                     X = "S";
@@ -1335,7 +1335,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                     X = "";
                                     startDate = startDate.AddDays(1);
                                 }
-                                else if (strr1 == day)
+                                else if (week_off_day == day)
                                 {
                                     type = "22";
                                     X = "S";
@@ -1345,7 +1345,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                     X = "";
                                     startDate = startDate.AddDays(1);
                                 }
-                                else if (strr1 == day)
+                                else if (week_off_day == day)
                                 {
                                     type = "22";
                                     X = "S";
@@ -1377,8 +1377,8 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                 {
                                     week_count++;
 
-                                    string s3 = Convert.ToString(week_count);
-                                    if (WeekOFF_name1.Contains(s3))
+                                    string week_no = Convert.ToString(week_count);
+                                    if (WeekOFF_name1.Contains(week_no))
                                     {
                                         X = "S";
                                         type = "22";
@@ -1519,52 +1519,48 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
 
     protected void btn_next_Click(object sender, EventArgs e)
     {
-        string value1 = hf_month_no.Value;
-        int convert = Convert.ToInt32(value1);
-        convert++;
-        if (convert == 13)
+        int month_no = Convert.ToInt32(hf_month_no.Value);
+        month_no++;
+        if (month_no == 13)
         {
-            convert = 1;
-            string value2 = hf_year.Value;
-            int convert1 = Convert.ToInt32(value2);
-            convert1++;
+            month_no = 1;
+            int year_no = Convert.ToInt32(hf_year.Value);
+            year_no++;
 
-            hf_year.Value = convert1.ToString();
+            hf_year.Value = year_no.ToString();
 
         }
-        hf_month_no.Value = convert.ToString();
+        hf_month_no.Value = month_no.ToString();
 
-        string monthName = find_month(convert.ToString());
+        string monthName = find_month(month_no.ToString());
 
         DateTime fromdate = Convert.ToDateTime("01/" + monthName + "/" + hf_year.Value);
 
         add_data_in_attendance_table_for_selected_month(fromdate, hf_year.Value);
 
-        Atten_bind(convert.ToString(), hf_year.Value);
+        Atten_bind(month_no.ToString(), hf_year.Value);
     }
     protected void btn_previus_Click(object sender, EventArgs e)
     {
-        string var = hf_month_no.Value;
-        int conv_to_Int = Convert.ToInt32(var);
-        conv_to_Int = conv_to_Int - 1;
-        if (conv_to_Int == 0)
+        int month_no = Convert.ToInt32(hf_month_no.Value);
+        month_no = month_no - 1;
+        if (month_no == 0)
         {
-            conv_to_Int = 12;
-            string value2 = hf_year.Value;
-            int convert1 = Convert.ToInt32(value2);
-            convert1--;
+            month_no = 12;
+            int year_no = Convert.ToInt32(hf_year.Value);
+            year_no--;
 
-            hf_year.Value = convert1.ToString();
+            hf_year.Value = year_no.ToString();
         }
-        hf_month_no.Value = conv_to_Int.ToString();
+        hf_month_no.Value = month_no.ToString();
 
-        string mname = find_month(conv_to_Int.ToString());
+        string mname = find_month(month_no.ToString());
 
-        DateTime fromdate = new DateTime(Convert.ToInt32(hf_year.Value), conv_to_Int, 1);
+        DateTime fromdate = new DateTime(Convert.ToInt32(hf_year.Value), month_no, 1);
 
         add_data_in_attendance_table_for_selected_month(fromdate, hf_year.Value);
 
-        Atten_bind(conv_to_Int.ToString(), hf_year.Value);
+        Atten_bind(month_no.ToString(), hf_year.Value);
     }
 
 
@@ -1894,26 +1890,26 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
             {
                 int prsntyr_1 = Convert.ToInt32(Year);
                 int mon = Convert.ToInt32(Month);
-                string str1 = (new DateTime(prsntyr_1, mon, 1).AddMonths(1).AddDays(-1)).Day.ToString();
-               if (str1 == "31")
+                string days_in_month = (new DateTime(prsntyr_1, mon, 1).AddMonths(1).AddDays(-1)).Day.ToString();
+               if (days_in_month == "31")
                 {
                     gv_show_attandance_reoprt_31days.Columns[31].Visible = true;
                     gv_show_attandance_reoprt_31days.Columns[30].Visible = true;
                     gv_show_attandance_reoprt_31days.Columns[29].Visible = true;
                 }
-                else if (str1 == "30")
+                else if (days_in_month == "30")
                 {
                     gv_show_attandance_reoprt_31days.Columns[31].Visible = false;
                     gv_show_attandance_reoprt_31days.Columns[30].Visible = true;
                     gv_show_attandance_reoprt_31days.Columns[29].Visible = true;
                 }
-                else if (str1 == "29")
+                else if (days_in_month == "29")
                 {
                     gv_show_attandance_reoprt_31days.Columns[31].Visible = false;
                     gv_show_attandance_reoprt_31days.Columns[30].Visible = false;
                     gv_show_attandance_reoprt_31days.Columns[29].Visible = true;
                 }
-                else if (str1 == "28")
+                else if (days_in_month == "28")
                 {
                     gv_show_attandance_reoprt_31days.Columns[31].Visible = false;
                     gv_show_attandance_reoprt_31days.Columns[30].Visible = false;
