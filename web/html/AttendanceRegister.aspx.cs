@@ -132,7 +132,6 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
    
     public void bind_attandance_grid_data(GridView gr_show, int month_count)
     {
-        dt = new DataTable();
         dt = dbconnect.getData("select * from " + TestMonthly);
 
         int half_days = 0, leave_days = 0,row_id=0;
@@ -208,11 +207,11 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                 }
                 else if (half_day_count == 0)
                 {
-                    half_day_count = Convert.ToInt32(c.ToString());
+                    half_day_count = Convert.ToInt32(c);
                 }
                 else
                 {
-                    count11_lebel = Convert.ToInt32(c.ToString());
+                    count11_lebel = Convert.ToInt32(c);
                 } 
             }
 
@@ -1575,8 +1574,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                 DateTime start_month = Convert.ToDateTime(from.ToString());
                 string start_day = start_month.Day.ToString();
                 string month_no = start_month.Month.ToString();
-                string date_complete = Convert.ToString(start_month).ToString();
-                date_complete = start_day;
+                string date_complete = start_day;
                 foreach (DataRow dr1 in dt1.Rows)
                 {
                     string e_id = dr1["EID"].ToString();
@@ -1637,7 +1635,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                     {
                                         dayName = DayOfWeek.Friday;
                                     }
-                                    week_off1 = 'S'.ToString();
+                                    week_off1 = "S";
                                     int year = from.Year;
                                     int month = from.Month;
                                     string varable_sat = GetDatesOfSundays(year, month, dayName);
@@ -1675,7 +1673,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                     {
                                         if (count == 2 || count == 4)
                                         {
-                                            week_off1 = 'S'.ToString();
+                                            week_off1 = "S";
 
                                             Attendence_update n = new Attendence_update();
                                             foreach (DataRow dr_emp in dt1.Rows)
@@ -1694,7 +1692,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                         }
                     }                                 
 
-                    week_off1 = 'H'.ToString();
+                    week_off1 = "H";
 
                     DateTime currentMonth = new DateTime(start_month.Year, start_month.Month, 1);
                     currentMonth = currentMonth.AddMonths(1);
@@ -1771,7 +1769,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                             {
                                                 dayName = DayOfWeek.Friday;
                                             }
-                                            week_off1 = 'S'.ToString();
+                                            week_off1 = "S";
                                             int year = from.Year;
                                             int month = from.Month;
                                             string varable_sat = GetDatesOfSundays(year, month, dayName);
@@ -1809,7 +1807,7 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
                                             {
                                                 if (count == 2 || count == 4)
                                                 {
-                                                    week_off1 = 'S'.ToString();
+                                                    week_off1 = "S";
 
                                                     Attendence_update n = new Attendence_update();
                                                     foreach (DataRow dr_emp in dt1.Rows)
@@ -1867,7 +1865,6 @@ public partial class html_AttendanceRegister : System.Web.UI.Page
 
             GridViewRow gvHeaderRow = new GridViewRow(0, 0, DataControlRowType.Header, DataControlRowState.Insert);
             TableCell MonthYear = new TableCell();
-            MonthYear = new TableCell();
             MonthYear.Text = "  " + find_month(hf_month_no.Value) + " - " + hf_year.Value;
             MonthYear.ColumnSpan = 1;
             MonthYear.BackColor = System.Drawing.Color.White;
