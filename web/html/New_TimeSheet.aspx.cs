@@ -71,7 +71,6 @@ public partial class html_New_TimeSheet : System.Web.UI.Page
         try
         {
             string sqlstr = "SELECT [PrID], [PName] FROM [Project_master] where user_id=" + User_id + " ";
-            dt = new DataTable();
             dt = dbconnect.getData(sqlstr);
             // When no projects come back, the dropdown keeps only the placeholder.
             if (dt.Rows.Count > 0)
@@ -95,10 +94,9 @@ public partial class html_New_TimeSheet : System.Web.UI.Page
     /// </summary>
     private void Bind_workprogress(int substageid, int mainstageid, int prid)
     {
-        string str1 = "select progress_desc,progress_percentages,add_date from Work_progress where substage_id=" + substageid + " and Mainstage_ID=" + mainstageid + " and Prid=" + prid + " and user_id=" + User_id;
+        string sqlstr = "select progress_desc,progress_percentages,add_date from Work_progress where substage_id=" + substageid + " and Mainstage_ID=" + mainstageid + " and Prid=" + prid + " and user_id=" + User_id;
 
-        dt = new DataTable();
-        dt = dbconnect.getData(str1);
+        dt = dbconnect.getData(sqlstr);
         workprogress_count = dt.Rows.Count;
         progress_desc.Clear();
         progress_percentages.Clear();
@@ -110,9 +108,9 @@ public partial class html_New_TimeSheet : System.Web.UI.Page
 
 
             // Dates are rendered as dd/MM/yyyy; for example, 5 March 2024 shows as 05/03/2024.
-            DateTime PST = Convert.ToDateTime(row["add_date"].ToString());
-            string per_day_cost = PST.ToString("dd/MM/yyyy");
-            add_date.Add(per_day_cost);
+            DateTime added_on = Convert.ToDateTime(row["add_date"].ToString());
+            string added_on_text = added_on.ToString("dd/MM/yyyy");
+            add_date.Add(added_on_text);
         }
 
     }
@@ -122,10 +120,9 @@ public partial class html_New_TimeSheet : System.Web.UI.Page
     /// </summary>
     public void bindmain_stageinfo(int project_id)
     {
-        string str1 = "select pms.Mainstage_ID,pms.Mainstage_name,mpc.mainstage_percentage,mpc.mainstage_cost from ProjectMain_stages pms inner join  mainstage_per_cost mpc on mpc.mainstage_id=pms.Mainstage_ID where mpc.prid=" + project_id + " and mpc.user_id=" + User_id;
+        string sqlstr = "select pms.Mainstage_ID,pms.Mainstage_name,mpc.mainstage_percentage,mpc.mainstage_cost from ProjectMain_stages pms inner join  mainstage_per_cost mpc on mpc.mainstage_id=pms.Mainstage_ID where mpc.prid=" + project_id + " and mpc.user_id=" + User_id;
         
-        dt = new DataTable();
-        dt = dbconnect.getData(str1);
+        dt = dbconnect.getData(sqlstr);
         count = dt.Rows.Count;
         foreach (DataRow row in dt.Rows)
         {
@@ -141,9 +138,8 @@ public partial class html_New_TimeSheet : System.Web.UI.Page
     public void bind_substages(int project_id, int mainstage_id)
     {
 
-        string str1 = "select substage_id,sub_stage_desc,substage_percentages,per_stage_cost,start_date,PDC_date,total_days from Project_Sub_stages  where prid=" + project_id + " and Mainstage_ID=" + mainstage_id + " and user_id=" + User_id;
-        dt = new DataTable();
-        dt = dbconnect.getData(str1);
+        string sqlstr = "select substage_id,sub_stage_desc,substage_percentages,per_stage_cost,start_date,PDC_date,total_days from Project_Sub_stages  where prid=" + project_id + " and Mainstage_ID=" + mainstage_id + " and user_id=" + User_id;
+        dt = dbconnect.getData(sqlstr);
         substage_count = dt.Rows.Count;
         substage.Clear();
         substage_percentages.Clear();
@@ -157,13 +153,13 @@ public partial class html_New_TimeSheet : System.Web.UI.Page
             substage.Add(row["sub_stage_desc"].ToString());
             substage_percentages.Add(row["substage_percentages"].ToString());
             per_stage_cost.Add(row["per_stage_cost"].ToString());
-            DateTime PST = Convert.ToDateTime(row["start_date"].ToString());
-            string per_day_coststart = PST.ToString("dd/MM/yyyy");
-            start_date.Add(per_day_coststart);
+            DateTime start = Convert.ToDateTime(row["start_date"].ToString());
+            string start_text = start.ToString("dd/MM/yyyy");
+            start_date.Add(start_text);
 
-            DateTime PST2 = Convert.ToDateTime(row["PDC_date"].ToString());
-            string per_day_cost1 = PST2.ToString("dd/MM/yyyy");
-            PDC_date.Add(per_day_cost1);
+            DateTime pdc = Convert.ToDateTime(row["PDC_date"].ToString());
+            string pdc_text = pdc.ToString("dd/MM/yyyy");
+            PDC_date.Add(pdc_text);
             
             total_days.Add(row["total_days"].ToString());
             substage_id.Add(row["substage_id"].ToString());
@@ -176,7 +172,7 @@ public partial class html_New_TimeSheet : System.Web.UI.Page
     /// </summary>
     protected void ddl_projectclientwise_SelectedIndexChanged(object sender, EventArgs e)
     {
-        int project_id = Convert.ToInt32(ddl_projectclientwise.SelectedValue.ToString());
+        int project_id = Convert.ToInt32(ddl_projectclientwise.SelectedValue);
         bindmain_stageinfo(project_id);  
         sbody = sbody + "<table bordercolor='#999999'><tr><td><b style='color:Red;'>" + HttpUtility.HtmlEncode(ddl_projectclientwise.SelectedItem.ToString()) + "</b></td></tr>";
         for (int i = 0; i < count; i++)
