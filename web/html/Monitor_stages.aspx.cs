@@ -70,9 +70,8 @@ public partial class html_closed_principal_monitoringstages : System.Web.UI.Page
     protected void BindPrincipal()
     {
         ddl_PrincipalName.Items.Insert(0, new ListItem("-Select-"));
-        DataTable dt = new DataTable();
 
-        dt = dbconnect.getData("select prince_id,Principal_Name from Principal_Master where user_id=" +user_id);
+        DataTable dt = dbconnect.getData("select prince_id,Principal_Name from Principal_Master where user_id=" +user_id);
         ddl_PrincipalName.Items.Clear();
         ddl_PrincipalName.Items.Insert(0, new ListItem("-Select-"));
         if (dt.Rows.Count > 0)

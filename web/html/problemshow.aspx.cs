@@ -90,7 +90,6 @@ public partial class html_problemshow : System.Web.UI.Page
             // The inner join with Work_progress yields one row per progress entry, and the remark
             // filter keeps only tasks that carry remarks.
             string sqlstr = "SELECT distinct ROW_NUMBER()OVER(ORDER BY pss.substage_id DESC) AS Row, [sub_sub_stage_desc], CONVERT(CHAR(10),pss.start_date,105) AS startdate_DATE,pss.start_date,CONVERT(CHAR(10),pss.PDC_date,105) AS pdc1_DATE, pss.PDC_date, pss.total_days,pss.per_stage_cost as mainstage_cost ,pss.per_stage_cost, [subsubstage_percentages],pss.subsubstage_id ,pms.Mainstage_name,ps.sub_stage_desc,pm.PName,e. EName,Remark FROM [Project_Sub_sub_stage] pss inner join ProjectMain_stages pms on pss.Mainstage_ID=pms.Mainstage_ID inner join Project_Sub_stages ps on pss.substage_id=ps.substage_id inner join Project_master pm on pm.PrID=pms.prid inner join EmployeeMaster e on pss.EMPid=e.eid inner join Work_progress w on pss.subsubstage_id=w.subsubstage_id  where  pss.user_id=" + User_id + " and remark is not null";
-            dt = new DataTable();
             dt = dbconnect.getData(sqlstr);
 
             gv_palnningdeatils.DataSource = dt;
