@@ -103,8 +103,8 @@ public partial class ShowExpenses : System.Web.UI.Page
 
             fromdate = "1" + "/" + month_no + "/" + year_no;
            
-            hf_year_no_enquiry.Value = year_no.ToString();
-            hf_month_no_enquiry.Value = month_no.ToString();
+            hf_year_no_enquiry.Value = year_no;
+            hf_month_no_enquiry.Value = month_no;
             hf_from_date_enquiry.Value = fromdate;
             hf_todate_enquiry.Value = todate;
 
@@ -266,8 +266,8 @@ public partial class ShowExpenses : System.Web.UI.Page
                 desc_year = year_no;
                 fromdate = "1" + "/" + month_no1 + "/" + year_no;
 
-                hf_year_no_enquiry.Value = year_no.ToString();
-                hf_month_no_enquiry.Value = month_no1.ToString();
+                hf_year_no_enquiry.Value = year_no;
+                hf_month_no_enquiry.Value = month_no1;
                 hf_from_date_enquiry.Value = fromdate;
                 hf_todate_enquiry.Value = todate;
 
